@@ -1,0 +1,124 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Loading overlay shared by nested requests; it stays open until every Open has a matching Close.
+/// </summary>
+public class DialogLoadingIconController : ADialog
+{
+    [Serializable]
+    public class LoadingIconProbability
+    {
+        public GameObject Icon;
+
+        /// <summary>
+        /// Ratios are meant to sum to at most 1; any leftover probability falls back to the first
+        /// icon.
+        /// </summary>
+        [Range(0f, 1f)]
+        public float Ratio = 1f;
+    }
+
+    public DialogLoadingIconController.LoadingIconProbability[] LoadingIcons;
+
+    public GameObject CurrentIcon { get; private set; }
+
+    public int LockCount { get; private set; }
+
+    public override bool IsEscapable
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        this.LockCount = 0;
+        if (this.LoadingIcons != null)
+        {
+            int num = 0;
+            while (num < this.LoadingIcons.Length)
+            {
+                this.LoadingIcons[num].Icon.SetActive(false);
+                num++;
+            }
+        }
+    }
+
+    private GameObject GetRandomLoadingDialog()
+    {
+        if (this.LoadingIcons != null)
+        {
+            // Cumulative pick: with ratios 0.3 and 0.7, a roll of 0.5 passes the first, leaves
+            // 0.2, and selects the second.
+            float num = UnityEngine.Random.Range(0f, 1f);
+            int num2 = 0;
+            while (num2 < this.LoadingIcons.Length)
+            {
+                if (this.LoadingIcons[num2].Ratio >= num)
+                {
+                    return this.LoadingIcons[num2].Icon;
+                }
+                num -= this.LoadingIcons[num2].Ratio;
+                num2++;
+            }
+            if (this.LoadingIcons.Length > 0)
+            {
+                return this.LoadingIcons[0].Icon;
+            }
+        }
+        return null;
+    }
+
+    public void OpenDialog()
+    {
+        this.Open();
+    }
+
+    public override void Open()
+    {
+        // Only the first lock opens the dialog and picks an icon; later opens just add to the
+        // count.
+        if (this.LockCount == 0)
+        {
+            base.Open();
+            if (this.CurrentIcon != null)
+            {
+                this.CurrentIcon.SetActive(false);
+            }
+            this.CurrentIcon = this.GetRandomLoadingDialog();
+            if (this.CurrentIcon != null)
+            {
+                this.CurrentIcon.SetActive(true);
+            }
+        }
+        this.LockCount++;
+    }
+
+    public override void Close()
+    {
+        // Clamped at zero, so surplus Close calls cannot make the count negative and break the
+        // next Open.
+        this.LockCount = Mathf.Max(0, this.LockCount - 1);
+        if (this.LockCount <= 0)
+        {
+            if (this.CurrentIcon != null)
+            {
+                this.CurrentIcon.SetActive(false);
+            }
+            base.Close();
+        }
+    }
+
+    /// <summary>
+    /// Drops all outstanding locks, for use when matching closes will never come.
+    /// </summary>
+    public void ForceClose()
+    {
+        this.LockCount = 0;
+        this.Close();
+    }
+}

@@ -1,0 +1,118 @@
+using System.Collections;
+using UnityEngine;
+using Models;
+
+public class EventTopSceneController : AUIMenuEventListener {
+
+	public MasterData_Area area;
+	public Transform eventHolder;
+
+	private GameObject LoadedModel;
+	private EventUIController eventUIController;
+
+	private string nowModelPath = string.Empty;
+
+	private readonly string m_prefab_name = "Top/Event{0}_Top";
+
+	public override Coroutine Initialize() {
+		return StartCoroutine(GetAssets());
+	}
+
+	public override void OnMenuActivate(UIMenu menu) {
+		StartCoroutine(GetAssets());
+		base.OnMenuActivate(menu);
+	}
+
+	public override void OnMenuDeactivate() {
+		base.OnMenuDeactivate();
+	}
+
+	public void Refresh(){
+		if(eventUIController != null) {
+			eventUIController.SettingData();
+		}
+	}
+
+	public IEnumerator GetAssets()
+	{
+		var model_path = MonoSingleton<EventManager>.GetInstance.CheckEventID;
+
+		// Reloads only when the event changed or nothing has loaded yet; otherwise it just
+		// refreshes the data.
+		if( nowModelPath == model_path && LoadedModel != null ){
+			Refresh();
+			yield break ;
+		}
+		nowModelPath = model_path;
+        bool load = false;
+        eventUIController = null;
+		MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(
+			string.Format( m_prefab_name , model_path ),
+			(prefab) => {
+				if (prefab != null) {
+					LoadedModel = Instantiate(prefab.gameObject, eventHolder, false);
+					// eventUIController was cleared above, so this Refresh does nothing. Data
+					// setup comes from Initialize below.
+					Refresh();
+					eventUIController = LoadedModel.GetComponent<EventUIController>();
+					if(eventUIController != null) {
+						eventUIController.Initialize();
+					}
+
+	                load = true;
+				} else {
+					StartCoroutine(
+						MonoSingleton<EventManager>.GetInstance.ChangeSceneHome()
+					);
+                	load = true;
+				}
+			}
+		);
+
+        while (!load) {
+            yield return null;
+        }
+
+		// Stops here on a failed load, since the player is already being sent home.
+		if (eventUIController == null) {
+			yield break;
+		}
+		
+		MonoSingleton<EventManager>.GetInstance.LoadEventHomeBGAssetBundle();
+
+		
+		yield return StartCoroutine(PreLoadEventScene(eventUIController));
+		yield break;
+	}
+	/// <summary>
+	/// Loads every menu of the event behind a loading lock and icon, then shows the rules the first
+	/// time. IsEventLoadRedy stays false for the whole run.
+	/// </summary>
+	private IEnumerator PreLoadEventScene(EventUIController controller) {
+
+		MonoSingleton<EventManager>.GetInstance.IsEventLoadRedy = false;
+
+		MonoSingleton<WorldManager>.GetInstance.AddLoadingLock(this);
+		DialogManager.OpenDialog_LoadingIcon();
+
+		foreach(var Menu in controller.Menus) {
+			yield return MonoSingleton<UIMenuManager>.GetInstance.LoadUIMenu(Menu);
+		}
+		DialogManager.CloseDialog_LoadingIcon();
+		SimpleSingleton<MainSceneBGController>.GetInstance.SetHomeBGVisible(false);
+		MonoSingleton<WorldManager>.GetInstance.ReleaseLoadingLock(this);
+
+		var thisEventID = MonoSingleton<EventManager>.GetInstance.NowSelectEventID;
+		// Saving the read flag right after opening the dialog means the rules show only once per
+		// event ID.
+		if (!PlayerPrefsHelper.IsEventRuleRead(thisEventID)) {
+			controller.OpenRuleDialog();
+			PlayerPrefsHelper.SetEventRuleRead(thisEventID);
+		}
+
+		MonoSingleton<EventManager>.GetInstance.IsEventLoadRedy = true;
+		
+		yield break;
+	}
+
+}

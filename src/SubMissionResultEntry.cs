@@ -1,0 +1,9 @@
+using UnityEngine;
+using Models;
+using Scenes.BattleResult;
+
+/// <summary>
+/// The sub-mission row reuses the battle-result row's behavior unchanged.
+/// </summary>
+public class SubMissionResultEntry : BattleResultEntry {
+}
