@@ -175,7 +175,7 @@ public class DialogStaminaController : ADialog
     {
         // Only a result with no error updates the model. Error results are left for
         // APIGenericController to report.
-        if (errorCode == ApiConstants.RequestErrors.Nope)
+        if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
         {
             // update user info 
             UpdateUserInfo(data);

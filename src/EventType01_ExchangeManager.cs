@@ -203,7 +203,7 @@ public class EventType01_ExchangeManager : EventExchangeBase
 	{
 		apiController.OnReceivedApiResult -= OnReceivedResult;
 		List<MasterData_Shop> shops = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.shops;
-		if (errorCode == ApiConstants.RequestErrors.None)
+		if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
 		{
 			// The local purchase count is only stored for limited offers (max_cnt not 0).
 			int num = PlayerPrefsHelper.GetLimitExchangeItem(shop_id) + 1;

@@ -213,7 +213,7 @@ public class EventType01_RewardManager : EventRewardBase
 
 	private void OnReceivedResult(ApiConstants.RequestErrors errorCode, Hashtable data)
 	{
-		if (errorCode == ApiConstants.RequestErrors.None)
+		if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
 		{
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.MergeRewardData(data);
 			// TargetChallenge is used here before it is cleared; the list is then rebuilt to move

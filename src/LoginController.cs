@@ -29,13 +29,8 @@ public class LoginController : APIMonoBehaviour
 	{
 		FailedToLogIn = false;
 		SendLogin();
-		// This loop only ends once the login result sets IsLoggedIn. If the request fails, that
-		// never happens and the coroutine keeps waiting.
-		while(!MonoSingleton<WebModelData>.GetInstance.UserAccount.IsLoggedIn)
-		{
-			yield return null;
-		}
-		while(FailedToLogIn)
+		// Ends once the login result sets IsLoggedIn, or FailedToLogIn when the login is refused.
+		while(!MonoSingleton<WebModelData>.GetInstance.UserAccount.IsLoggedIn && !FailedToLogIn)
 		{
 			yield return null;
 		}
@@ -55,11 +50,11 @@ public class LoginController : APIMonoBehaviour
 	protected override void OnApiResult(ApiConstants.RequestErrors requestError, Hashtable data)
 	{
 		base.OnApiResult(requestError, data);
+		FailedToLogIn = requestError != ApiConstants.RequestErrors.NO_ERROR;
 
 		if(requestError == ApiConstants.RequestErrors.NO_ERROR)
 		{
-			// If either load throws, the player sees a login failure dialog that resets the game,
-			// and FailedToLogIn is not set.
+			// If either load throws, the player sees a login failure dialog that resets the game.
 			try
 			{
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.LoadData(data);
@@ -68,6 +63,7 @@ public class LoginController : APIMonoBehaviour
 			catch(Exception e)
 			{
 				Debug.LogError(e.StackTrace);
+				FailedToLogIn = true;
 				string dialogMessage = Localization.Get("ERROR_USER_LOGIN_FAILURE");
 				DialogManager.OpenDialog_OK(dialogMessage, ResetSceneController.ResetGame);
 			}

@@ -121,7 +121,7 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 		// Unsubscribes before the error check, so a failed request also detaches the handler.
 		apiController.OnReceivedApiResult -= OnReceivedApiResult;
 
-		if (errorCode == ApiConstants.RequestErrors.None)
+		if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
 		{
 			// The server result is merged first so that the dialog below shows the new inventory
 			// size.

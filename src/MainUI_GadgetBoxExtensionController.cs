@@ -126,7 +126,7 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
     {
         apiController.OnReceivedApiResult -= OnReceivedApiResult;
 
-        if (errorCode == ApiConstants.RequestErrors.NoErrors)
+        if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
         {
             UpdateUserInfo(data);
             int maxGadgetBox = WebModelData.GetInstance.UserInfos.GetGadgetInventorySize();

@@ -45,7 +45,7 @@ public class SubTutorial_RefreshLoginBonus : ATutorialController
 
     private void OnReceivedApiResult(ApiConstants.RequestErrors errorCode, Hashtable data)
     {
-        if (errorCode == ApiConstants.RequestErrors.Success)
+        if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
         {
             if (data.ContainsKey("login"))
             {

@@ -1286,7 +1286,7 @@ public class UserInfos : WebModelBase
 	{
 		// Slot 0 sets the main character id and slot 1 sets the sub id. The sub id is set to 0
 		// when slot 1 has no main card.
-		if (this.SupportDeck.DeckCharacters.Count > 0)
+		if (this.SupportDeck.DeckCharacters.Count > 1)
 		{
 			if (this.SupportDeck.DeckCharacters[0] != null && this.SupportDeck.DeckCharacters[0].MainCard != null)
 			{

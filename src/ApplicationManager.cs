@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Application-wide helpers: memory upkeep and the game reset.
+/// </summary>
+public static class ApplicationManager
+{
+    // Managed memory above which unused assets are dropped.
+    const long MemoryLimit = 512L * 1024 * 1024;
+
+    public static void FreeMemoryIfNecessary()
+    {
+        if (System.GC.GetTotalMemory(false) > MemoryLimit)
+        {
+            Resources.UnloadUnusedAssets();
+            System.GC.Collect();
+        }
+    }
+
+    /// <summary>
+    /// Restarts the game from the title, through the reset scene.
+    /// </summary>
+    public static void Reset()
+    {
+        ResetSceneController.ResetGame();
+    }
+}

@@ -1,0 +1,149 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Opens and closes the shared dialogs of BaseScene, and keeps which dialogs are open, most recent
+/// last. The back button goes to the most recent one.
+/// </summary>
+public class DialogManager : MonoSingleton<DialogManager>
+{
+    #region Inspector Variables
+
+    public DialogOKController OKController;
+    public DialogYESNOController YESNOController;
+    public DialogLoadingIconController LoadingIconController;
+    public DialogTipsController TipsController;
+    public DialogLoading_NetworkConnect LoadingNetworkConnectController;
+    public DialogDownloadGaugeController DownloadGaugeController;
+    public DialogAgreementController AgreementController;
+
+    #endregion
+
+    private List<ADialog> openDialogs = new List<ADialog>();
+
+    #region MonoBehaviour
+
+    private void Update()
+    {
+        if (HasAnyDialogOpen() && InputManager.PressedBackButton())
+        {
+            ADialog dialog = openDialogs[openDialogs.Count - 1];
+            if (dialog.IsEscapable)
+            {
+                dialog.OnEscape();
+            }
+            InputManager.EatBackButtonEvent();
+        }
+    }
+
+    #endregion
+
+    #region Dialogs
+
+    public void SetDialogOpen(ADialog dialog, bool open)
+    {
+        openDialogs.Remove(dialog);
+        if (open)
+        {
+            openDialogs.Add(dialog);
+        }
+    }
+
+    public static bool HasAnyDialogOpen()
+    {
+        // Dialogs destroyed while open are dropped.
+        GetInstance.openDialogs.RemoveAll(x => x == null);
+        return GetInstance.openDialogs.Count > 0;
+    }
+
+    public static void CloseAllDialogs()
+    {
+        GetInstance.LoadingIconController.ForceClose();
+        GetInstance.DownloadGaugeController.ForceClose();
+        List<ADialog> dialogs = new List<ADialog>(GetInstance.openDialogs);
+        for (int i = dialogs.Count - 1; i >= 0; i--)
+        {
+            if (dialogs[i] != null)
+            {
+                dialogs[i].Close();
+            }
+        }
+    }
+
+    public static void OpenDialog_OK(string content, System.Action onTapOK = null, bool forceInFront = false)
+    {
+        GetInstance.OKController.OpenDialog(content, onTapOK, forceInFront);
+    }
+
+    public static void CloseDialog_OK()
+    {
+        GetInstance.OKController.Close();
+    }
+
+    public static void OpenDialog_YESNO(string content, System.Action onTapYES = null, System.Action onTapNO = null)
+    {
+        GetInstance.YESNOController.OpenDialog(content, onTapYES, onTapNO);
+    }
+
+    public static void OpenDialog_YESNO(string title, string content, System.Action onTapYES, System.Action onTapNO = null)
+    {
+        GetInstance.YESNOController.OpenDialog(title, content, Localization.Get("Generic_Button_YES"), Localization.Get("Generic_Button_NO"), onTapYES, onTapNO);
+    }
+
+    public static void CloseDialog_YESNO()
+    {
+        GetInstance.YESNOController.Close();
+    }
+
+    /// <summary>
+    /// Counted: the icon stays until every open has its close.
+    /// </summary>
+    public static void OpenDialog_LoadingIcon()
+    {
+        GetInstance.LoadingIconController.OpenDialog();
+    }
+
+    public static void CloseDialog_LoadingIcon()
+    {
+        GetInstance.LoadingIconController.Close();
+    }
+
+    public static void OpenDialog_Tips()
+    {
+        GetInstance.TipsController.OpenTips();
+    }
+
+    public static void CloseDialog_Tips()
+    {
+        GetInstance.TipsController.Close();
+    }
+
+    public static void OpenDialog_LoadingNetworkConnect(System.Action onTapCancel)
+    {
+        GetInstance.LoadingNetworkConnectController.Open(onTapCancel);
+    }
+
+    public static void CloseDialog_LoadingNetworkConnect()
+    {
+        GetInstance.LoadingNetworkConnectController.Close();
+    }
+
+    /// <summary>
+    /// Counted like the loading icon: one open per running download.
+    /// </summary>
+    public static void OpenDialog_DownloadGauge()
+    {
+        GetInstance.DownloadGaugeController.Open();
+    }
+
+    public static void CloseDialog_DownloadGauge()
+    {
+        GetInstance.DownloadGaugeController.Close();
+    }
+
+    public static void OpenDialog_Agreement()
+    {
+        GetInstance.AgreementController.OpenDialog();
+    }
+
+    #endregion
+}

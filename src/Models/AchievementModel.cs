@@ -1,0 +1,9 @@
+namespace Models
+{
+	public class AchievementModel : WebModelBase
+	{
+		public int id { get; set; }
+
+		public string achievement { get; set; }
+	}
+}

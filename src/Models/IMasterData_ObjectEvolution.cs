@@ -1,0 +1,9 @@
+namespace Models
+{
+	/// <summary>
+	/// A card or gadget evolution, as the evolution menu lists them.
+	/// </summary>
+	public interface IMasterData_ObjectEvolution
+	{
+	}
+}

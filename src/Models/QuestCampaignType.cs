@@ -1,0 +1,10 @@
+namespace Models
+{
+	/// <summary>
+	/// What a quest campaign raises.
+	/// </summary>
+	public enum QuestCampaignType
+	{
+		QuestRareDrop = 1
+	}
+}

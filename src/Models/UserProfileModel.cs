@@ -1,0 +1,14 @@
+namespace Models
+{
+	/// <summary>
+	/// What other players see of a player; login_ts is the last login (server time).
+	/// </summary>
+	public class UserProfileModel : WebModelBase
+	{
+		public string view_id { get; set; }
+
+		public string nickname { get; set; }
+
+		public int login_ts { get; set; }
+	}
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Boots the game as Unity would (scene table, scene 0, frames) and runs the typed commands of the start.
+/// Tests boot the game through this class too.
+/// </summary>
+public class GameBoot
+{
+    /// <summary>Frames in a row with nothing loading or waiting before `wait` returns.</summary>
+    public const int IdleFrames = 30;
+    public const int WaitCap = 9000;
+
+    /// <summary>Each returns true while something is loading or waiting on the server.</summary>
+    public readonly List<Func<bool>> BusyChecks = new List<Func<bool>>();
+
+    public string DataDir { get; private set; }
+
+    public GameServer.Server Server { get; private set; }
+
+    public static GameBoot Boot(string dataDir)
+    {
+        GameBoot game = new GameBoot();
+        game.DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(game.DataDir);
+        Host.Reset(game.DataDir);
+        game.Server = new GameServer.Server();
+        game.Server.Start(game.DataDir);
+        BestHTTP.HTTPManager.Proxy = game.Server.BaseUri;
+        PhotonNetwork.ResetStandIn();
+        SceneTable.Fill();
+        game.BusyChecks.Add(() => Host.IsLoading);
+        game.BusyChecks.Add(() => BestHTTP.HTTPManager.PendingRequests > 0);
+        game.BusyChecks.Add(() => WorldManager.HasInstance() && !WorldManager.GetInstance.IsReady);
+        game.BusyChecks.Add(() => ScreenManager.HasInstance() && ScreenManager.GetInstance.IsInTransition);
+        Host.LoadFirstScene();
+        Host.Frame();
+        return game;
+    }
+
+    public void Stop()
+    {
+        Server.Stop();
+    }
+
+    public bool IsBusy()
+    {
+        return BusyChecks.Any(check => check());
+    }
+
+    /// <summary>Runs one typed command and returns what it prints.</summary>
+    public string Run(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string[] rest = words.Skip(1).ToArray();
+        switch (words[0])
+        {
+            case "frames":
+                Host.Frames(int.Parse(rest[0]));
+                return "frame " + Host.FrameCount;
+            case "wait":
+                return Wait();
+            case "tap":
+                Host.Tap();
+                Host.Frames(2);
+                return "tapped";
+            case "call":
+                return Call(rest[0], rest.Skip(1).ToArray());
+            case "text":
+                return Text(rest[0], string.Join(" ", rest.Skip(1)));
+            case "show":
+                return Show();
+            default:
+                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type.Method [args], text Type.Field words, show, quit)";
+        }
+    }
+
+    /// <summary>Runs frames until nothing is loading or waiting for a while (capped), then tells what changed.</summary>
+    public string Wait()
+    {
+        string before = Show();
+        int idle = 0;
+        for (int i = 0; i < WaitCap && idle < IdleFrames; i++)
+        {
+            bool busy = IsBusy();
+            idle = busy ? 0 : idle + 1;
+            if (busy)
+            {
+                // Lets the server's thread answer: frames run faster than real time.
+                System.Threading.Thread.Sleep(1);
+            }
+            Host.Frame();
+        }
+        string[] old = before.Split('\n');
+        string[] now = Show().Split('\n');
+        StringBuilder changes = new StringBuilder();
+        foreach (string gone in old.Except(now))
+        {
+            changes.AppendLine("- " + gone);
+        }
+        foreach (string added in now.Except(old))
+        {
+            changes.AppendLine("+ " + added);
+        }
+        return changes.Length == 0 ? "no change" : changes.ToString().TrimEnd();
+    }
+
+    /// <summary>The active scene, loaded scenes, open dialogs and every active non-empty Text.</summary>
+    public string Show()
+    {
+        StringBuilder text = new StringBuilder();
+        UnityEngine.SceneManagement.Scene active = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+        text.AppendLine("scene: " + active.name);
+        List<string> loaded = new List<string>();
+        for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
+        {
+            loaded.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+        }
+        text.AppendLine("loaded: " + string.Join(", ", loaded));
+        List<string> dialogs = Live<ADialog>().Where(d => d.gameObject.activeInHierarchy).Select(d => d.GetType().Name).ToList();
+        text.AppendLine("dialogs: " + string.Join(", ", dialogs));
+        foreach (UnityEngine.UI.Text label in Live<UnityEngine.UI.Text>())
+        {
+            if (label.gameObject.activeInHierarchy && label.enabled && !string.IsNullOrEmpty(label.text))
+            {
+                text.AppendLine(Host.PathOf(label.transform) + ": " + label.text.Replace("\n", " "));
+            }
+        }
+        return text.ToString().TrimEnd();
+    }
+
+    /// <summary>Invokes a method of the live component of that type, as a button wired in the editor would.</summary>
+    public string Call(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(0, dot));
+        string name = target.Substring(dot + 1);
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            .Where(m => m.Name == name && m.GetParameters().Length == args.Length)
+            .OrderBy(m => m.IsPublic ? 0 : 1).FirstOrDefault();
+        if (method == null)
+        {
+            return "no method " + target + " with " + args.Length + " arguments";
+        }
+        Component owner = method.IsStatic ? null : Find(type);
+        if (!method.IsStatic && owner == null)
+        {
+            return "no live " + type.Name;
+        }
+        object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+        object result = method.Invoke(owner, values);
+        if (result is System.Collections.IEnumerator routine && owner is MonoBehaviour behaviour)
+        {
+            behaviour.StartCoroutine(routine);
+            result = null;
+        }
+        Host.Frame();
+        return "called " + target + (result != null ? " -> " + result : "");
+    }
+
+    /// <summary>Sets the text of a Text or input field, as typing would.</summary>
+    public string Text(string target, string words)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(0, dot));
+        string name = target.Substring(dot + 1);
+        Component owner = Find(type);
+        if (owner == null)
+        {
+            return "no live " + type.Name;
+        }
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        FieldInfo field = type.GetField(name, flags);
+        PropertyInfo property = field == null ? type.GetProperty(name, flags) : null;
+        object value = field != null ? field.GetValue(owner) : property?.GetValue(owner);
+        if (value is UnityEngine.UI.Text label)
+        {
+            label.text = words;
+        }
+        else if (field != null && field.FieldType == typeof(string))
+        {
+            field.SetValue(owner, words);
+        }
+        else if (property != null && property.PropertyType == typeof(string))
+        {
+            property.SetValue(owner, words);
+        }
+        else
+        {
+            return "no text field " + target;
+        }
+        Host.Frame();
+        return "typed " + target;
+    }
+
+    /// <summary>Every live component of type T, active ones first.</summary>
+    public static List<T> Live<T>() where T : Component
+    {
+        return Host.AllObjects().SelectMany(o => o.GetComponents<T>()).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
+    }
+
+    public static Component Find(Type type)
+    {
+        return Host.AllObjects().SelectMany(o => o.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+    }
+
+    static Type FindType(string name)
+    {
+        Type type = typeof(ASceneController).Assembly.GetType(name) ?? typeof(Host).Assembly.GetType(name);
+        if (type == null)
+        {
+            throw new ArgumentException("no type " + name);
+        }
+        return type;
+    }
+
+    static object Convert(string text, Type type)
+    {
+        if (type.IsEnum)
+        {
+            return Enum.Parse(type, text);
+        }
+        return System.Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// The start: does the host's part (what Unity would do for this game) and reads typed commands.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string dataDir = null;
+        for (int i = 0; i < args.Length - 1; i++)
+        {
+            if (args[i] == "--data")
+            {
+                dataDir = args[i + 1];
+            }
+        }
+
+        GameBoot game = GameBoot.Boot(dataDir);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line == "quit")
+            {
+                break;
+            }
+            if (line.Length == 0)
+            {
+                continue;
+            }
+            try
+            {
+                Console.WriteLine(game.Run(line));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("! " + (e.InnerException ?? e).Message);
+            }
+        }
+        game.Stop();
+        return 0;
+    }
+}

@@ -1,0 +1,114 @@
+// Stand-in for the game's server (its routes): the init JSON, the bundle URL text, the master data file and the API paths.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    internal static class Router
+    {
+        // API paths for a logged-in user (found by the session header): request -> answer data.
+        private static readonly Dictionary<string, Func<User, JsonObject, JsonObject>> UserRoutes = new Dictionary<string, Func<User, JsonObject, JsonObject>>
+        {
+            { "card/list", (u, req) => new JsonObject { ["card"] = Array(u.data.card.Select(c => c.card_id).Distinct()) } },
+            { "challenge/info", (u, req) => new JsonObject { ["finished"] = Array(u.finished) } },
+            { "quest/adv_history", (u, req) => new JsonObject { ["adv"] = Array(u.adv) } },
+        };
+
+        // The body to answer with, or null for an unknown path.
+        public static string Answer(Server server, string path, string session, string body)
+        {
+            string site = server.BaseUri.ToString();
+            if (path.EndsWith(".init.json"))
+            {
+                JsonObject entry = new JsonObject
+                {
+                    ["maintenance"] = server.Maintenance,
+                    ["master_version"] = State.Master.GetProperty("version").ToString(),
+                    ["api_url"] = site + "api/",
+                    ["master_url"] = site + "masterdata.json",
+                    ["image_url"] = site + "img/",
+                    ["web_url"] = site + "web/",
+                    ["photon_url"] = "127.0.0.1"
+                };
+                return new JsonObject { [server.InitVersionPattern] = entry }.ToJsonString();
+            }
+            if (path.EndsWith(".txt") && path.LastIndexOf('/') == 0)
+            {
+                return site + "bundles/";
+            }
+            if (path == "/masterdata.json")
+            {
+                return State.MasterText;
+            }
+            if (path.StartsWith("/api/"))
+            {
+                JsonObject req = body.Length > 0 ? JsonNode.Parse(body).AsObject() : new JsonObject();
+                JsonObject answer = Api(server, path.Substring(5), session, req);
+                if (answer != null)
+                {
+                    answer["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                    return answer.ToJsonString();
+                }
+            }
+            return null;
+        }
+
+        private static JsonObject Api(Server server, string name, string session, JsonObject req)
+        {
+            State state = server.State;
+            User user;
+            switch (name)
+            {
+                case "service/device":
+                    return Ok(new JsonObject { ["result"] = state.Users.Exists(u => u.uuid == (string)req["uuid"]) ? 1 : 0 });
+                case "user/create":
+                    user = state.CreateUser((string)req["name"], (string)req["uuid"], (string)req["ad_id"]);
+                    server.Save();
+                    return Ok(new JsonObject { ["auth_id"] = user.auth_id, ["password"] = user.password });
+                case "user/login":
+                    user = state.Users.Find(u => u.auth_id == (string)req["id"] && u.password == (string)req["pass"]);
+                    if (user == null)
+                    {
+                        return Error(1);
+                    }
+                    user.session = Guid.NewGuid().ToString("N");
+                    user.ad_id = (string)req["ad_id"];
+                    server.Save();
+                    JsonObject login = JsonSerializer.SerializeToNode(user.data, State.Json).AsObject();
+                    login["session"] = user.session;
+                    login["login"] = new JsonObject { ["bonus"] = 0, ["comeback_rank"] = 0, ["event_bonus"] = new JsonArray() };
+                    login["present"] = new JsonObject { ["total"] = 0, ["list"] = new JsonArray() };
+                    login["achievement"] = new JsonArray();
+                    login["title"] = new JsonArray();
+                    return Ok(login);
+            }
+            Func<User, JsonObject, JsonObject> route;
+            if (!UserRoutes.TryGetValue(name, out route))
+            {
+                return null;
+            }
+            user = session == null ? null : state.Users.Find(u => u.session == session);
+            return user == null ? Error(2) : Ok(route(user, req));
+        }
+
+        private static JsonObject Ok(JsonObject data)
+        {
+            data["error"] = 0;
+            return data;
+        }
+
+        // 1: wrong account or password, 2: no valid session.
+        private static JsonObject Error(int code)
+        {
+            return new JsonObject { ["error"] = code };
+        }
+
+        private static JsonArray Array(IEnumerable<int> values)
+        {
+            return new JsonArray(values.Select(v => (JsonNode)v).ToArray());
+        }
+    }
+}
