@@ -288,7 +288,7 @@ public class AssetBundleBatchDownloader : MonoBehaviour
 
             // The end-of-tutorial packs are fetched early once the player is past the opening
             // step.
-            if((int)TutorialManager.GetInstance.CurrentStep >= (int)TutorialManager.TutorialStep.PostOpenStep)
+            if((int)TutorialManager.GetInstance.CurrentStep >= (int)TutorialManager.TutorialSteps.PostOpenStep)
             {
                 AddBundlePackToList(bundles, BundlePack_Tutorial_End);
             }

@@ -377,6 +377,7 @@ using System;
                         break;
                     }
                 }
+                }
 
                 if (isError == true)
                 {
@@ -391,7 +392,6 @@ using System;
                     }
 
                     keysToRetry.Add(assetBundleURLName);
-                }
                 }
 			}
 

@@ -1,31 +1,63 @@
 using UnityEngine;
 
 /// <summary>
-/// Loading of one asset from a loaded bundle; yield it to wait. With no bundle holding the asset
-/// it is done at once and the asset is null.
+/// Loading of one asset: waits for its bundle and the bundle's dependencies, then loads the
+/// asset from it; yield it to wait. With no bundle, or a failed one, it is done and the asset is
+/// null.
 /// </summary>
-public class AssetBundleLoadAssetOperation<T> : CustomYieldInstruction where T : Object
+public class AssetBundleLoadAssetOperation<T> : AssetBundleLoadAsynOperation where T : Object
 {
-    private AssetBundleRequest request;
+    private readonly string bundleName;
+    private readonly string assetPath;
 
-    public AssetBundleLoadAssetOperation(AssetBundle bundle, string assetPath)
+    public AssetBundleLoadAssetOperation(string bundleName, string assetPath)
     {
-        if (bundle != null)
+        this.bundleName = bundleName;
+        this.assetPath = assetPath;
+        if (bundleName == null)
         {
-            request = bundle.LoadAssetAsync<T>(assetPath);
+            m_Request = null;
+        }
+        else
+        {
+            Update();
         }
     }
 
-    public override bool keepWaiting
+    protected override string AssetName
     {
         get
         {
-            return request != null && !request.isDone;
+            return assetPath;
         }
+    }
+
+    /// <summary>
+    /// Polled each frame by the downloader until the asset load has started or the bundle failed.
+    /// </summary>
+    public override bool Update()
+    {
+        if (m_Request != null || m_InvalidRequest)
+        {
+            return false;
+        }
+        if (AssetBundleManager.IsAssetBundleLoaded(bundleName, out m_DownloadingError, true))
+        {
+            m_Request = AssetBundleManager.GetLoadedAssetBundle(bundleName).LoadAssetAsync<T>(assetPath);
+            return false;
+        }
+        return string.IsNullOrEmpty(m_DownloadingError);
     }
 
     public U GetAsset<U>() where U : Object
     {
+        AssetBundleRequest request = m_Request as AssetBundleRequest;
         return request != null ? request.asset as U : null;
+    }
+
+    public U CloneAssetFromAsyncOp<U>() where U : Object
+    {
+        U asset = GetAsset<U>();
+        return asset != null ? Object.Instantiate(asset) : null;
     }
 }

@@ -8,7 +8,6 @@ using UnityEngine;
 public static class AssetBundleManager
 {
     private static readonly Dictionary<string, AssetBundle> loadedBundles = new Dictionary<string, AssetBundle>();
-    private static readonly List<string> staticBundles = new List<string>();
 
     public static AssetBundleManifest Manifest { get; private set; }
 
@@ -30,15 +29,50 @@ public static class AssetBundleManager
         return Application.platform == RuntimePlatform.IPhonePlayer ? "ios" : "android";
     }
 
+    /// <summary>
+    /// The manifest gives the bundle names and hashes, the uncrypted one the dependencies.
+    /// </summary>
+    public static void SetAssetManifest(AssetBundleManifest manifest, AssetBundleManifest manifestUncrypted)
+    {
+        Manifest = manifest;
+        ManifestUncrypted = manifestUncrypted;
+    }
+
     public static void ClearManifests()
     {
         Manifest = null;
         ManifestUncrypted = null;
     }
 
+    /// <summary>
+    /// Whether the manifest lists the bundle (or it is loaded already).
+    /// </summary>
+    public static bool HasAssetBundle(string assetBundleName)
+    {
+        if (loadedBundles.ContainsKey(assetBundleName))
+        {
+            return true;
+        }
+        return Manifest != null && Manifest.GetAssetBundleHash(AssetBundleDownloader.GetURLBundleName(assetBundleName)).isValid;
+    }
+
+    /// <summary>
+    /// Downloads the bundle and its dependencies into the cache, without loading them.
+    /// </summary>
+    public static bool DownloadAssetBundle(string assetBundleName)
+    {
+        return SimpleSingleton<AssetBundleDownloader>.GetInstance.DownloadAndLoadAssetBundle(assetBundleName, false);
+    }
+
     public static void AddAssetBundle(AssetBundle bundle)
     {
         loadedBundles[bundle.name] = bundle;
+    }
+
+    public static AssetBundle GetLoadedAssetBundle(string assetBundleName)
+    {
+        AssetBundle bundle;
+        return assetBundleName != null && loadedBundles.TryGetValue(assetBundleName, out bundle) ? bundle : null;
     }
 
     /// <summary>
@@ -53,8 +87,7 @@ public static class AssetBundleManager
         {
             return false;
         }
-        AssetBundle bundle;
-        if (!loadedBundles.TryGetValue(assetBundleName, out bundle) || bundle == null)
+        if (GetLoadedAssetBundle(assetBundleName) == null)
         {
             return false;
         }
@@ -85,23 +118,7 @@ public static class AssetBundleManager
             }
         }
         loadedBundles.Clear();
-        staticBundles.Clear();
         ClearManifests();
-    }
-
-    /// <summary>
-    /// The loaded bundle holding the asset, or null.
-    /// </summary>
-    public static AssetBundle GetBundleForAsset(string assetPath)
-    {
-        foreach (AssetBundle bundle in loadedBundles.Values)
-        {
-            if (bundle != null && bundle.Contains(assetPath))
-            {
-                return bundle;
-            }
-        }
-        return null;
     }
 
     public static void UnloadNonStaticBundles()
@@ -109,7 +126,7 @@ public static class AssetBundleManager
         List<string> names = new List<string>(loadedBundles.Keys);
         for (int i = 0; i < names.Count; i++)
         {
-            if (!staticBundles.Contains(names[i]))
+            if (!AssetBundleBatchDownloader.IsStaticBundle(names[i]))
             {
                 if (loadedBundles[names[i]] != null)
                 {

@@ -13,7 +13,7 @@ using UnityEngine;
 public class GameBoot
 {
     /// <summary>Frames in a row with nothing loading or waiting before `wait` returns.</summary>
-    public const int IdleFrames = 30;
+    public const int IdleFrames = 60;
     public const int WaitCap = 9000;
 
     /// <summary>Each returns true while something is loading or waiting on the server.</summary>
@@ -29,6 +29,12 @@ public class GameBoot
         game.DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(game.DataDir);
         Host.Reset(game.DataDir);
+        // The game's bundle state is static, as in a player: a new boot in the same process (tests) clears it as the reset scene does.
+        GameObject downloader = new GameObject("AssetBundleDownloader", typeof(AssetBundleDownloader));
+        AssetBundleDownloader.Reset();
+        UnityEngine.Object.DestroyImmediate(downloader);
+        AssetBundleManager.Reset();
+        AssetLoader.ClearCache();
         game.Server = new GameServer.Server();
         game.Server.Start(game.DataDir);
         BestHTTP.HTTPManager.Proxy = game.Server.BaseUri;
@@ -38,8 +44,10 @@ public class GameBoot
         game.BusyChecks.Add(() => BestHTTP.HTTPManager.PendingRequests > 0);
         game.BusyChecks.Add(() => WorldManager.HasInstance() && !WorldManager.GetInstance.IsReady);
         game.BusyChecks.Add(() => ScreenManager.HasInstance() && ScreenManager.GetInstance.IsInTransition);
+        game.BusyChecks.Add(() => AssetBundleDownloader.HasInstance() && AssetBundleDownloader.GetInstance.isActiveAndEnabled && AssetBundleDownloader.GetInstance.IsInProcess);
+        game.BusyChecks.Add(() => UnityEngine.Object.FindObjectOfType<AssetBundleSceneController>() is AssetBundleSceneController c && c.enabled);
+        // Scene 0 is built on the first frame, so a test may set up the server before it.
         Host.LoadFirstScene();
-        Host.Frame();
         return game;
     }
 
@@ -61,7 +69,15 @@ public class GameBoot
         switch (words[0])
         {
             case "frames":
-                Host.Frames(int.Parse(rest[0]));
+                for (int i = int.Parse(rest[0]); i > 0; i--)
+                {
+                    // Paced as wait is, so the frames do not outrun the server's answers.
+                    if (IsBusy())
+                    {
+                        System.Threading.Thread.Sleep(1);
+                    }
+                    Host.Frame();
+                }
                 return "frame " + Host.FrameCount;
             case "wait":
                 return Wait();

@@ -11,10 +11,14 @@ public static class SceneTable
     {
         Host.Scenes["TopScene"] = () => Root("LoginSceneController", typeof(LoginSceneController));
         Host.Scenes["BaseScene"] = () => Root("BaseContainer", typeof(BaseContainer)).With(typeof(DialogManager), typeof(ScreenManager), typeof(WorldManager),
-            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect));
+            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader));
         Host.Scenes["LoadingScene"] = () => Root("LoadingSceneController", typeof(LoadingSceneController));
-        // Placeholder until the asset-bundle scene's controller joins the build.
-        Host.Scenes["AssetBundleScene"] = () => Root("AssetBundleScene");
+        Host.Scenes["AssetBundleScene"] = () => Root("AssetBundleSceneController", typeof(AssetBundleSceneController));
+        // The reset keeps its own object, as the editor scene lists it in NotResetList.
+        Host.Scenes["ResetScene"] = () => { GameObject root = Root("ResetSceneController", typeof(ResetSceneController)); root.GetComponent<ResetSceneController>().NotResetList = new System.Collections.Generic.List<GameObject> { root }; };
+        Host.Scenes["MaintenanceScene"] = () => Root("MaintenanceScene");
+        // Placeholder until MainSceneController joins the build.
+        Host.Scenes["MainScene"] = () => Root("MainScene", typeof(BootSceneController));
     }
 
     public static GameObject Root(string name, params Type[] components)

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (its routes): the init JSON, the bundle URL text, the master data file and the API paths.
+// Stand-in for the game's server (its routes): the init JSON, the bundle URL text, the asset bundles, the master data file and the API paths.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,7 +37,13 @@ namespace GameServer
             }
             if (path.EndsWith(".txt") && path.LastIndexOf('/') == 0)
             {
-                return site + "bundles/";
+                return site + "bundles/" + path.Substring(1).Split('.')[0] + "/";
+            }
+            if (path.StartsWith("/bundles/"))
+            {
+                string[] parts = Uri.UnescapeDataString(path.Substring(9)).Split('/');
+                server.BundlesServed += parts.Length == 2 && Bundles.IsBundleFile(parts[1]) ? 1 : 0;
+                return parts.Length == 2 ? Bundles.File(parts[0], parts[1], server.MissingBundles) : null;
             }
             if (path == "/masterdata.json")
             {

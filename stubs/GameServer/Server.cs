@@ -33,6 +33,12 @@ namespace GameServer
         // Paths (e.g. "/android.init.json", "/api/user/login") whose requests get the connection closed unanswered.
         public HashSet<string> FailPaths { get; } = new HashSet<string>();
 
+        // Bundle names (e.g. "fx/_common") listed in the manifest whose files are not found.
+        public HashSet<string> MissingBundles { get; } = new HashSet<string>();
+
+        // Bundle files sent so far (manifests not counted).
+        public int BundlesServed { get; internal set; }
+
         // dataDir keeps the state in server.json between starts; null keeps it in memory only.
         public void Start(string dataDir)
         {

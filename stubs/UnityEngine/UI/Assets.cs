@@ -69,16 +69,34 @@ namespace UnityEngine
         public override int GetHashCode() { return ToString().GetHashCode(); }
     }
 
-    // Remembers, for this run, which bundle versions were downloaded.
+    // The bundle cache: each downloaded version is kept as a file under Application.persistentDataPath,
+    // keyed by the bundle's file name (the URL's last part) and its hash, so it outlives the run.
     public static class Caching
     {
-        static readonly HashSet<string> cached = new HashSet<string>();
+        static string Folder { get { return Path.Combine(Application.persistentDataPath, "BundleCache"); } }
 
-        internal static void Add(string url, Hash128 hash) { lock (cached) { cached.Add(url + "#" + hash); } }
+        internal static string FileOf(string url, Hash128 hash)
+        {
+            string name = Uri.UnescapeDataString(new Uri(url).Segments.Last());
+            return Path.Combine(Folder, name + "." + hash);
+        }
 
-        public static bool IsVersionCached(string url, Hash128 hash) { lock (cached) { return cached.Contains(url + "#" + hash); } }
+        internal static void Add(string url, Hash128 hash, byte[] data)
+        {
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(FileOf(url, hash), data);
+        }
 
-        public static bool ClearCache() { lock (cached) { cached.Clear(); } return true; }
+        public static bool IsVersionCached(string url, Hash128 hash) { return hash.isValid && File.Exists(FileOf(url, hash)); }
+
+        public static bool ClearCache()
+        {
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
+            return true;
+        }
     }
 
     // Manifest payload: one line per bundle, "<bundleName> <hash> [dep,dep,...]".

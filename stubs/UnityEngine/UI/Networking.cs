@@ -73,6 +73,15 @@ namespace UnityEngine.Networking
             });
         }
 
+        // Done at once with data already at hand (a cached bundle): no request is made.
+        internal void Finish(byte[] cached)
+        {
+            data = cached;
+            status = 200;
+            progress = 1f;
+            task = Task.CompletedTask;
+        }
+
         internal void Abort() { cancel.Cancel(); }
     }
 
@@ -164,9 +173,9 @@ namespace UnityEngine.Networking
                         downloadHandler.m_Data = fetch.data;
                         downloadHandler.isDone = true;
                     }
-                    if (fetch.error == null && cacheHash.isValid)
+                    if (fetch.error == null && cacheHash.isValid && !Caching.IsVersionCached(url, cacheHash))
                     {
-                        Caching.Add(url, cacheHash);
+                        Caching.Add(url, cacheHash, fetch.data);
                     }
                 }
                 return finished;
@@ -186,6 +195,12 @@ namespace UnityEngine.Networking
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             fetch = new HttpFetch();
+            if (Caching.IsVersionCached(url, cacheHash))
+            {
+                fetch.Finish(System.IO.File.ReadAllBytes(Caching.FileOf(url, cacheHash)));
+                op.SetDone();
+                return op;
+            }
             fetch.Start(url, method, null, headers, op.SetDone);
             return op;
         }
