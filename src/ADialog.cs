@@ -27,6 +27,14 @@ public abstract class ADialog : MonoBehaviour
         }
     }
 
+    protected virtual void OnEnable()
+    {
+    }
+
+    protected virtual void OnDisable()
+    {
+    }
+
     public virtual void Open()
     {
         Open(false);
@@ -60,5 +68,9 @@ public abstract class ADialog : MonoBehaviour
     public virtual void OnEscape()
     {
         Close();
+    }
+
+    protected virtual void OnDestroy()
+    {
     }
 }

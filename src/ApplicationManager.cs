@@ -8,6 +8,14 @@ public static class ApplicationManager
     // Managed memory above which unused assets are dropped.
     const long MemoryLimit = 512L * 1024 * 1024;
 
+    /// <summary>
+    /// The zoom applied to the screen's resolution; the game runs at the native resolution.
+    /// </summary>
+    public static float AppliedZoomFactor
+    {
+        get { return 1f; }
+    }
+
     public static void FreeMemoryIfNecessary()
     {
         if (System.GC.GetTotalMemory(false) > MemoryLimit)

@@ -77,7 +77,7 @@ public static class AssetLoader
         return new AssetBundleLoadLevelOperation(RequestBundle(path), System.IO.Path.GetFileName(path));
     }
 
-    public static Coroutine LoadToRawImage(RawImage image, string path)
+    public static Coroutine LoadToRawImage(this RawImage image, string path)
     {
         return SimpleSingleton<AssetBundleDownloader>.GetInstance.StartCoroutine(LoadToRawImage_IE(image, path));
     }

@@ -321,6 +321,25 @@ public class BattleFXManager : SimpleSingleton<BattleFXManager>
 
     private void launcDropFX(AFXController dropFX, Vector3 from, Transform target)
     {
+        if (dropFX != null && target != null)
+        {
+            StartCoroutine(launcDropFX_IE(dropFX, from, target));
+        }
+    }
+
+    /// <summary>
+    /// The drop flies along FlyCurve from where the enemy fell to the UI icon, then goes back to its pool.
+    /// </summary>
+    private IEnumerator launcDropFX_IE(AFXController dropFX, Vector3 from, Transform target)
+    {
+        dropFX.transform.position = from;
+        dropFX.gameObject.SetActive(true);
+        for (float time = 0f; time < FlyCurveTime; time += Time.deltaTime * FlySpeedFactor)
+        {
+            dropFX.transform.position = Vector3.Lerp(from, target.position, FlyCurve.Evaluate(time / FlyCurveTime));
+            yield return null;
+        }
+        dropFX.gameObject.SetActive(false);
     }
 
     /// <summary>

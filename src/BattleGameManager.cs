@@ -40,6 +40,7 @@ public class BattleGameManager : SimpleSingleton<BattleGameManager>
 
     protected override void OnDestroy()
     {
+        base.OnDestroy();
         InputManager.AllowMultiTouch(false);
     }
 

@@ -102,9 +102,7 @@ public class BattleMapLoader : SimpleSingleton<BattleMapLoader>
             if (MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data.ShouldExecuteInGameLoad)
             {
                 CurrentMapIndex = SimpleSingleton<SaveManager>.GetInstance.GetSavedBattleMapIndex();
-                // The upper bound is Count, not Count - 1, so a saved index equal to Count reaches
-                // the indexer below and throws.
-                CurrentMapIndex = Mathf.Clamp(CurrentMapIndex, 0, MapGroups.Count);
+                CurrentMapIndex = Mathf.Clamp(CurrentMapIndex, 0, MapGroups.Count - 1);
             }
 
             // Load the scene
@@ -130,8 +128,7 @@ public class BattleMapLoader : SimpleSingleton<BattleMapLoader>
 
     private void PostMapLoading()
     {
-        // Appends without clearing; GoToNextMap_IE clears warp and interest points, but safe areas
-        // and objective items collect entries from earlier maps.
+        // Appends without clearing; GoToNextMap_IE clears the lists.
         NextMapWarpPoints.AddRange(UnityEngine.Object.FindObjectsOfType<NextMapWarpPoint>());
         InterestPoints.AddRange(UnityEngine.Object.FindObjectsOfType<InterestPoint>());
         SafeAreas.AddRange(UnityEngine.Object.FindObjectsOfType<SafeArea>());
@@ -232,6 +229,8 @@ public class BattleMapLoader : SimpleSingleton<BattleMapLoader>
 
         NextMapWarpPoints.Clear();
         InterestPoints.Clear();
+        SafeAreas.Clear();
+        ObjectiveItems.Clear();
 
         if (OnStartMapSwitch != null)
         {
@@ -304,6 +303,7 @@ public class BattleMapLoader : SimpleSingleton<BattleMapLoader>
                 CurrInterestPoint = InterestPoints.Find(x => x.Index == currInterestPointIndex);
                 if (CurrInterestPoint == null || !CurrInterestPoint.gameObject.activeInHierarchy)
                 {
+                    CurrInterestPoint = null;
                     currInterestPointIndex++;
                 }
             }

@@ -65,7 +65,7 @@ public class BattleNetworkManager : SimpleSingleton<BattleNetworkManager>
     private void OnPhotonPlayerDisconnected(PhotonPlayer player)
     {
         // After the Result phase a leaving player is no longer marked offline.
-        if (SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState < BattlePhaseManager.Phases.Result)
+        if (SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState < BattlePhaseManager.States.Result)
         {
             var networkDeck = NetworkPlayerLoader.GetNetworkPlayerDeck(player);
             if (networkDeck != null)
@@ -83,7 +83,7 @@ public class BattleNetworkManager : SimpleSingleton<BattleNetworkManager>
     private void DoNetworkDisconnectMessage(string error)
     {
         // Acts only before the Result phase, so a finished battle is not cut short.
-        if (ASingleton<BattlePhaseManager>.HasInstance() && SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState < BattlePhaseManager.Phases.Result)
+        if (ASingleton<BattlePhaseManager>.HasInstance() && SimpleSingleton<BattlePhaseManager>.GetInstance.CurrentState < BattlePhaseManager.States.Result)
         {
             NetworkManager.LeaveRoomAndDisconnect();
             // Freezes the game while the message is shown.

@@ -42,5 +42,14 @@ public static class Constants
     /// </summary>
     public enum JingleType
     {
+        Win = 1,
+    }
+
+    /// <summary>
+    /// Battle voices; the value ends the clip name of a character's voice.
+    /// </summary>
+    public enum BattleVoiceType
+    {
+        Victory = 1,
     }
 }

@@ -40,8 +40,7 @@ public class CutInController_Skill : CutInController_Animator
 			if(operation !=null && !operation.IsDone())
 				yield return operation;
 
-			// Add throws if the same entity is preloaded twice.
-			bgImages.Add(entity, operation.GetAsset<Texture>());
+			bgImages[entity] = operation.GetAsset<Texture>();
 	        
 			path = entity.ModelCharacter.MasterCard.SkillBustPath;
 			if(!string.IsNullOrEmpty(path)){
@@ -50,7 +49,7 @@ public class CutInController_Skill : CutInController_Animator
 				if(operation !=null && !operation.IsDone())
 					yield return operation;
 
-				characterImages.Add(entity, operation.GetAsset<Texture>());
+				characterImages[entity] = operation.GetAsset<Texture>();
 			}
 		}
 		

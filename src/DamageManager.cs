@@ -110,7 +110,7 @@ public class DamageManager : SimpleSingleton<DamageManager>
 
         // Dereferences target.Element, so target must not be null here; DoDamage only calls it
         // after its own target check.
-        if (from.CharacteristicsController != null)
+        if (from != null && from.CharacteristicsController != null)
         {
             // I know it can be done in 1 line but i wish to know, if i need, by which parameters the ratio is being filtered (kind of debug)
             float generalKillerRatio = from.CharacteristicsController.KillerRatio;
@@ -126,12 +126,10 @@ public class DamageManager : SimpleSingleton<DamageManager>
     {
         float defenseRatio = 1f;
 
-        if (target.CharacteristicsController != null)
+        if (from != null && target.CharacteristicsController != null)
         {
             // Same for readability purpose
             float generalRessitanceRatio = target.CharacteristicsController.ResistanceRatio;
-            // Dereferences from.Element, so from must not be null when the target has
-            // characteristics.
             float targetElementRessitanceRatio = target.CharacteristicsController.GetResistanceRatioForElement(from.Element);
             float targetTypeRessitanceRatio = target.CharacteristicsController.GetResistanceRatioForType(from.Type);
 
@@ -373,6 +371,8 @@ public class DamageManager : SimpleSingleton<DamageManager>
         result.isGuarded = isGuarded;
 
         DoDamageAbsolute(from, target, damage, false, isGuarded, false);
+        result.damageDone = isGuarded ? 0 : damage;
+        result.isDead = target != null && target.DeathController.IsDead;
 
         return result;
     }
@@ -424,7 +424,7 @@ public class DamageManager : SimpleSingleton<DamageManager>
             damage = Mathf.Max(damage, 1);
 
             // Additional skill damage modifier (generic for all skill)
-            if (from.CharacteristicsController != null && from.CharacteristicsController.IsInSkillExecution)
+            if (from != null && from.CharacteristicsController != null && from.CharacteristicsController.IsInSkillExecution)
             {
                 float skillDamageModifier = from.CharacteristicsController.factor_SkillDamage;
                 damage *= skillDamageModifier;
@@ -462,8 +462,6 @@ public class DamageManager : SimpleSingleton<DamageManager>
 
     public void DoHeal(EntityController from, EntityController target, int heal)
     {
-        // from is dereferenced below without a null check, so a heal needs an attacker even though
-        // only the target is checked here.
         if (target != null && !target.DeathController.IsDead && HasAuthority(from, target))
         {
 
@@ -477,7 +475,7 @@ public class DamageManager : SimpleSingleton<DamageManager>
             healF *= resistanceRatio;
 
             // Additional skill damage modifier (generic for all skill)
-            if (from.CharacteristicsController != null && from.CharacteristicsController.IsInSkillExecution)
+            if (from != null && from.CharacteristicsController != null && from.CharacteristicsController.IsInSkillExecution)
             {
                 float skillDamageModifier = from.CharacteristicsController.factor_SkillHeal;
                 healF *= skillDamageModifier;

@@ -157,11 +157,6 @@ public class DialogLoginBonusController : ADialog
 
     public override void Close()
     {
-        // Only the references are cleared, so the later screen loads in this dialog will have no
-        // target.
-        this.NormalLoginTexture = null;
-        this.ComebackLoginTexture = null;
-        this.campainLoginTexture = null;
         base.Close();
         // After the bonus screens, pending presents open the present menu.
         if (MonoSingleton<WebModelData>.GetInstance.UserInfos.present.total > 0)

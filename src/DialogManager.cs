@@ -15,6 +15,12 @@ public class DialogManager : MonoSingleton<DialogManager>
     public DialogLoading_NetworkConnect LoadingNetworkConnectController;
     public DialogDownloadGaugeController DownloadGaugeController;
     public DialogAgreementController AgreementController;
+    public DialogStaminaController StaminaController;
+    public DialogInventoryExpandController InventoryExpandController;
+    public DialogWebViewController WebViewController;
+    public DialogCardDetailController CardDetailController;
+    public DialogLoginBonusController LoginBonusDialog;
+    public DialogShopController ShopController;
 
     #endregion
 
@@ -143,6 +149,41 @@ public class DialogManager : MonoSingleton<DialogManager>
     public static void OpenDialog_Agreement()
     {
         GetInstance.AgreementController.OpenDialog();
+    }
+
+    public static void CloseDialog_Stamina()
+    {
+        GetInstance.StaminaController.Close();
+    }
+
+    public static void CloseDialog_InventoryExpand()
+    {
+        GetInstance.InventoryExpandController.Close();
+    }
+
+    public static void OpenDialog_WebView(string url, string title, bool isNews = false)
+    {
+        GetInstance.WebViewController.Open(url, title, isNews);
+    }
+
+    public static void OpenDialog_CardDetails(UICardEntry cardEntry)
+    {
+        GetInstance.CardDetailController.Open(cardEntry);
+    }
+
+    public static void OpenDialog_CardDetails(Models.PlayerCharacterModel characterModel)
+    {
+        GetInstance.CardDetailController.Open(characterModel);
+    }
+
+    public static void OpenDialog_LoginBonus()
+    {
+        GetInstance.LoginBonusDialog.OpenDialog();
+    }
+
+    public static void OpenDialog_Shop()
+    {
+        GetInstance.ShopController.OpenDialog();
     }
 
     #endregion

@@ -121,7 +121,7 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
         else
         {
             // if there are already more containers than needed
-            if (preloadNeed < pool.GetCount() )
+            if (preloadNeed <= pool.GetCount() )
             {
                 return null;
             }

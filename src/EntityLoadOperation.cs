@@ -56,7 +56,7 @@ public class CustomPoolSystem
 
         // Marked taken at once so a second Get in the same frame does not hand out the same
         // container.
-        freeContainer.Loader.IsTakenFromPool = true;
+        freeContainer.Loader.IsAvailableToPool = false;
 
         return inst;
     }

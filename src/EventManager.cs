@@ -21,6 +21,17 @@ public class EventManager : MonoSingleton<EventManager>
 
     public int NowSelectEventID { get; private set; }
 
+    /// <summary>
+    /// Whether the player left for a quest from the event's menus, so the main screen reopens the
+    /// event top on return. Set by the event's quest route.
+    /// </summary>
+    public bool CheckQuest()
+    {
+        return isEventQuest;
+    }
+
+    private bool isEventQuest;
+
     public MasterData_Event GetNowSelectEventData()
     {
         return MonoSingleton<WebModelData>.GetInstance.MasterData.Events.Find(x => x.event_id == NowSelectEventID);

@@ -8,10 +8,10 @@ using UnityEngine.UI;
 /// </summary>
 public class MainSceneBGController : SimpleSingleton<MainSceneBGController> {
 	/// <summary>
-	/// Never assigned in this class, so the fade-out waits below run only if it is set true
-	/// elsewhere.
+	/// Always true, so each swap fades out first; a fade-out ends at once when its image is
+	/// already hidden.
 	/// </summary>
-	public bool IsBGVisible { get; private set; }
+	public bool IsBGVisible { get; private set; } = true;
 
 	public RawImage QuestBG;
 	public UITweener QuestBGTweener;

@@ -2,15 +2,36 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The portal buttons of the main screen: each closes the open menus and opens its own menu.
+/// The portal buttons of the main screen: each closes the open menus and opens its own menu. Home
+/// opens when the main screen starts.
 /// </summary>
 public class MainUI_PortalController : MonoBehaviour
 {
     public bool IsSwitchingMenu { get; private set; }
 
+    private void Start()
+    {
+        Tap_Home();
+    }
+
+    public void Tap_Home()
+    {
+        SwitchMenu(UIMenuDefinitions.Menu.Home);
+    }
+
+    public void Tap_Quest()
+    {
+        SwitchMenu(UIMenuDefinitions.Menu.QuestCategory);
+    }
+
     public void Tap_Character()
     {
         SwitchMenu(UIMenuDefinitions.Menu.CardMenu);
+    }
+
+    public void Tap_Gacha()
+    {
+        SwitchMenu(UIMenuDefinitions.Menu.Gasha);
     }
 
     private void SwitchMenu(UIMenuDefinitions.Menu menu)

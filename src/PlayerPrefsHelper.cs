@@ -32,7 +32,7 @@ public static class PlayerPrefsHelper
 
     const string KEY_CHALLENGE_COMPLETED = "key_clg_cmpl_{0}";
     const string KEY_WEEKLY_CHALLENGE_COMPLETED = "key_weekly_clg_cmpl_{0}";
-    const string KEY_WEEKLY_CHALLENGE_RESET_TS = "key_weekly_clg_resetts_{0}";
+    const string KEY_WEEKLY_CHALLENGE_RESET_TS = "key_weekly_clg_resetts";
 
     const string KEY_LIMIT_EXCHANGE = "key_limit_exchange_shop_{0}";
 

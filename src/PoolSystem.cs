@@ -42,6 +42,19 @@ public class PoolSystem<T> where T : Component
         return Pool.FindAll(x => x != null && x.gameObject.activeSelf);
     }
 
+    public int GetCount()
+    {
+        return Pool.Count;
+    }
+
+    public void SetPoolCount(int count)
+    {
+        while (Pool.Count < count)
+        {
+            AddNew();
+        }
+    }
+
     private T AddNew()
     {
         T item = Object.Instantiate(prefab, holder);

@@ -124,7 +124,7 @@ public class SkillUIController : MonoBehaviour
 
     private void Timer_OnDecreaseChargeTimer(SkillTimer obj)
     {
-        TimerCache.fillAmount = obj.ChargeTimeRatio;
+        TimerCache.fillAmount = 1f - obj.ChargeTimeRatio;
     }
 
     private void Timer_OnStartWaitForSP(SkillTimer obj)

@@ -555,6 +555,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             AssetBundleLoadAssetOperation<AudioClip> op = AssetLoader.LoadAssetAsync<AudioClip>(path);
             yield return op;
             _BGMAudioSource.clip = op.GetAsset<AudioClip>();
+            if (_BGMAudioSource.clip == null) yield break;
         }
 
         // A zero fade time skips the loop and jumps straight to full volume.

@@ -47,6 +47,7 @@ public class TimeManager : MonoSingleton<TimeManager>
 		this.TargetTimeScale = 1f;
 		// The component stays disabled while idle. Update runs only during a lerp, and enabling it
 		// is what starts one.
+		this.OnEnable();
 		this.enabled = false;
 	}
 	private void OnEnable()
@@ -69,6 +70,7 @@ public class TimeManager : MonoSingleton<TimeManager>
     protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		this.OnDisable();
 		// Restores normal speed so the game is not left slowed or frozen after this object is
 		// gone.
 		this.SetTimeScale(1f,0f);

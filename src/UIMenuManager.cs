@@ -427,7 +427,6 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 			}
 			fromMenu.OnDeactivate();
 			toMenu.OnGainFocus();
-			RemoveMenuFromHistory(fromMenu);
 			_busyLockCount--;
 		}
 	}

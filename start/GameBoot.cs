@@ -126,7 +126,7 @@ public class GameBoot
         return changes.Length == 0 ? "no change" : changes.ToString().TrimEnd();
     }
 
-    /// <summary>The active scene, loaded scenes, open dialogs and every active non-empty Text.</summary>
+    /// <summary>The active scene, loaded scenes, the current menu, open dialogs and every active non-empty Text.</summary>
     public string Show()
     {
         StringBuilder text = new StringBuilder();
@@ -138,6 +138,8 @@ public class GameBoot
             loaded.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
         }
         text.AppendLine("loaded: " + string.Join(", ", loaded));
+        UIMenu menu = UIMenuManager.HasInstance() ? UIMenuManager.GetInstance.CurrentMenu : null;
+        text.AppendLine("menu: " + (menu != null ? menu.MenuType.ToString() : ""));
         List<string> dialogs = Live<ADialog>().Where(d => d.gameObject.activeInHierarchy).Select(d => d.GetType().Name).ToList();
         text.AppendLine("dialogs: " + string.Join(", ", dialogs));
         foreach (UnityEngine.UI.Text label in Live<UnityEngine.UI.Text>())

@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
+using Menu = UIMenuDefinitions.Menu;
 
 /// <summary>
 /// The scene and prefab table: for each scene the game loads by name, the root objects and components it holds
@@ -10,15 +15,198 @@ public static class SceneTable
     public static void Fill()
     {
         Host.Scenes["TopScene"] = () => Root("LoginSceneController", typeof(LoginSceneController));
-        Host.Scenes["BaseScene"] = () => Root("BaseContainer", typeof(BaseContainer)).With(typeof(DialogManager), typeof(ScreenManager), typeof(WorldManager),
-            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader));
+        Host.Scenes["BaseScene"] = () => LoginBonusDialog(Root("BaseContainer", typeof(BaseContainer)).With(typeof(DialogManager), typeof(ScreenManager), typeof(WorldManager),
+            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader), typeof(CommonRessourceHolder), typeof(Camera)));
         Host.Scenes["LoadingScene"] = () => Root("LoadingSceneController", typeof(LoadingSceneController));
         Host.Scenes["AssetBundleScene"] = () => Root("AssetBundleSceneController", typeof(AssetBundleSceneController));
         // The reset keeps its own object, as the editor scene lists it in NotResetList.
         Host.Scenes["ResetScene"] = () => { GameObject root = Root("ResetSceneController", typeof(ResetSceneController)); root.GetComponent<ResetSceneController>().NotResetList = new System.Collections.Generic.List<GameObject> { root }; };
         Host.Scenes["MaintenanceScene"] = () => Root("MaintenanceScene");
-        // Placeholder until MainSceneController joins the build.
-        Host.Scenes["MainScene"] = () => Root("MainScene", typeof(BootSceneController));
+        Host.Scenes["MainScene"] = () => MainScene();
+        MenuScenes();
+        // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
+        Host.Scenes["BattleScene"] = () => BattleScene();
+        foreach (string map in new[] { "101000101", "101000102", "101000103" })
+            Host.Scenes[map] = () => Stage(map == "101000103" ? 3 : map == "101000102" ? 2 : 1, map == "101000101" ? 2 : 1);
+        Host.Scenes["9001"] = () => Root("VictoryStage", typeof(SpawnPoint_Victory));
+        foreach (string model in new[] { "1001002", "3001002", "6001003" })
+            Host.Prefabs[model + "_VictoryModel"] = root => root.AddComponent<ModelInfos>();
+        foreach (string scene in new[] { "BattleResultScene", "RefreshAPIScene" })
+            if (!Host.Scenes.ContainsKey(scene)) Host.Scenes[scene] = () => Root(scene, typeof(BootSceneController));
+    }
+
+    static void BattleScene()
+    {
+        GameObject root = Root("BattleScene", typeof(BattleSceneController)).With(typeof(BattleMapLoader), typeof(EnemyLoader), typeof(EnemyManager), typeof(PlayerManager),
+            typeof(PlayerLoader), typeof(BattlePhaseManager), typeof(BattleGameManager), typeof(DamageManager), typeof(BattleFXManager), typeof(EndGameWatcher),
+            typeof(BattleNetworkManager), typeof(NetworkEnemyLoader), typeof(BattleUIController), typeof(SkillUIManager), typeof(BattleCameraController),
+            typeof(BattleRessourceHolder), typeof(BattleVictoryAnimationController), typeof(SaveManager));
+        root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab = new GameObject("EnemyContainer", typeof(EntityContainer_Enemy)).GetComponent<EntityContainer_Enemy>();
+        root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab.gameObject.SetActive(false);
+        BattleCutInManager cutIns = new GameObject("BattleCutInManager").AddComponent<BattleCutInManager>();
+        cutIns.IntroCutIn = new GameObject("Intro", typeof(CutInController_Intro)).GetComponent<CutInController_Intro>();
+        cutIns.WinCutIn = new GameObject("Win", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
+        cutIns.LoseCutIn = new GameObject("Lose", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
+        cutIns.VictoryCutIn = new GameObject("Victory", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
+        BattleFXManager fx = root.GetComponentInChildren<BattleFXManager>(true);
+        fx.FX_DropCoin = new GameObject("FX_DropCoin", typeof(FXController_Particle)).GetComponent<FXController_Particle>();
+        fx.FX_DropCommon = new GameObject("FX_DropCommon", typeof(FXController_Particle)).GetComponent<FXController_Particle>();
+        fx.FX_DropRare = new GameObject("FX_DropRare", typeof(FXController_Particle)).GetComponent<FXController_Particle>();
+    }
+
+    // A map with count enemies of one enemy id, 5 units ahead of the heroes.
+    static void Stage(int enemyID, int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            SpawnPoint_Enemy point = Root("SpawnPoint_Enemy_" + i, typeof(SpawnPoint_Enemy)).GetComponent<SpawnPoint_Enemy>();
+            point.ModelId = enemyID;
+            point.transform.position = new Vector3(2f * i, 0f, 5f);
+        }
+        Root("InterestPoint", typeof(InterestPoint), typeof(SafeArea)).transform.position = new Vector3(0f, 0f, 5f);
+        Root("NextMapWarpPoint", typeof(NextMapWarpPoint)).transform.position = new Vector3(0f, 0f, 10f);
+        Root("ObjectiveItem", typeof(ItemEffect_ObjectiveItem)).transform.position = new Vector3(0f, 0f, 3f);
+    }
+
+    // MainScene: its controller and what its editor scene holds; the background controller gets its art (the home
+    // background, the scene backgrounds menus borrow) as the inspector gives it.
+    static void MainScene()
+    {
+        GameObject root = Root("MainScene", typeof(MainSceneController)).With(typeof(MainSceneBGController), typeof(MainSceneAccessoryController),
+            typeof(MainUI_PortalController), typeof(MainUI_UserInfoController), typeof(UIOrbCounterController), typeof(SaveManager));
+        MainSceneBGController bg = root.GetComponentInChildren<MainSceneBGController>(true);
+        bg.DefaluteHomeBG = new Texture2D();
+        bg._bg_tex = Enumerable.Range(0, (int)MainSceneBGController.eSceneBGID.Num).Select(i => (Texture)new Texture2D()).ToArray();
+        bg.SceneBG = new[] { Child<RawImage>(bg.transform, "SceneBG1"), Child<RawImage>(bg.transform, "SceneBG2") };
+    }
+
+    // The login bonus dialog as its editor prefab nests it: each screen's containers and title image under the screen.
+    static void LoginBonusDialog(GameObject root)
+    {
+        DialogManager dialogs = root.GetComponentInChildren<DialogManager>(true);
+        dialogs.LoginBonusDialog = Child<DialogLoginBonusController>(dialogs.transform, "LoginBonusDialog");
+        Nest(dialogs.LoginBonusDialog, "nomalLoginParent", "totalLogin", "continueLogin", "NormalLoginTexture");
+        Nest(dialogs.LoginBonusDialog, "comebackLoginParent", "comebackLogin", "ComebackLoginTexture");
+        Nest(dialogs.LoginBonusDialog, "campaignLoginParent", "campaignLogin", "campainLoginTexture");
+    }
+
+    // Sets owner's GameObject field parentField to a new child, and its other fields to new objects of their types under it.
+    static void Nest(Component owner, string parentField, params string[] fields)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        GameObject parent = new GameObject(parentField);
+        parent.transform.SetParent(owner.transform, false);
+        owner.GetType().GetField(parentField, flags).SetValue(owner, parent);
+        foreach (string name in fields)
+        {
+            FieldInfo field = owner.GetType().GetField(name, flags);
+            GameObject child = new GameObject(name, field.FieldType);
+            child.transform.SetParent(parent.transform, false);
+            field.SetValue(owner, child.GetComponent(field.FieldType));
+        }
+    }
+
+    // The menu scenes UIMenuManager loads, one line each: the menu's controllers join its line as they compile
+    // (MenuScene). A menu whose first-commit controller does not compile yet is named in the comment.
+    static void MenuScenes()
+    {
+        MenuScene(Menu.Home, typeof(MainUI_HomeController));
+        MenuScene(Menu.QuestCategory);
+        MenuScene(Menu.AreaSelection); // MainUI_AreaSelectionController
+        MenuScene(Menu.QuestSelection);
+        MenuScene(Menu.QuestConfirmation);
+        MenuScene(Menu.SupportSelection);
+        MenuScene(Menu.Matchmaking); // MainUI_MatchmakingController
+        MenuScene(Menu.ChapterSelection); // MainUI_ChapterSelectionController
+        MenuScene(Menu.DeckSelection);
+        MenuScene(Menu.DeckEdition);
+        MenuScene(Menu.Multi_DeckSelection);
+        MenuScene(Menu.Multi_QuestCategory);
+        MenuScene(Menu.Multi_RoomCodeInput);
+        MenuScene(Menu.ADVSelection);
+        MenuScene(Menu.StoneEvolution);
+        MenuScene(Menu.CombineEvolAnimation);
+        MenuScene(Menu.CardMenu); // MainUI_CardMenuController
+        MenuScene(Menu.Inventory);
+        MenuScene(Menu.SortCard);
+        MenuScene(Menu.Sell);
+        MenuScene(Menu.SellRarityConfirm);
+        MenuScene(Menu.Deck_ObjectSelection);
+        MenuScene(Menu.Combine_BaseSelection);
+        MenuScene(Menu.Combine_Combine);
+        MenuScene(Menu.Combine_MaterialSelection); // MainUI_Combine_MaterialSelectionController
+        MenuScene(Menu.Evolution_BaseSelection);
+        MenuScene(Menu.Evolution); // MainUI_EvolutionController
+        MenuScene(Menu.CharacterStatus);
+        MenuScene(Menu.CardCollection); // MainUI_CardCollectionController
+        MenuScene(Menu.SortGadget);
+        MenuScene(Menu.Gasha); // MainUI_GachaController
+        MenuScene(Menu.GashaResult); // MainUI_GachaResultController
+        MenuScene(Menu.Shop);
+        MenuScene(Menu.PurchaseUnit);
+        MenuScene(Menu.PurchaseQuest);
+        MenuScene(Menu.CardBoxExtension); // MainUI_CardBoxExtensionController
+        MenuScene(Menu.GadgetBoxExtension); // MainUI_GadgetBoxExtensionController
+        MenuScene(Menu.ExchangePoint);
+        MenuScene(Menu.Friend);
+        MenuScene(Menu.FriendList); // MainUI_FriendListController
+        MenuScene(Menu.Menu);
+        MenuScene(Menu.Migration);
+        MenuScene(Menu.Collections);
+        MenuScene(Menu.UserStatus);
+        MenuScene(Menu.UserNameChange);
+        MenuScene(Menu.Terms);
+        MenuScene(Menu.Present, typeof(MainUI_PresentController));
+        Host.Scenes["MainUI_PresentScene"] += PresentEntryTemplate;
+        MenuScene(Menu.Challenge);
+        MenuScene(Menu.SubGame_SlotSelection);
+        MenuScene(Menu.SubGame_SlotDetail);
+        MenuScene(Menu.SubGame_Result);
+        MenuScene(Menu.EventTopScene); // EventTopSceneController
+        MenuScene(Menu.EventType01_Exchange); // EventExchangeSceneController
+        MenuScene(Menu.EventType01_Reward); // EventRewardSceneController
+    }
+
+    // The present rows' template: an inactive root of its own, as a prefab is no scene object, so that the scene wiring
+    // reaches the icons in a row.
+    static void PresentEntryTemplate()
+    {
+        GameObject template = Root("PresentEntry", typeof(UIPresentEntry));
+        template.SetActive(false);
+        template.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_PresentController>(true).EntryPrefab = template.GetComponent<UIPresentEntry>();
+    }
+
+    // The controllers (listeners) of each menu of the table.
+    static readonly Dictionary<Menu, Type[]> MenuListeners = new Dictionary<Menu, Type[]>();
+
+    // The scene of the menu (UIMenuDefinitions.SceneForMenus) gets a UIScene root and, below it, one object per menu of
+    // that scene, named after it, with a UIMenu of that MenuType, a Canvas and the menu's listeners. Given again, a
+    // menu's listeners replace the earlier ones.
+    public static void MenuScene(Menu menu, params Type[] listeners)
+    {
+        string scene = UIMenuDefinitions.SceneForMenus[menu];
+        MenuListeners[menu] = listeners;
+        Host.Scenes[scene] = () =>
+        {
+            GameObject root = Root(scene, typeof(UIScene));
+            foreach (Menu each in MenuListeners.Keys.Where(m => UIMenuDefinitions.SceneForMenus[m] == scene))
+            {
+                UIMenu item = Child<UIMenu>(root.transform, each.ToString());
+                item.MenuType = each;
+                foreach (Type component in MenuListeners[each].Prepend(typeof(Canvas)))
+                {
+                    item.gameObject.AddComponent(component);
+                }
+            }
+        };
+    }
+
+    // A new child object of parent, named name, carrying a T.
+    public static T Child<T>(Transform parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name, typeof(T));
+        child.transform.SetParent(parent, false);
+        return child.GetComponent<T>();
     }
 
     public static GameObject Root(string name, params Type[] components)

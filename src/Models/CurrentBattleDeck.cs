@@ -7,6 +7,8 @@ namespace Models
 	{
 		public PlayerInfoModel PlayerOwner { get; private set; }
 
+		public System.Collections.Generic.List<BattleCharacterModel> Characters { get; } = new System.Collections.Generic.List<BattleCharacterModel>();
+
 		public CurrentBattleDeck(PlayerInfoModel playerOwner)
 		{
 			PlayerOwner = playerOwner;

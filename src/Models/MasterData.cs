@@ -26,6 +26,7 @@ namespace Models
 		public MasterData_Characters Characters = new MasterData_Characters();
 		public MasterDataTable<MasterData_CharacterLevel> CharacterLevels = new MasterDataTable<MasterData_CharacterLevel>();
 		public MasterData_Configs Configs = new MasterData_Configs();
+		public MasterData_Enemies Enemies = new MasterData_Enemies();
 		public MasterData_Events Events = new MasterData_Events();
 		public MasterData_Gachas Gachas = new MasterData_Gachas();
 		public MasterData_GachaBonuses GachaBonuses = new MasterData_GachaBonuses();

@@ -9,6 +9,8 @@ namespace Models
 
 		public string view_id { get; set; }
 
+		public bool IsOnline { get; set; }
+
 		public static PlayerInfoModel GenerateMyModel()
 		{
 			UserInfos userInfos = MonoSingleton<WebModelData>.GetInstance.UserInfos;

@@ -17,6 +17,8 @@ namespace Models
 
 		public CurrentBattleDeck CurrentDeck { get; set; }
 
+		public System.Collections.Generic.List<CurrentBattleDeck> OnlineDecks { get; } = new System.Collections.Generic.List<CurrentBattleDeck>();
+
 		public QuestRunData Data { get; private set; } = new QuestRunData();
 
 		/// <summary>

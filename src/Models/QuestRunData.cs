@@ -9,5 +9,19 @@ namespace Models
 		/// True when the run resumes a saved one: the battle starts from the saved map.
 		/// </summary>
 		public bool ShouldExecuteInGameLoad { get; set; }
+
+		public bool IsQuestMaster { get; set; } = true;
+
+		/// <summary>
+		/// Enemy id -> the drop it carries (1 coin, 2 common, 3 rare), from the quest start.
+		/// </summary>
+		public System.Collections.Generic.Dictionary<int, int> EnemyDrops { get; set; }
+
+		/// <summary>
+		/// The quest finish's answer.
+		/// </summary>
+		public System.Collections.Hashtable QuestResultData { get; set; }
+
+		public System.Collections.ArrayList QuestDrops { get; set; }
 	}
 }

@@ -15,6 +15,9 @@ namespace GameServer
             { "card/list", (u, req) => new JsonObject { ["card"] = Array(u.data.card.Select(c => c.card_id).Distinct()) } },
             { "challenge/info", (u, req) => new JsonObject { ["finished"] = Array(u.finished) } },
             { "quest/adv_history", (u, req) => new JsonObject { ["adv"] = Array(u.adv) } },
+            { "quest/finish", (u, req) => new JsonObject { ["result"] = new JsonObject { ["quest_id"] = req["quest_id"]?.GetValue<int>() ?? 0, ["win"] = req["win"]?.GetValue<int>() ?? 0 }, ["drops"] = new JsonArray() } },
+            { "shop/buy", Shop.Buy },
+            { "present/receive", Presents.Receive },
         };
 
         // The body to answer with, or null for an unknown path.
@@ -82,11 +85,12 @@ namespace GameServer
                     }
                     user.session = Guid.NewGuid().ToString("N");
                     user.ad_id = (string)req["ad_id"];
-                    server.Save();
                     JsonObject login = JsonSerializer.SerializeToNode(user.data, State.Json).AsObject();
                     login["session"] = user.session;
-                    login["login"] = new JsonObject { ["bonus"] = 0, ["comeback_rank"] = 0, ["event_bonus"] = new JsonArray() };
-                    login["present"] = new JsonObject { ["total"] = 0, ["list"] = new JsonArray() };
+                    login["login"] = LoginBonus.Give(user);
+                    server.Save();
+                    login["present"] = Presents.Box(user);
+                    login["news"] = new JsonObject { ["force"] = Array(server.ForceNews) };
                     login["achievement"] = new JsonArray();
                     login["title"] = new JsonArray();
                     return Ok(login);
@@ -97,16 +101,23 @@ namespace GameServer
                 return null;
             }
             user = session == null ? null : state.Users.Find(u => u.session == session);
-            return user == null ? Error(2) : Ok(route(user, req));
+            if (user == null)
+            {
+                return Error(2);
+            }
+            JsonObject answer = Ok(route(user, req));
+            server.Save();
+            return answer;
         }
 
+        // A route's own error code stays.
         private static JsonObject Ok(JsonObject data)
         {
-            data["error"] = 0;
+            data["error"] ??= 0;
             return data;
         }
 
-        // 1: wrong account or password, 2: no valid session.
+        // 1: wrong account or password, 2: no valid session, 3: not enough orbs (shop/buy), 4: no such present.
         private static JsonObject Error(int code)
         {
             return new JsonObject { ["error"] = code };

@@ -36,6 +36,9 @@ namespace GameServer
         // Bundle names (e.g. "fx/_common") listed in the manifest whose files are not found.
         public HashSet<string> MissingBundles { get; } = new HashSet<string>();
 
+        // News ids that open by themselves after login (user/login's news.force).
+        public List<int> ForceNews { get; } = new List<int>();
+
         // Bundle files sent so far (manifests not counted).
         public int BundlesServed { get; internal set; }
 

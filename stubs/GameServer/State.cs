@@ -78,6 +78,8 @@ namespace GameServer
         public string auth_id, password, uuid, ad_id, session;
         public List<int> finished = new List<int>(); // challenge ids finished (challenge/info)
         public List<int> adv = new List<int>(); // story ids read (quest/adv_history)
+        public int login_day, login_days; // the day (unix days) of the last login, the days logged in (LoginBonus)
+        public List<Present> present = new List<Present>(); // the present box (Presents)
         public Profile data = new Profile();
     }
 
@@ -92,6 +94,7 @@ namespace GameServer
         public List<Card> card = new List<Card>();
         public List<Gadget> gadget = new List<Gadget>();
         public List<Deck> deck = new List<Deck>();
+        public List<Ticket> ticket = new List<Ticket>();
     }
 
     public class Item

@@ -52,7 +52,7 @@ namespace UnityEngine
             set { m_LocalRotation = ReferenceEquals(m_Parent, null) ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.Euler(0f, Mathf.Atan2(value.x, value.z) * Mathf.Rad2Deg, 0f); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 

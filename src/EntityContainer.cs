@@ -1,0 +1,6 @@
+/// <summary>
+/// The container the entity prefabs hold.
+/// </summary>
+public class EntityContainer : AEntityContainer
+{
+}

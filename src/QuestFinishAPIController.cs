@@ -1,0 +1,25 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Finishes the running quest on the server (won or lost); its result and drops come back in the quest data.
+/// </summary>
+public class QuestFinishAPIController : APIMonoBehaviour
+{
+    public Coroutine LaunchAPI(bool isWin)
+    {
+        var quest = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel;
+        Hashtable post = new Hashtable();
+        post.Add("quest_id", quest.SelectedQuest != null ? quest.SelectedQuest.quest_id : 0);
+        post.Add("win", isWin ? 1 : 0);
+        return DoAPI("quest/finish", post);
+    }
+
+    protected override void OnApiSuccess(Hashtable data)
+    {
+        base.OnApiSuccess(data);
+        var run = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data;
+        run.QuestResultData = data["result"] as Hashtable;
+        run.QuestDrops = data["drops"] as ArrayList;
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the game's server (its shop): shop/buy charges the price in orbs and gives what the shop sells.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    internal static class Shop
+    {
+        // Orb item ids (the client's MasterData_Item.Items FreePurchaseItem, PaidPurchaseItem): free orbs are spent first.
+        private static readonly int[] Orbs = { 2, 3 };
+
+        // shop/buy {shop_id, num}: error 3 when the orbs do not cover the price. Shop type 0 (shop 1, DialogStaminaController)
+        // refills stamina to the level's maximum; other shops add their item shop objects. The answer holds the new counts of
+        // the items changed and the stamina, as Shop_BuyItemResponseModel reads them.
+        public static JsonObject Buy(User u, JsonObject req)
+        {
+            Profile p = u.data;
+            int shopID = (int)req["shop_id"], num = (int)req["num"];
+            JsonElement shop = State.Rows("Shops").First(r => r.GetProperty("shop_id").GetInt32() == shopID);
+            int price = shop.GetProperty("consume_num").GetInt32() * num;
+            List<Item> orbs = Orbs.Select(id => p.item.Find(i => i.id == id)).ToList();
+            if (orbs.Sum(i => i.num) < price)
+            {
+                return new JsonObject { ["error"] = 3 };
+            }
+            List<Item> changed = new List<Item>(orbs);
+            foreach (Item orb in orbs)
+            {
+                int spent = Math.Min(orb.num, price);
+                orb.num -= spent;
+                price -= spent;
+            }
+            foreach (JsonElement obj in State.Rows("ShopObjects").Where(r => r.GetProperty("shop_id").GetInt32() == shopID && r.GetProperty("object_type").GetInt32() == 3))
+            {
+                Item item = p.item.Find(i => i.id == obj.GetProperty("object_id").GetInt32());
+                item.num += obj.GetProperty("num").GetInt32() * num;
+                item.total += obj.GetProperty("num").GetInt32() * num;
+                changed.Add(item);
+            }
+            if (shop.GetProperty("shop_type").GetInt32() == 0)
+            {
+                p.stamina = State.Rows("UserLevels").First(r => r.GetProperty("level").GetInt32() == p.level).GetProperty("max_stamina").GetInt32();
+                p.stamina_ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            }
+            return new JsonObject { ["item"] = JsonSerializer.SerializeToNode(changed, State.Json), ["stamina"] = p.stamina, ["stamina_ts"] = p.stamina_ts };
+        }
+    }
+}

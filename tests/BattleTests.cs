@@ -1,0 +1,161 @@
+using System.Linq;
+using Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class BattleTests
+{
+    // A new player reaches MainScene; the quest menus are not there yet, so the quest is filled as they would.
+    public static GameBoot StartQuest(int questID, string dataDir = null)
+    {
+        GameBoot game = LoginTests.LogInNewPlayer(dataDir);
+        game.Wait();
+        Host.Tap();
+        Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady, 900);
+        game.Wait();
+        WebModelData data = WebModelData.GetInstance;
+        QuestModel quest = data.CurrentQuestModel;
+        quest.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == questID);
+        quest.CurrentDeck = new CurrentBattleDeck(PlayerInfoModel.GenerateMyModel());
+        foreach (int card in new[] { 10010020, 30010020 })
+            quest.CurrentDeck.Characters.Add(BattleCharacterModel.FromCard(data.MasterData.Cards.Find((MasterData_Card x) => x.card_id == card), 5));
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        WorldManager.LoadLevel("BattleScene", true);
+        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 900);
+        return game;
+    }
+
+    static void DefeatEnemies()
+    {
+        foreach (var enemy in EnemyManager.GetInstance.Enemies.ToList())
+            for (int i = 0; i < 100 && !enemy.Entity.DeathController.IsDead; i++)
+                DamageManager.GetInstance.DoDamage(PlayerManager.GetInstance.MyPlayer.Entity, enemy.Entity, 10f, false);
+    }
+
+    [Fact]
+    public void QuestLoadsItsMapDeckAndEnemiesThenWinsOverTwoMapsToTheResult()
+    {
+        GameBoot game = StartQuest(1);
+        Assert.True(BattlePhaseManager.GetInstance.IsInBattle);
+        Assert.Equal("101000101", BattleMapLoader.GetInstance.CurrentMapName);
+        Assert.Equal(2, PlayerManager.GetInstance.MyDeck.Players.Count);
+        Assert.Equal(2, EnemyManager.GetInstance.Enemies.Count);
+        DefeatEnemies();
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1, 900);
+        Assert.Equal("101000102", BattleMapLoader.GetInstance.CurrentMapName);
+        Until(() => EnemyManager.GetInstance.Enemies.Count > 0, 900);
+        DefeatEnemies();
+        RunUntilScene("BattleResultScene", 900);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, System.Convert.ToInt32(WebModelData.GetInstance.CurrentQuestModel.Data.QuestResultData["win"]));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheNextMapAnswersTheGameplayPointQueriesAndADefeatedEnemysDropFliesToItsIcon()
+    {
+        StartQuest(1);
+        WebModelData.GetInstance.CurrentQuestModel.Data.EnemyDrops = new System.Collections.Generic.Dictionary<int, int> { { 1, 1 } };
+        AEntityContainer wolf = EnemyManager.GetInstance.Enemies[0];
+        DefeatEnemies();
+        AFXController drop = Object.FindObjectsOfType<AFXController>().First(x => x.name.StartsWith("FX_DropCoin"));
+        Vector3 start = drop.transform.position;
+        Host.Frame();
+        Assert.True((drop.transform.position - BattleUIController.GetInstance.Drop_CoinIconTransform.position).magnitude < (start - BattleUIController.GetInstance.Drop_CoinIconTransform.position).magnitude);
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && !BattleMapLoader.GetInstance.IsSwitchingMap, 900);
+        BattleMapLoader maps = BattleMapLoader.GetInstance;
+        foreach (IGameplayPoint point in new[] { maps.GetClosestWarpPoint(Vector3.zero), maps.GetClosestInterestPoint(Vector3.zero), maps.GetClosestSafeArea(Vector3.zero), maps.GetClosestObjectiveItem(Vector3.zero) })
+            Assert.Equal("101000102", point.LocalTransform.gameObject.scene.name);
+    }
+
+    static void RunUntilScene(string scene, int frames)
+    {
+        Until(() => SceneManager.GetActiveScene().name == scene, frames);
+    }
+
+    // Frames run faster than real time: each lets the server's thread answer.
+    static void Until(System.Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            System.Threading.Thread.Sleep(1);
+            Host.Frame();
+        }
+    }
+
+    [Fact]
+    public void EnemiesFightBackAndALostBattleGoesToRefreshAPIScene()
+    {
+        StartQuest(1);
+        foreach (var hero in PlayerManager.GetInstance.MyDeck.Players)
+            hero.Entity.CharacteristicsController.CurrHP = 1;
+        RunUntilScene("RefreshAPIScene", 1800);
+        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, System.Convert.ToInt32(WebModelData.GetInstance.CurrentQuestModel.Data.QuestResultData["win"]));
+    }
+
+    [Fact]
+    public void ABossMissionShowsItsTimeLeftAndIsLostWhenTheTimeRunsOut()
+    {
+        StartQuest(2);
+        Host.Frames(30);
+        TimerUIController timer = Object.FindObjectOfType<TimerUIController>();
+        Assert.Equal("02 : 59", timer.TimeText.text);
+        RunUntilScene("RefreshAPIScene", 7200);
+        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ASkillTapHitsTheEnemiesAndTheInputModeCyclesAndIsKept()
+    {
+        StartQuest(1);
+        EntityController hero = PlayerManager.GetInstance.MyPlayer.Entity;
+        SkillUIController button = Object.FindObjectOfType<SkillUIManager>().CurrentSkillSet.SkillUIControllers[0];
+        Until(() => hero.SkillController.ActiveSkillList[0].CanBeUsed, 300);
+        button.OnTap_Skill();
+        Host.Frames(90);
+        Assert.Contains(EnemyManager.GetInstance.Enemies, x => x.Entity.CharacteristicsController.CurrHP < x.Entity.CharacteristicsController.MaxHP);
+        Assert.Equal("Skill 1", BattleCutInManager.GetInstance.CutIn_SkillName.SkillName.text);
+
+        // Manual until the tutorial is finished; then Manual, SemiAuto, Auto and back, saved.
+        BattleGameManager.GetInstance.SwitchToNextInputType();
+        Assert.Equal(BattleGameManager.PlayerInputTypes.SemiAuto, BattleGameManager.GetInstance.CurrentInputType);
+        BattleGameManager.GetInstance.SwitchToNextInputType();
+        Assert.Equal(3, PlayerPrefsHelper.GetBattleInputMode());
+        Vector3 start = hero.LocalTransform.position;
+        Host.Frames(30);
+        Assert.NotEqual(start, hero.LocalTransform.position);
+        BattleGameManager.GetInstance.SwitchToNextInputType();
+        Assert.Equal(BattleGameManager.PlayerInputTypes.Manual, BattleGameManager.GetInstance.CurrentInputType);
+
+        // The chain change brings the partner in, and the skill buttons follow it.
+        AEntityContainer first = PlayerManager.GetInstance.MyPlayer;
+        SkillUIManager skills = Object.FindObjectOfType<SkillUIManager>();
+        skills.OnTap_SkillChain();
+        Assert.NotEqual(first, PlayerManager.GetInstance.MyPlayer);
+        Assert.Equal(PlayerManager.GetInstance.MyPlayer.Entity.SkillController.ActiveSkillList.Count, skills.CurrentSkillSet.SkillUIControllers.Count);
+    }
+
+    [Fact]
+    public void ARestartOffersToResumeTheQuestAtItsSavedMapAndTheEndClearsTheSave()
+    {
+        GameBoot game = StartQuest(1);
+        DefeatEnemies();
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0, 900);
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        game.Stop();
+        game = GameBoot.Boot(game.DataDir);
+        game.Wait();
+        Host.Tap();
+        Until(() => DialogManager.GetInstance.YESNOController.IsOpen, 900);
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 1800);
+        Assert.Equal("101000102", BattleMapLoader.GetInstance.CurrentMapName);
+        DefeatEnemies();
+        RunUntilScene("BattleResultScene", 900);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+        Assert.False(System.IO.File.Exists(FileTools.GetFullPath("battle_save")));
+        Assert.Equal(-1, PlayerPrefsHelper.GetIntValue("key_save_battle_map_index", -1));
+    }
+}
