@@ -16,4 +16,22 @@ public abstract class ADebugWatcher : MonoBehaviour
     protected virtual void OnAwake()
     {
     }
+
+    private void Awake()
+    {
+        OnAwake();
+    }
+
+    private void Update()
+    {
+        OnUpdate();
+    }
+
+    /// <summary>
+    /// Draws the page; DebugMenu calls it from its OnGUI while the page is shown.
+    /// </summary>
+    public void DisplayGUI()
+    {
+        OnDisplayGUI();
+    }
 }

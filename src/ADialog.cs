@@ -40,6 +40,12 @@ public abstract class ADialog : MonoBehaviour
         Open(false);
     }
 
+    // No transition is played, so skipping it changes nothing.
+    public void Open(bool forceInFront, bool skipTransition)
+    {
+        Open(forceInFront);
+    }
+
     public void Open(bool forceInFront)
     {
         // Set before the object is shown, so an Awake run by that activation keeps it shown.

@@ -6,6 +6,9 @@ using UnityEngine;
 /// </summary>
 public abstract class AUIMenuEventListener : MonoBehaviour
 {
+    // Whether this menu took the shared background parts, to give them back on deactivate.
+    protected bool m_UseBG;
+
     /// <summary>
     /// Once, when the menu's scene is loaded; a returned coroutine is waited for.
     /// </summary>

@@ -16,6 +16,11 @@ public static class ApplicationManager
         get { return 1f; }
     }
 
+    /// <summary>
+    /// Whether the screen keeps the game's aspect ratio (letterbox); a debug menu switch.
+    /// </summary>
+    public static bool ProtectAspectRatio = true;
+
     public static void FreeMemoryIfNecessary()
     {
         if (System.GC.GetTotalMemory(false) > MemoryLimit)

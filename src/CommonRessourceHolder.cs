@@ -11,6 +11,7 @@ public class CommonRessourceHolder : SimpleSingleton<CommonRessourceHolder>
 	public List<Sprite> ItemIcons = new List<Sprite>();
 	public List<Sprite> CardFrames = new List<Sprite>();
 	public List<Sprite> CardBGs = new List<Sprite>();
+	public List<Color> ElementColors = new List<Color>();
 
 	public Sprite GetIconForItemType(MasterData_Item.Items item)
 	{
@@ -25,6 +26,11 @@ public class CommonRessourceHolder : SimpleSingleton<CommonRessourceHolder>
 	public Sprite GetCardBGForElement(ApiConstants.CardElements element)
 	{
 		return Get(CardBGs, (int)element);
+	}
+
+	public Color GetColorForElement(ApiConstants.CardElements element)
+	{
+		return (int)element < ElementColors.Count ? ElementColors[(int)element] : Color.white;
 	}
 
 	private static Sprite Get(List<Sprite> sprites, int index)

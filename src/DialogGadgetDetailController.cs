@@ -267,8 +267,6 @@ public class DialogGadgetDetailController : ADialog
             SpecSkillCharacterContainer.SetActiveSafe(false);
             this.SpecPassiveSkill_Name.text = Localization.Get("Dialog_ObjectDetails_NoSkillName");
             this.SpecPassiveSkill_Description.text = Localization.Get("Dialog_ObjectDetails_NoSkillDescription");
-            // Nothing re-enables this image when a gadget with a specific skill is shown later.
-            this.SpecSkillCharacterImage.enabled = false;
         }
 
         // Animation

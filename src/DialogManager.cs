@@ -19,8 +19,10 @@ public class DialogManager : MonoSingleton<DialogManager>
     public DialogInventoryExpandController InventoryExpandController;
     public DialogWebViewController WebViewController;
     public DialogCardDetailController CardDetailController;
+    public DialogGadgetDetailController GadgetDetailController;
     public DialogLoginBonusController LoginBonusDialog;
     public DialogShopController ShopController;
+    public DialogFriendController FriendController;
 
     #endregion
 
@@ -176,9 +178,34 @@ public class DialogManager : MonoSingleton<DialogManager>
         GetInstance.CardDetailController.Open(characterModel);
     }
 
+    public static void OpenDialog_CardDetails(Models.PlayerCharacterModel characterModel, bool playAnim, bool skipTransition)
+    {
+        GetInstance.CardDetailController.Open(characterModel, playAnim, skipTransition);
+    }
+
+    public static void CloseDialog_CardDetails()
+    {
+        GetInstance.CardDetailController.Close();
+    }
+
+    public static void OpenDialog_GadgetDetails(UIGadgetEntry gadgetEntry)
+    {
+        GetInstance.GadgetDetailController.Open(gadgetEntry);
+    }
+
+    public static void OpenDialog_GadgetDetails(Models.GadgetDataModel gadget, bool playAnim, bool skipTransition)
+    {
+        GetInstance.GadgetDetailController.Open(gadget, playAnim, skipTransition);
+    }
+
     public static void OpenDialog_LoginBonus()
     {
         GetInstance.LoginBonusDialog.OpenDialog();
+    }
+
+    public static void OpenDialog_Friend(Models.UserFriendModel friend, string content, System.Action onSuccess, System.Action onCancel, DialogFriendController.RequestType type, System.Action onFailed = null)
+    {
+        GetInstance.FriendController.OpenDialog(friend, content, onSuccess, onCancel, type, onFailed);
     }
 
     public static void OpenDialog_Shop()

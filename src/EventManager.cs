@@ -21,6 +21,22 @@ public class EventManager : MonoSingleton<EventManager>
 
     public int NowSelectEventID { get; private set; }
 
+    public int NowSelectEventType { get; private set; }
+
+    /// <summary>
+    /// The selected event's id as six digits (its assets' path), or empty while none is selected.
+    /// </summary>
+    public string CheckEventID
+    {
+        get { return NowSelectEventID == 0 ? string.Empty : string.Format("{0:D6}", NowSelectEventID); }
+    }
+
+    public void SetSelectEventID(int event_type, int event_id)
+    {
+        NowSelectEventType = event_type;
+        NowSelectEventID = event_id;
+    }
+
     /// <summary>
     /// Whether the player left for a quest from the event's menus, so the main screen reopens the
     /// event top on return. Set by the event's quest route.

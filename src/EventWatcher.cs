@@ -200,7 +200,7 @@ public class EventWatcher : ADebugWatcher
                 // 現在の値を代入するだけ
                 SetItem(m_currentry);
             }
-            else if( m_send_point_txt != string.Empty && current_txt_value >= 0)
+            else if( int.TryParse(m_send_point_txt, out current_txt_value) && current_txt_value >= 0)
             {
                 SetItem(current_txt_value); 
             }

@@ -67,8 +67,7 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 			Models.Shop_Model model = new Models.Shop_Model();
 			model.shopID = currentShop.shop_id;
 			currentEntry.Initialize(model);
-			// The handler is added each time an entry is handed out, so a pooled entry reused
-			// across refreshes may hold it more than once.
+			currentEntry.OnTapEntry -= OnTap_Entry;
 			currentEntry.OnTapEntry += OnTap_Entry;
 			entries.Add(currentEntry);
 			currentEntry.gameObject.SetActive( true );

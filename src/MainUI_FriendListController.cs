@@ -124,6 +124,8 @@ public class MainUI_FriendListController : AUIMenuEventListener {
 			cardEntry.gameObject.SetActive (true);
 		}
 
+		if (sort.SortType != CardInventory_Sort.SortTypes.Obtained) entries.Sort ((a, b) => sort.Compare (a.CardEntry, b.CardEntry));
+
 		//わざわざやってられないからHierarchyに追加して、詰める方法を採用
 		for (int i = 0; i < entries.Count; i++) {
 			var entry = entries [i];
@@ -221,7 +223,7 @@ public class MainUI_FriendListController : AUIMenuEventListener {
 		if (listType == ListType.FollowerList) {
 			var masterData = MonoSingleton<WebModelData>.GetInstance.MasterData;
 			countText.text = string.Format (Localization.Get ("FriendList_FriendCount"), userList.Count, masterData.Configs.GetInt (Models.MasterData_Configs.ConfigKeys.MaxFollowerNum));
-		} else {
+		} else if (listType != ListType.SearchUser) {
 			var userInfos = MonoSingleton<WebModelData>.GetInstance.UserInfos;
 			countText.text = string.Format (Localization.Get ("FriendList_FriendCount"), userList.Count, userInfos.max_friend_num);
 		}

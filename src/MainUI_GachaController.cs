@@ -245,11 +245,10 @@ public class MainUI_GachaController : AUIMenuEventListener
 		int currCardCount = WebModelData.GetInstance.UserInfos.GetCardInventorySize();
 		int currGadgetCount = WebModelData.GetInstance.UserInfos.GetGadgetInventorySize();
 
-		// A draw is refused when the current count already exceeds the box size; a full box at
-		// exactly its size still passes.
+		// A draw is refused when the box is full.
 		if (gacha.draw_type == (int)MasterData_Gacha.DrawType.GadgetOnly || gacha.draw_type == (int)MasterData_Gacha.DrawType.CardAndGadget)
 		{
-			if (currGadgetCount < WebModelData.GetInstance.UserInfos.gadget.Count)
+			if (currGadgetCount <= WebModelData.GetInstance.UserInfos.gadget.Count)
 			{
 				DialogManager.OpenDialog_OK(Localization.Get("ERROR_GADGET_MAX_COUNT"), null);
 				return;
@@ -258,7 +257,7 @@ public class MainUI_GachaController : AUIMenuEventListener
 			
 		if (gacha.draw_type == (int)MasterData_Gacha.DrawType.CardOnly || gacha.draw_type == (int)MasterData_Gacha.DrawType.CardAndGadget)
 		{ 
-			if (currCardCount < WebModelData.GetInstance.UserInfos.card.Count)
+			if (currCardCount <= WebModelData.GetInstance.UserInfos.card.Count)
 			{
 				DialogManager.OpenDialog_OK(Localization.Get("ERROR_CARD_MAX_COUNT"), null);
 				return;

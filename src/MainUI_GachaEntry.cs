@@ -91,9 +91,7 @@ public class MainUI_GachaEntry : MonoBehaviour
             {
                 MasterData_GachaPrice newGachaPrice = Gacha.GachaPrices[0].Clone();
                 newGachaPrice.draw_count = maxPlay;
-                // Multiplies the whole row cost, not the per-draw cost, by the new count, so a row
-                // already drawing several counts more than its per-draw rate.
-                newGachaPrice.consume_num = Gacha.GachaPrices[0].consume_num * newGachaPrice.draw_count;
+                newGachaPrice.consume_num = Gacha.GachaPrices[0].consume_num / Gacha.GachaPrices[0].draw_count * newGachaPrice.draw_count;
 
                 generateButton(newGachaPrice);
             }

@@ -65,8 +65,7 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
 			Shop_Model shopModel = new Shop_Model();
 			shopModel.shopID = shop.shop_id;
 			entry.Initialize(shopModel);
-			// A reused entry gets this handler again on each refresh, so repeated refreshes may
-			// fire a tap more than once.
+			entry.OnTapEntry -= OnTap_Entry;
 			entry.OnTapEntry += OnTap_Entry;
 			entries.Add( entry );
 		    entry.gameObject.SetActive(true);

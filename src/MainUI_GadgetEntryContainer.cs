@@ -17,6 +17,18 @@ public class MainUI_GadgetEntryContainer : MonoBehaviour
         }
     }
 
+    // The icons showing this gadget show its favourite state again.
+    public static void RefreshGadgetEntryForUserGadget(UserGadget userGadget)
+    {
+        foreach (UIGadgetEntry entry in FindObjectsOfType<UIGadgetEntry>())
+        {
+            if (entry.Gadget == userGadget)
+            {
+                entry.Refresh();
+            }
+        }
+    }
+
     public static void RemoveUserGadget(UserGadget userGadget)
     {
         userGadgets.Remove(userGadget);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Models;
-using UI;
 
 /// <summary>
 /// One row on the results screen for a single party member: the leader card, total luck, name, and

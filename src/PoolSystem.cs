@@ -37,6 +37,14 @@ public class PoolSystem<T> where T : Component
         return free;
     }
 
+    public void DeactivateAll()
+    {
+        foreach (T item in GetAllCurrentlyUsed())
+        {
+            item.gameObject.SetActive(false);
+        }
+    }
+
     public List<T> GetAllCurrentlyUsed()
     {
         return Pool.FindAll(x => x != null && x.gameObject.activeSelf);

@@ -20,6 +20,6 @@ public class QuestFinishAPIController : APIMonoBehaviour
         base.OnApiSuccess(data);
         var run = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data;
         run.QuestResultData = data["result"] as Hashtable;
-        run.QuestDrops = data["drops"] as ArrayList;
+        run.QuestDrops = (System.Collections.Generic.List<Models.MasterData_DropObject>)Models.WebModelBase.ConvertValue(data["drops"], typeof(System.Collections.Generic.List<Models.MasterData_DropObject>));
     }
 }

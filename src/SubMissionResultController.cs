@@ -43,7 +43,7 @@ public class SubMissionResultController : MonoBehaviour {
 
     bool ShouldSkip {
         get {
-            return Scenes.BattleResult.BattleResultSceneController.TappedNext;
+            return BattleResultSceneController.TappedNext;
         }
     }
 

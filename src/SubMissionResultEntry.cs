@@ -1,6 +1,5 @@
 using UnityEngine;
 using Models;
-using Scenes.BattleResult;
 
 /// <summary>
 /// The sub-mission row reuses the battle-result row's behavior unchanged.

@@ -20,7 +20,7 @@ public class TopBannerCheckController : JSONArrayMonoBehaviour
 	private IEnumerator DoTopBannerCheck_IE()
 	{
 		yield return DoProcess(GameConfig.URL_TOP_BANNER_DATA, false);
-		yield break;
+		IsBannerChecked = true;
 	}
 
 	protected override void OnSuccess(ArrayList data)

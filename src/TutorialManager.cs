@@ -42,4 +42,12 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
         CurrentStep = (TutorialSteps)step;
         yield break;
     }
+
+    /// <summary>
+    /// Starts the sub-tutorial of the current step, if one is due; none is yet.
+    /// </summary>
+    public Coroutine TryLaunchNextTutorial()
+    {
+        return null;
+    }
 }

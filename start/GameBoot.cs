@@ -149,6 +149,10 @@ public class GameBoot
                 text.AppendLine(Host.PathOf(label.transform) + ": " + label.text.Replace("\n", " "));
             }
         }
+        if (Host.GUILines.Count > 0)
+        {
+            text.AppendLine("gui:").AppendLine("  " + string.Join("\n  ", Host.GUILines));
+        }
         return text.ToString().TrimEnd();
     }
 

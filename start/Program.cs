@@ -9,6 +9,8 @@ public static class Program
     public static int Main(string[] args)
     {
         string dataDir = null;
+        // --debug: a debug build (Debug.isDebugBuild), which shows the debug menu.
+        UnityEngine.Debug.isDebugBuild = Array.IndexOf(args, "--debug") >= 0;
         for (int i = 0; i < args.Length - 1; i++)
         {
             if (args[i] == "--data")

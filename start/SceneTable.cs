@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Menu = UIMenuDefinitions.Menu;
 
@@ -16,13 +17,16 @@ public static class SceneTable
     {
         Host.Scenes["TopScene"] = () => Root("LoginSceneController", typeof(LoginSceneController));
         Host.Scenes["BaseScene"] = () => LoginBonusDialog(Root("BaseContainer", typeof(BaseContainer)).With(typeof(DialogManager), typeof(ScreenManager), typeof(WorldManager),
-            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader), typeof(CommonRessourceHolder), typeof(Camera)));
+            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader), typeof(CommonRessourceHolder), typeof(Camera),
+            typeof(DebugMenu), typeof(GeneralInfosWatcher), typeof(EventWatcher)));
         Host.Scenes["LoadingScene"] = () => Root("LoadingSceneController", typeof(LoadingSceneController));
         Host.Scenes["AssetBundleScene"] = () => Root("AssetBundleSceneController", typeof(AssetBundleSceneController));
         // The reset keeps its own object, as the editor scene lists it in NotResetList.
         Host.Scenes["ResetScene"] = () => { GameObject root = Root("ResetSceneController", typeof(ResetSceneController)); root.GetComponent<ResetSceneController>().NotResetList = new System.Collections.Generic.List<GameObject> { root }; };
         Host.Scenes["MaintenanceScene"] = () => Root("MaintenanceScene");
+        Host.Scenes["BattleUIDebugScene"] = () => Root("BattleUIDebugScene"); // loaded beside BattleScene in debug builds (--debug)
         Host.Scenes["MainScene"] = () => MainScene();
+        Host.Scenes["BaseScene"] += DetailDialogs;
         MenuScenes();
         // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
         Host.Scenes["BattleScene"] = () => BattleScene();
@@ -31,8 +35,11 @@ public static class SceneTable
         Host.Scenes["9001"] = () => Root("VictoryStage", typeof(SpawnPoint_Victory));
         foreach (string model in new[] { "1001002", "3001002", "6001003" })
             Host.Prefabs[model + "_VictoryModel"] = root => root.AddComponent<ModelInfos>();
-        foreach (string scene in new[] { "BattleResultScene", "RefreshAPIScene" })
-            if (!Host.Scenes.ContainsKey(scene)) Host.Scenes[scene] = () => Root(scene, typeof(BootSceneController));
+        GachaPrefabs();
+        foreach (string gacha in new[] { "GachaAnimation", "GachaMiddleAnimation", "GachaGadgetAnimation" })
+            Host.Prefabs["UIAnimations/Gacha/" + gacha + "/" + gacha + "Prefab"] = root => root.AddComponent<Animator>();
+        Host.Scenes["BattleResultScene"] = () => Root("BattleResultScene", typeof(BootSceneController));
+        Host.Scenes["RefreshAPIScene"] = () => Root("RefreshAPIScene", typeof(RefreshAPISceneController));
     }
 
     static void BattleScene()
@@ -74,6 +81,7 @@ public static class SceneTable
     {
         GameObject root = Root("MainScene", typeof(MainSceneController)).With(typeof(MainSceneBGController), typeof(MainSceneAccessoryController),
             typeof(MainUI_PortalController), typeof(MainUI_UserInfoController), typeof(UIOrbCounterController), typeof(SaveManager));
+        root.With(typeof(BannerManager));
         MainSceneBGController bg = root.GetComponentInChildren<MainSceneBGController>(true);
         bg.DefaluteHomeBG = new Texture2D();
         bg._bg_tex = Enumerable.Range(0, (int)MainSceneBGController.eSceneBGID.Num).Select(i => (Texture)new Texture2D()).ToArray();
@@ -126,9 +134,9 @@ public static class SceneTable
         MenuScene(Menu.ADVSelection);
         MenuScene(Menu.StoneEvolution);
         MenuScene(Menu.CombineEvolAnimation);
-        MenuScene(Menu.CardMenu); // MainUI_CardMenuController
-        MenuScene(Menu.Inventory);
-        MenuScene(Menu.SortCard);
+        MenuScene(Menu.CardMenu, typeof(UIMenu).Assembly.GetType("MainUI_CardMenuController")); // internal to the game
+        MenuScene(Menu.Inventory, typeof(MainUI_InventoryController));
+        MenuScene(Menu.SortCard, typeof(MainUI_CardSortController));
         MenuScene(Menu.Sell);
         MenuScene(Menu.SellRarityConfirm);
         MenuScene(Menu.Deck_ObjectSelection);
@@ -138,18 +146,21 @@ public static class SceneTable
         MenuScene(Menu.Evolution_BaseSelection);
         MenuScene(Menu.Evolution); // MainUI_EvolutionController
         MenuScene(Menu.CharacterStatus);
-        MenuScene(Menu.CardCollection); // MainUI_CardCollectionController
-        MenuScene(Menu.SortGadget);
-        MenuScene(Menu.Gasha); // MainUI_GachaController
-        MenuScene(Menu.GashaResult); // MainUI_GachaResultController
+        MenuScene(Menu.CardCollection, typeof(MainUI_CardCollectionController));
+        MenuScene(Menu.SortGadget, typeof(MainUI_CardSortController));
+        MenuScene(Menu.Gasha, typeof(MainUI_GachaController));
+        Host.Scenes["MainUI_GashaScene"] += () => Listener<MainUI_GachaController>("MainUI_GashaScene").GachaEntryPrefab = Resources.Load<MainUI_GachaEntry>("GachaEntry");
+        MenuScene(Menu.GashaResult, typeof(MainUI_GachaResultController));
+        Host.Scenes["MainUI_GashaResultScene"] += () => Listener<MainUI_GachaResultController>("MainUI_GashaResultScene").EntryPrefab = Resources.Load<MainUI_GachaResultEntry>("GachaResultEntry");
         MenuScene(Menu.Shop);
         MenuScene(Menu.PurchaseUnit);
         MenuScene(Menu.PurchaseQuest);
-        MenuScene(Menu.CardBoxExtension); // MainUI_CardBoxExtensionController
-        MenuScene(Menu.GadgetBoxExtension); // MainUI_GadgetBoxExtensionController
+        MenuScene(Menu.CardBoxExtension, typeof(MainUI_CardBoxExtensionController), typeof(APIGenericController));
+        MenuScene(Menu.GadgetBoxExtension, typeof(MainUI_GadgetBoxExtensionController), typeof(APIGenericController));
         MenuScene(Menu.ExchangePoint);
-        MenuScene(Menu.Friend);
-        MenuScene(Menu.FriendList); // MainUI_FriendListController
+        MenuScene(Menu.Friend, typeof(MainUI_FriendController));
+        MenuScene(Menu.FriendList, typeof(MainUI_FriendListController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.FriendList]] += FriendEntryTemplate;
         MenuScene(Menu.Menu);
         MenuScene(Menu.Migration);
         MenuScene(Menu.Collections);
@@ -158,7 +169,12 @@ public static class SceneTable
         MenuScene(Menu.Terms);
         MenuScene(Menu.Present, typeof(MainUI_PresentController));
         Host.Scenes["MainUI_PresentScene"] += PresentEntryTemplate;
-        MenuScene(Menu.Challenge);
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Inventory]] += InventoryTemplates;
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.CardCollection]] += Template<MainUI_CardCollectionController, MainUI_CardCollectionEntry>("EntryPrefab");
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.CardBoxExtension]] += Template<MainUI_CardBoxExtensionController, UICardBoxExtensionEntry>("entryPrefab");
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.GadgetBoxExtension]] += Template<MainUI_GadgetBoxExtensionController, UIGadgetBoxExtensionEntry>("entryPrefab");
+        MenuScene(Menu.Challenge, typeof(MainUI_ChallengeController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Challenge]] += ChallengeEntryTemplate;
         MenuScene(Menu.SubGame_SlotSelection);
         MenuScene(Menu.SubGame_SlotDetail);
         MenuScene(Menu.SubGame_Result);
@@ -167,13 +183,108 @@ public static class SceneTable
         MenuScene(Menu.EventType01_Reward); // EventRewardSceneController
     }
 
+    // The card and gadget details dialogs under the dialog manager (kept across scenes by BaseContainer); the icon
+    // inside the card's stats is made from an icon template.
+    static void DetailDialogs()
+    {
+        GameObject anchor = new GameObject("DetailDialogs");
+        DialogManager dialogs = anchor.scene.GetRootGameObjects()[0].GetComponentInChildren<DialogManager>(true);
+        anchor.transform.SetParent(dialogs.transform, false);
+        dialogs.CardDetailController = Child<DialogCardDetailController>(anchor.transform, "CardDetailDialog");
+        dialogs.GadgetDetailController = Child<DialogGadgetDetailController>(anchor.transform, "GadgetDetailDialog");
+        UIObjectDetails details = Child<UIObjectDetails>(dialogs.CardDetailController.transform, "Details");
+        details.Entry = details.gameObject.AddComponent<UIGenericEntry>();
+        dialogs.CardDetailController.Details = details;
+        typeof(UIGenericEntry).GetField("cardEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details.Entry, EntryTemplate<UICardEntry>(anchor.transform));
+    }
+
+    // An icon's template (UICardEntry, UIGadgetEntry): an active object under an inactive one of its own (a root unless
+    // a parent is given), as a prefab is no scene object; its lock overlays carry their Image as the prefab's do.
+    public static T EntryTemplate<T>(Transform parent = null) where T : Component
+    {
+        GameObject holder = new GameObject(typeof(T).Name + "Template");
+        holder.transform.SetParent(parent, false);
+        holder.SetActive(false);
+        GameObject template = new GameObject(typeof(T).Name, typeof(T));
+        template.transform.SetParent(holder.transform, false);
+        foreach (FieldInfo field in typeof(T).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith("Lock_")))
+        {
+            field.SetValue(template.GetComponent<T>(), Child<Image>(template.transform, field.Name).gameObject);
+        }
+        return template.GetComponent<T>();
+    }
+
+    // Gives the owner's prefab field, in the scene being built, an icon template.
+    public static Action Template<TOwner, TEntry>(string field) where TOwner : Component where TEntry : Component
+    {
+        return () =>
+        {
+            TEntry template = EntryTemplate<TEntry>();
+            TOwner owner = template.gameObject.scene.GetRootGameObjects()[0].GetComponentInChildren<TOwner>(true);
+            typeof(TOwner).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, template);
+        };
+    }
+
+    // The lists of an inventory menu (or a picker built on it), as roots of their own with their icons' templates.
+    public static void InventoryTemplates()
+    {
+        GameObject cards = Root("CardInventory", typeof(CardInventory));
+        MainUI_InventoryController inventory = cards.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_InventoryController>(true);
+        inventory.CardInventory = cards.GetComponent<CardInventory>();
+        inventory.CardInventory.EntryPrefab = EntryTemplate<UICardEntry>();
+        inventory.GadgetInventory = Root("GadgetInventory", typeof(GadgetInventory)).GetComponent<GadgetInventory>();
+        inventory.GadgetInventory.EntryPrefab = EntryTemplate<UIGadgetEntry>();
+    }
+
     // The present rows' template: an inactive root of its own, as a prefab is no scene object, so that the scene wiring
     // reaches the icons in a row.
+    // A friend row as its prefab: the name, the last login and the leader card's icon.
+    static void FriendEntryTemplate()
+    {
+        GameObject template = Root("FriendEntry", typeof(UIFriendListEntry));
+        template.SetActive(false);
+        typeof(UIFriendListEntry).GetField("cardEntry", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(template.GetComponent<UIFriendListEntry>(), Child<UICardEntry>(template.transform, "CardEntry"));
+        MainUI_FriendListController list = template.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_FriendListController>(true);
+        typeof(MainUI_FriendListController).GetField("entryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(list, template.GetComponent<UIFriendListEntry>());
+    }
+
+    static void ChallengeEntryTemplate()
+    {
+        GameObject template = Root("ChallengeEntry", typeof(UIChallengeEntry));
+        template.SetActive(false);
+        template.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_ChallengeController>(true).EntryPrefab = template.GetComponent<UIChallengeEntry>();
+        // The reward's tile holds an item icon template, as its prefab does.
+        object display = typeof(UIChallengeEntry).GetField("RewardDisplay", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(template.GetComponent<UIChallengeEntry>());
+        UIGenericEntry reward = Child<UIGenericEntry>(template.transform, "Reward");
+        display.GetType().GetField("GenericEntryPrefab").SetValue(display, reward);
+        typeof(UIGenericEntry).GetField("itemEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reward, EntryTemplate<UIItemEntry>(template.transform));
+    }
+
     static void PresentEntryTemplate()
     {
         GameObject template = Root("PresentEntry", typeof(UIPresentEntry));
         template.SetActive(false);
         template.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_PresentController>(true).EntryPrefab = template.GetComponent<UIPresentEntry>();
+    }
+
+    // The gacha list's rows (an entry's period box holds its "Text") and the result rows, as prefabs.
+    static void GachaPrefabs()
+    {
+        Host.Prefabs["GachaButtonEntry"] = root => root.AddComponent<MainUI_GachaButtonEntry>();
+        Host.Prefabs["GachaResultEntry"] = root => root.AddComponent<Animator>().gameObject.AddComponent<MainUI_GachaResultEntry>();
+        Host.Prefabs["GachaEntry"] = root =>
+        {
+            MainUI_GachaEntry entry = root.AddComponent<MainUI_GachaEntry>();
+            entry.GachaPeriod = Child<Image>(root.transform, "GachaPeriod").gameObject;
+            Child<Text>(entry.GachaPeriod.transform, "Text");
+            entry.ButtonEntryPrefab = Resources.Load<MainUI_GachaButtonEntry>("GachaButtonEntry");
+        };
+    }
+
+    // The listener C of the menu scene being built.
+    static C Listener<C>(string scene) where C : Component
+    {
+        return SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponentInChildren<C>(true);
     }
 
     // The controllers (listeners) of each menu of the table.

@@ -16,7 +16,7 @@ public class MainSceneTests
     }
 
     // A new player through the title and the bundles into MainScene: the first login of the day.
-    static GameBoot FirstStart()
+    internal static GameBoot FirstStart()
     {
         GameBoot game = LoginTests.LogInNewPlayer();
         Host.Tap();
@@ -26,7 +26,7 @@ public class MainSceneTests
 
     // The next start of that player the same day, past the tutorial (kept on the device), at Home; the server may
     // have news that opens by itself.
-    static GameBoot NextStart(GameBoot game, params int[] forceNews)
+    internal static GameBoot NextStart(GameBoot game, params int[] forceNews)
     {
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
         game.Stop();

@@ -22,6 +22,11 @@ namespace Models
 		/// </summary>
 		public System.Collections.Hashtable QuestResultData { get; set; }
 
-		public System.Collections.ArrayList QuestDrops { get; set; }
+		public System.Collections.Generic.List<MasterData_DropObject> QuestDrops { get; set; } = new System.Collections.Generic.List<MasterData_DropObject>();
+
+		/// <summary>
+		/// The other players of a multiplayer quest.
+		/// </summary>
+		public System.Collections.Generic.List<PlayerInfoModel> memberData { get; set; } = new System.Collections.Generic.List<PlayerInfoModel>();
 	}
 }

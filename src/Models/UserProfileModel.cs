@@ -10,5 +10,7 @@ namespace Models
 		public string nickname { get; set; }
 
 		public int login_ts { get; set; }
+		// The player's leader card, shown in friend lists.
+		public UserCard card { get; set; }
 	}
 }

@@ -17,6 +17,11 @@ namespace GameServer
             { "quest/adv_history", (u, req) => new JsonObject { ["adv"] = Array(u.adv) } },
             { "quest/finish", (u, req) => new JsonObject { ["result"] = new JsonObject { ["quest_id"] = req["quest_id"]?.GetValue<int>() ?? 0, ["win"] = req["win"]?.GetValue<int>() ?? 0 }, ["drops"] = new JsonArray() } },
             { "shop/buy", Shop.Buy },
+            { "gacha/draw", Gacha.Draw },
+            { "purchase/list", Shop.Products },
+            { "purchase/grant", Shop.Grant },
+            { "challenge/reward", Challenges.Reward },
+            { "debug/item", (u, req) => { Item i = u.data.item.Find(x => x.id == (int)req["id"]) ?? new Item { id = (int)req["id"] }; u.data.item.Remove(i); u.data.item.Add(i); i.num = (int)req["num"]; i.total = (int)req["total"]; return new JsonObject(); } },
             { "present/receive", Presents.Receive },
         };
 
@@ -47,6 +52,14 @@ namespace GameServer
                 string[] parts = Uri.UnescapeDataString(path.Substring(9)).Split('/');
                 server.BundlesServed += parts.Length == 2 && Bundles.IsBundleFile(parts[1]) ? 1 : 0;
                 return parts.Length == 2 ? Bundles.File(parts[0], parts[1], server.MissingBundles) : null;
+            }
+            if (path == "/web/top_banner.json")
+            {
+                return "[{\"image\":\"banner_old.png\",\"url\":\"" + site + "web/old\"},{\"image\":\"banner_new.png\",\"url\":\"" + site + "web/new\"}]";
+            }
+            if (path.StartsWith("/img/"))
+            {
+                return "image"; // a banner image: blank art
             }
             if (path == "/masterdata.json")
             {
@@ -93,7 +106,18 @@ namespace GameServer
                     login["news"] = new JsonObject { ["force"] = Array(server.ForceNews) };
                     login["achievement"] = new JsonArray();
                     login["title"] = new JsonArray();
+                    login["challenge_list"] = Challenges.List(user);
+                    login["friend"] = Friends.List(state, user);
+                    user.login_ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     return Ok(login);
+            }
+            if (name.StartsWith("friend/"))
+            {
+                // The friend paths read the other users too (Friends).
+                user = state.Users.Find(u => session != null && u.session == session);
+                JsonObject friends = user == null ? Error(2) : Ok(Friends.Answer(state, user, name.Substring(7), req));
+                server.Save();
+                return friends;
             }
             Func<User, JsonObject, JsonObject> route;
             if (!UserRoutes.TryGetValue(name, out route))
@@ -117,7 +141,7 @@ namespace GameServer
             return data;
         }
 
-        // 1: wrong account or password, 2: no valid session, 3: not enough orbs (shop/buy), 4: no such present.
+        // 1: wrong account or password, 2: no valid session, 3: not enough orbs (shop/buy) or price items (gacha/draw), 4: no such present.
         private static JsonObject Error(int code)
         {
             return new JsonObject { ["error"] = code };

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (its shop): shop/buy charges the price in orbs and gives what the shop sells.
+// Stand-in for the game's server (its shop): shop/buy charges the price in orbs and gives what the shop sells; the store's orb packs and their grant.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,24 @@ namespace GameServer
     internal static class Shop
     {
         // Orb item ids (the client's MasterData_Item.Items FreePurchaseItem, PaidPurchaseItem): free orbs are spent first.
-        private static readonly int[] Orbs = { 2, 3 };
+        internal static readonly int[] Orbs = { 2, 3 };
+
+        // The orb packs sold through the store (purchase/list); purchase/grant adds a paid pack's orbs.
+        private static readonly (string id, string name, int num, int price)[] Packs = { ("orb_5", "5 Orbs", 5, 120), ("orb_60", "60 Orbs", 60, 1200) };
+
+        public static JsonObject Products(User u, JsonObject req)
+        {
+            return new JsonObject { ["products"] = new JsonArray(Packs.Select(p => (JsonNode)new JsonObject { ["product_id"] = p.id, ["name"] = p.name, ["num"] = p.num, ["price"] = p.price }).ToArray()) };
+        }
+
+        public static JsonObject Grant(User u, JsonObject req)
+        {
+            var pack = Packs.First(p => p.id == (string)req["product_id"]);
+            Item paid = u.data.item.Find(i => i.id == Orbs[1]);
+            paid.num += pack.num;
+            paid.total += pack.num;
+            return new JsonObject { ["num"] = pack.num };
+        }
 
         // shop/buy {shop_id, num}: error 3 when the orbs do not cover the price. Shop type 0 (shop 1, DialogStaminaController)
         // refills stamina to the level's maximum; other shops add their item shop objects. The answer holds the new counts of

@@ -76,10 +76,15 @@ namespace GameServer
     public class User
     {
         public string auth_id, password, uuid, ad_id, session;
-        public List<int> finished = new List<int>(); // challenge ids finished (challenge/info)
+        public List<int> finished = new List<int>(); // challenge ids finished (challenge/info, challenge/reward)
+        public List<int> cleared = new List<int>(); // challenge ids reached, reward not yet given (Challenges)
+        public Dictionary<int, int> doing = new Dictionary<int, int>(); // challenge id -> count so far (Challenges)
+        public List<string> follows = new List<string>(); // view ids of the players this one follows (Friends)
+        public long login_ts; // the last login, unix seconds (Friends)
         public List<int> adv = new List<int>(); // story ids read (quest/adv_history)
         public int login_day, login_days; // the day (unix days) of the last login, the days logged in (LoginBonus)
         public List<Present> present = new List<Present>(); // the present box (Presents)
+        public int draws; // gacha draws so far (Gacha)
         public Profile data = new Profile();
     }
 

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): script attributes, HideFlags and the GUILayout calls of debug screens, no rendering.
+// Stand-in for the Unity engine (UnityEngine): script attributes, HideFlags and the GUILayout calls of debug screens, drawn as lines of text.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -72,18 +73,47 @@ namespace UnityEngine
     {
     }
 
-    // Immediate-mode GUI: nothing is drawn, so no button is ever pressed.
+    // Immediate-mode GUI: each OnGUI pass writes its controls as lines of text (Host.GUILines); a button
+    // is pressed or a field typed in by Host.PressButton / Host.TypeGUIText for the next pass.
     public class GUILayout
     {
         static readonly GUILayoutOption option = new GUILayoutOption();
+        internal static List<string> lines = new List<string>();
+        static List<string> drawing = new List<string>();
+        internal static string pressed, typed;
+        static bool horizontal;
 
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+        internal static void BeginPass() { drawing = new List<string>(); }
+        internal static void EndPass() { lines = drawing; pressed = null; typed = null; }
+
+        static void Add(string text)
+        {
+            if (horizontal && drawing.Count > 0) drawing[drawing.Count - 1] = (drawing[drawing.Count - 1] + " " + text.Trim()).TrimStart();
+            else drawing.Add(text);
+        }
+
+        public static void Label(string text, params GUILayoutOption[] options) { Add(text); }
+
+        public static bool Button(string text, params GUILayoutOption[] options)
+        {
+            Add("[" + text.Trim() + "]");
+            if (pressed == null || !text.Trim().StartsWith(pressed)) return false;
+            pressed = null;
+            return true;
+        }
+
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { Add((value ? "[x] " : "[ ] ") + text); return value; }
+
+        public static string TextField(string text, params GUILayoutOption[] options)
+        {
+            if (typed != null) { text = typed; typed = null; }
+            Add("<" + text + ">");
+            return text;
+        }
+
         public static void Space(float pixels) { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { drawing.Add(""); horizontal = true; }
+        public static void EndHorizontal() { horizontal = false; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
         public static GUILayoutOption MinWidth(float minWidth) { return option; }

@@ -100,7 +100,7 @@ namespace UnityEngine
     internal sealed class Messages
     {
         static readonly Dictionary<Type, Messages> cache = new Dictionary<Type, Messages>();
-        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
+        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnGUI;
 
         internal static Messages For(Type type)
         {
@@ -116,6 +116,7 @@ namespace UnityEngine
                     FixedUpdate = Find(type, "FixedUpdate"),
                     OnDisable = Find(type, "OnDisable"),
                     OnDestroy = Find(type, "OnDestroy"),
+                    OnGUI = Find(type, "OnGUI"),
                 };
                 cache[type] = m;
             }

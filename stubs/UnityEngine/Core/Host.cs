@@ -49,6 +49,11 @@ namespace UnityEngine
 
         public static void Tap() { Input.QueueTap(); }
         public static void PressKey(KeyCode key) { Input.QueueKey(key); }
+        // IMGUI: the next pass's first GUILayout.Button whose text starts with these words is pressed;
+        // the next TextField gets the typed text; GUILines holds what the last pass drew.
+        public static void PressButton(string words) { GUILayout.pressed = words; }
+        public static void TypeGUIText(string text) { GUILayout.typed = text; }
+        public static IReadOnlyList<string> GUILines { get { return GUILayout.lines; } }
 
         public static IEnumerable<GameObject> AllObjects()
         {
@@ -161,6 +166,9 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(Phase.Normal);
             Broadcast(m => m.LateUpdate);
+            GUILayout.BeginPass();
+            Broadcast(m => m.OnGUI);
+            GUILayout.EndPass();
             RunCoroutines(Phase.EndOfFrame);
             ProcessDestroyQueue();
             components.RemoveAll(c => c.m_Destroyed);

@@ -49,7 +49,7 @@ namespace UnityEngine
     // Writes to standard error with a prefix; errors and exceptions are also kept in Host.Errors.
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
+        public static bool isDebugBuild { get; set; } // set by the start's --debug
 
         static void Write(string prefix, string message, bool error)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Helpers on GameObject used across the game.
 /// </summary>
-public static class GameObjectExtensions
+public static class GameObjectExtension
 {
     /// <summary>
     /// SetActive that accepts a missing object and skips a change to the same state.
