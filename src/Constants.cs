@@ -35,6 +35,8 @@ public static class Constants
         Change,
         Sell,
         LevelUp,
+        GetItem,
+        Meter,
     }
 
     /// <summary>
@@ -43,6 +45,7 @@ public static class Constants
     public enum JingleType
     {
         Win = 1,
+        RankUp,
     }
 
     /// <summary>
@@ -51,5 +54,22 @@ public static class Constants
     public enum BattleVoiceType
     {
         Victory = 1,
+        WakeRank,
     }
+
+    /// <summary>
+    /// Hero medal rate by the party's total rarity: the first key not below the total gives the rate.
+    /// </summary>
+    public static readonly SortedDictionary<int, float> RarityRate = new SortedDictionary<int, float>()
+    {
+        { 10, 1f }, { 20, 1.2f }, { 30, 1.5f }, { int.MaxValue, 2f },
+    };
+
+    /// <summary>
+    /// Hero medal rate by the number of players who fought together.
+    /// </summary>
+    public static readonly Dictionary<int, float> MultiRate = new Dictionary<int, float>()
+    {
+        { 2, 1.2f }, { 3, 1.4f }, { 4, 1.6f },
+    };
 }

@@ -22,7 +22,7 @@ public class DialogManager : MonoSingleton<DialogManager>
     public DialogGadgetDetailController GadgetDetailController;
     public DialogLoginBonusController LoginBonusDialog;
     public DialogShopController ShopController;
-    public DialogFriendController FriendController;
+    public DialogFriendController FriendDialog;
 
     #endregion
 
@@ -85,6 +85,14 @@ public class DialogManager : MonoSingleton<DialogManager>
     public static void CloseDialog_OK()
     {
         GetInstance.OKController.Close();
+    }
+
+    /// <summary>
+    /// Asks to confirm taking a reward: the text, then the reward's name.
+    /// </summary>
+    public static void OpenDialog_ConfirmReward(Models.IRewardInfo reward, string content, System.Action onTapYES)
+    {
+        OpenDialog_YESNO(content + "\n" + Models.RewardInfo.GetRewardName(reward), onTapYES);
     }
 
     public static void OpenDialog_YESNO(string content, System.Action onTapYES = null, System.Action onTapNO = null)
@@ -205,7 +213,7 @@ public class DialogManager : MonoSingleton<DialogManager>
 
     public static void OpenDialog_Friend(Models.UserFriendModel friend, string content, System.Action onSuccess, System.Action onCancel, DialogFriendController.RequestType type, System.Action onFailed = null)
     {
-        GetInstance.FriendController.OpenDialog(friend, content, onSuccess, onCancel, type, onFailed);
+        GetInstance.FriendDialog.OpenDialog(friend, content, onSuccess, onCancel, type, onFailed);
     }
 
     public static void OpenDialog_Shop()

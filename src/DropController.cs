@@ -87,7 +87,7 @@ public class DropController : MonoBehaviour
 		// raises the level and resets exp. The leftover fills part of the gauge.
 		var addExp = questRewardInfo.exp;
 		// 残り経験値
-		while (addExp > 0)
+		while (addExp > 0 && !WebModelData.GetInstance.UserInfos.IsMaxLevel)
 		{
 			var currLevel = MonoSingleton<WebModelData>.GetInstance.UserInfos.UserLevel;
 			var expForRankUp = MonoSingleton<WebModelData>.GetInstance.UserInfos.expUntilNextLevel;

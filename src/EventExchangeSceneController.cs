@@ -52,6 +52,7 @@ public class EventExchangeSceneController : AUIMenuEventListener {
 					var go = Instantiate(prefab.gameObject, _parents.transform, false);
           			m_EventExchangeManager = go.GetComponent<EventExchangeBase>();
           			m_EventExchangeManager.Initialize();
+          			m_EventExchangeManager.Create();
 					load = true;
 				} else {
 					load = true;

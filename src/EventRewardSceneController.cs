@@ -57,6 +57,7 @@ public class EventRewardSceneController : AUIMenuEventListener {
 					var go = Instantiate(prefab.gameObject, _parents.transform, false);
           			m_EventRewardManager = go.GetComponent<EventRewardBase>();
           			m_EventRewardManager.Initialize();
+          			m_EventRewardManager.Create();
 
 					// The popup loads only after the container exists, and the wait ends only when
 					// it arrives. A null popup prefab is not checked and would throw before the

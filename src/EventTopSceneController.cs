@@ -50,14 +50,13 @@ public class EventTopSceneController : AUIMenuEventListener {
 			string.Format( m_prefab_name , model_path ),
 			(prefab) => {
 				if (prefab != null) {
+					if (LoadedModel != null) Destroy(LoadedModel);
 					LoadedModel = Instantiate(prefab.gameObject, eventHolder, false);
-					// eventUIController was cleared above, so this Refresh does nothing. Data
-					// setup comes from Initialize below.
-					Refresh();
 					eventUIController = LoadedModel.GetComponent<EventUIController>();
 					if(eventUIController != null) {
 						eventUIController.Initialize();
 					}
+					Refresh();
 
 	                load = true;
 				} else {

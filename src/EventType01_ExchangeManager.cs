@@ -86,8 +86,7 @@ public class EventType01_ExchangeManager : EventExchangeBase
 			Shop_Model shop_Model = new Shop_Model();
 			shop_Model.shopID = item.shop_id;
 			orGenerate.Initialize(shop_Model);
-			// The handler is added on every refresh with no removal shown, so a reused entry can
-			// gather more than one subscription.
+			orGenerate.OnTapEntry -= OnTap_Entry;
 			orGenerate.OnTapEntry += OnTap_Entry;
 			entries.Add(orGenerate);
 			orGenerate.gameObject.SetActive(value: true);

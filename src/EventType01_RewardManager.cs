@@ -120,6 +120,7 @@ public class EventType01_RewardManager : EventRewardBase
 				orGenerate.Initialize(NonCompletechallenges[j]);
 				// Only uncompleted entries get the tap handler; completed ones never react to
 				// taps.
+				orGenerate.OnTapEntry -= OnTap_Entry;
 				orGenerate.OnTapEntry += OnTap_Entry;
 				num++;
 				orGenerate.gameObject.SetActive(value: true);

@@ -55,9 +55,7 @@ public class MainUI_ADVSelectionController : MonoBehaviour
                 UIADVEntry t = ADVEntryPool.Get();
                 displayedADVCount++;
                 t.Initialize(advs[i]);
-                // Pooled entries are reused, so each rebuild adds another OnTapEntry handler to
-                // the same entry.
-                t.OnTapEntry += OnTap_ADVEntry;
+                t.OnTapEntry -= OnTap_ADVEntry; t.OnTapEntry += OnTap_ADVEntry;
                 t.gameObject.SetActive(true);
             }
 

@@ -302,10 +302,8 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
             cardEntry.SetSelectedIcon(true);
             SelectedCards.Add(cardEntry);
             m_SelectIconList.Add(cardEntry);
-            // The badge number is the total count after adding. Because stones are included, it
-            // can be higher than this item's position in m_SelectIconList until the next
-            // renumbering.
-            cardEntry.SetSelectNumbger(currentSelectionCount());
+            // The badge number is this item's position in m_SelectIconList, stones left out.
+            cardEntry.SetSelectNumbger(m_SelectIconList.Count);
             return true;
         }
         return false;
@@ -318,7 +316,7 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
             gadgetEntry.SetSelectedIcon(true);
             SelectedGadgets.Add(gadgetEntry);
             m_SelectIconList.Add(gadgetEntry);
-            gadgetEntry.SetSelectNumbger(currentSelectionCount());
+            gadgetEntry.SetSelectNumbger(m_SelectIconList.Count);
             return true;
         }
         return false;
@@ -359,8 +357,10 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
     private void OnTapped_Stone(UIStoneEntry stoneEntry, int num)
     {
         // The count is applied first. The list is only changed when crossing zero, so a changed
-        // non-zero count on a stone already in the list just updates the count. This path does not
-        // check MaxSelection.
+        // non-zero count on a stone already in the list just updates the count. A new stone is
+        // refused at MaxSelection.
+        if (num > 0 && !SelectedStones.Contains(stoneEntry) && currentSelectionCount() >= MaxSelection)
+            return;
         stoneEntry.LockUseTextType(UIStoneEntry.eTextType.CONSUMPTION);
         stoneEntry.SetSelectedCount(num);
         if (SelectedStones.Contains(stoneEntry))

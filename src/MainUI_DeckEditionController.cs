@@ -18,7 +18,7 @@ public class MainUI_DeckEditionController: MainUI_DeckController {
 		// Marks that the scene parts were borrowed, so deactivation only hands them back when this
 		// is set.
 		m_UseBG = true;
-		SimpleSingleton<MainSceneBGController>.GetInstance.SetHeaderParents (header_holder.transform, (null != scene_title), null);
+		SimpleSingleton<MainSceneBGController>.GetInstance.SetHeaderParents (header_holder.transform, (null != scene_title), scene_title);
 		SimpleSingleton<MainSceneBGController>.GetInstance.SetFuddaParents (fudda_holder.transform);
 	}
 

@@ -303,9 +303,8 @@ public class MainUI_EvolutionController : AUIMenuEventListener
             {
                 UserCard newCard = resultObject as UserCard;
                 DialogManager.OpenDialog_CardDetails(newCard, true, true);
-                // The waits after the details dialogs check the animation menu again, so they do
-                // not wait for the details dialog to close.
-                while (MonoSingleton<UIMenuManager>.GetInstance.IsMenuOpen(UIMenuDefinitions.Menu.CombineEvolAnimation))
+                // The waits after the details dialogs wait for the details dialog to load and close.
+                while (MonoSingleton<DialogManager>.GetInstance.CardDetailController.IsLoading || MonoSingleton<DialogManager>.GetInstance.CardDetailController.IsOpen)
                 {
                     yield return null;
                 }
@@ -318,7 +317,7 @@ public class MainUI_EvolutionController : AUIMenuEventListener
             {
                  UserGadget newGadget = resultObject as UserGadget;
                 DialogManager.OpenDialog_GadgetDetails(newGadget, true, true);
-                while (MonoSingleton<UIMenuManager>.GetInstance.IsMenuOpen(UIMenuDefinitions.Menu.CombineEvolAnimation))
+                while (MonoSingleton<DialogManager>.GetInstance.GadgetDetailController.IsLoading || MonoSingleton<DialogManager>.GetInstance.GadgetDetailController.IsOpen)
                 {
                     yield return null;
                 }

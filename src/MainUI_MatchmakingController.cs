@@ -222,7 +222,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 	public override void OnMenuActivate()
 	{
 		base.OnMenuActivate();
-		this.IsClosingMenu = false;
+		this.IsLaunchingQuest = this.IsClosingMenu = false;
 		this.isClientWaitingForRoomProperty = false;
 		this.NetworkEffect.ResetToBeginning();
 		this.NetworkFX.Stop();

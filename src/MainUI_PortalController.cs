@@ -9,6 +9,9 @@ public class MainUI_PortalController : MonoBehaviour
 {
     public bool IsSwitchingMenu { get; private set; }
 
+    // Blocks the portal buttons while a menu (matchmaking) must not be left by them.
+    public bool IsInputBlocked { get; private set; }
+
     private void Start()
     {
         Tap_Home();
@@ -36,10 +39,15 @@ public class MainUI_PortalController : MonoBehaviour
 
     private void SwitchMenu(UIMenuDefinitions.Menu menu)
     {
-        if (!IsSwitchingMenu)
+        if (!IsSwitchingMenu && !IsInputBlocked)
         {
             StartCoroutine(SwitchMenu_IE(menu));
         }
+    }
+
+    public void SetInputBlockActive(bool active)
+    {
+        IsInputBlocked = active;
     }
 
     private IEnumerator SwitchMenu_IE(UIMenuDefinitions.Menu menu)

@@ -9,6 +9,7 @@ public class MainUI_UserInfoController : MonoBehaviour
     public Text Level;
     public Text Stamina;
     public Text Orb;
+    public Button UserInfoButton;
 
     /// <summary>
     /// Refreshes every shown header, after anything that changed the counters.
@@ -19,6 +20,11 @@ public class MainUI_UserInfoController : MonoBehaviour
         {
             header.RefreshValues();
         }
+    }
+
+    public void SetUserInfoButtonInteractable(bool interactable)
+    {
+        UserInfoButton.interactable = interactable;
     }
 
     private void OnEnable()

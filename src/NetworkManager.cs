@@ -596,7 +596,15 @@ public class NetworkManager : MonoSingleton<NetworkManager>, IPunCallbacks
 	public void OnPhotonRandomJoinFailed(object[] codeAndMsg)
 	{
 		NetworkLog("OnPhotonRandomJoinFailed : " + codeAndMsg.ToString());
-		FireErrorEvent(Localization.Get("ERROR_PHOTON_FAILED_JOIN_ROOM"));
+		// No open room matched: create one as the join asked.
+		bool forType = CreateRoomForTypeOnFailure, forQuest = CreateRoomForQuestOnFailure;
+		CreateRoomForTypeOnFailure = CreateRoomForQuestOnFailure = false;
+		if (forType)
+			CreateRandomRoomForType(AreaType);
+		else if (forQuest)
+			CreateRoomForQuest(TargetQuest, true);
+		else
+			FireErrorEvent(Localization.Get("ERROR_PHOTON_FAILED_JOIN_ROOM"));
 	}
 
 	public void OnReceivedRoomListUpdate()
@@ -633,7 +641,7 @@ public class NetworkManager : MonoSingleton<NetworkManager>, IPunCallbacks
 	#endregion
 	
 	#region Events
-	public void SendRPCAction(GenericActionIDs actionID, PhotonTargets target)
+	public void SendRPCAction(GenericActionIDs actionID, PhotonTargets target, object[] args)
 	{
 		if (IsConnected && PhotonNetwork.inRoom)
 		{

@@ -17,6 +17,11 @@ public class PoolSystem<T> where T : Component
         Pool = new List<T>();
     }
 
+    public bool IsInitialized
+    {
+        get { return prefab != null; }
+    }
+
     public void GeneratePoolFromPrefab(T prefab, int count, Transform holder)
     {
         this.prefab = prefab;

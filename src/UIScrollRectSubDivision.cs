@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// ページ単位でスクロールするビュー: Content の子がページ、CurrSubDivision が表示中のページ
@@ -7,6 +9,10 @@ using UnityEngine;
 public class UIScrollRectSubDivision : MonoBehaviour
 {
 	public Transform Content;
+	public Toggle PageIconPrefab;
+	public Transform PageIconHolder;
+
+	List<Toggle> pageIcons = new List<Toggle>();
 
 	public int CurrSubDivision { get; private set; }
 
@@ -38,6 +44,35 @@ public class UIScrollRectSubDivision : MonoBehaviour
 	public void WarpToSubDivision(int subDivision)
 	{
 		CurrSubDivision = subDivision;
+		refreshPageIcons();
+	}
+
+	/// <summary>
+	/// Adds one page's icon, lit when it is the current page.
+	/// </summary>
+	public void CreatePageIcon(bool isOn)
+	{
+		Toggle icon = Instantiate(PageIconPrefab.gameObject, PageIconHolder, false).GetComponent<Toggle>();
+		icon.gameObject.SetActive(true);
+		icon.isOn = isOn;
+		pageIcons.Add(icon);
+	}
+
+	public void ReleaseIconList()
+	{
+		foreach (Toggle icon in pageIcons)
+		{
+			Destroy(icon.gameObject);
+		}
+		pageIcons.Clear();
+	}
+
+	void refreshPageIcons()
+	{
+		for (int i = 0; i < pageIcons.Count; i++)
+		{
+			pageIcons[i].isOn = (i == CurrSubDivision);
+		}
 	}
 
 	public void WarpToTop()
@@ -53,6 +88,7 @@ public class UIScrollRectSubDivision : MonoBehaviour
 	public void LaunchMoveProcess(int subDivision)
 	{
 		CurrSubDivision = subDivision;
+		refreshPageIcons();
 		if (OnChangeCurrSubDivision != null)
 		{
 			OnChangeCurrSubDivision(subDivision);

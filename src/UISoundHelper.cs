@@ -11,6 +11,11 @@ public static class UISoundHelper
         SoundManager.PlayVoice(string.Format("VOICE/CHARACTER_{0}", characterID), string.Format("v_{0}{1:00}", characterID, voiceIndex));
     }
 
+    public static void VoicePlay(int characterID, ApiConstants.VoiceType voiceType)
+    {
+        VoicePlay(characterID, (int)voiceType);
+    }
+
     /// <summary>
     /// A cue of the character's voice sheet given by name, such as "chara_launch".
     /// </summary>

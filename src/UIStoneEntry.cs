@@ -27,6 +27,8 @@ public class UIStoneEntry : MonoBehaviour
 
 	public int SelectedCount { get; private set; }
 
+	public MasterData_Stone Stone { get; private set; }
+
 	public event Action<UIStoneEntry> OnTapped;
 
 	public bool IsTotalCountVisible
@@ -37,6 +39,7 @@ public class UIStoneEntry : MonoBehaviour
 
 	public void Initialize(MasterData_Stone stone, int totalCount, int count)
 	{
+		Stone = stone;
 		NameText.text = stone.name;
 		TotalCount = totalCount;
 		TotalCountText.text = totalCount.ToString();

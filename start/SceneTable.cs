@@ -27,6 +27,7 @@ public static class SceneTable
         Host.Scenes["BattleUIDebugScene"] = () => Root("BattleUIDebugScene"); // loaded beside BattleScene in debug builds (--debug)
         Host.Scenes["MainScene"] = () => MainScene();
         Host.Scenes["BaseScene"] += DetailDialogs;
+        Host.Scenes["BaseScene"] += () => UnityEngine.Object.DontDestroyOnLoad(Root("NetworkManager", typeof(PhotonView), typeof(RPCMessagingQueueController), typeof(NetworkManager))); // kept as BaseContainer is
         MenuScenes();
         // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
         Host.Scenes["BattleScene"] = () => BattleScene();
@@ -38,8 +39,21 @@ public static class SceneTable
         GachaPrefabs();
         foreach (string gacha in new[] { "GachaAnimation", "GachaMiddleAnimation", "GachaGadgetAnimation" })
             Host.Prefabs["UIAnimations/Gacha/" + gacha + "/" + gacha + "Prefab"] = root => root.AddComponent<Animator>();
-        Host.Scenes["BattleResultScene"] = () => Root("BattleResultScene", typeof(BootSceneController));
+        Host.Scenes["BattleResultScene"] = () => BattleResultScene();
         Host.Scenes["RefreshAPIScene"] = () => Root("RefreshAPIScene", typeof(RefreshAPISceneController));
+    }
+
+    // The result: its stages, four mission rows and four player rows with their leader card's template.
+    static void BattleResultScene()
+    {
+        SubMissionResultController missions = Child<SubMissionResultController>(Root("BattleResultScene", typeof(BattleResultSceneController)).transform, "SubMissions");
+        missions.transform.parent.GetComponent<BattleResultSceneController>().subMissionController = missions;
+        for (int i = 0; i < 4; i++)
+        {
+            missions.SubMissionsEntries.Add(Child<SubMissionResultEntry>(missions.transform, "Mission" + i));
+            missions.PlayerLuckEntries.Add(Child<PlayerLuckRewardEntry>(missions.transform, "Player" + i));
+            missions.PlayerLuckEntries[i].CardEntryPrefab = EntryTemplate<UICardEntry>(missions.PlayerLuckEntries[i].transform);
+        }
     }
 
     static void BattleScene()
@@ -48,6 +62,9 @@ public static class SceneTable
             typeof(PlayerLoader), typeof(BattlePhaseManager), typeof(BattleGameManager), typeof(DamageManager), typeof(BattleFXManager), typeof(EndGameWatcher),
             typeof(BattleNetworkManager), typeof(NetworkEnemyLoader), typeof(BattleUIController), typeof(SkillUIManager), typeof(BattleCameraController),
             typeof(BattleRessourceHolder), typeof(BattleVictoryAnimationController), typeof(SaveManager));
+        root.With(typeof(NetworkPlayerLoader)); // the network loaders send and receive on their own views
+        foreach (Type net in new[] { typeof(NetworkPlayerLoader), typeof(NetworkEnemyLoader) })
+            root.GetComponentInChildren(net, true).gameObject.AddComponent<PhotonView>();
         root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab = new GameObject("EnemyContainer", typeof(EntityContainer_Enemy)).GetComponent<EntityContainer_Enemy>();
         root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab.gameObject.SetActive(false);
         BattleCutInManager cutIns = new GameObject("BattleCutInManager").AddComponent<BattleCutInManager>();
@@ -81,6 +98,7 @@ public static class SceneTable
     {
         GameObject root = Root("MainScene", typeof(MainSceneController)).With(typeof(MainSceneBGController), typeof(MainSceneAccessoryController),
             typeof(MainUI_PortalController), typeof(MainUI_UserInfoController), typeof(UIOrbCounterController), typeof(SaveManager));
+        root.With(typeof(BattleQuestStarter), typeof(ADVCheckController));
         root.With(typeof(BannerManager));
         MainSceneBGController bg = root.GetComponentInChildren<MainSceneBGController>(true);
         bg.DefaluteHomeBG = new Texture2D();
@@ -119,32 +137,48 @@ public static class SceneTable
     static void MenuScenes()
     {
         MenuScene(Menu.Home, typeof(MainUI_HomeController));
-        MenuScene(Menu.QuestCategory);
-        MenuScene(Menu.AreaSelection); // MainUI_AreaSelectionController
-        MenuScene(Menu.QuestSelection);
-        MenuScene(Menu.QuestConfirmation);
-        MenuScene(Menu.SupportSelection);
-        MenuScene(Menu.Matchmaking); // MainUI_MatchmakingController
-        MenuScene(Menu.ChapterSelection); // MainUI_ChapterSelectionController
-        MenuScene(Menu.DeckSelection);
-        MenuScene(Menu.DeckEdition);
+        MenuScene(Menu.QuestCategory, typeof(MainUI_QuestCategoryController));
+        MenuScene(Menu.AreaSelection, typeof(MainUI_AreaSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.AreaSelection]] += Template<MainUI_AreaSelectionController, UIAreaEntry>("AreaEntryPrefab");
+        MenuScene(Menu.QuestSelection, typeof(MainUI_QuestSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.QuestSelection]] += Template<MainUI_QuestSelectionController, UIQuestEntry>("QuestEntryPrefab");
+        MenuScene(Menu.QuestConfirmation, typeof(MainUI_QuestConfirmationController));
+        MenuScene(Menu.SupportSelection, typeof(MainUI_SupportSelectionController), typeof(APIGenericController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.SupportSelection]] += Template<MainUI_SupportSelectionController, UISupportEntry>("SupportEntryPrefab");
+        MenuScene(Menu.Matchmaking, typeof(MainUI_MatchmakingController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Matchmaking]] += MatchmakingSlots;
+        MenuScene(Menu.ChapterSelection, typeof(MainUI_ChapterSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.ChapterSelection]] += Template<MainUI_ChapterSelectionController, UIChapterEntry>("ChapterEntryPrefab");
+        MenuScene(Menu.DeckSelection, typeof(MainUI_DeckSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.DeckSelection]] += DeckTemplates;
+        MenuScene(Menu.DeckEdition, typeof(MainUI_DeckEditionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.DeckEdition]] += DeckTemplates;
         MenuScene(Menu.Multi_DeckSelection);
-        MenuScene(Menu.Multi_QuestCategory);
-        MenuScene(Menu.Multi_RoomCodeInput);
-        MenuScene(Menu.ADVSelection);
+        MenuScene(Menu.Multi_QuestCategory, typeof(MainUI_Multi_QuestCategoryController));
+        MenuScene(Menu.Multi_RoomCodeInput, typeof(MainUI_Multi_RoomCodeInputController));
+        MenuScene(Menu.ADVSelection, typeof(MainUI_ADVSelectionController));
+        // The story list listens to its own menu (TargetMenu) and fills rows from its prefab.
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.ADVSelection]] += () => Listener<MainUI_ADVSelectionController>("MainUI_ADVSelectionScene").TargetMenu = Listener<MainUI_ADVSelectionController>("MainUI_ADVSelectionScene").GetComponent<UIMenu>();
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.ADVSelection]] += Template<MainUI_ADVSelectionController, UIADVEntry>("ADVEntryPrefab");
         MenuScene(Menu.StoneEvolution);
-        MenuScene(Menu.CombineEvolAnimation);
+        MenuScene(Menu.CombineEvolAnimation, typeof(MainUI_CombineEvolAnimationController));
         MenuScene(Menu.CardMenu, typeof(UIMenu).Assembly.GetType("MainUI_CardMenuController")); // internal to the game
         MenuScene(Menu.Inventory, typeof(MainUI_InventoryController));
         MenuScene(Menu.SortCard, typeof(MainUI_CardSortController));
         MenuScene(Menu.Sell);
         MenuScene(Menu.SellRarityConfirm);
-        MenuScene(Menu.Deck_ObjectSelection);
-        MenuScene(Menu.Combine_BaseSelection);
-        MenuScene(Menu.Combine_Combine);
-        MenuScene(Menu.Combine_MaterialSelection); // MainUI_Combine_MaterialSelectionController
-        MenuScene(Menu.Evolution_BaseSelection);
-        MenuScene(Menu.Evolution); // MainUI_EvolutionController
+        MenuScene(Menu.Deck_ObjectSelection, typeof(MainUI_Deck_ObjectSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Deck_ObjectSelection]] += DeckPickerTemplates;
+        MenuScene(Menu.Combine_BaseSelection, typeof(MainUI_Combine_BaseSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Combine_BaseSelection]] += InventoryTemplates;
+        MenuScene(Menu.Combine_Combine, typeof(MainUI_CombineController), typeof(APIGenericController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Combine_Combine]] += CombineBaseTemplates;
+        MenuScene(Menu.Combine_MaterialSelection, typeof(MainUI_Combine_MaterialSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Combine_MaterialSelection]] += CombineMaterialTemplates;
+        MenuScene(Menu.Evolution_BaseSelection, typeof(MainUI_Evolution_BaseSelectionController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Evolution_BaseSelection]] += InventoryTemplates;
+        MenuScene(Menu.Evolution, typeof(MainUI_EvolutionController), typeof(MainUI_Evolution_APIController));
+        Host.Scenes[UIMenuDefinitions.SceneForMenus[Menu.Evolution]] += EvolutionTemplates;
         MenuScene(Menu.CharacterStatus);
         MenuScene(Menu.CardCollection, typeof(MainUI_CardCollectionController));
         MenuScene(Menu.SortGadget, typeof(MainUI_CardSortController));
@@ -178,9 +212,13 @@ public static class SceneTable
         MenuScene(Menu.SubGame_SlotSelection);
         MenuScene(Menu.SubGame_SlotDetail);
         MenuScene(Menu.SubGame_Result);
-        MenuScene(Menu.EventTopScene); // EventTopSceneController
-        MenuScene(Menu.EventType01_Exchange); // EventExchangeSceneController
-        MenuScene(Menu.EventType01_Reward); // EventRewardSceneController
+        MenuScene(Menu.EventTopScene, typeof(EventTopSceneController));
+        MenuScene(Menu.EventType01_Exchange, typeof(EventExchangeSceneController));
+        MenuScene(Menu.EventType01_Reward, typeof(EventRewardSceneController));
+        Host.Prefabs["Top/Event001001_Top"] = root => root.AddComponent<EventUIController>().Menus = new[] { Menu.EventType01_Exchange, Menu.EventType01_Reward };
+        Host.Prefabs["Exchange/Event001001_ExchangeSceneContainer"] = root => EventExchangeContainer(root.AddComponent<EventType01_ExchangeManager>());
+        Host.Prefabs["Reward/Event001001_RewardSceneContainer"] = root => EventRewardContainer(root.AddComponent<EventType01_RewardManager>());
+        Host.Prefabs["Reward/Event001001_ChallengeInfoPopup"] = root => root.AddComponent<EventUI_ChallengeDetailsController>();
     }
 
     // The card and gadget details dialogs under the dialog manager (kept across scenes by BaseContainer); the icon
@@ -234,6 +272,108 @@ public static class SceneTable
         inventory.CardInventory.EntryPrefab = EntryTemplate<UICardEntry>();
         inventory.GadgetInventory = Root("GadgetInventory", typeof(GadgetInventory)).GetComponent<GadgetInventory>();
         inventory.GadgetInventory.EntryPrefab = EntryTemplate<UIGadgetEntry>();
+    }
+
+    // A deck menu's page as its prefab (a template as EntryTemplate's): three character rows, each with its card and
+    // gadget icons' templates, its stats (with a card icon) and three gadget slots; the edition's title art and API.
+    // The matchmaking menu's player slots: the four, three and two player layouts.
+    static void MatchmakingSlots()
+    {
+        GameObject slots = new GameObject("MatchmakingSlots");
+        MainUI_MatchmakingController menu = slots.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_MatchmakingController>(true);
+        int count = 4;
+        foreach (List<MatchmakingEntryController> entries in new[] { menu.MatchmakingEntries, menu.MatchmakingEntries_Three, menu.MatchmakingEntries_Two })
+        {
+            for (int i = 0; i < count; i++)
+                entries.Add(Child<MatchmakingEntryController>(slots.transform, "Slot" + count + "_" + i));
+            count--;
+        }
+    }
+
+    public static void DeckTemplates()
+    {
+        GameObject holder = new GameObject("DeckEntryTemplate");
+        MainUI_DeckController decks = holder.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_DeckController>(true);
+        holder.SetActive(false);
+        UICardEntry card = EntryTemplate<UICardEntry>(holder.transform);
+        UIGadgetEntry gadget = EntryTemplate<UIGadgetEntry>(holder.transform);
+        decks.DeckEntryPrefab = Child<MainUI_Deck_DeckEntry>(holder.transform, "DeckEntry");
+        for (int i = 0; i < Models.UserDeck.CharacterCount; i++)
+        {
+            MainUI_Deck_CharacterEntry row = Child<MainUI_Deck_CharacterEntry>(decks.DeckEntryPrefab.transform, "Character" + i);
+            row.CardEntryPrefab = card;
+            row.GadgetEntryPrefab = gadget;
+            row.CardDetails = Child<UIObjectDetails>(row.transform, "CardDetails");
+            row.CardDetails.Entry = row.CardDetails.gameObject.AddComponent<UIGenericEntry>();
+            typeof(UIGenericEntry).GetField("cardEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(row.CardDetails.Entry, card);
+            for (int slot = 0; slot < 3; slot++)
+            {
+                row.SubCardEntryHolders.Add(Child<RectTransform>(row.transform, "SubCard" + slot));
+                row.EmptySubSlots.Add(Child<Image>(row.transform, "EmptySubSlot" + slot).gameObject);
+                row.LockedSubSlots.Add(Child<Image>(row.transform, "LockedSubSlot" + slot).gameObject);
+                row.sub_slot_lv.Add(Child<Text>(row.transform, "SubSlotLv" + slot));
+            }
+            decks.DeckEntryPrefab.Characters.Add(row);
+        }
+        // The saves run while the picker hides the menu: the API controller sits on the scene's root.
+        decks.APIController = holder.scene.GetRootGameObjects()[0].AddComponent<MainUI_Deck_APIController>();
+        if (decks is MainUI_DeckEditionController)
+            ((MainUI_DeckEditionController)decks).scene_title = Sprite.Create(new Texture2D(), new Rect(0f, 0f, 2f, 2f), Vector2.zero);
+    }
+
+    // The deck picker: the inventory lists, and its pop-up (the object's details with its icon) whose confirm button
+    // hands the object to the picker.
+    static void DeckPickerTemplates()
+    {
+        InventoryTemplates();
+        MainUI_Deck_ObjectSelectionController picker = Listener<MainUI_Deck_ObjectSelectionController>(UIMenuDefinitions.SceneForMenus[Menu.Deck_ObjectSelection]);
+        picker.ObjectConfirmation = Child<UIObjectConfirmationPopUp>(picker.transform, "ObjectConfirmation");
+        picker.ObjectConfirmation.gameObject.SetActive(false);
+        picker.ObjectConfirmation.Details = Child<UIObjectDetails>(picker.ObjectConfirmation.transform, "Details");
+        UIGenericEntry icon = picker.ObjectConfirmation.Details.Entry = picker.ObjectConfirmation.Details.gameObject.AddComponent<UIGenericEntry>();
+        typeof(UIGenericEntry).GetField("cardEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, EntryTemplate<UICardEntry>());
+        typeof(UIGenericEntry).GetField("gadgetEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, EntryTemplate<UIGadgetEntry>());
+        picker.ObjectConfirmation.OnConfirm += picker.OnConfirmEntry;
+    }
+
+    // The combine menu's base slot with its icons' templates.
+    static void CombineBaseTemplates()
+    {
+        MainUI_CombineController combine = Listener<MainUI_CombineController>(UIMenuDefinitions.SceneForMenus[Menu.Combine_Combine]);
+        combine.BaseEntry = Child<UICardCombineMaterialEntry>(combine.transform, "BaseEntry");
+        combine.BaseEntry.CardEntryPrefab = EntryTemplate<UICardEntry>();
+        combine.BaseEntry.GadgetEntryPrefab = EntryTemplate<UIGadgetEntry>();
+    }
+
+    // The evolution menu's details of the base and its page template (the evolved form's details).
+    static void EvolutionTemplates()
+    {
+        MainUI_EvolutionController evolution = Listener<MainUI_EvolutionController>(UIMenuDefinitions.SceneForMenus[Menu.Evolution]);
+        evolution.CardDetails = EvolutionDetails(evolution.transform);
+        evolution.APIController = evolution.GetComponent<MainUI_Evolution_APIController>();
+        GameObject entry = Root("EvolutionEntry", typeof(MainUI_EvolutionEntry));
+        entry.SetActive(false);
+        evolution.EvolutionEntryPrefab = entry.GetComponent<MainUI_EvolutionEntry>();
+        evolution.EvolutionEntryPrefab.CardDetails = EvolutionDetails(entry.transform);
+    }
+
+    static UIObjectDetails EvolutionDetails(Transform parent)
+    {
+        UIObjectDetails details = Child<UIObjectDetails>(parent, "CardDetails");
+        details.Entry = details.gameObject.AddComponent<UIGenericEntry>();
+        typeof(UIGenericEntry).GetField("cardEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details.Entry, EntryTemplate<UICardEntry>(details.transform));
+        typeof(UIGenericEntry).GetField("gadgetEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(details.Entry, EntryTemplate<UIGadgetEntry>(details.transform));
+        return details;
+    }
+
+    // The material lists of the combine picker: its card menu with the inventory lists, its stone list and their icons.
+    static void CombineMaterialTemplates()
+    {
+        MainUI_Combine_MaterialSelectionController picker = Listener<MainUI_Combine_MaterialSelectionController>(UIMenuDefinitions.SceneForMenus[Menu.Combine_MaterialSelection]);
+        picker.CardMenu = Child<MainUI_Combine_ObjectMaterialMenu>(picker.transform, "CardMenu");
+        InventoryTemplates();
+        picker.StoneMenu = Child<MainUI_Combine_StoneMaterialMenu>(picker.transform, "StoneMenu");
+        picker.StoneMenu.EntryPrefab = EntryTemplate<UIStoneEntry>();
     }
 
     // The present rows' template: an inactive root of its own, as a prefab is no scene object, so that the scene wiring
@@ -313,6 +453,38 @@ public static class SceneTable
     }
 
     // A new child object of parent, named name, carrying a T.
+    // The event's exchange screen: its row template holds a full reward icon (each kind's template with its overlays).
+    static void EventExchangeContainer(EventType01_ExchangeManager manager)
+    {
+        EventUIExchangePointEntry row = EntryTemplate<EventUIExchangePointEntry>(manager.transform);
+        row.entry = EventGenericEntry(row.transform);
+        typeof(EventType01_ExchangeManager).GetField("entryPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, row);
+    }
+
+    static EventUIGenericEntry EventGenericEntry(Transform parent)
+    {
+        EventUIGenericEntry entry = EntryTemplate<EventUIGenericEntry>(parent);
+        foreach (FieldInfo f in typeof(EventUIGenericEntry).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.Name.EndsWith("EntryPrefab")))
+            f.SetValue(entry, typeof(SceneTable).GetMethod("EntryTemplate").MakeGenericMethod(f.FieldType).Invoke(null, new object[] { entry.transform }));
+        return entry;
+    }
+
+    // The event's reward screen: its mission and ranking views, each with a "no item" text.
+    static void EventRewardContainer(EventType01_RewardManager manager)
+    {
+        manager.viewr = new[] { Child<Transform>(manager.transform, "Mission").gameObject, Child<Transform>(manager.transform, "Ranking").gameObject };
+        manager.no_itme_text = new[] { Child<Text>(manager.viewr[0].transform, "None"), Child<Text>(manager.viewr[1].transform, "None") };
+        FieldInfo display = typeof(EventUIChallengeEntry).GetField("RewardDisplay", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (string name in new[] { "ChallengeEntryPrefab", "CompletedChallengeEntryPrefab" })
+        {
+            EventUIChallengeEntry entry = EntryTemplate<EventUIChallengeEntry>(manager.transform);
+            object rewards = Activator.CreateInstance(display.FieldType);
+            display.FieldType.GetField("GenericEntryPrefab").SetValue(rewards, EventGenericEntry(entry.transform));
+            display.SetValue(entry, rewards);
+            typeof(EventType01_RewardManager).GetField(name).SetValue(manager, entry);
+        }
+    }
+
     public static T Child<T>(Transform parent, string name) where T : Component
     {
         GameObject child = new GameObject(name, typeof(T));

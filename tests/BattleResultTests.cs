@@ -14,6 +14,73 @@ public class BattleResultTests
         }
     }
 
+    // A new player wins quest 1: 100 coins and 150 exp (rank 1 -> 2), two drops of item 2 in one row, a mission
+    // reward, the player's luck row, 5 hero medals; the last tap goes back to MainScene with the rewards.
+    [Fact]
+    public void AWonQuestShowsItsRewardsRankUpMissionsAndMedalsThenGoesBackToMainScene()
+    {
+        BattleTests.StartQuest(1);
+        int coins = WebModelData.GetInstance.UserInfos.GetItemCount(MasterData_Item.Items.InGameCurrency);
+        BattleTests.DefeatEnemies();
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0, 900);
+        BattleTests.DefeatEnemies();
+        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
+        BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
+        RankUpController rankUp = result.dropController.RankUpController;
+        Until(() => rankUp.gameObject.activeSelf && rankUp.Level_Now.text == "2", 900);
+        Assert.Equal(new[] { "100", "150", "1", "2", "45", "50" }, new[] { result.dropController.CoinText.text, result.dropController.ExpText.text,
+            rankUp.Level_Before.text, rankUp.Level_Now.text, rankUp.Stamina_Before.text, rankUp.Stamina_Now.text });
+        rankUp.OnTap_OK();
+        Until(() => result.dropController.EntryHolder.childCount == 1 && !result.dropController.EntryHolder.GetComponentInChildren<BattleResultEntry>().IsPlaying, 900);
+        Assert.Equal("2", result.dropController.EntryHolder.GetComponentInChildren<BattleResultEntry>().NumText.text);
+        Assert.Equal("2", result.dropController.RankText.text);
+        TapUntil(result, () => result.subMissionController.gameObject.activeSelf);
+        PlayerLuckRewardEntry me = result.subMissionController.PlayerLuckEntries[0];
+        Assert.Equal("1", result.subMissionController.SubMissionsEntries[0].NumText.text);
+        Assert.Equal(WebModelData.GetInstance.UserInfos.nickname, me.UserName.text);
+        Assert.Equal("10", me.Holder.GetComponentInChildren<LuckRewardEntry>().NumText.text);
+        Assert.False(result.subMissionController.PlayerLuckEntries[1].gameObject.activeSelf);
+        TapUntil(result, () => result.heroPointController.gameObject.activeSelf);
+        Assert.Equal(new[] { "5", "x1", "-", "5" }, new[] { result.heroPointController.medalValue.text, result.heroPointController.rarityRate.text,
+            result.heroPointController.isMultiRate.text, result.heroPointController.totalValue.text });
+        TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
+        Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady, 1800);
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(2, WebModelData.GetInstance.UserInfos.level);
+        Assert.Equal(coins + 110, WebModelData.GetInstance.UserInfos.GetItemCount(MasterData_Item.Items.InGameCurrency));
+    }
+
+    // Rank 4 with 350 of 400 exp gains 150: one rank-up to the top rank (5), then the drops.
+    [Fact]
+    public void ARankUpToTheTopRankStopsThere()
+    {
+        GameBoot game = BattleTests.StartQuest(1);
+        game.Server.State.Users[0].data.level = WebModelData.GetInstance.UserInfos.level = 4;
+        game.Server.State.Users[0].data.exp = 350;
+        WebModelData.GetInstance.UserInfos.exp = 350;
+        BattleTests.DefeatEnemies();
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0, 900);
+        BattleTests.DefeatEnemies();
+        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
+        BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
+        Until(() => result.dropController.RankUpController.gameObject.activeSelf && result.dropController.RankUpController.Level_Now.text == "5", 900);
+        result.dropController.RankUpController.OnTap_OK();
+        Until(() => result.dropController.EntryHolder.childCount == 1, 900);
+        Assert.Equal(1, result.dropController.EntryHolder.childCount);
+        Assert.Equal(5, WebModelData.GetInstance.UserInfos.level);
+    }
+
+    // Taps "next" each frame, as a player who skips each stage.
+    static void TapUntil(BattleResultSceneController result, System.Func<bool> done)
+    {
+        for (int i = 0; i < 900 && !done(); i++)
+        {
+            result.OnTap_Next();
+            System.Threading.Thread.Sleep(1);
+            Host.Frame();
+        }
+    }
+
     [Fact]
     public void ALostQuestComesBackThroughRefreshAPISceneToMainSceneLoggedInAgain()
     {

@@ -26,7 +26,7 @@ public class BattleTests
         return game;
     }
 
-    static void DefeatEnemies()
+    public static void DefeatEnemies()
     {
         foreach (var enemy in EnemyManager.GetInstance.Enemies.ToList())
             for (int i = 0; i < 100 && !enemy.Entity.DeathController.IsDead; i++)

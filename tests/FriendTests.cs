@@ -60,13 +60,13 @@ public class FriendTests
         Assert.Equal(new[] { "Alice", "Bob" }, Rows());
 
         Row("Alice").OnTap_Entry();
-        Assert.Equal("Follow Alice?", DialogManager.GetInstance.FriendController.Content.text);
-        DialogManager.GetInstance.FriendController.OnTap_YES();
+        Assert.Equal("Follow Alice?", DialogManager.GetInstance.FriendDialog.Content.text);
+        DialogManager.GetInstance.FriendDialog.OnTap_YES();
         game.Wait();
         Assert.Equal(new[] { alice.data.view_id }, me.follows);
         Assert.Equal(new[] { "Bob" }, Rows());
         Assert.Equal("1/30", Count());
-        Assert.False(DialogManager.GetInstance.FriendController.IsOpen);
+        Assert.False(DialogManager.GetInstance.FriendDialog.IsOpen);
 
         UIMenuManager.GetInstance.Back();
         game.Wait();
@@ -74,8 +74,8 @@ public class FriendTests
         game.Wait();
         Assert.Equal(new[] { "Alice" }, Rows());
         Row("Alice").OnTap_Entry();
-        Assert.Equal("Stop following Alice?", DialogManager.GetInstance.FriendController.Content.text);
-        DialogManager.GetInstance.FriendController.OnTap_YES();
+        Assert.Equal("Stop following Alice?", DialogManager.GetInstance.FriendDialog.Content.text);
+        DialogManager.GetInstance.FriendDialog.OnTap_YES();
         game.Wait();
         Assert.Empty(me.follows);
         Assert.Empty(Rows());

@@ -24,6 +24,10 @@ namespace Models
 			this.luck = luck;
 		}
 
+		public PlayerCharacterModel(PlayerCharacterModel other) : this(other.Card, other.level, other.characterLevel, other.luck)
+		{
+		}
+
 		public int card_id { get; set; }
 
 		public int luck { get; set; }

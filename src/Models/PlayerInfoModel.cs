@@ -11,12 +11,28 @@ namespace Models
 
 		public bool IsOnline { get; set; }
 
+		public int GetTotalLuck()
+		{
+			int luck = 0;
+			characters.ForEach(x => luck += x.luck);
+			return luck;
+		}
+
+		/// <summary>
+		/// The cards the player lends; a support shows its first one.
+		/// </summary>
+		public System.Collections.Generic.List<PlayerCharacterModel> characters { get; set; } = new System.Collections.Generic.List<PlayerCharacterModel>();
+
 		public static PlayerInfoModel GenerateMyModel()
 		{
 			UserInfos userInfos = MonoSingleton<WebModelData>.GetInstance.UserInfos;
 			PlayerInfoModel model = new PlayerInfoModel();
 			model.nickname = userInfos.nickname;
 			model.view_id = userInfos.view_id;
+			if (userInfos.CurrentDeck != null)
+			{
+				model.characters = userInfos.CurrentDeck.DeckCharacters.FindAll(x => x.MainCard != null).ConvertAll<PlayerCharacterModel>(x => x.MainCard);
+			}
 			return model;
 		}
 	}

@@ -13,6 +13,11 @@ namespace Models
 
 		public MasterData_Quest SelectedQuest { get; set; }
 
+		/// <summary>
+		/// The support players picked for a solo quest (the support list).
+		/// </summary>
+		public System.Collections.Generic.List<PlayerInfoModel> SelectedSupports { get; } = new System.Collections.Generic.List<PlayerInfoModel>();
+
 		public bool IsOnlineQuest { get; set; }
 
 		public CurrentBattleDeck CurrentDeck { get; set; }

@@ -7,7 +7,7 @@ namespace Models
 	{
 		public int coin { get; set; }
 
-		public int exp { get; set; }
+		public long exp { get; set; }
 
 		public int point { get; set; }
 	}

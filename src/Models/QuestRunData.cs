@@ -28,5 +28,40 @@ namespace Models
 		/// The other players of a multiplayer quest.
 		/// </summary>
 		public System.Collections.Generic.List<PlayerInfoModel> memberData { get; set; } = new System.Collections.Generic.List<PlayerInfoModel>();
+
+		/// <summary>
+		/// Everyone who played: the player first, then the other players.
+		/// </summary>
+		public System.Collections.Generic.List<PlayerInfoModel> ParticipatingPlayers
+		{
+			get
+			{
+				var players = new System.Collections.Generic.List<PlayerInfoModel> { PlayerInfoModel.GenerateMyModel() };
+				players.AddRange(memberData);
+				return players;
+			}
+		}
+
+		public System.Collections.Generic.List<PlayerInfoModel> memberList
+		{
+			get { return ParticipatingPlayers; }
+		}
+
+		/// <summary>
+		/// The summed rarity of the player's battle deck.
+		/// </summary>
+		public int totalRarity
+		{
+			get
+			{
+				int rarity = 0;
+				var deck = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.CurrentDeck;
+				if (deck != null)
+				{
+					deck.Characters.ForEach(x => rarity += x.MasterCard != null ? x.MasterCard.rarity_id : 0);
+				}
+				return rarity;
+			}
+		}
 	}
 }

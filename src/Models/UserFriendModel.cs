@@ -32,6 +32,18 @@ namespace Models
 			}
 		}
 
+		/// <summary>
+		/// state is UserInfos.FollowingState: 1 follow, 2 follower, 3 both.
+		/// </summary>
+		public static UserFriendModel GenerateFromPlayerInfo(PlayerInfoModel player, int state)
+		{
+			UserFriendModel model = new UserFriendModel();
+			model.user = new UserProfileModel { view_id = player.view_id, nickname = player.nickname, card = player.characters.Count > 0 ? player.characters[0] as UserCard : null };
+			model.follow = state == 1 || state == 3;
+			model.follower = state >= 2;
+			return model;
+		}
+
 		public void Follow()
 		{
 			follow = true;

@@ -15,7 +15,8 @@ namespace GameServer
             { "card/list", (u, req) => new JsonObject { ["card"] = Array(u.data.card.Select(c => c.card_id).Distinct()) } },
             { "challenge/info", (u, req) => new JsonObject { ["finished"] = Array(u.finished) } },
             { "quest/adv_history", (u, req) => new JsonObject { ["adv"] = Array(u.adv) } },
-            { "quest/finish", (u, req) => new JsonObject { ["result"] = new JsonObject { ["quest_id"] = req["quest_id"]?.GetValue<int>() ?? 0, ["win"] = req["win"]?.GetValue<int>() ?? 0 }, ["drops"] = new JsonArray() } },
+            { "quest/finish", QuestFinish.Finish },
+            { "quest/start", QuestStart.Start },
             { "shop/buy", Shop.Buy },
             { "gacha/draw", Gacha.Draw },
             { "purchase/list", Shop.Products },
@@ -23,6 +24,12 @@ namespace GameServer
             { "challenge/reward", Challenges.Reward },
             { "debug/item", (u, req) => { Item i = u.data.item.Find(x => x.id == (int)req["id"]) ?? new Item { id = (int)req["id"] }; u.data.item.Remove(i); u.data.item.Add(i); i.num = (int)req["num"]; i.total = (int)req["total"]; return new JsonObject(); } },
             { "present/receive", Presents.Receive },
+            { "card/combine", Combine.Card },
+            { "gadget/combine", Combine.Gadget },
+            { "card/evolution", Evolution.Card },
+            { "gadget/evolution", Evolution.Gadget },
+            { "deck/set", (u, req) => { Deck d = req.Deserialize<Deck>(State.Json); u.data.deck.RemoveAll(x => x.deck_id == d.deck_id); u.data.deck.Add(d); u.data.deck.Sort((a, b) => a.deck_id - b.deck_id); return new JsonObject(); } },
+            { "deck/support", (u, req) => { u.data.support = (int)req["deck_id"]; return new JsonObject(); } },
         };
 
         // The body to answer with, or null for an unknown path.
@@ -111,11 +118,11 @@ namespace GameServer
                     user.login_ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                     return Ok(login);
             }
-            if (name.StartsWith("friend/"))
+            if (name.StartsWith("friend/") || name == "quest/support_list")
             {
-                // The friend paths read the other users too (Friends).
+                // The friend paths and the support list read the other users too (Friends, QuestStart).
                 user = state.Users.Find(u => session != null && u.session == session);
-                JsonObject friends = user == null ? Error(2) : Ok(Friends.Answer(state, user, name.Substring(7), req));
+                JsonObject friends = user == null ? Error(2) : Ok(name == "quest/support_list" ? QuestStart.Supports(state, user) : Friends.Answer(state, user, name.Substring(7), req));
                 server.Save();
                 return friends;
             }

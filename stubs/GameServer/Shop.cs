@@ -37,12 +37,19 @@ namespace GameServer
             Profile p = u.data;
             int shopID = (int)req["shop_id"], num = (int)req["num"];
             JsonElement shop = State.Rows("Shops").First(r => r.GetProperty("shop_id").GetInt32() == shopID);
-            int price = shop.GetProperty("consume_num").GetInt32() * num;
-            List<Item> orbs = Orbs.Select(id => p.item.Find(i => i.id == id)).ToList();
+            int price = shop.GetProperty("consume_num").GetInt32() * num, eventID = shop.GetProperty("event_id").GetInt32(), max = shop.GetProperty("max_cnt").GetInt32();
+            // An event offer costs that event's points (the item of the event's id), at most max_cnt times.
+            u.bought.TryGetValue(shopID, out int bought);
+            if (eventID != 0 && max != 0 && bought + num > max)
+            {
+                return new JsonObject { ["error"] = 10 };
+            }
+            List<Item> orbs = eventID != 0 ? p.item.FindAll(i => i.id == eventID) : Orbs.Select(id => p.item.Find(i => i.id == id)).ToList();
             if (orbs.Sum(i => i.num) < price)
             {
                 return new JsonObject { ["error"] = 3 };
             }
+            u.bought[shopID] = bought + num;
             List<Item> changed = new List<Item>(orbs);
             foreach (Item orb in orbs)
             {

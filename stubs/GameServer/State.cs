@@ -85,6 +85,7 @@ namespace GameServer
         public int login_day, login_days; // the day (unix days) of the last login, the days logged in (LoginBonus)
         public List<Present> present = new List<Present>(); // the present box (Presents)
         public int draws; // gacha draws so far (Gacha)
+        public Dictionary<int, int> bought = new Dictionary<int, int>(); // shop id -> exchanges of a limited event offer (Shop)
         public Profile data = new Profile();
     }
 
@@ -100,6 +101,12 @@ namespace GameServer
         public List<Gadget> gadget = new List<Gadget>();
         public List<Deck> deck = new List<Deck>();
         public List<Ticket> ticket = new List<Ticket>();
+        public List<Stone> stone = new List<Stone>();
+    }
+
+    public class Stone
+    {
+        public int id, num;
     }
 
     public class Item

@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using Models;
+using UnityEngine;
+using Xunit;
+using Menu = UIMenuDefinitions.Menu;
+
+public class CombineTests
+{
+    static UIMenuManager Menus { get { return UIMenuManager.GetInstance; } }
+
+    static UserInfos User { get { return WebModelData.GetInstance.UserInfos; } }
+
+    // A player past the tutorial with two more Aria cards, ten Cyra cards, a second gadget and three stones, at the card menu.
+    static GameBoot AtCardMenu()
+    {
+        GameBoot first = LoginTests.LogInNewPlayer();
+        Host.Tap();
+        first.Wait();
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        first.Stop();
+        GameBoot game = GameBoot.Boot(first.DataDir);
+        Profile p = game.Server.State.Users[0].data;
+        p.card.Add(new GameServer.Card { id = 10, card_id = 10010010 });
+        p.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 2 });
+        p.card.AddRange(Enumerable.Range(20, 10).Select(id => new GameServer.Card { id = id, card_id = 60010010 }));
+        p.gadget.Add(new GameServer.Gadget { id = 2, gadget_id = 1 });
+        p.stone.Add(new Stone { id = 1, num = 3 });
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        Do(game, "MainUI_PortalController.Tap_Character");
+        return game;
+    }
+
+    static void Do(GameBoot game, string call)
+    {
+        game.Run("call " + call);
+        game.Wait();
+    }
+
+    static T Live<T>() where T : Component
+    {
+        return GameBoot.Live<T>().First();
+    }
+
+    // From the card menu to the combine menu with the base picked.
+    static void ToCombine(GameBoot game, string type, int baseID)
+    {
+        Do(game, "MainUI_CardMenuController.OnTap_Combine");
+        Do(game, "MainUI_CardMenuController.OnTap_Type" + type);
+        MainUI_Combine_BaseSelectionController bases = Live<MainUI_Combine_BaseSelectionController>();
+        if (type == "Card")
+        {
+            bases.CardInventory.cardEntries.First(e => e.Card.id == baseID).OnTap();
+        }
+        else
+        {
+            bases.GadgetInventory.gadgetEntries.First(e => e.Gadget.id == baseID).OnTap();
+        }
+        game.Wait();
+        Assert.Equal(Menu.Combine_Combine, Menus.CurrentMenu.MenuType);
+        Do(game, "MainUI_CombineController.OnTap_Materials");
+    }
+
+    static void PickStone(int num)
+    {
+        Live<MainUI_Combine_StoneMaterialMenu>().OnTapped_StoneCount(GameBoot.Live<UIStoneEntry>().First(s => s.gameObject.activeInHierarchy), num);
+    }
+
+    static void Combine(GameBoot game)
+    {
+        Do(game, "MainUI_Combine_MaterialSelectionController.OnTap_Confirm");
+        Assert.Equal(Menu.Combine_Combine, Menus.CurrentMenu.MenuType);
+        Host.Errors.Clear();
+        Do(game, "MainUI_CombineController.OnTap_Combine");
+        game.Run("frames 60");
+        game.Wait();
+        Assert.Empty(Host.Errors);
+        Assert.Equal(Menu.Combine_Combine, Menus.CurrentMenu.MenuType);
+    }
+
+    [Fact]
+    public void ACardCombinesWithTwoCardsAndAStoneTheBaseLockedAndTheCountKeptToTen()
+    {
+        GameBoot game = AtCardMenu();
+        UserCard baseCard = User.card.First(c => c.card_id == 10010010 && c.id != 10 && c.id != 11);
+        ToCombine(game, "Card", baseCard.id);
+        MainUI_Combine_MaterialSelectionController picker = Live<MainUI_Combine_MaterialSelectionController>();
+        List<UICardEntry> entries = picker.CardMenu.CardInventory.cardEntries;
+        Assert.True(entries.First(e => e.Card == baseCard).Lock_Base.activeSelf);
+        PickStone(1);
+        UICardEntry first = entries.First(e => e.Card.id == 10);
+        first.OnTap();
+        Assert.Equal("1", first.SelectNumberText.text);
+        entries.First(e => e.Card.id == 11).OnTap();
+        Assert.Equal("3 / 10", picker.SelectedEntriesCount.text);
+        Assert.Equal("300", picker.PriceText.text);
+        Assert.Equal("800", picker.ReceiveExpText.text); // 100 + 200 + a stone's 500
+        int coins = User.GetInGameCurrency();
+        Combine(game);
+        UserCard combined = User.GetUserCardForID(baseCard.id);
+        Assert.Equal(4, combined.level); // 800 exp: 100 + 200 + 300 to level 4, 200 left
+        Assert.Equal(200, combined.exp);
+        Assert.Equal(2, combined.luck);
+        Assert.Equal(coins - 300, User.GetInGameCurrency());
+        Assert.Null(User.GetUserCardForID(10));
+        Assert.Equal(2, User.GetStoneCount(1));
+        Profile p = game.Server.State.Users[0].data;
+        Assert.Equal(4, p.card.Find(c => c.id == baseCard.id).level);
+        Assert.DoesNotContain(p.card, c => c.id == 10 || c.id == 11);
+        Assert.Equal(coins - 300, p.item.Find(i => i.id == 1).num);
+        Assert.True(DialogManager.GetInstance.CardDetailController.IsOpen);
+
+        // Ten picked: a stone is refused as a card would be.
+        Do(game, "MainUI_CombineController.OnTap_Materials");
+        foreach (UICardEntry entry in entries.Where(e => e.gameObject.activeSelf && e.Card != combined).Take(10))
+        {
+            entry.OnTap();
+        }
+        PickStone(1);
+        Assert.Equal("10 / 10", picker.SelectedEntriesCount.text);
+    }
+
+    [Fact]
+    public void AGadgetCombinesWithAGadgetAndAStone()
+    {
+        GameBoot game = AtCardMenu();
+        ToCombine(game, "Gadget", 1);
+        Live<MainUI_Combine_MaterialSelectionController>().CardMenu.GadgetInventory.gadgetEntries.First(e => e.Gadget.id == 2).OnTap();
+        PickStone(1);
+        Combine(game);
+        UserGadget combined = User.GetUserGadgetForID(1);
+        Assert.Equal(3, combined.level); // 100 + 500 exp: 200 + 400 to level 3
+        Assert.Null(User.GetUserGadgetForID(2));
+        Assert.Equal(3, game.Server.State.Users[0].data.gadget.Find(g => g.id == 1).level);
+        Assert.True(DialogManager.GetInstance.GadgetDetailController.IsOpen);
+    }
+}
+
+public class EvolutionTests
+{
+    static UIMenuManager Menus { get { return UIMenuManager.GetInstance; } }
+
+    static void Do(GameBoot game, string call)
+    {
+        game.Run("call " + call);
+        game.Wait();
+    }
+
+    static void PickBase(GameBoot game, int id)
+    {
+        GameBoot.Live<MainUI_Evolution_BaseSelectionController>().First().CardInventory.cardEntries.First(e => e.Card.id == id).OnTap();
+        game.Wait();
+        Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
+    }
+
+    [Fact]
+    public void ACardAtMaxLevelEvolvesAndOneBelowIsRefused()
+    {
+        GameBoot first = LoginTests.LogInNewPlayer();
+        Host.Tap();
+        first.Wait();
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        first.Stop();
+        GameBoot game = GameBoot.Boot(first.DataDir);
+        game.Server.State.Users[0].data.card.Add(new GameServer.Card { id = 10, card_id = 10010010, level = 10 });
+        game.Server.State.Users[0].data.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 9 });
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        Do(game, "MainUI_PortalController.Tap_Character");
+        Do(game, "MainUI_CardMenuController.OnTap_Evolution");
+        Do(game, "MainUI_CardMenuController.OnTap_TypeCard");
+
+        PickBase(game, 11);
+        MainUI_EvolutionController evolution = GameBoot.Live<MainUI_EvolutionController>().First();
+        Assert.True(evolution.LevelNotEnoughContainer.activeSelf);
+        Assert.False(evolution.EvolveButton.interactable);
+        Do(game, "MainUI_EvolutionController.OnTap_Evolution");
+        Assert.False(DialogManager.GetInstance.YESNOController.IsOpen);
+        Menus.Back();
+        game.Wait();
+
+        PickBase(game, 10);
+        Assert.False(evolution.LevelNotEnoughContainer.activeSelf);
+        Assert.True(evolution.EvolveButton.interactable);
+        Do(game, "MainUI_EvolutionController.OnTap_Evolution");
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Run("frames 60");
+        game.Wait();
+        Models.UserCard evolved = WebModelData.GetInstance.UserInfos.GetUserCardForID(10);
+        Assert.Equal(10010020, evolved.card_id);
+        Assert.Equal(1, evolved.level);
+        Assert.Equal(10010020, game.Server.State.Users[0].data.card.Find(c => c.id == 10).card_id);
+        Assert.True(DialogManager.GetInstance.CardDetailController.IsOpen);
+        Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
+        DialogManager.GetInstance.CardDetailController.Close();
+        game.Run("frames 30");
+        game.Wait();
+        Assert.Equal(Menu.Evolution_BaseSelection, Menus.CurrentMenu.MenuType);
+    }
+}

@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Menu = UIMenuDefinitions.Menu;
+
+public class EventTests
+{
+    static string TextOf(string name)
+    {
+        return GameBoot.Live<Text>().First(t => t.name == name && t.gameObject.activeInHierarchy).text;
+    }
+
+    // A player past the tutorial with points of the Spring Festival (event 1001), at its event top.
+    static GameBoot AtEventTop(int points, params int[] cleared)
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        game.Stop();
+        game = GameBoot.Boot(game.DataDir);
+        GameServer.Item point = game.Server.State.Users[0].data.item.Find(i => i.id == 1001);
+        point.num = points;
+        point.total = points + 100;
+        game.Server.State.Users[0].cleared.AddRange(cleared);
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        EventManager.GetInstance.SetSelectEventID(1, 1001);
+        UIMenuManager.GetInstance.OpenEventTop(true);
+        game.Wait();
+        return game;
+    }
+
+    [Fact]
+    public void TheEventTopShowsItsDatesAndPointsAndOpensItsScreens()
+    {
+        GameBoot game = AtEventTop(250);
+        Assert.Equal(Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.True(PlayerPrefsHelper.IsEventRuleRead(1001));
+        Assert.Equal("250", TextOf("HavingEventPoint"));
+        Assert.Equal("350", TextOf("TotalEventPoint"));
+        Assert.Contains("2100/01/01", TextOf("ClosedDateText"));
+    }
+
+    [Fact]
+    public void AnExchangeSpendsThePointsForItsRewardAndAnOfferAtItsLimitIsRefused()
+    {
+        GameBoot game = AtEventTop(250);
+        GameServer.User user = game.Server.State.Users[0];
+        int coins = user.data.item.Find(i => i.id == 1).num;
+        GameBoot.Live<EventUIController>().Single().OnTap_EventExchangeButton();
+        game.Wait();
+        Assert.Equal(Menu.EventType01_Exchange, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        EventUIExchangePointEntry[] shown = GameBoot.Live<EventUIExchangePointEntry>().Where(e => e.gameObject.activeInHierarchy).ToArray();
+        // The ticket offer (8) has no sale period now: it is left out.
+        Assert.Equal(new[] { 5, 6, 7 }, shown.Select(e => e.Model.shopID).OrderBy(id => id));
+
+        shown.Single(e => e.Model.shopID == 6).OnTap_Entry();
+        game.Wait();
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(230, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Equal(coins + 500, user.data.item.Find(i => i.id == 1).num);
+        Assert.Equal(230, WebModelData.GetInstance.UserInfos.GetEventPointCount(1001));
+        DialogManager.GetInstance.OKController.OnTap_OK();
+
+        // The character offer was already taken on another device: the server refuses it and the list drops it.
+        user.bought[5] = 1;
+        shown.Single(e => e.Model.shopID == 5).OnTap_Entry();
+        game.Wait();
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(Localization.Get("Shop_ExchangePoint_Dialog_AlreadyLimit"), DialogManager.GetInstance.OKController.Content.text);
+        Assert.Equal(230, user.data.item.Find(i => i.id == 1001).num);
+        Assert.DoesNotContain(GameBoot.Live<EventUIExchangePointEntry>(), e => e.gameObject.activeInHierarchy && e.Model.shopID == 5);
+    }
+
+    [Fact]
+    public void TheEventChallengesShowTheDoneCount()
+    {
+        GameBoot game = AtEventTop(0, 3);
+        GameBoot.Live<EventUIController>().Single().OnTap_EventRewardButton();
+        game.Wait();
+        Assert.Equal(Menu.EventType01_Reward, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.Equal(Localization.Get("Event_Challenge_Count").Replace("{0}", "0").Replace("{1}", "1"), TextOf("_challenge_num_txt"));
+    }
+}

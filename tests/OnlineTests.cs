@@ -1,0 +1,178 @@
+using System.Linq;
+using Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Menu = UIMenuDefinitions.Menu;
+
+public class OnlineTests
+{
+    static MainUI_MatchmakingController Matchmaking { get { return GameBoot.Live<MainUI_MatchmakingController>().First(); } }
+
+    // A new player in MainScene opens the matchmaking menu of an online quest, as the quest menus' launch does.
+    static GameBoot OpenMatchmaking(int questID)
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        WebModelData data = WebModelData.GetInstance;
+        data.CurrentQuestModel.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == questID);
+        data.CurrentQuestModel.IsOnlineQuest = true;
+        MainUI_MatchmakingController.ReplaceMenu(MainUI_MatchmakingController.InitializeModes.CreateRoomForSelectedQuest);
+        game.Wait();
+        return game;
+    }
+
+    [Fact]
+    public void AnOnlineQuestHostsARoomWithTheMasterInTheFirstOfItsSlotsAndTheBackLeavesIt()
+    {
+        GameBoot game = OpenMatchmaking(2);
+        Assert.Equal(Menu.Matchmaking, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.True(PhotonNetwork.inRoom && PhotonNetwork.isMasterClient);
+        Assert.Equal(3, PhotonNetwork.room.maxPlayers);
+        Assert.Equal(2, PhotonNetwork.room.GetQuestID());
+        Assert.Equal(PhotonNetwork.room.name, Matchmaking.RoomNameText.text);
+        Assert.Equal(WebModelData.GetInstance.UserInfos.nickname, Matchmaking.MatchmakingEntries_Three[0].NameText.text);
+        Assert.True(Matchmaking.MatchmakingEntries_Three[1].gameObject.activeSelf);
+        Assert.False(Matchmaking.MatchmakingEntries_Three[1].WaitingContainer.activeSelf);
+
+        // The toggle opens the room to matchmaking and closes it again.
+        Matchmaking.OnTap_Matchmaking(true);
+        game.Wait();
+        Assert.True(PhotonNetwork.room.visible && PhotonNetwork.room.GetIsInMatchmaking());
+        Assert.True(Matchmaking.MatchmakingEntries_Three[1].WaitingContainer.activeSelf);
+        Matchmaking.OnTap_Matchmaking(false);
+        game.Wait();
+        Assert.False(PhotonNetwork.room.visible || PhotonNetwork.room.GetIsInMatchmaking());
+
+        UIMenuManager.GetInstance.Back(true);
+        game.Wait();
+        Assert.False(PhotonNetwork.connected);
+    }
+
+    // A remote player joins with its player properties, as its client would set them.
+    static PhotonPlayer AddGuest(string nickname, string viewID)
+    {
+        PlayerInfoModel info = new PlayerInfoModel { nickname = nickname, view_id = viewID };
+        return PhotonNetwork.AddRemotePlayer(nickname, new ExitGames.Client.Photon.Hashtable
+        {
+            { PhotonPlayerExtension.KEY_NickName, nickname }, { PhotonPlayerExtension.KEY_API_ViewID, viewID },
+            { PhotonPlayerExtension.KEY_PlayerInfo, HTTP.JsonSerializer.Encode(info) }, { PhotonPlayerExtension.KEY_MatchMakingReady, false },
+        });
+    }
+
+    static void Until(System.Func<bool> done, int frames)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            System.Threading.Thread.Sleep(1);
+            Host.Frame();
+        }
+    }
+
+    [Fact]
+    public void AGuestJoinsSetsReadyAndTheHostsLaunchTakesBothIntoBattleWhereAMasterSwitchEndsIt()
+    {
+        GameBoot game = OpenMatchmaking(2);
+        PhotonPlayer guest = AddGuest("Guest", "900");
+        PhotonPlayer late = AddGuest("Late", "901");
+        game.Wait();
+        Assert.Equal("Guest", Matchmaking.MatchmakingEntries_Three[1].NameText.text);
+        Assert.False(Matchmaking.MatchmakingEntries_Three[1].ReadyContainer.activeSelf);
+        Assert.False(Matchmaking.LaunchQuestButton.interactable);
+
+        guest.SetMatchmakingReady(true);
+        game.Wait();
+        Assert.True(Matchmaking.MatchmakingEntries_Three[1].ReadyContainer.activeSelf);
+        Assert.True(Matchmaking.LaunchQuestButton.interactable);
+
+        // The launch drops the guest not ready, lists the others, starts the quest and waits for the guest's data.
+        Matchmaking.OnTap_LaunchQuest();
+        Until(() => PhotonNetwork.SentRPCs.Exists(x => (int)x.parameters[1] == (int)NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady), 600);
+        Assert.False(PhotonNetwork.room.open);
+        Assert.Equal(new[] { WebModelData.GetInstance.UserInfos.view_id, "900" }, PhotonNetwork.room.GetParticipatingPlayers());
+        Assert.DoesNotContain(late, PhotonNetwork.playerList);
+        PhotonNetwork.ReceiveRPC(NetworkManager.GetInstance.PhotonView, guest, "RPC_ReceiveAction", guest.ID, (int)NetworkManager.GenericActionIDs.FROMCLIENT_QuestDataReady);
+        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 1800);
+        Assert.Contains(PhotonNetwork.SentRPCs, x => x.target == PhotonTargets.AllViaServer && (int)x.parameters[1] == (int)NetworkManager.GenericActionIDs.FROMMASTER_StartQuest);
+        Assert.True(WebModelData.GetInstance.CurrentQuestModel.IsOnlineQuest);
+
+        // The guest's deck comes from its buffered message; when it leaves, its deck plays on as AI.
+        NetworkPlayerLoader loader = Object.FindObjectOfType<NetworkPlayerLoader>();
+        PhotonNetwork.ReceiveRPC(loader.GetComponent<PhotonView>(), guest, "SpawnPlayerDeckOnNetwork", guest, 2000, 2001, 2002);
+        Until(() => PlayerManager.GetInstance.NetworkDecks.Count > 0, 60);
+        PlayerDeck deck = NetworkPlayerLoader.GetNetworkPlayerDeck(guest);
+        Assert.Equal("Guest", deck.PlayerInfoModel.nickname);
+        PhotonNetwork.RemoveRemotePlayer(guest);
+        game.Wait();
+        Assert.Empty(PlayerManager.GetInstance.NetworkDecks);
+        Assert.False(deck.PlayerInfoModel.IsOnline);
+
+        // A master switch leaves the network and freezes the battle under its dialog; its OK heads back to RefreshAPIScene.
+        NetworkManager.GetInstance.OnMasterClientSwitched(PhotonNetwork.player);
+        game.Wait();
+        Assert.True(DialogManager.GetInstance.OKController.IsOpen);
+        Assert.False(PhotonNetwork.connected);
+        Assert.Equal(0f, Time.timeScale);
+        DialogManager.GetInstance.OKController.OnTap_OK();
+        Host.Frames(30);
+        Assert.True(BattleGameManager.GetInstance.IsExiting);
+        Assert.Equal("RefreshAPIScene", WorldManager.NextScene);
+    }
+
+    [Fact]
+    public void AnErrorDuringTheLaunchLeavesTheRoomAndTheReopenedMenuTakesJoinersAgain()
+    {
+        GameBoot game = OpenMatchmaking(2);
+        PhotonPlayer guest = AddGuest("Guest", "900");
+        game.Wait();
+        guest.SetMatchmakingReady(true);
+        game.Wait();
+        Matchmaking.OnTap_LaunchQuest();
+        Until(() => PhotonNetwork.SentRPCs.Count > 0, 600);
+        NetworkManager.GetInstance.FireErrorEvent("Lost");
+        game.Wait();
+        Assert.True(DialogManager.GetInstance.OKController.IsOpen);
+        Assert.False(PhotonNetwork.connected);
+        DialogManager.GetInstance.OKController.OnTap_OK();
+
+        MainUI_MatchmakingController.ReplaceMenu(MainUI_MatchmakingController.InitializeModes.CreateRoomForSelectedQuest);
+        game.Wait();
+        PhotonPlayer second = AddGuest("Second", "902");
+        game.Wait();
+        Assert.Contains(second, PhotonNetwork.playerList);
+        Assert.Equal(PhotonNetwork.room.name, Matchmaking.RoomNameText.text);
+    }
+
+    [Fact]
+    public void ARandomJoinWithNoOpenRoomCreatesOneAndAMissingRoomCodeGivesTheErrorDialog()
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        // This player has won the first quest, which unlocks the online quest 2 of the story.
+        WebModelData.GetInstance.UserInfos.quest.Add(new UserQuestModel { quest_id = 1, win_cnt = 1 });
+        UIMenuManager.GetInstance.OpenMenu(Menu.Multi_QuestCategory);
+        game.Wait();
+        GameBoot.Live<MainUI_Multi_QuestCategoryController>().First().OnTap_Category(MasterData_Area.AreaTypes.Story);
+        game.Wait();
+        Assert.True(PhotonNetwork.inRoom && PhotonNetwork.isMasterClient);
+        Assert.Equal(2, PhotonNetwork.room.GetQuestID());
+        Assert.True(PhotonNetwork.room.visible && PhotonNetwork.room.GetIsInMatchmaking());
+        Assert.Equal(MainUI_MatchmakingController.states.WaitForPlayers, Matchmaking.CurrentState);
+        UIMenuManager.GetInstance.Back(true);
+        game.Wait();
+
+        UIMenuManager.GetInstance.OpenMenu(Menu.Multi_RoomCodeInput);
+        game.Wait();
+        MainUI_Multi_RoomCodeInputController codeInput = GameBoot.Live<MainUI_Multi_RoomCodeInputController>().First();
+        codeInput.RoomCodeText.text = "12345";
+        codeInput.OnTap_JoinRoom();
+        game.Wait();
+        Assert.True(DialogManager.GetInstance.OKController.IsOpen);
+        Assert.False(PhotonNetwork.inRoom);
+    }
+}
