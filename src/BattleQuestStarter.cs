@@ -45,7 +45,7 @@ public class BattleQuestStarter : SimpleSingleton<BattleQuestStarter>
         APIGenericController api = gameObject.AddMissingComponent<APIGenericController>();
         System.Action<ApiConstants.RequestErrors, Hashtable> onResult = (error, data) => answer = error == ApiConstants.RequestErrors.NO_ERROR ? data : null;
         api.OnReceivedApiResult += onResult;
-        yield return api.LaunchRequest("quest/start", post, true);
+        yield return api.LaunchRequest("quest/start", post, false);
         api.OnReceivedApiResult -= onResult;
         if (answer == null)
         {

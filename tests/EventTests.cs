@@ -32,7 +32,7 @@ public class EventTests
     }
 
     [Fact]
-    public void TheEventTopShowsItsDatesAndPointsAndOpensItsScreens()
+    public void TheEventTopShowsItsDatesAndPoints()
     {
         GameBoot game = AtEventTop(250);
         Assert.Equal(Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);

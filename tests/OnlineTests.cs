@@ -131,12 +131,14 @@ public class OnlineTests
         guest.SetMatchmakingReady(true);
         game.Wait();
         Matchmaking.OnTap_LaunchQuest();
-        Until(() => PhotonNetwork.SentRPCs.Count > 0, 600);
+        game.Wait();
+        Assert.NotEmpty(PhotonNetwork.SentRPCs);
         NetworkManager.GetInstance.FireErrorEvent("Lost");
         game.Wait();
         Assert.True(DialogManager.GetInstance.OKController.IsOpen);
         Assert.False(PhotonNetwork.connected);
         DialogManager.GetInstance.OKController.OnTap_OK();
+        game.Wait();
 
         MainUI_MatchmakingController.ReplaceMenu(MainUI_MatchmakingController.InitializeModes.CreateRoomForSelectedQuest);
         game.Wait();
