@@ -9,6 +9,15 @@ public abstract class AUIMenuEventListener : MonoBehaviour
     // Whether this menu took the shared background parts, to give them back on deactivate.
     protected bool m_UseBG;
 
+    public bool IsMenuActive
+    {
+        get
+        {
+            UIMenu menu = GetComponent<UIMenu>();
+            return menu != null && menu.IsMenuActive;
+        }
+    }
+
     /// <summary>
     /// Once, when the menu's scene is loaded; a returned coroutine is waited for.
     /// </summary>

@@ -2,6 +2,17 @@ using UnityEngine;
 
 public static class CanvasExtensions
 {
+    public enum SortingLayerTypes
+    {
+        Default,
+        Tutorial
+    }
+
+    public static void SetCanvasLayer(this Canvas canvas, SortingLayerTypes layer)
+    {
+        canvas.sortingLayerName = layer.ToString();
+    }
+
     /// <summary>
     /// Converts a screen position to a local position in a screen-space canvas, whose scale is its
     /// scale factor and whose centre is the centre of the screen.

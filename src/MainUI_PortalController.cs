@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The portal buttons of the main screen: each closes the open menus and opens its own menu. Home
@@ -7,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public class MainUI_PortalController : MonoBehaviour
 {
+    // The buttons the tutorial highlights.
+    public Button QuestButton, CharacterButton, GachaButton;
+
     public bool IsSwitchingMenu { get; private set; }
 
     // Blocks the portal buttons while a menu (matchmaking) must not be left by them.
@@ -14,6 +18,9 @@ public class MainUI_PortalController : MonoBehaviour
 
     private void Start()
     {
+        QuestButton.onClick.AddListener(Tap_Quest);
+        CharacterButton.onClick.AddListener(Tap_Character);
+        GachaButton.onClick.AddListener(Tap_Gacha);
         Tap_Home();
     }
 

@@ -23,7 +23,13 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
         Finished = 7,
     }
 
-    public TutorialSteps CurrentStep { get; private set; }
+    public APIGenericController APIController;
+
+    // The device's step: SubTutorial_Gacha.SubTutorial_SetClear moves it directly.
+    public TutorialSteps CurrentStep
+    {
+        get { return (TutorialSteps)PlayerPrefsHelper.GetTutorialStep(); }
+    }
 
     public bool IsFinished
     {
@@ -39,15 +45,33 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
         int step = Mathf.Max(PlayerPrefsHelper.GetTutorialStep(), MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial);
         PlayerPrefsHelper.SetTutorialStep(step);
         MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial = step;
-        CurrentStep = (TutorialSteps)step;
         yield break;
     }
 
     /// <summary>
-    /// Starts the sub-tutorial of the current step, if one is due; none is yet.
+    /// Moves to the next step, kept on the device, in the user's infos and on the server.
+    /// </summary>
+    public Coroutine SetCurrentStepFinished()
+    {
+        int step = (int)CurrentStep + 1;
+        PlayerPrefsHelper.SetTutorialStep(step);
+        MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial = step;
+        return APIController.LaunchRequest("user/tutorial", new Hashtable { { "tutorial", step } });
+    }
+
+    /// <summary>
+    /// Starts the loaded sub-tutorial whose step is the current one, if one is due and not running yet.
     /// </summary>
     public Coroutine TryLaunchNextTutorial()
     {
+        foreach (ATutorialController tutorial in FindObjectsOfType<ATutorialController>())
+        {
+            Coroutine coroutine = tutorial.TryStartTutorial();
+            if (coroutine != null)
+            {
+                return coroutine;
+            }
+        }
         return null;
     }
 }

@@ -226,9 +226,23 @@ public class GameBoot
         return Host.AllObjects().SelectMany(o => o.GetComponents<T>()).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
     }
 
+    /// <summary>The live component of that type: active ones first, then the one in the scene loaded last (the open menu's).</summary>
     public static Component Find(Type type)
     {
-        return Host.AllObjects().SelectMany(o => o.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        return Host.AllObjects().SelectMany(o => o.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
+            .ThenByDescending(c => SceneOrder(c.gameObject)).FirstOrDefault();
+    }
+
+    static int SceneOrder(GameObject owner)
+    {
+        for (int i = UnityEngine.SceneManagement.SceneManager.sceneCount - 1; i >= 0; i--)
+        {
+            if (UnityEngine.SceneManagement.SceneManager.GetSceneAt(i) == owner.scene)
+            {
+                return i;
+            }
+        }
+        return -1;
     }
 
     static Type FindType(string name)

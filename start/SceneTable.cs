@@ -17,7 +17,7 @@ public static class SceneTable
     {
         Host.Scenes["TopScene"] = () => Root("LoginSceneController", typeof(LoginSceneController));
         Host.Scenes["BaseScene"] = () => LoginBonusDialog(Root("BaseContainer", typeof(BaseContainer)).With(typeof(DialogManager), typeof(ScreenManager), typeof(WorldManager),
-            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader), typeof(CommonRessourceHolder), typeof(Camera),
+            typeof(TimeManager), typeof(SoundManager), typeof(InputManager), typeof(TutorialManager), typeof(TutorialUIController), typeof(UIMenuManager), typeof(InputTouchEffect), typeof(AssetBundleDownloader), typeof(CommonRessourceHolder), typeof(Camera),
             typeof(DebugMenu), typeof(GeneralInfosWatcher), typeof(EventWatcher)));
         Host.Scenes["LoadingScene"] = () => Root("LoadingSceneController", typeof(LoadingSceneController));
         Host.Scenes["AssetBundleScene"] = () => Root("AssetBundleSceneController", typeof(AssetBundleSceneController));
@@ -100,6 +100,7 @@ public static class SceneTable
             typeof(MainUI_PortalController), typeof(MainUI_UserInfoController), typeof(UIOrbCounterController), typeof(SaveManager));
         root.With(typeof(BattleQuestStarter), typeof(ADVCheckController));
         root.With(typeof(BannerManager));
+        root.With(typeof(SubTutorial_Intro), typeof(SubTutorial_Quest), typeof(SubTutorial_Gacha));
         MainSceneBGController bg = root.GetComponentInChildren<MainSceneBGController>(true);
         bg.DefaluteHomeBG = new Texture2D();
         bg._bg_tex = Enumerable.Range(0, (int)MainSceneBGController.eSceneBGID.Num).Select(i => (Texture)new Texture2D()).ToArray();

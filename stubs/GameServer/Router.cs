@@ -30,6 +30,7 @@ namespace GameServer
             { "gadget/evolution", Evolution.Gadget },
             { "deck/set", (u, req) => { Deck d = req.Deserialize<Deck>(State.Json); u.data.deck.RemoveAll(x => x.deck_id == d.deck_id); u.data.deck.Add(d); u.data.deck.Sort((a, b) => a.deck_id - b.deck_id); return new JsonObject(); } },
             { "deck/support", (u, req) => { u.data.support = (int)req["deck_id"]; return new JsonObject(); } },
+            { "user/tutorial", (u, req) => { u.data.tutorial = (int)req["tutorial"]; return new JsonObject(); } },
         };
 
         // The body to answer with, or null for an unknown path.

@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Base of the tutorial steps (SubTutorial_*): a step runs when ShouldStartTutorial() matches the current step, showing
+/// its dialogs and waiting for the taps it highlights.
+/// </summary>
+public abstract class ATutorialController : MonoBehaviour
+{
+    public bool IsRunning { get; private set; }
+
+    protected abstract bool ShouldStartTutorial();
+
+    protected abstract IEnumerator DoTutorial_IE();
+
+    // In MainScene the due step starts once the world is ready and no dialog covers the screen.
+    protected void Start()
+    {
+        StartCoroutine(Launch_IE());
+    }
+
+    private IEnumerator Launch_IE()
+    {
+        while (!MonoSingleton<WorldManager>.GetInstance.IsReady || DialogManager.HasAnyDialogOpen())
+        {
+            yield return null;
+        }
+        SimpleSingleton<TutorialManager>.GetInstance.TryLaunchNextTutorial();
+    }
+
+    public Coroutine TryStartTutorial()
+    {
+        if (IsRunning || !ShouldStartTutorial())
+        {
+            return null;
+        }
+        return StartCoroutine(Tutorial_IE());
+    }
+
+    private IEnumerator Tutorial_IE()
+    {
+        IsRunning = true;
+        SimpleSingleton<TutorialUIController>.GetInstance.Activate();
+        yield return StartCoroutine(DoTutorial_IE());
+        IsRunning = false;
+        // The step may have launched the next one, which keeps the overlay.
+        if (!Array.Exists(FindObjectsOfType<ATutorialController>(), x => x.IsRunning))
+        {
+            SimpleSingleton<TutorialUIController>.GetInstance.Deactivate();
+        }
+    }
+
+    protected void DisplayDialog(TutorialDialog dialog)
+    {
+        SimpleSingleton<TutorialUIController>.GetInstance.DisplayDialog(dialog);
+    }
+
+    protected Coroutine DisplayDialogs(List<TutorialDialog> dialogs)
+    {
+        return SimpleSingleton<TutorialUIController>.GetInstance.DoExplanation(dialogs);
+    }
+
+    protected void HideDialog()
+    {
+        SimpleSingleton<TutorialUIController>.GetInstance.HideDialog();
+    }
+
+    protected Coroutine DisplayTap(Component target, TutorialDialog dialog = null)
+    {
+        return StartCoroutine(DisplayTap_IE(target, dialog));
+    }
+
+    // The overlay lets only the highlighted object take the tap: the next tap on the screen presses it.
+    private IEnumerator DisplayTap_IE(Component target, TutorialDialog dialog)
+    {
+        if (dialog != null)
+        {
+            DisplayDialog(dialog);
+        }
+        yield return SimpleSingleton<TutorialUIController>.GetInstance.DisplayTap(target.transform);
+        if (dialog != null)
+        {
+            HideDialog();
+        }
+        Button button = target.GetComponent<Button>();
+        if (button != null)
+        {
+            button.onClick.Invoke();
+        }
+    }
+}
