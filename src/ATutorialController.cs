@@ -90,5 +90,12 @@ public abstract class ATutorialController : MonoBehaviour
         {
             button.onClick.Invoke();
         }
+        // What the tap opens is loaded before the step looks for it.
+        yield return null;
+        MainUI_PortalController portal = FindObjectOfType<MainUI_PortalController>();
+        while (MonoSingleton<UIMenuManager>.GetInstance.IsBusy || (portal != null && portal.IsSwitchingMenu))
+        {
+            yield return null;
+        }
     }
 }
