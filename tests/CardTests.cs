@@ -3,6 +3,7 @@ using System.Linq;
 using Models;
 using UnityEngine;
 using Xunit;
+using static MainSceneTests;
 using Menu = UIMenuDefinitions.Menu;
 
 public class CardTests
@@ -36,12 +37,6 @@ public class CardTests
         game.Wait();
         Do(game, "MainUI_PortalController.Tap_Character");
         return game;
-    }
-
-    static void Do(GameBoot game, string call)
-    {
-        game.Run("call " + call);
-        game.Wait();
     }
 
     static List<T> Shown<T>() where T : Component

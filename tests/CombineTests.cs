@@ -4,6 +4,7 @@ using GameServer;
 using Models;
 using UnityEngine;
 using Xunit;
+using static MainSceneTests;
 using Menu = UIMenuDefinitions.Menu;
 
 public class CombineTests
@@ -32,12 +33,6 @@ public class CombineTests
         game.Wait();
         Do(game, "MainUI_PortalController.Tap_Character");
         return game;
-    }
-
-    static void Do(GameBoot game, string call)
-    {
-        game.Run("call " + call);
-        game.Wait();
     }
 
     static T Live<T>() where T : Component
@@ -142,12 +137,6 @@ public class CombineTests
 public class EvolutionTests
 {
     static UIMenuManager Menus { get { return UIMenuManager.GetInstance; } }
-
-    static void Do(GameBoot game, string call)
-    {
-        game.Run("call " + call);
-        game.Wait();
-    }
 
     static void PickBase(GameBoot game, int id)
     {

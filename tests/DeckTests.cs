@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static MainSceneTests;
 using Menu = UIMenuDefinitions.Menu;
 
 public class DeckTests
@@ -28,12 +29,6 @@ public class DeckTests
         Do(game, "MainUI_CardMenuController.OnTap_DeckEdit");
         Assert.Equal(Menu.DeckEdition, Menus.CurrentMenu.MenuType);
         return game;
-    }
-
-    static void Do(GameBoot game, string call)
-    {
-        game.Run("call " + call);
-        game.Wait();
     }
 
     static MainUI_DeckEditionController Decks { get { return Object.FindObjectOfType<MainUI_DeckEditionController>(); } }

@@ -24,6 +24,13 @@ public class MainSceneTests
         return game;
     }
 
+    // Calls a method of a live component as the start's `call` does, then waits.
+    internal static void Do(GameBoot game, string call)
+    {
+        game.Run("call " + call);
+        game.Wait();
+    }
+
     // The next start of that player the same day, past the tutorial (kept on the device), at Home; the server may
     // have news that opens by itself.
     internal static GameBoot NextStart(GameBoot game, params int[] forceNews)
