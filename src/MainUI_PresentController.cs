@@ -34,10 +34,7 @@ public class MainUI_PresentController : AUIMenuEventListener
 
 	private void Refresh()
 	{
-		for (int i = 0; i < entryPool.Pool.Count; i++)
-		{
-			entryPool.Pool[i].gameObject.SetActive(false);
-		}
+		entryPool.DeactivateAll();
 		foreach (UserPresentModel present in MonoSingleton<WebModelData>.GetInstance.UserInfos.present.list)
 		{
 			UIPresentEntry entry = entryPool.Get();
