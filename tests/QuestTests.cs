@@ -57,7 +57,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void APlayerPicksAreaChapterQuestSupportAndDeckAndTheSoloBattleLoadsButAnInvalidDeckIsRefused()
+    public void APlayerPicksAreaChapterQuestSupportAndDeckAndTheSoloBattleLoadsButAnInvalidDeckOrAClosedQuestIsRefused()
     {
         GameBoot game = ToDeckSelection();
         MainUI_DeckSelectionController decks = Object.FindObjectOfType<MainUI_DeckSelectionController>();
@@ -68,6 +68,11 @@ public class QuestTests
         Assert.Equal(Localization.Get("ERROR_MSG_DECK_CHECK_FAILED"), DialogManager.GetInstance.OKController.Content.text);
         DialogManager.GetInstance.OKController.Close();
         leader.user_card_id = card;
+        Quest.SelectedQuest.closed_at = 1;
+        decks.OnTap_LaunchQuest();
+        Assert.Equal(Localization.Get("ERROR_MSG_QUEST_CHECK_FAILED"), DialogManager.GetInstance.OKController.Content.text);
+        DialogManager.GetInstance.OKController.Close();
+        Quest.SelectedQuest.closed_at = 0;
 
         decks.OnTap_LaunchQuest();
         game.Wait();

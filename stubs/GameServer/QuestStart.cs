@@ -29,6 +29,11 @@ namespace GameServer
         public static JsonObject Supports(State state, User u)
         {
             JsonArray list = new JsonArray();
+            if (state.Users.Count == 1)
+            {
+                // A server of one player still offers a support: a guide player is made the first time.
+                state.CreateUser("Guide", "guide", "");
+            }
             foreach (User o in state.Users.Where(o => o != u).Take(10))
             {
                 Deck deck = o.data.deck.Find(d => d.deck_id == o.data.support) ?? o.data.deck[0];
