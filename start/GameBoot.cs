@@ -226,11 +226,12 @@ public class GameBoot
         return Host.AllObjects().SelectMany(o => o.GetComponents<T>()).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
     }
 
-    /// <summary>The live component of that type: active ones first, then the one in the scene loaded last (the open menu's).</summary>
+    /// <summary>The live component of that type: active ones first, then the one in the scene loaded last (the open menu's),
+    /// then an instantiated one (a listed row, a shown button) before its template.</summary>
     public static Component Find(Type type)
     {
         return Host.AllObjects().SelectMany(o => o.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
-            .ThenByDescending(c => SceneOrder(c.gameObject)).FirstOrDefault();
+            .ThenByDescending(c => SceneOrder(c.gameObject)).ThenBy(c => c.name.EndsWith("(Clone)") ? 0 : 1).FirstOrDefault();
     }
 
     static int SceneOrder(GameObject owner)
