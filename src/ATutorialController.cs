@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,6 +30,13 @@ public abstract class ATutorialController : MonoBehaviour
             yield return null;
         }
         SimpleSingleton<TutorialManager>.GetInstance.TryLaunchNextTutorial();
+    }
+
+    // The steps look for menu controllers. A closed menu's object is inactive here (UIMenu), so the controller of a loaded
+    // but closed menu is found among the inactive objects.
+    protected static new T FindObjectOfType<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>() ?? Array.Find(Resources.FindObjectsOfTypeAll<T>(), x => x is Component && (x as Component).GetComponent<UIMenu>() != null);
     }
 
     public Coroutine TryStartTutorial()
@@ -85,17 +93,41 @@ public abstract class ATutorialController : MonoBehaviour
         {
             HideDialog();
         }
+        Press(target.transform);
+        // What the tap opens is loaded and opened before the step looks for it.
+        yield return null;
+        MainUI_PortalController portal = FindObjectOfType<MainUI_PortalController>();
+        UIMenuManager menus = MonoSingleton<UIMenuManager>.GetInstance;
+        while (menus.IsBusy || MonoSingleton<WorldManager>.GetInstance.HasLoadingLock(menus) || (portal != null && portal.IsSwitchingMenu))
+        {
+            yield return null;
+        }
+    }
+
+    // The tap reaches the highlighted object as the editor wires it: its button, a deck row's sub card slot, or the
+    // tap of the entry or icon it is.
+    private static void Press(Transform target)
+    {
         Button button = target.GetComponent<Button>();
+        MainUI_Deck_CharacterEntry row = target.parent != null ? target.parent.GetComponent<MainUI_Deck_CharacterEntry>() : null;
         if (button != null)
         {
             button.onClick.Invoke();
         }
-        // What the tap opens is loaded before the step looks for it.
-        yield return null;
-        MainUI_PortalController portal = FindObjectOfType<MainUI_PortalController>();
-        while (MonoSingleton<UIMenuManager>.GetInstance.IsBusy || (portal != null && portal.IsSwitchingMenu))
+        else if (row != null && row.SubCardEntryHolders.Contains(target))
         {
-            yield return null;
+            row.OnTap_SubCard(row.SubCardEntryHolders.IndexOf(target));
+        }
+        else
+        {
+            foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo tap = behaviour.GetType().GetMethod("OnTap_Entry", Type.EmptyTypes) ?? behaviour.GetType().GetMethod("OnTap", Type.EmptyTypes);
+                if (tap != null)
+                {
+                    tap.Invoke(behaviour, null);
+                }
+            }
         }
     }
 }

@@ -61,13 +61,6 @@ public class BattleQuestStarter : SimpleSingleton<BattleQuestStarter>
             quest.Data.EnemyDrops[int.Parse((string)drop.Key)] = System.Convert.ToInt32(drop.Value);
         }
         quest.CurrentDeck = new CurrentBattleDeck(PlayerInfoModel.GenerateMyModel());
-        foreach (UserDeck_Character character in user.CurrentDeck.DeckCharacters)
-        {
-            if (character.MainCard != null)
-            {
-                quest.CurrentDeck.Characters.Add(BattleCharacterModel.FromCard(character.MainCard.Card, character.MainCard.level));
-            }
-        }
         IsSuccess = true;
     }
 

@@ -233,7 +233,7 @@ public class BattleResultSceneController : ASceneController
 
 				// Matches the luck entry by the local player's view_id; only those rewards count.
 				var luckdrop = luckRewards.Find(x => x.view_id == MonoSingleton<WebModelData>.GetInstance.UserInfos.view_id);
-				if (luckdrop.reward != null)
+				if (luckdrop?.reward != null)
 				{
 					List<RewardInfo> luckdropevent = luckdrop.reward.FindAll(x => x.object_id == event_id);
 					if (luckdropevent != null)

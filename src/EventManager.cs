@@ -40,14 +40,12 @@ public class EventManager : MonoSingleton<EventManager>
 
     /// <summary>
     /// Whether the player left for a quest from the event's menus, so the main screen reopens the
-    /// event top on return. Set by the event's quest route.
+    /// event top on return: the selected event is kept (End resets it) and the quest's area is its.
     /// </summary>
     public bool CheckQuest()
     {
-        return isEventQuest;
+        return NowSelectEventID != 0 && CheckEventQuest();
     }
-
-    private bool isEventQuest;
 
     /// <summary>
     /// Whether the quest being played is one of the selected event's.
@@ -67,7 +65,6 @@ public class EventManager : MonoSingleton<EventManager>
     public void ResetEventInfo()
     {
         SetSelectEventID(0, 0);
-        isEventQuest = false;
     }
 
 

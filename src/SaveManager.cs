@@ -44,6 +44,7 @@ public class SaveManager : SimpleSingleton<SaveManager>
             quest.Clear();
             quest.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == save.QuestID);
             quest.CurrentDeck = new CurrentBattleDeck(PlayerInfoModel.GenerateMyModel());
+            quest.CurrentDeck.Characters.Clear(); // the saved cards and levels
             for (int i = 0; i < save.CardIDs.Count; i++)
             {
                 MasterData_Card card = data.MasterData.Cards.Find((MasterData_Card x) => x.card_id == save.CardIDs[i]);

@@ -89,7 +89,7 @@ public class SubTutorial_DeckEdit : ATutorialController
 
                         // Entries are not valid until the inventory has refreshed; searching
                         // earlier could find nothing.
-                        while (!cardSelectionController.CardInventory.IsRefreshed)
+                        while (!cardSelectionController.GadgetInventory.IsRefreshed)
                         {
                             yield return null;
                         }
@@ -116,7 +116,7 @@ public class SubTutorial_DeckEdit : ATutorialController
 
                         MainUI_Deck_ObjectSelectionController cardSelectionController = FindObjectOfType<MainUI_Deck_ObjectSelectionController>();
 
-                        while (!cardSelectionController.CardInventory.IsRefreshed)
+                        while (!cardSelectionController.GadgetInventory.IsRefreshed)
                         {
                             yield return null;
                         }

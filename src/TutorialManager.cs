@@ -8,7 +8,8 @@ using UnityEngine;
 public class TutorialManager : SimpleSingleton<TutorialManager>
 {
     /// <summary>
-    /// The steps in play order; each SubTutorial_* runs while its step is the current one.
+    /// The steps in play order; each SubTutorial_* runs while its step is the current one. SubTutorial_Gacha.SubTutorial_SetClear
+    /// writes 5 (the step after GACHA), and the outro hands over to the last step, which finishes the tutorial.
     /// </summary>
     public enum TutorialSteps
     {
@@ -60,18 +61,29 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
     }
 
     /// <summary>
-    /// Starts the loaded sub-tutorial whose step is the current one, if one is due and not running yet.
+    /// Starts the loaded sub-tutorial whose step is the current one, if one is due and not running yet; the coroutine
+    /// ends with that step. The first quest's battle (PostOpenStep) has no sub-tutorial: its result, or a start after
+    /// it, finishes that step first.
     /// </summary>
     public Coroutine TryLaunchNextTutorial()
     {
+        return StartCoroutine(TryLaunchNextTutorial_IE());
+    }
+
+    private IEnumerator TryLaunchNextTutorial_IE()
+    {
+        if (CurrentStep == TutorialSteps.PostOpenStep)
+        {
+            yield return SetCurrentStepFinished();
+        }
         foreach (ATutorialController tutorial in FindObjectsOfType<ATutorialController>())
         {
             Coroutine coroutine = tutorial.TryStartTutorial();
             if (coroutine != null)
             {
-                return coroutine;
+                yield return coroutine;
+                yield break;
             }
         }
-        return null;
     }
 }

@@ -28,10 +28,13 @@ public static class SceneTable
         Host.Scenes["MainScene"] = () => MainScene();
         Host.Scenes["BaseScene"] += DetailDialogs;
         Host.Scenes["BaseScene"] += () => UnityEngine.Object.DontDestroyOnLoad(Root("NetworkManager", typeof(PhotonView), typeof(RPCMessagingQueueController), typeof(NetworkManager))); // kept as BaseContainer is
+        // The fade overlay plays on while a dialog freezes the game: its animator runs on unscaled time, as set in the editor scene.
+        Host.Scenes["BaseScene"] += ScreenFade;
         MenuScenes();
+        TutorialButtons();
         // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
         Host.Scenes["BattleScene"] = () => BattleScene();
-        foreach (string map in new[] { "101000101", "101000102", "101000103" })
+        foreach (string map in new[] { "101000101", "101000102", "101000103", "101000301" })
             Host.Scenes[map] = () => Stage(map == "101000103" ? 3 : map == "101000102" ? 2 : 1, map == "101000101" ? 2 : 1);
         Host.Scenes["9001"] = () => Root("VictoryStage", typeof(SpawnPoint_Victory));
         foreach (string model in new[] { "1001002", "3001002", "6001003" })
@@ -40,6 +43,7 @@ public static class SceneTable
         foreach (string gacha in new[] { "GachaAnimation", "GachaMiddleAnimation", "GachaGadgetAnimation" })
             Host.Prefabs["UIAnimations/Gacha/" + gacha + "/" + gacha + "Prefab"] = root => root.AddComponent<Animator>();
         Host.Scenes["BattleResultScene"] = () => BattleResultScene();
+        Host.Prefabs["Result/Event001001_QuestResult"] = root => root.AddComponent<EventPointController>();
         Host.Scenes["RefreshAPIScene"] = () => Root("RefreshAPIScene", typeof(RefreshAPISceneController));
     }
 
@@ -100,7 +104,7 @@ public static class SceneTable
             typeof(MainUI_PortalController), typeof(MainUI_UserInfoController), typeof(UIOrbCounterController), typeof(SaveManager));
         root.With(typeof(BattleQuestStarter), typeof(ADVCheckController));
         root.With(typeof(BannerManager));
-        root.With(typeof(SubTutorial_Intro), typeof(SubTutorial_Quest), typeof(SubTutorial_Gacha));
+        root.With(typeof(SubTutorial_Intro), typeof(SubTutorial_Quest), typeof(SubTutorial_DeckEdit), typeof(SubTutorial_Gacha), typeof(SubTutorial_Outro), typeof(SubTutorial_RefreshLoginBonus));
         MainSceneBGController bg = root.GetComponentInChildren<MainSceneBGController>(true);
         bg.DefaluteHomeBG = new Texture2D();
         bg._bg_tex = Enumerable.Range(0, (int)MainSceneBGController.eSceneBGID.Num).Select(i => (Texture)new Texture2D()).ToArray();
@@ -200,7 +204,7 @@ public static class SceneTable
         MenuScene(Menu.Migration);
         MenuScene(Menu.Collections);
         MenuScene(Menu.UserStatus);
-        MenuScene(Menu.UserNameChange);
+        MenuScene(Menu.UserNameChange, typeof(MainUI_UserNameChangeController));
         MenuScene(Menu.Terms);
         MenuScene(Menu.Present, typeof(MainUI_PresentController));
         Host.Scenes["MainUI_PresentScene"] += PresentEntryTemplate;
@@ -216,10 +220,20 @@ public static class SceneTable
         MenuScene(Menu.EventTopScene, typeof(EventTopSceneController));
         MenuScene(Menu.EventType01_Exchange, typeof(EventExchangeSceneController));
         MenuScene(Menu.EventType01_Reward, typeof(EventRewardSceneController));
-        Host.Prefabs["Top/Event001001_Top"] = root => root.AddComponent<EventUIController>().Menus = new[] { Menu.EventType01_Exchange, Menu.EventType01_Reward };
+        Host.Prefabs["Top/Event001001_Top"] = root => { EventUIController top = root.AddComponent<EventUIController>(); top.Menus = new[] { Menu.EventType01_Exchange, Menu.EventType01_Reward }; top._scene_text = new TextAsset("EventTopClosedDate_Text\tThe festival ends {0}"); };
         Host.Prefabs["Exchange/Event001001_ExchangeSceneContainer"] = root => EventExchangeContainer(root.AddComponent<EventType01_ExchangeManager>());
         Host.Prefabs["Reward/Event001001_RewardSceneContainer"] = root => EventRewardContainer(root.AddComponent<EventType01_RewardManager>());
-        Host.Prefabs["Reward/Event001001_ChallengeInfoPopup"] = root => root.AddComponent<EventUI_ChallengeDetailsController>();
+        Host.Prefabs["Reward/Event001001_ChallengeInfoPopup"] = root => EventChallengePopup(root.AddComponent<EventUI_ChallengeDetailsController>());
+    }
+
+    // The fade overlay of the screen manager (kept across scenes by BaseContainer).
+    static void ScreenFade()
+    {
+        Animator fade = new GameObject("ScreenAnimator").AddComponent<Animator>();
+        ScreenManager screen = fade.gameObject.scene.GetRootGameObjects()[0].GetComponentInChildren<ScreenManager>(true);
+        fade.transform.SetParent(screen.transform, false);
+        fade.updateMode = AnimatorUpdateMode.UnscaledTime;
+        screen.ScreenAnimator = fade;
     }
 
     // The card and gadget details dialogs under the dialog manager (kept across scenes by BaseContainer); the icon
@@ -282,6 +296,7 @@ public static class SceneTable
     {
         GameObject slots = new GameObject("MatchmakingSlots");
         MainUI_MatchmakingController menu = slots.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_MatchmakingController>(true);
+        slots.transform.SetParent(menu.transform, false); // shown and hidden with the menu
         int count = 4;
         foreach (List<MatchmakingEntryController> entries in new[] { menu.MatchmakingEntries, menu.MatchmakingEntries_Three, menu.MatchmakingEntries_Two })
         {
@@ -335,6 +350,7 @@ public static class SceneTable
         typeof(UIGenericEntry).GetField("cardEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, EntryTemplate<UICardEntry>());
         typeof(UIGenericEntry).GetField("gadgetEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(icon, EntryTemplate<UIGadgetEntry>());
         picker.ObjectConfirmation.OnConfirm += picker.OnConfirmEntry;
+        Wire(picker.ObjectConfirmation, "ConfirmButton", "OnTap_Confirm");
     }
 
     // The combine menu's base slot with its icons' templates.
@@ -453,7 +469,6 @@ public static class SceneTable
         };
     }
 
-    // A new child object of parent, named name, carrying a T.
     // The event's exchange screen: its row template holds a full reward icon (each kind's template with its overlays).
     static void EventExchangeContainer(EventType01_ExchangeManager manager)
     {
@@ -475,17 +490,52 @@ public static class SceneTable
     {
         manager.viewr = new[] { Child<Transform>(manager.transform, "Mission").gameObject, Child<Transform>(manager.transform, "Ranking").gameObject };
         manager.no_itme_text = new[] { Child<Text>(manager.viewr[0].transform, "None"), Child<Text>(manager.viewr[1].transform, "None") };
-        FieldInfo display = typeof(EventUIChallengeEntry).GetField("RewardDisplay", BindingFlags.NonPublic | BindingFlags.Instance);
         foreach (string name in new[] { "ChallengeEntryPrefab", "CompletedChallengeEntryPrefab" })
-        {
-            EventUIChallengeEntry entry = EntryTemplate<EventUIChallengeEntry>(manager.transform);
-            object rewards = Activator.CreateInstance(display.FieldType);
-            display.FieldType.GetField("GenericEntryPrefab").SetValue(rewards, EventGenericEntry(entry.transform));
-            display.SetValue(entry, rewards);
-            typeof(EventType01_RewardManager).GetField(name).SetValue(manager, entry);
-        }
+            typeof(EventType01_RewardManager).GetField(name).SetValue(manager, EventChallengeEntry(EntryTemplate<EventUIChallengeEntry>(manager.transform)));
     }
 
+    // The challenge details popup: its menu, hidden until opened, holds a challenge row and the description.
+    static void EventChallengePopup(EventUI_ChallengeDetailsController popup)
+    {
+        popup.selfMenu = Child<UIMenu>(popup.transform, "ChallengeInfo");
+        popup.selfMenu.gameObject.SetActive(false);
+        popup.ChallengeEntry = EventChallengeEntry(Child<EventUIChallengeEntry>(popup.selfMenu.transform, "ChallengeEntry"));
+        popup.Description = Child<Text>(popup.selfMenu.transform, "Description");
+    }
+
+    // A challenge row whose reward shows in a full reward icon.
+    static EventUIChallengeEntry EventChallengeEntry(EventUIChallengeEntry entry)
+    {
+        FieldInfo display = typeof(EventUIChallengeEntry).GetField("RewardDisplay", BindingFlags.NonPublic | BindingFlags.Instance);
+        object rewards = Activator.CreateInstance(display.FieldType);
+        display.FieldType.GetField("GenericEntryPrefab").SetValue(rewards, EventGenericEntry(entry.transform));
+        display.SetValue(entry, rewards);
+        return entry;
+    }
+
+    // The buttons the tutorial highlights (a tap on the highlight presses them), wired as in the editor.
+    static void TutorialButtons()
+    {
+        foreach ((Menu menu, string type, string field, string method) b in new[] { (Menu.QuestCategory, "MainUI_QuestCategoryController", "MainQuestButton", "OnTap_MainQuest"),
+            (Menu.QuestConfirmation, "MainUI_QuestConfirmationController", "SoloButton", "OnTap_Solo"), (Menu.DeckSelection, "MainUI_DeckSelectionController", "StartButton", "OnTap_LaunchQuest"),
+            (Menu.CardMenu, "MainUI_CardMenuController", "DeckEditButton", "OnTap_DeckEdit") })
+        {
+            string scene = UIMenuDefinitions.SceneForMenus[b.menu];
+            Host.Scenes[scene] += () => Wire(SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponentInChildren(typeof(UIMenu).Assembly.GetType(b.type), true), b.field, b.method);
+        }
+        Host.Scenes["BaseScene"] += () => { DialogManager d = Listener<DialogManager>("BaseScene"); d.YESNOController = Child<DialogYESNOController>(d.transform, "YESNOController"); Wire(d.YESNOController, "YESButton", "OnTap_YES"); };
+    }
+
+    // The owner's button field (a Button or its object) gets a new child Button calling the owner's method.
+    static void Wire(Component owner, string field, string method)
+    {
+        Button button = Child<Button>(owner.transform, field);
+        FieldInfo f = owner.GetType().GetField(field);
+        f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)button.gameObject : button);
+        button.onClick.AddListener(() => owner.GetType().GetMethod(method).Invoke(owner, null));
+    }
+
+    // A new child object of parent, named name, carrying a T.
     public static T Child<T>(Transform parent, string name) where T : Component
     {
         GameObject child = new GameObject(name, typeof(T));

@@ -15,11 +15,11 @@ public class BattleResultTests
     }
 
     // A new player wins quest 1: 100 coins and 150 exp (rank 1 -> 2), two drops of item 2 in one row, a mission
-    // reward, the player's luck row, 5 hero medals; the last tap goes back to MainScene with the rewards.
+    // reward, the player's luck row (cards with luck), 5 hero medals; the last tap goes back to MainScene with the rewards.
     [Fact]
     public void AWonQuestShowsItsRewardsRankUpMissionsAndMedalsThenGoesBackToMainScene()
     {
-        BattleTests.StartQuest(1);
+        BattleTests.StartQuest(1).Server.State.Users[0].data.card.ForEach(c => c.luck = 1);
         int coins = WebModelData.GetInstance.UserInfos.GetItemCount(MasterData_Item.Items.InGameCurrency);
         BattleTests.DefeatEnemies();
         Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0, 900);
@@ -68,6 +68,47 @@ public class BattleResultTests
         Until(() => result.dropController.EntryHolder.childCount == 1, 900);
         Assert.Equal(1, result.dropController.EntryHolder.childCount);
         Assert.Equal(5, WebModelData.GetInstance.UserInfos.level);
+    }
+
+    // A player past the tutorial, holding 20 Spring Festival points (50 in all), wins the event's quest (4) with a
+    // support who is no friend and no luck reward: 10 points gained, 30 held, 60 in all; then one prompt to follow the
+    // support, whose YES follows on the server; the last tap goes back to MainScene, on the event top.
+    [Fact]
+    public void AnEventQuestShowsItsPointsThenOffersToFollowTheSupport()
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        GameServer.State state = game.Server.State;
+        GameServer.Item points = state.Users[0].data.item.Find(i => i.id == 1001);
+        points.num = 20;
+        points.total = 50;
+        string ally = state.CreateUser("Ally", "ally", "").data.view_id;
+        state.Save(System.IO.Path.Combine(game.DataDir, "server.json"));
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        game.Stop();
+        game = BattleTests.StartQuest(4, game.DataDir);
+        QuestModel quest = WebModelData.GetInstance.CurrentQuestModel;
+        quest.SelectedArea = WebModelData.GetInstance.MasterData.Areas.Find(x => x.event_id == 1001);
+        quest.SelectedSupports.Add(new PlayerInfoModel { view_id = ally, nickname = "Ally" });
+        EventManager.GetInstance.SetSelectEventID(1, 1001);
+        Object.FindObjectOfType<EndGameWatcher>().setWin();
+        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
+        BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
+        Until(() => result.dropController.RankUpController.gameObject.activeSelf, 900);
+        result.dropController.RankUpController.OnTap_OK();
+        DialogFriendController follow = DialogManager.GetInstance.FriendDialog;
+        TapUntil(result, () => follow.IsOpen);
+        EventPointController shown = result.eventPointHolder.GetComponentInChildren<EventPointController>();
+        Assert.Equal(new[] { "10", "30", "60" }, new[] { shown.EventPointText.text, shown.HavingEventPointText.text, shown.TotalEventPointText.text });
+        Assert.Equal(string.Format(Localization.Get("Dialog_Follow_Description"), "Ally"), follow.Content.text);
+        follow.OnTap_YES();
+        Until(() => !follow.IsOpen, 900);
+        Assert.Contains(ally, game.Server.State.Users[0].follows);
+        TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
+        Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady, 1800);
+        Assert.True(WebModelData.GetInstance.UserInfos.IsFollowing(ally));
+        Assert.Equal(30, WebModelData.GetInstance.UserInfos.GetEventPointCount(1001));
+        game.Wait();
+        Assert.Equal(UIMenuDefinitions.Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);
     }
 
     // Taps "next" each frame, as a player who skips each stage.

@@ -18,6 +18,7 @@ public class BattleTests
         QuestModel quest = data.CurrentQuestModel;
         quest.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == questID);
         quest.CurrentDeck = new CurrentBattleDeck(PlayerInfoModel.GenerateMyModel());
+        quest.CurrentDeck.Characters.Clear();
         foreach (int card in new[] { 10010020, 30010020 })
             quest.CurrentDeck.Characters.Add(BattleCharacterModel.FromCard(data.MasterData.Cards.Find((MasterData_Card x) => x.card_id == card), 5));
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);

@@ -32,14 +32,24 @@ public class EventTests
     }
 
     [Fact]
-    public void TheEventTopShowsItsDatesAndPoints()
+    public void TheEventTopShowsItsDatesAndPointsAndClosesAfterItsDate()
     {
         GameBoot game = AtEventTop(250);
         Assert.Equal(Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);
         Assert.True(PlayerPrefsHelper.IsEventRuleRead(1001));
         Assert.Equal("250", TextOf("HavingEventPoint"));
         Assert.Equal("350", TextOf("TotalEventPoint"));
-        Assert.Contains("2100/01/01", TextOf("ClosedDateText"));
+        // The event's own scene text words the closing date; the home background is the event's.
+        Assert.Equal("The festival ends 2100/01/01 0:00", TextOf("ClosedDateText"));
+        Assert.Equal("eg01", MainSceneBGController.GetInstance.HomeBG.texture.name);
+
+        // Past its closing date, only its rewards stay open: the quest button gives the closed dialog, then Home.
+        WebModelData.GetInstance.MasterData.Events.Find(e => e.event_id == 1001).closed_at = 1;
+        GameBoot.Live<EventUIController>().Single().OnTap_EventQuest();
+        Assert.Equal(Localization.Get("Event_Closed"), DialogManager.GetInstance.OKController.Content.text);
+        DialogManager.GetInstance.OKController.OnTap_OK();
+        game.Wait();
+        Assert.Equal(Menu.Home, UIMenuManager.GetInstance.CurrentMenu.MenuType);
     }
 
     [Fact]
@@ -76,12 +86,42 @@ public class EventTests
     }
 
     [Fact]
-    public void TheEventChallengesShowTheDoneCount()
+    public void AClearedEventChallengeIsClaimedOnceAndAnotherShowsItsDetails()
     {
         GameBoot game = AtEventTop(0, 3);
+        GameServer.User user = game.Server.State.Users[0];
+        int coins = user.data.item.Find(i => i.id == 1).num;
         GameBoot.Live<EventUIController>().Single().OnTap_EventRewardButton();
         game.Wait();
         Assert.Equal(Menu.EventType01_Reward, UIMenuManager.GetInstance.CurrentMenu.MenuType);
-        Assert.Equal(Localization.Get("Event_Challenge_Count").Replace("{0}", "0").Replace("{1}", "1"), TextOf("_challenge_num_txt"));
+        Assert.Equal(string.Format(Localization.Get("Event_Challenge_Count"), 0, 2), TextOf("_challenge_num_txt"));
+        EventUIChallengeEntry cleared = Shown(3);
+        Assert.True(cleared.IsCleared);
+
+        cleared.OnTap_Entry();
+        game.Wait();
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(coins + 300, user.data.item.Find(i => i.id == 1).num);
+        Assert.Equal(coins + 300, WebModelData.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.InGameCurrency));
+        Assert.Equal(string.Format(Localization.Get("Event_Challenge_Count"), 1, 2), TextOf("_challenge_num_txt"));
+        // Done now: a tap on it asks nothing more.
+        Shown(3).OnTap_Entry();
+        game.Wait();
+        Assert.DoesNotContain("DialogYESNOController", game.Show());
+
+        Shown(5).OnTap_Entry();
+        game.Wait();
+        EventUI_ChallengeDetailsController details = GameBoot.Live<EventType01_RewardManager>().First().DetailsController;
+        Assert.Equal("Event001001_ChallengeInfoPopup(Clone)", details.name);
+        Assert.Same(details.selfMenu, UIMenuManager.GetInstance.CurrentMenu);
+        Assert.Equal("Clear 10 Festival quests.", details.Description.text);
+        Assert.Equal("Festival hunter", details.ChallengeEntry.ChallengeTitleText.text);
+        Assert.Empty(Host.Errors);
+    }
+
+    static EventUIChallengeEntry Shown(int challengeID)
+    {
+        return GameBoot.Live<EventUIChallengeEntry>().Single(e => e.gameObject.activeInHierarchy && e.Model != null && e.Model.challenge_id == challengeID);
     }
 }

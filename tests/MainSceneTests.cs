@@ -64,7 +64,11 @@ public class MainSceneTests
     [Fact]
     public void FirstLoginOfADayShowsTheBonusScreensThenThePresentsAndLaterStartsAskAboutASaveOrShowTheNews()
     {
-        GameBoot game = FirstStart();
+        // The server gives the bonus once the tutorial is finished.
+        GameBoot game = LoginTests.LogInNewPlayer();
+        game.Server.State.Users[0].data.tutorial = (int)TutorialManager.TutorialSteps.Finished;
+        game.Server.State.Save(System.IO.Path.Combine(game.DataDir, "server.json"));
+        game = NextStart(game);
         DialogLoginBonusController bonus = Dialogs.LoginBonusDialog;
         Assert.False(Dialogs.TipsController.IsOpen);
         Assert.True(SoundManager.PlayingBGMNameCheck("2"));

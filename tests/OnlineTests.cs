@@ -9,26 +9,36 @@ public class OnlineTests
 {
     static MainUI_MatchmakingController Matchmaking { get { return GameBoot.Live<MainUI_MatchmakingController>().First(); } }
 
-    // A new player in MainScene opens the matchmaking menu of an online quest, as the quest menus' launch does.
-    static GameBoot OpenMatchmaking(int questID)
+    // A new player who has won the first quest takes the online quest 2 from the quest menus: Online, the deck, launch.
+    static GameBoot OpenMatchmaking()
     {
         GameBoot game = LoginTests.LogInNewPlayer();
         game.Wait();
         Host.Tap();
         game.Wait();
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
-        WebModelData data = WebModelData.GetInstance;
-        data.CurrentQuestModel.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == questID);
-        data.CurrentQuestModel.IsOnlineQuest = true;
-        MainUI_MatchmakingController.ReplaceMenu(MainUI_MatchmakingController.InitializeModes.CreateRoomForSelectedQuest);
+        WebModelData.GetInstance.UserInfos.quest.Add(new UserQuestModel { quest_id = 1, win_cnt = 1 });
+        Object.FindObjectOfType<MainUI_PortalController>().Tap_Quest();
+        game.Wait();
+        Object.FindObjectOfType<MainUI_QuestCategoryController>().OnTap_MainQuest();
+        game.Wait();
+        GameBoot.Live<UIAreaEntry>().First().OnTap_Entry();
+        game.Wait();
+        GameBoot.Live<UIChapterEntry>().First().OnTap_Entry();
+        game.Wait();
+        Object.FindObjectOfType<MainUI_QuestSelectionController>().CurrentQuests.Find(x => x.QuestName.text == "The Old Bridge").OnTap_Entry();
+        game.Wait();
+        Object.FindObjectOfType<MainUI_QuestConfirmationController>().OnTap_Online();
+        game.Wait();
+        Object.FindObjectOfType<MainUI_DeckSelectionController>().OnTap_LaunchQuest();
         game.Wait();
         return game;
     }
 
     [Fact]
-    public void AnOnlineQuestHostsARoomWithTheMasterInTheFirstOfItsSlotsAndTheBackLeavesIt()
+    public void AnOnlineQuestLaunchedFromTheQuestMenusHostsARoomWithTheMasterInTheFirstSlotAndTheBackLeavesIt()
     {
-        GameBoot game = OpenMatchmaking(2);
+        GameBoot game = OpenMatchmaking();
         Assert.Equal(Menu.Matchmaking, UIMenuManager.GetInstance.CurrentMenu.MenuType);
         Assert.True(PhotonNetwork.inRoom && PhotonNetwork.isMasterClient);
         Assert.Equal(3, PhotonNetwork.room.maxPlayers);
@@ -55,7 +65,8 @@ public class OnlineTests
     // A remote player joins with its player properties, as its client would set them.
     static PhotonPlayer AddGuest(string nickname, string viewID)
     {
-        PlayerInfoModel info = new PlayerInfoModel { nickname = nickname, view_id = viewID };
+        MasterData_Card card = WebModelData.GetInstance.MasterData.Cards.GetCardForCardId(10010020);
+        PlayerInfoModel info = new PlayerInfoModel { nickname = nickname, view_id = viewID, characters = { new PlayerCharacterModel(card, 5, 1) } };
         return PhotonNetwork.AddRemotePlayer(nickname, new ExitGames.Client.Photon.Hashtable
         {
             { PhotonPlayerExtension.KEY_NickName, nickname }, { PhotonPlayerExtension.KEY_API_ViewID, viewID },
@@ -63,19 +74,25 @@ public class OnlineTests
         });
     }
 
-    static void Until(System.Func<bool> done, int frames)
+    // Runs frames until done: how many depends on how fast the server's thread answers, so the bound is only a cap.
+    static void Until(System.Func<bool> done)
     {
-        for (int i = 0; i < frames && !done(); i++)
+        for (int i = 0; i < GameBoot.WaitCap && !done(); i++)
         {
             System.Threading.Thread.Sleep(1);
             Host.Frame();
         }
     }
 
+    static bool Sent(NetworkManager.GenericActionIDs action)
+    {
+        return PhotonNetwork.SentRPCs.Exists(x => (int)x.parameters[1] == (int)action);
+    }
+
     [Fact]
     public void AGuestJoinsSetsReadyAndTheHostsLaunchTakesBothIntoBattleWhereAMasterSwitchEndsIt()
     {
-        GameBoot game = OpenMatchmaking(2);
+        GameBoot game = OpenMatchmaking();
         PhotonPlayer guest = AddGuest("Guest", "900");
         PhotonPlayer late = AddGuest("Late", "901");
         game.Wait();
@@ -90,27 +107,28 @@ public class OnlineTests
 
         // The launch drops the guest not ready, lists the others, starts the quest and waits for the guest's data.
         Matchmaking.OnTap_LaunchQuest();
-        Until(() => PhotonNetwork.SentRPCs.Exists(x => (int)x.parameters[1] == (int)NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady), 600);
+        Until(() => Sent(NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady));
         Assert.False(PhotonNetwork.room.open);
         Assert.Equal(new[] { WebModelData.GetInstance.UserInfos.view_id, "900" }, PhotonNetwork.room.GetParticipatingPlayers());
         Assert.DoesNotContain(late, PhotonNetwork.playerList);
         PhotonNetwork.ReceiveRPC(NetworkManager.GetInstance.PhotonView, guest, "RPC_ReceiveAction", guest.ID, (int)NetworkManager.GenericActionIDs.FROMCLIENT_QuestDataReady);
-        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 1800);
+        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle);
         Assert.Contains(PhotonNetwork.SentRPCs, x => x.target == PhotonTargets.AllViaServer && (int)x.parameters[1] == (int)NetworkManager.GenericActionIDs.FROMMASTER_StartQuest);
         Assert.True(WebModelData.GetInstance.CurrentQuestModel.IsOnlineQuest);
 
         // The guest's deck comes from its buffered message; when it leaves, its deck plays on as AI.
         NetworkPlayerLoader loader = Object.FindObjectOfType<NetworkPlayerLoader>();
         PhotonNetwork.ReceiveRPC(loader.GetComponent<PhotonView>(), guest, "SpawnPlayerDeckOnNetwork", guest, 2000, 2001, 2002);
-        Until(() => PlayerManager.GetInstance.NetworkDecks.Count > 0, 60);
+        Until(() => PlayerManager.GetInstance.NetworkDecks.Count > 0);
         PlayerDeck deck = NetworkPlayerLoader.GetNetworkPlayerDeck(guest);
         Assert.Equal("Guest", deck.PlayerInfoModel.nickname);
+        Assert.Equal(10010020, deck.Players.Single().Entity.ModelCharacter.data_id);
         PhotonNetwork.RemoveRemotePlayer(guest);
         game.Wait();
         Assert.Empty(PlayerManager.GetInstance.NetworkDecks);
         Assert.False(deck.PlayerInfoModel.IsOnline);
 
-        // A master switch leaves the network and freezes the battle under its dialog; its OK heads back to RefreshAPIScene.
+        // A master switch leaves the network and freezes the battle under its dialog; its OK fades out to RefreshAPIScene, back to MainScene.
         NetworkManager.GetInstance.OnMasterClientSwitched(PhotonNetwork.player);
         game.Wait();
         Assert.True(DialogManager.GetInstance.OKController.IsOpen);
@@ -120,19 +138,23 @@ public class OnlineTests
         Host.Frames(30);
         Assert.True(BattleGameManager.GetInstance.IsExiting);
         Assert.Equal("RefreshAPIScene", WorldManager.NextScene);
+        Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady);
+        Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
     public void AnErrorDuringTheLaunchLeavesTheRoomAndTheReopenedMenuTakesJoinersAgain()
     {
-        GameBoot game = OpenMatchmaking(2);
+        GameBoot game = OpenMatchmaking();
         PhotonPlayer guest = AddGuest("Guest", "900");
         game.Wait();
         guest.SetMatchmakingReady(true);
         game.Wait();
+        // The error comes once the quest has started on the server and the guests are told to prepare.
         Matchmaking.OnTap_LaunchQuest();
-        game.Wait();
-        Assert.NotEmpty(PhotonNetwork.SentRPCs);
+        Until(() => Sent(NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady));
+        Assert.True(Sent(NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady));
         NetworkManager.GetInstance.FireErrorEvent("Lost");
         game.Wait();
         Assert.True(DialogManager.GetInstance.OKController.IsOpen);

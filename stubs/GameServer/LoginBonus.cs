@@ -1,4 +1,4 @@
-// Stand-in for the game's server (its login bonus): the first login of a day gives the day's bonus into the present box.
+// Stand-in for the game's server (its login bonus): the first login of a day past the tutorial gives the day's bonus into the present box.
 using System;
 using System.Linq;
 using System.Text.Json;
@@ -19,7 +19,8 @@ namespace GameServer
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             int today = (int)(now / 86400);
             JsonObject login = new JsonObject { ["bonus"] = 0, ["comeback_rank"] = 0 };
-            if (u.login_day == today)
+            // None while the tutorial runs (before step 7, finished): its last step asks for the bonus (user/bonus).
+            if (u.login_day == today || u.data.tutorial < 7)
             {
                 return login;
             }

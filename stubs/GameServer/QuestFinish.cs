@@ -1,4 +1,5 @@
-// Stand-in for the game's server (its quest finish): a won quest's coins, exp, hero medals, drops, mission and luck rewards.
+// Stand-in for the game's server (its quest finish): a won quest's coins, exp, hero medals, drops, mission and luck rewards, event points.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -8,10 +9,10 @@ namespace GameServer
 {
     internal static class QuestFinish
     {
-        const int Coin = 100, Exp = 150, CoinItem = 1, DropItem = 2, HeroPointItem = 4;
+        const int Coin = 100, Exp = 150, CoinItem = 1, DropItem = 2, HeroPointItem = 4, EventPoints = 10;
 
         // quest/finish {quest_id, win}: the result the battle result shows (and UserInfos.MergeRewardData reads), and the
-        // drops; a lost quest gives nothing.
+        // drops; a lost quest gives nothing. A quest of an open event drops its points (the event's id is their item's).
         public static JsonObject Finish(User u, JsonObject req)
         {
             int questID = req["quest_id"]?.GetValue<int>() ?? 0;
@@ -22,7 +23,16 @@ namespace GameServer
                 return new JsonObject { ["result"] = result, ["drops"] = new JsonArray() };
             }
             int point = State.Rows("Quests").Where(r => r.GetProperty("quest_id").GetInt32() == questID).Select(r => r.GetProperty("base_hero_point").GetInt32()).FirstOrDefault();
-            Dictionary<int, int> gained = new Dictionary<int, int> { { CoinItem, Coin + 10 }, { DropItem, 3 }, { HeroPointItem, point } };
+            // The luck reward (10 coins) goes to a player whose cards have luck.
+            bool lucky = u.data.card.Any(c => c.luck > 0);
+            Dictionary<int, int> gained = new Dictionary<int, int> { { CoinItem, Coin + (lucky ? 10 : 0) }, { DropItem, 3 }, { HeroPointItem, point } };
+            int eventID = OpenEventOf(questID);
+            JsonArray drops = new JsonArray(Reward(DropItem, 1), Reward(DropItem, 1));
+            if (eventID > 0)
+            {
+                gained[eventID] = EventPoints;
+                drops.Add(Reward(eventID, EventPoints));
+            }
             foreach (KeyValuePair<int, int> g in gained)
             {
                 Item item = u.data.item.Find(i => i.id == g.Key) ?? new Item { id = g.Key };
@@ -40,12 +50,21 @@ namespace GameServer
             }
             result["quest_reward"] = new JsonObject { ["coin"] = Coin, ["exp"] = Exp, ["point"] = point };
             result["mission_reward"] = new JsonArray(Reward(DropItem, 1));
-            result["luck_reward"] = new JsonArray(new JsonObject { ["view_id"] = u.data.view_id, ["reward"] = new JsonArray(Reward(CoinItem, 10)) });
+            result["luck_reward"] = lucky ? new JsonArray(new JsonObject { ["view_id"] = u.data.view_id, ["reward"] = new JsonArray(Reward(CoinItem, 10)) }) : new JsonArray();
             result["achievement"] = new JsonArray();
             result["add_base_pt"] = 0;
             result["reward"] = new JsonObject { ["item"] = JsonSerializer.SerializeToNode(u.data.item.FindAll(i => gained.ContainsKey(i.id)), State.Json) };
             result["user"] = new JsonObject { ["level"] = u.data.level, ["exp"] = u.data.exp };
-            return new JsonObject { ["result"] = result, ["drops"] = new JsonArray(Reward(DropItem, 1), Reward(DropItem, 1)) };
+            return new JsonObject { ["result"] = result, ["drops"] = drops };
+        }
+
+        // The event of the quest's area (chapter -> area -> event_id) while it is open, else 0.
+        static int OpenEventOf(int questID)
+        {
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            int Find(string table, string key, int id, string field) => State.Rows(table).Where(r => r.GetProperty(key).GetInt32() == id).Select(r => r.GetProperty(field).GetInt32()).FirstOrDefault();
+            int eventID = Find("Areas", "area_id", Find("Chapters", "chapter_id", Find("Quests", "quest_id", questID, "chapter_id"), "area_id"), "event_id");
+            return State.Rows("Events").Any(r => r.GetProperty("event_id").GetInt32() == eventID && r.GetProperty("opened_at").GetInt64() <= now && now < r.GetProperty("closed_at").GetInt64()) ? eventID : 0;
         }
 
         static JsonObject Reward(int id, int num)

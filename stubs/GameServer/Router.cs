@@ -31,6 +31,8 @@ namespace GameServer
             { "deck/set", (u, req) => { Deck d = req.Deserialize<Deck>(State.Json); u.data.deck.RemoveAll(x => x.deck_id == d.deck_id); u.data.deck.Add(d); u.data.deck.Sort((a, b) => a.deck_id - b.deck_id); return new JsonObject(); } },
             { "deck/support", (u, req) => { u.data.support = (int)req["deck_id"]; return new JsonObject(); } },
             { "user/tutorial", (u, req) => { u.data.tutorial = (int)req["tutorial"]; return new JsonObject(); } },
+            { "user/name", (u, req) => { u.data.nickname = (string)req["name"]; return new JsonObject(); } },
+            { "user/bonus", (u, req) => new JsonObject { ["login"] = LoginBonus.Give(u), ["present"] = Presents.Box(u) } },
         };
 
         // The body to answer with, or null for an unknown path.

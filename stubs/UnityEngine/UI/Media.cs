@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Animator, AudioSource, AudioClip, ParticleSystem that keep state over scaled time, no rendering or sound.
+// Stand-in for the Unity engine (UnityEngine): Animator, AudioSource, AudioClip, ParticleSystem that keep state over time, no rendering or sound.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,8 +16,16 @@ namespace UnityEngine
         }
     }
 
-    // Every state lasts StateLength seconds of scaled time. The current state is the one last
-    // played; SetBool(p, true) or SetTrigger(p) moves to state p, SetBool("xIn", false) to "xOut".
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        AnimatePhysics,
+        UnscaledTime
+    }
+
+    // Every state lasts StateLength seconds of scaled time (unscaled in UnscaledTime mode). The
+    // current state is the one last played; SetBool(p, true) or SetTrigger(p) moves to state p,
+    // SetBool("xIn", false) to "xOut".
     // Until told otherwise the animator plays its default state once, from when it was enabled,
     // then rests in a state named "End".
     public class Animator : Behaviour
@@ -28,6 +36,10 @@ namespace UnityEngine
 
         string state;
         float stateStart;
+
+        public AnimatorUpdateMode updateMode { get; set; }
+
+        float Now { get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
 
         public static int StringToHash(string name)
         {
@@ -52,13 +64,13 @@ namespace UnityEngine
         {
             // Unity restarts the controller when an animator is enabled or its object activated.
             state = null;
-            stateStart = Time.time;
+            stateStart = Now;
         }
 
         void Enter(string name, float normalizedTime)
         {
             state = name;
-            stateStart = Time.time - normalizedTime * StateLength;
+            stateStart = Now - normalizedTime * StateLength;
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -99,7 +111,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             // Rounded, so float time sums still reach 1 after exactly StateLength seconds.
-            float t = (float)System.Math.Round((Time.time - stateStart) / StateLength, 4);
+            float t = (float)System.Math.Round((Now - stateStart) / StateLength, 4);
             string name = state ?? (t >= 1f ? "End" : "");
             return new AnimatorStateInfo { name = name, normalizedTime = t, length = StateLength };
         }
