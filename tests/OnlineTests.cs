@@ -123,6 +123,7 @@ public class OnlineTests
         PlayerDeck deck = NetworkPlayerLoader.GetNetworkPlayerDeck(guest);
         Assert.Equal("Guest", deck.PlayerInfoModel.nickname);
         Assert.Equal(10010020, deck.Players.Single().Entity.ModelCharacter.data_id);
+        Assert.Equal("900", WebModelData.GetInstance.CurrentQuestModel.Data.memberData.Single().view_id); // the result's co-player
         PhotonNetwork.RemoveRemotePlayer(guest);
         game.Wait();
         Assert.Empty(PlayerManager.GetInstance.NetworkDecks);

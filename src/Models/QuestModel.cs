@@ -33,6 +33,7 @@ namespace Models
 		{
 			IsOnlineQuest = false;
 			CurrentDeck = null;
+			OnlineDecks.Clear();
 			Data = new QuestRunData();
 		}
 	}

@@ -25,9 +25,12 @@ namespace Models
 		public System.Collections.Generic.List<MasterData_DropObject> QuestDrops { get; set; } = new System.Collections.Generic.List<MasterData_DropObject>();
 
 		/// <summary>
-		/// The other players of a multiplayer quest.
+		/// The other players of a multiplayer quest: the owners of the network decks spawned in the battle.
 		/// </summary>
-		public System.Collections.Generic.List<PlayerInfoModel> memberData { get; set; } = new System.Collections.Generic.List<PlayerInfoModel>();
+		public System.Collections.Generic.List<PlayerInfoModel> memberData
+		{
+			get { return MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.OnlineDecks.ConvertAll(x => x.PlayerOwner); }
+		}
 
 		/// <summary>
 		/// Everyone who played: the player first, then the other players.
