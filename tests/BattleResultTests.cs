@@ -48,6 +48,7 @@ public class BattleResultTests
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
         Assert.Equal(2, WebModelData.GetInstance.UserInfos.level);
         Assert.Equal(coins + 110, WebModelData.GetInstance.UserInfos.GetItemCount(MasterData_Item.Items.InGameCurrency));
+        Assert.True(MasterData.IsQuestCleared(1)); // the quests it opens are unlocked
     }
 
     // Rank 4 with 350 of 400 exp gains 150: one rank-up to the top rank (5), then the drops.

@@ -13,11 +13,19 @@ namespace GameServer
 
         // quest/finish {quest_id, win}: the result the battle result shows (and UserInfos.MergeRewardData reads), and the
         // drops; a lost quest gives nothing. A quest of an open event drops its points (the event's id is their item's).
+        // Each finish is counted in the player's quest plays and wins (UserInfos.quest on the next login).
         public static JsonObject Finish(User u, JsonObject req)
         {
             int questID = req["quest_id"]?.GetValue<int>() ?? 0;
             int win = req["win"]?.GetValue<int>() ?? 0;
             JsonObject result = new JsonObject { ["quest_id"] = questID, ["win"] = win };
+            QuestCount count = u.data.quest.Find(q => q.quest_id == questID);
+            if (count == null)
+            {
+                u.data.quest.Add(count = new QuestCount { quest_id = questID });
+            }
+            count.total_cnt++;
+            count.win_cnt += win;
             if (win == 0)
             {
                 return new JsonObject { ["result"] = result, ["drops"] = new JsonArray() };

@@ -102,6 +102,12 @@ namespace GameServer
         public List<Deck> deck = new List<Deck>();
         public List<Ticket> ticket = new List<Ticket>();
         public List<Stone> stone = new List<Stone>();
+        public List<QuestCount> quest = new List<QuestCount>(); // plays and wins a quest (QuestFinish)
+    }
+
+    public class QuestCount
+    {
+        public int quest_id, total_cnt, win_cnt;
     }
 
     public class Stone
