@@ -570,7 +570,7 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 
 	private IEnumerator Back_IE(bool ignoreConfirmation)
 	{
-		if (!CanGoBack())
+		if (!CanGoBack() && openMenus.Count < 2)
 		{
 			yield break;
 		}

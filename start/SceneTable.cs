@@ -34,7 +34,7 @@ public static class SceneTable
         TutorialButtons();
         // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
         Host.Scenes["BattleScene"] = () => BattleScene();
-        foreach (string map in new[] { "101000101", "101000102", "101000103", "101000301" })
+        foreach (string map in new[] { "101000101", "101000102", "101000103", "101000201", "101000202", "101000301" })
             Host.Scenes[map] = () => Stage(map == "101000103" ? 3 : map == "101000102" ? 2 : 1, map == "101000101" ? 2 : 1);
         Host.Scenes["9001"] = () => Root("VictoryStage", typeof(SpawnPoint_Victory));
         foreach (string model in new[] { "1001002", "3001002", "6001003" })

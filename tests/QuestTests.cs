@@ -104,7 +104,7 @@ public class QuestTests
 
     // Past the tutorial the prologue is hidden; with the first quest won the next area and its story open.
     [Fact]
-    public void TheStoryListOpensFromAChapterAndMarksAStoryReadAndEventAreasGoToTheEventTop()
+    public void TheStoryListOpensFromAChapterMarksAStoryReadAndBackClosesItAndEventAreasGoToTheEventTop()
     {
         GameBoot game = MainSceneTests.NextStart(MainSceneTests.FirstStart());
         WebModelData.GetInstance.UserInfos.AddQuestCompletedCount(1, true);
@@ -123,6 +123,10 @@ public class QuestTests
         Assert.False(Object.FindObjectOfType<MainUI_ADVSelectionController>()._empty_text.enabled);
         story.OnTap_Entry();
         Assert.True(PlayerPrefsHelper.IsADVRead(story.Model));
+        // Back closes the story list opened over the chapters.
+        Host.PressKey(KeyCode.Escape);
+        game.Wait();
+        Assert.Equal(Menu.ChapterSelection, Menus.CurrentMenu.MenuType);
 
         Object.FindObjectOfType<MainUI_PortalController>().Tap_Quest();
         game.Wait();
