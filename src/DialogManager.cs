@@ -161,14 +161,22 @@ public class DialogManager : MonoSingleton<DialogManager>
         GetInstance.AgreementController.OpenDialog();
     }
 
+    // Both are called by the dialog's own request: the dialog closes once that request has ended, so the request
+    // still closes the loading icon and can run again.
     public static void CloseDialog_Stamina()
     {
-        GetInstance.StaminaController.Close();
+        GetInstance.StartCoroutine(CloseWhenDone_IE(GetInstance.StaminaController, () => GetInstance.StaminaController.IsInProcess));
     }
 
     public static void CloseDialog_InventoryExpand()
     {
-        GetInstance.InventoryExpandController.Close();
+        GetInstance.StartCoroutine(CloseWhenDone_IE(GetInstance.InventoryExpandController, () => GetInstance.InventoryExpandController.IsInProcess));
+    }
+
+    static System.Collections.IEnumerator CloseWhenDone_IE(ADialog dialog, System.Func<bool> busy)
+    {
+        yield return new UnityEngine.WaitWhile(busy);
+        dialog.Close();
     }
 
     public static void OpenDialog_WebView(string url, string title, bool isNews = false)

@@ -20,6 +20,12 @@ public class MainUI_UserInfoController : MonoBehaviour
         {
             header.RefreshValues();
         }
+        // The orb counter reads the orbs when it is enabled.
+        foreach (UIOrbCounterController counter in FindObjectsOfType<UIOrbCounterController>())
+        {
+            counter.enabled = false;
+            counter.enabled = true;
+        }
     }
 
     public void SetUserInfoButtonInteractable(bool interactable)

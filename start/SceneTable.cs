@@ -264,6 +264,12 @@ public static class SceneTable
         {
             field.SetValue(template.GetComponent<T>(), Child<Image>(template.transform, field.Name).gameObject);
         }
+        // A picked icon's number sits on its selected mark, so it hides with the mark.
+        if (template.GetComponent<T>() is IconBase icon && typeof(T).GetField("SelectedIcon") is FieldInfo selected)
+        {
+            selected.SetValue(icon, Child<Image>(template.transform, "SelectedIcon"));
+            icon.SelectNumberText = Child<Text>(((Image)selected.GetValue(icon)).transform, "SelectNumberText");
+        }
         return template.GetComponent<T>();
     }
 

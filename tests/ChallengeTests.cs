@@ -39,6 +39,7 @@ public class ChallengeTests
         game.Wait();
         Assert.Equal(orbs + 50, user.data.item.Find(i => i.id == 2).num);
         Assert.Equal(orbs + 50, WebModelData.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.FreePurchaseItem));
+        Assert.Equal(1, WebModelData.GetInstance.UserInfos.GetStoneCount(1));
         Assert.DoesNotContain("Make 5 friends", GameBoot.Live<UIChallengeEntry>().Where(e => e.gameObject.activeInHierarchy).Select(e => e.ChallengeTitleText.text));
         entries[0].OnTap_Entry();
         game.Wait();

@@ -89,6 +89,9 @@ public class CombineTests
         UICardEntry first = entries.First(e => e.Card.id == 10);
         first.OnTap();
         Assert.Equal("1", first.SelectNumberText.text);
+        first.OnTap(); // unpicked, its number hides with its mark
+        Assert.False(first.SelectNumberText.gameObject.activeInHierarchy);
+        first.OnTap();
         entries.First(e => e.Card.id == 11).OnTap();
         Assert.Equal("3 / 10", picker.SelectedEntriesCount.text);
         Assert.Equal("300", picker.PriceText.text);

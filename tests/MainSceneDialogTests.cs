@@ -97,7 +97,13 @@ public class MainSceneDialogTests
         Assert.Equal(Player.max_stamina, Player.stamina);
         Assert.Equal(Player.max_stamina, account.data.stamina);
         Assert.Equal(0, Player.GetTotalPurchaseItemCount());
+        Assert.False(Dialogs.LoadingIconController.IsOpen);
         Dialogs.OKController.OnTap_OK();
+        stamina.Open(DialogStaminaController.StaminaMode.StaminaRecovery);
+        stamina.OnClick_YES();
+        Assert.Equal(Localization.Get("ERROR_MSG_STAMINA_ALREADY_FULL"), Dialogs.OKController.Content.text);
+        Dialogs.OKController.OnTap_OK();
+        stamina.Close();
 
         int size = Player.GetCardInventorySize();
         Dialogs.InventoryExpandController.Open();
@@ -106,6 +112,7 @@ public class MainSceneDialogTests
         game.Wait();
         Assert.Equal(size + 5, Player.GetCardInventorySize());
         Assert.Equal(Localization.Get("InventoryShop_Success"), Dialogs.OKController.Content.text);
+        Assert.False(Dialogs.LoadingIconController.IsOpen || Dialogs.InventoryExpandController.IsInProcess);
         Assert.Empty(Host.Errors);
     }
 

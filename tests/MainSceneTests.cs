@@ -225,6 +225,7 @@ public class MainSceneTests
         MainUI_UserInfoController.Refresh();
         Assert.Equal("30/45", header.Stamina.text);
         Assert.Equal("55", header.Orb.text);
+        Assert.Equal("55", orbCount.text);
 
         game.Run("call UIOrbCounterController.OnTap_Add");
         Assert.True(Dialogs.ShopController.IsOpen);

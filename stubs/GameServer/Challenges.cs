@@ -18,8 +18,27 @@ namespace GameServer
             };
         }
 
-        // challenge/reward {challenge_id}: the item rewards (object type 3) under "reward", as UserInfos.MergeRewardData
-        // reads them; error 5 for a challenge not cleared or already rewarded.
+        // A new count for the user's challenges of a type (not event ones) still going: one that reaches its target is cleared.
+        public static void Count(User u, int type, int count)
+        {
+            foreach (JsonElement c in State.Rows("Challenges").Where(r => r.GetProperty("type_id").GetInt32() == type && r.GetProperty("event_id").GetInt32() == 0))
+            {
+                int id = c.GetProperty("challenge_id").GetInt32();
+                if (u.finished.Contains(id) || u.cleared.Contains(id))
+                {
+                    continue;
+                }
+                u.doing[id] = count;
+                if (count >= c.GetProperty("count").GetInt32())
+                {
+                    u.doing.Remove(id);
+                    u.cleared.Add(id);
+                }
+            }
+        }
+
+        // challenge/reward {challenge_id}: the item and stone rewards (object types 3, 4) under "reward", as
+        // UserInfos.MergeRewardData reads them; error 5 for a challenge not cleared or already rewarded.
         public static JsonObject Reward(User u, JsonObject req)
         {
             int id = (int)req["challenge_id"];
@@ -36,7 +55,18 @@ namespace GameServer
                 item.total += r.GetProperty("num").GetInt32();
                 items.Add(item);
             }
-            return new JsonObject { ["reward"] = new JsonObject { ["item"] = JsonSerializer.SerializeToNode(items, State.Json) } };
+            List<Stone> stones = new List<Stone>();
+            foreach (JsonElement r in State.Rows("ChallengeRewards").Where(r => r.GetProperty("challenge_id").GetInt32() == id && r.GetProperty("object_type").GetInt32() == 4))
+            {
+                Stone stone = u.data.stone.Find(x => x.id == r.GetProperty("object_id").GetInt32());
+                if (stone == null)
+                {
+                    u.data.stone.Add(stone = new Stone { id = r.GetProperty("object_id").GetInt32() });
+                }
+                stone.num += r.GetProperty("num").GetInt32();
+                stones.Add(stone);
+            }
+            return new JsonObject { ["reward"] = new JsonObject { ["item"] = JsonSerializer.SerializeToNode(items, State.Json), ["stone"] = JsonSerializer.SerializeToNode(stones, State.Json) } };
         }
     }
 }

@@ -39,6 +39,7 @@ namespace GameServer
             {
                 u.follows.Add(viewID);
             }
+            Challenges.Count(u, 9, u.follows.Count); // challenge type 9: players followed
             return new JsonObject { ["friend"] = List(state, u) };
         }
 
