@@ -99,8 +99,7 @@ public class HeroPointController : MonoBehaviour
 				}
 			}
 		}
-		// With no active campaign the factor becomes 1. Otherwise the summed val is used directly
-		// in the product and shown divided by 100.
+		// With no active campaign the factor becomes 1. Otherwise the summed val is a percentage.
 		if (campaignTotal <= 0)
 		{
 			specialRate.text = "-";
@@ -108,7 +107,7 @@ public class HeroPointController : MonoBehaviour
 		}
 		else
 		{
-			specialRate.text = string.Format(Localization.Get("BattleResult_Rate"), Mathf.Round(campaignTotal / 100));
+			specialRate.text = string.Format(Localization.Get("BattleResult_Rate"), Mathf.Round(campaignTotal /= 100));
 		}
 		if (multiRatio <= 0)
 		{

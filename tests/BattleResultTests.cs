@@ -41,8 +41,8 @@ public class BattleResultTests
         Assert.Equal("10", me.Holder.GetComponentInChildren<LuckRewardEntry>().NumText.text);
         Assert.False(result.subMissionController.PlayerLuckEntries[1].gameObject.activeSelf);
         TapUntil(result, () => result.heroPointController.gameObject.activeSelf);
-        Assert.Equal(new[] { "5", "x1", "-", "5" }, new[] { result.heroPointController.medalValue.text, result.heroPointController.rarityRate.text,
-            result.heroPointController.isMultiRate.text, result.heroPointController.totalValue.text });
+        Assert.Equal(new[] { "5", "x1", "-", "x1", "5" }, new[] { result.heroPointController.medalValue.text, result.heroPointController.rarityRate.text,
+            result.heroPointController.isMultiRate.text, result.heroPointController.specialRate.text, result.heroPointController.totalValue.text });
         TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
         Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady, 1800);
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);

@@ -31,6 +31,9 @@ namespace GameServer
                 return new JsonObject { ["result"] = result, ["drops"] = new JsonArray() };
             }
             int point = State.Rows("Quests").Where(r => r.GetProperty("quest_id").GetInt32() == questID).Select(r => r.GetProperty("base_hero_point").GetInt32()).FirstOrDefault();
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); // open QuestRareDrop campaigns multiply the medals (val in percent)
+            double rate = State.Rows("QuestCampaigns").Where(r => r.GetProperty("quest_id").GetInt32() == questID && r.GetProperty("type").GetInt32() == 1 && r.GetProperty("opened_at").GetInt64() <= now && now <= r.GetProperty("closed_at").GetInt64()).Sum(r => r.GetProperty("val").GetDouble());
+            point = rate > 0 ? (int)(point * rate / 100) : point;
             // The luck reward (10 coins) goes to a player whose cards have luck.
             bool lucky = u.data.card.Any(c => c.luck > 0);
             Dictionary<int, int> gained = new Dictionary<int, int> { { CoinItem, Coin + (lucky ? 10 : 0) }, { DropItem, 3 }, { HeroPointItem, point } };
