@@ -1,3 +1,4 @@
+using System.Linq;
 using Models;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -104,6 +105,7 @@ public class BattleResultTests
         follow.OnTap_YES();
         Until(() => !follow.IsOpen, 900);
         Assert.Contains(ally, game.Server.State.Users[0].follows);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { 3, 4, 5 }.Select(id => game.Server.State.Users[0].doing[id])); // the quest challenges count the win
         TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
         Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady, 1800);
         Assert.True(WebModelData.GetInstance.UserInfos.IsFollowing(ally));

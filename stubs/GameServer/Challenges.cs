@@ -24,15 +24,32 @@ namespace GameServer
             foreach (JsonElement c in State.Rows("Challenges").Where(r => r.GetProperty("type_id").GetInt32() == type && r.GetProperty("event_id").GetInt32() == 0))
             {
                 int id = c.GetProperty("challenge_id").GetInt32();
-                if (u.finished.Contains(id) || u.cleared.Contains(id))
+                if (!u.finished.Contains(id) && !u.cleared.Contains(id))
                 {
-                    continue;
+                    Count(u, id, c, count);
                 }
-                u.doing[id] = count;
-                if (count >= c.GetProperty("count").GetInt32())
+            }
+        }
+
+        static void Count(User u, int id, JsonElement challenge, int count)
+        {
+            u.doing[id] = count;
+            if (count >= challenge.GetProperty("count").GetInt32())
+            {
+                u.doing.Remove(id);
+                u.cleared.Add(id);
+            }
+        }
+
+        // One more towards the user's challenges of a type (of that event, or 0: not event ones) still going.
+        public static void Add(User u, int type, int eventID)
+        {
+            foreach (JsonElement c in State.Rows("Challenges").Where(r => r.GetProperty("type_id").GetInt32() == type && r.GetProperty("event_id").GetInt32() == eventID))
+            {
+                int id = c.GetProperty("challenge_id").GetInt32();
+                if (!u.finished.Contains(id) && !u.cleared.Contains(id))
                 {
-                    u.doing.Remove(id);
-                    u.cleared.Add(id);
+                    Count(u, id, c, u.doing.GetValueOrDefault(id) + 1);
                 }
             }
         }

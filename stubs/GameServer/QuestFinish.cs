@@ -9,7 +9,7 @@ namespace GameServer
 {
     internal static class QuestFinish
     {
-        const int Coin = 100, Exp = 150, CoinItem = 1, DropItem = 2, HeroPointItem = 4, EventPoints = 10;
+        const int QuestCleared = 1, Coin = 100, Exp = 150, CoinItem = 1, DropItem = 2, HeroPointItem = 4, EventPoints = 10;
 
         // quest/finish {quest_id, win}: the result the battle result shows (and UserInfos.MergeRewardData reads), and the
         // drops; a lost quest gives nothing. A quest of an open event drops its points (the event's id is their item's).
@@ -38,6 +38,11 @@ namespace GameServer
             bool lucky = u.data.card.Any(c => c.luck > 0);
             Dictionary<int, int> gained = new Dictionary<int, int> { { CoinItem, Coin + (lucky ? 10 : 0) }, { DropItem, 3 }, { HeroPointItem, point } };
             int eventID = OpenEventOf(questID);
+            Challenges.Add(u, QuestCleared, 0);
+            if (eventID > 0)
+            {
+                Challenges.Add(u, QuestCleared, eventID);
+            }
             JsonArray drops = new JsonArray(Reward(DropItem, 1), Reward(DropItem, 1));
             if (eventID > 0)
             {
