@@ -1,15 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The back button of the main screen: back in the menu history, or to Home from a menu the portal
-/// opened.
+/// The back button of the main screen, as the hardware back (UIMenuManager.Update): back in the menu history or out of
+/// a menu opened over another, or to Home from a lone root menu.
 /// </summary>
 public class UIBackButtonController : MonoBehaviour
 {
     public void OnTap_Back()
     {
         UIMenuManager menus = MonoSingleton<UIMenuManager>.GetInstance;
-        if (menus.CanGoBack())
+        // NextDepth counts 10 per open history: from 20 on, a menu is open over another.
+        if (menus.CanGoBack() || menus.NextDepth >= 20)
         {
             menus.BackFromTap();
         }

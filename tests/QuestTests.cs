@@ -91,7 +91,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void TooLittleStaminaOpensTheStaminaDialogAndStartsNothing()
+    public void TooLittleStaminaOpensTheStaminaDialogAndStartsNothingAndBackReturnsToTheSupports()
     {
         GameBoot game = ToDeckSelection();
         WebModelData.GetInstance.UserInfos.SetStamina(5);
@@ -100,6 +100,10 @@ public class QuestTests
         Assert.True(DialogManager.GetInstance.StaminaController.IsOpen);
         Assert.Equal(45, game.Server.State.Users[0].data.stamina);
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
+        // The back button leaves the deck selection for the support list it was opened over.
+        DialogManager.GetInstance.StaminaController.Close();
+        MainSceneTests.Do(game, "UIBackButtonController.OnTap_Back");
+        Assert.Equal(Menu.SupportSelection, Menus.CurrentMenu.MenuType);
     }
 
     // Past the tutorial the prologue is hidden; with the first quest won the next area and its story open.
