@@ -21,5 +21,6 @@ public class QuestFinishAPIController : APIMonoBehaviour
         var run = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data;
         run.QuestResultData = data["result"] as Hashtable;
         run.QuestDrops = (System.Collections.Generic.List<Models.MasterData_DropObject>)Models.WebModelBase.ConvertValue(data["drops"], typeof(System.Collections.Generic.List<Models.MasterData_DropObject>));
+        MonoSingleton<WebModelData>.GetInstance.UserInfos.AddQuestCompletedCount(System.Convert.ToInt32(run.QuestResultData["quest_id"]), System.Convert.ToInt32(run.QuestResultData["win"]) == 1);
     }
 }

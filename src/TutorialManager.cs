@@ -62,8 +62,8 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
 
     /// <summary>
     /// Starts the loaded sub-tutorial whose step is the current one, if one is due and not running yet; the coroutine
-    /// ends with that step. The first quest's battle (PostOpenStep) has no sub-tutorial: its result, or a start after
-    /// it, finishes that step first.
+    /// ends with that step. The first quest's battle (PostOpenStep) has no sub-tutorial: once its quest is won, its
+    /// result, or a start after it, finishes that step first.
     /// </summary>
     public Coroutine TryLaunchNextTutorial()
     {
@@ -72,7 +72,7 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
 
     private IEnumerator TryLaunchNextTutorial_IE()
     {
-        if (CurrentStep == TutorialSteps.PostOpenStep)
+        if (CurrentStep == TutorialSteps.PostOpenStep && MonoSingleton<WebModelData>.GetInstance.UserInfos.quest.Exists(x => x.win_cnt > 0))
         {
             yield return SetCurrentStepFinished();
         }

@@ -117,6 +117,15 @@ public class TutorialTests
         Assert.Empty(Host.Errors);
     }
 
+    // A start after leaving the first battle unwon keeps its step, so the first quest stays to be won.
+    [Fact]
+    public void AStartAfterTheFirstBattleLeftUnwonKeepsItsStep()
+    {
+        GameBoot game = StartAt(Steps.PostOpenStep);
+        Assert.Equal(Steps.PostOpenStep, TutorialManager.GetInstance.CurrentStep);
+        Assert.Equal(2, ServerUser(game).tutorial);
+    }
+
     // Jobs c, e and f: resumed at the gacha step, through the name change to the end, then a start past the tutorial.
     [Fact]
     public void TheGachaDrawPutsTheCardInTheDeckTheOutroWantsANameAndTheLastStepGivesTheLoginBonus()
