@@ -39,14 +39,18 @@ public class TutorialManager : SimpleSingleton<TutorialManager>
 
     /// <summary>
     /// After login: the further of the device's step and the server's becomes the current step,
-    /// kept on the device and in the user's infos.
+    /// kept on the device, in the user's infos and on the server.
     /// </summary>
     public IEnumerator SyncTutorial()
     {
         int step = Mathf.Max(PlayerPrefsHelper.GetTutorialStep(), MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial);
         PlayerPrefsHelper.SetTutorialStep(step);
-        MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial = step;
-        yield break;
+        // A step the server missed (the gacha's is kept only on the device, or a start ended before the request) is sent.
+        if (MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial < step)
+        {
+            MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial = step;
+            yield return APIController.LaunchRequest("user/tutorial", new Hashtable { { "tutorial", step } });
+        }
     }
 
     /// <summary>

@@ -88,7 +88,7 @@ public class CardTests
         Assert.All(entries, e => Assert.True(e.Lock_InDeck.activeSelf));
         Assert.Equal("3/50", inventory.CardInventory.CountText.text);
 
-        // Sorted by HP, highest first; then only rarity 4, which the player has none of.
+        // Sorted by HP, highest first; then only rarity 4, Aria.
         inventory.OnTap_Sort();
         game.Wait();
         Assert.Equal(Menu.SortCard, Menus.CurrentMenu.MenuType);
@@ -107,7 +107,7 @@ public class CardTests
         DialogCardDetailController details = Dialogs.CardDetailController;
         Assert.True(details.IsOpen);
         Assert.Equal("Aria", details.Details.Name.text);
-        Assert.Equal("88", details.Details.DEF.text);
+        Assert.Equal("110", details.Details.DEF.text);
         Assert.Equal("Guard Up", details.PassiveSkill_Name.text);
         Assert.True(details.NewContainer.activeSelf);
         Assert.False(PlayerPrefsHelper.IsCardNew(aria.Card));
@@ -119,7 +119,7 @@ public class CardTests
         sort.OnTap_Rarity(4);
         sort.OnTap_Confirm();
         game.Wait();
-        Assert.Empty(entries);
+        Assert.Equal(new[] { "Aria" }, entries.Select(e => e.Card.Card.card_name));
 
         game.Stop();
         game = AtCardMenu(game.DataDir);

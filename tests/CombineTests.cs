@@ -80,7 +80,7 @@ public class CombineTests
     public void ACardCombinesWithTwoCardsAndAStoneTheBaseLockedAndTheCountKeptToTen()
     {
         GameBoot game = AtCardMenu();
-        UserCard baseCard = User.card.First(c => c.card_id == 10010010 && c.id != 10 && c.id != 11);
+        UserCard baseCard = User.card.First(c => c.id == 1);
         ToCombine(game, "Card", baseCard.id);
         MainUI_Combine_MaterialSelectionController picker = Live<MainUI_Combine_MaterialSelectionController>();
         List<UICardEntry> entries = picker.CardMenu.CardInventory.cardEntries;

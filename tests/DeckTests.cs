@@ -86,7 +86,7 @@ public class DeckTests
     {
         GameBoot game = AtDeckEdition();
         MainUI_Deck_CharacterEntry first = Decks.DeckEntries[0].Characters[0];
-        Assert.Equal("120", first.CardDetails.ATK.text);
+        Assert.Equal("176", first.CardDetails.ATK.text); // 160 and Focus's 10%
         first.OnTap_SubCard(0);
         game.Wait();
         Assert.True(Picker.GadgetInventory.gameObject.activeSelf);
@@ -95,7 +95,7 @@ public class DeckTests
         game.Wait();
         Assert.Equal("Iron Sword", first.UserDeckCharacter.Gadgets.Single().Gadget.gadget_name);
         Assert.Equal(new[] { 1 }, ServerDeck(game, 1).characters[0].gadget_id);
-        Assert.Equal("150", first.CardDetails.ATK.text); // 120 and the sword's 30
+        Assert.Equal("209", first.CardDetails.ATK.text); // 160 and the sword's 30, and Focus's 10%
 
         first.OnTap_SubCard(0);
         game.Wait();

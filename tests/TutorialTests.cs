@@ -31,11 +31,12 @@ public class TutorialTests
         return game.Server.State.Users[0].data;
     }
 
-    // A new player whose step the server keeps at step, started again up to MainScene (login syncs the step).
-    static GameBoot StartAt(Steps step)
+    // A new player whose step the server keeps at step (the device at device), started again up to MainScene (login syncs the step).
+    static GameBoot StartAt(Steps step, Steps device = Steps.Intro)
     {
         GameBoot first = LoginTests.LogInNewPlayer();
         ServerUser(first).tutorial = (int)step;
+        PlayerPrefsHelper.SetTutorialStep((int)device);
         first.Server.State.Save(Path.Combine(first.DataDir, "server.json"));
         first.Stop();
         GameBoot game = GameBoot.Boot(first.DataDir);
@@ -124,6 +125,15 @@ public class TutorialTests
         GameBoot game = StartAt(Steps.PostOpenStep);
         Assert.Equal(Steps.PostOpenStep, TutorialManager.GetInstance.CurrentStep);
         Assert.Equal(2, ServerUser(game).tutorial);
+    }
+
+    // The gacha's step is kept only on the device (SubTutorial_Gacha.SubTutorial_SetClear): the next start sends it to the server.
+    [Fact]
+    public void AStartSendsTheServerTheStepKeptOnlyOnTheDevice()
+    {
+        GameBoot game = StartAt(Steps.GACHA, Steps.Outro);
+        Assert.Equal(Localization.Get("tutorial_outro_001"), UI.ContentText.text);
+        Assert.Equal(5, ServerUser(game).tutorial);
     }
 
     // Jobs c, e and f: resumed at the gacha step, through the name change to the end, then a start past the tutorial.
