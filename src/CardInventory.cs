@@ -55,16 +55,23 @@ public class CardInventory : MonoBehaviour
         {
             entryPool.GeneratePoolFromPrefab(EntryPrefab, 0, EntryHolder);
         }
+        List<UICardEntry> hidden = new List<UICardEntry>();
         foreach (UserCard card in userInfos.card)
         {
             UICardEntry entry = entryPool.Get();
+            // An icon keeps its pick mark while it shows the same card.
+            bool picked = entry.Card == card && entry.SelectedIcon.gameObject.activeSelf;
             entry.Initialize(card);
+            entry.SetSelectedIcon(picked);
             if (userInfos.AnyDeckContainsUserCard(card.id))
             {
                 entry.SetLockMask(UICardEntry.LockMask.Lock_InDeck);
             }
             if ((displayFilter != null && !displayFilter(entry)) || !SortCache.TempCardFilter.FilterPredicate(entry))
             {
+                // Held until every card has its icon, so a hidden card's icon is not handed to the next one.
+                entry.gameObject.SetActive(true);
+                hidden.Add(entry);
                 continue;
             }
             entry.ClearEvents();
@@ -72,6 +79,7 @@ public class CardInventory : MonoBehaviour
             entry.gameObject.SetActive(true);
             cardEntries.Add(entry);
         }
+        hidden.ForEach(x => x.gameObject.SetActive(false));
         cardEntries.Sort(SortCache.TempCardSort.Compare);
         RemoveEntry.transform.SetSiblingIndex(0);
         for (int i = 0; i < cardEntries.Count; i++)

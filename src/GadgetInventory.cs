@@ -55,16 +55,23 @@ public class GadgetInventory : MonoBehaviour
         {
             entryPool.GeneratePoolFromPrefab(EntryPrefab, 0, EntryHolder);
         }
+        List<UIGadgetEntry> hidden = new List<UIGadgetEntry>();
         foreach (UserGadget gadget in userInfos.gadget)
         {
             UIGadgetEntry entry = entryPool.Get();
+            // An icon keeps its pick mark while it shows the same gadget.
+            bool picked = entry.Gadget == gadget && entry.SelectedIcon.gameObject.activeSelf;
             entry.Initialize(gadget);
+            entry.SetSelectedIcon(picked);
             if (userInfos.AnyDeckContainsGadget(gadget.id))
             {
                 entry.SetLockMask(UIGadgetEntry.LockMask.Lock_InDeck);
             }
             if ((displayFilter != null && !displayFilter(entry)) || !SortCache.TempCardFilter.FilterPredicate(entry))
             {
+                // Held until every gadget has its icon, so a hidden gadget's icon is not handed to the next one.
+                entry.gameObject.SetActive(true);
+                hidden.Add(entry);
                 continue;
             }
             entry.ClearEvents();
@@ -72,6 +79,7 @@ public class GadgetInventory : MonoBehaviour
             entry.gameObject.SetActive(true);
             gadgetEntries.Add(entry);
         }
+        hidden.ForEach(x => x.gameObject.SetActive(false));
         gadgetEntries.Sort(SortCache.TempCardSort.Compare);
         RemoveEntry.transform.SetSiblingIndex(0);
         for (int i = 0; i < gadgetEntries.Count; i++)

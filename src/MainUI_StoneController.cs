@@ -20,7 +20,8 @@ public class MainUI_StoneController : AUIMenuEventListener
         foreach (UserStone stone in MonoSingleton<WebModelData>.GetInstance.UserInfos.stone)
         {
             UIStoneEntry entry = entryPool.Get();
-            entry.Initialize(stone.Stone, stone.num, 0);
+            // An icon keeps the count picked on it while it shows the same stone.
+            entry.Initialize(stone.Stone, stone.num, entry.Stone == stone.Stone ? entry.SelectedCount : 0);
             entry.OnTapped -= OnTap_StoneEntry;
             entry.OnTapped += OnTap_StoneEntry;
             entry.gameObject.SetActive(true);

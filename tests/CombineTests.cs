@@ -121,6 +121,35 @@ public class CombineTests
         Assert.Equal("10 / 10", picker.SelectedEntriesCount.text);
     }
 
+    // A rarity filter hides the base before the picked card: the card keeps its icon and mark, the stones their count
+    // when the picker opens again, and each is used once.
+    [Fact]
+    public void PicksStayOnceThroughAFilterAndAReopenedPicker()
+    {
+        GameBoot game = AtCardMenu();
+        ToCombine(game, "Card", 1);
+        MainUI_Combine_MaterialSelectionController picker = Live<MainUI_Combine_MaterialSelectionController>();
+        CardInventory cards = picker.CardMenu.CardInventory;
+        cards.cardEntries.First(e => e.Card.id == 11).OnTap();
+        PickStone(2);
+        picker.CardMenu.OnTap_Sort();
+        game.Wait();
+        Object.FindObjectOfType<MainUI_CardSortController>().OnTap_Rarity(3);
+        Do(game, "MainUI_CardSortController.OnTap_Confirm");
+        Do(game, "MainUI_Combine_MaterialSelectionController.OnTap_Confirm");
+        Do(game, "MainUI_CombineController.OnTap_Materials");
+        UICardEntry picked = cards.cardEntries.Single(e => e.Card.id == 11);
+        Assert.Same(picked, picker.SelectedCards.Single());
+        Assert.True(picked.SelectedIcon.gameObject.activeSelf);
+        Assert.Equal(2, picker.SelectedStones.Single().SelectedCount);
+        Assert.Equal("2 / 10", picker.SelectedEntriesCount.text);
+        Combine(game);
+        UserCard combined = User.GetUserCardForID(1);
+        Assert.Equal(5, combined.level); // 200 + two stones' 1000: 100 + 200 + 300 + 400 to level 5, 200 left
+        Assert.Equal(200, combined.exp);
+        Assert.Equal(1, game.Server.State.Users[0].data.stone.Single().num);
+    }
+
     [Fact]
     public void AGadgetCombinesWithAGadgetAndAStone()
     {

@@ -12,14 +12,15 @@ namespace GameServer
         // As the client's ApiConstants: 100 exp a material level, 500 a stone, 100 coins (item 1) a material or stone.
         private const int ExpPerLevel = 100, ExpPerStone = 500, Price = 100, Coin = 1;
 
-        // card/combine {base_id, material_ids, stone: [{id, num}]}: error 3 when the coins or stones do not cover it.
+        // card/combine {base_id, material_ids, stone: [{id, num}]}: error 3 when the coins or stones do not cover it or a
+        // material is named twice.
         public static JsonObject Card(User u, JsonObject req)
         {
             Card card = u.data.card.Find(c => c.id == (int)req["base_id"]);
             List<Card> materials = Ids(req).Select(id => u.data.card.Find(c => c.id == id)).ToList();
             JsonElement master = Row("Cards", "card_id", card.card_id);
             int exp = materials.Sum(m => m.level * ExpPerLevel);
-            if (!Spend(u, req, materials.Count, ref exp))
+            if (materials.Distinct().Count() < materials.Count || !Spend(u, req, materials.Count, ref exp))
             {
                 return new JsonObject { ["error"] = 3 };
             }
@@ -35,7 +36,7 @@ namespace GameServer
             Gadget gadget = u.data.gadget.Find(g => g.id == (int)req["base_id"]);
             List<Gadget> materials = Ids(req).Select(id => u.data.gadget.Find(g => g.id == id)).ToList();
             int exp = materials.Sum(m => m.level * ExpPerLevel);
-            if (!Spend(u, req, materials.Count, ref exp))
+            if (materials.Distinct().Count() < materials.Count || !Spend(u, req, materials.Count, ref exp))
             {
                 return new JsonObject { ["error"] = 3 };
             }
