@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The material picker of an evolution; the evolutions of the master data need none, so it only opens and closes.
+/// The material picker of an evolution; the evolution entry picks its materials itself, so it only opens and closes.
 /// </summary>
 public class MainUI_Evolution_ObjectMaterialMenu : MonoBehaviour
 {

@@ -368,7 +368,7 @@ public static class SceneTable
         combine.BaseEntry.GadgetEntryPrefab = EntryTemplate<UIGadgetEntry>();
     }
 
-    // The evolution menu's details of the base and its page template (the evolved form's details).
+    // The evolution menu's details of the base and its page template (the evolved form's details and its material slots).
     static void EvolutionTemplates()
     {
         MainUI_EvolutionController evolution = Listener<MainUI_EvolutionController>(UIMenuDefinitions.SceneForMenus[Menu.Evolution]);
@@ -378,6 +378,17 @@ public static class SceneTable
         entry.SetActive(false);
         evolution.EvolutionEntryPrefab = entry.GetComponent<MainUI_EvolutionEntry>();
         evolution.EvolutionEntryPrefab.CardDetails = EvolutionDetails(entry.transform);
+        UICardEntry card = EntryTemplate<UICardEntry>();
+        UIGadgetEntry gadget = EntryTemplate<UIGadgetEntry>();
+        UIStoneEntry stone = EntryTemplate<UIStoneEntry>();
+        for (int slot = 0; slot < 3; slot++)
+        {
+            UICardCombineMaterialEntry material = Child<UICardCombineMaterialEntry>(entry.transform, "Material" + slot);
+            material.CardEntryPrefab = card;
+            material.GadgetEntryPrefab = gadget;
+            material.StoneEntryPrefab = stone;
+            evolution.EvolutionEntryPrefab.MaterialEntries.Add(material);
+        }
     }
 
     static UIObjectDetails EvolutionDetails(Transform parent)

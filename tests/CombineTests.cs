@@ -177,8 +177,10 @@ public class EvolutionTests
         Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
     }
 
+    // Aria's evolution takes another Aria card and two Fire stones; Bram's another Bram card (his only other one is in
+    // the deck) and two Water stones.
     [Fact]
-    public void ACardAtMaxLevelEvolvesAndOneBelowIsRefused()
+    public void ACardAtMaxLevelEvolvesWithItsMaterialsAndOneBelowOrWithoutThemIsRefused()
     {
         GameBoot first = LoginTests.LogInNewPlayer();
         Host.Tap();
@@ -186,8 +188,11 @@ public class EvolutionTests
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
         first.Stop();
         GameBoot game = GameBoot.Boot(first.DataDir);
-        game.Server.State.Users[0].data.card.Add(new GameServer.Card { id = 10, card_id = 10010010, level = 10 });
-        game.Server.State.Users[0].data.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 9 });
+        Profile p = game.Server.State.Users[0].data;
+        p.card.Add(new GameServer.Card { id = 10, card_id = 10010010, level = 10 });
+        p.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 9 });
+        p.card.Add(new GameServer.Card { id = 12, card_id = 30010010, level = 10 });
+        p.stone.Add(new Stone { id = 1, num = 2 });
         game.Wait();
         Host.Tap();
         game.Wait();
@@ -199,13 +204,26 @@ public class EvolutionTests
         MainUI_EvolutionController evolution = GameBoot.Live<MainUI_EvolutionController>().First();
         Assert.True(evolution.LevelNotEnoughContainer.activeSelf);
         Assert.False(evolution.EvolveButton.interactable);
+        Menus.Back();
+        game.Wait();
+
+        PickBase(game, 12);
+        MainUI_EvolutionEntry entry = GameBoot.Live<MainUI_EvolutionEntry>().First();
+        Assert.False(evolution.LevelNotEnoughContainer.activeSelf);
+        Assert.Empty(entry.SelectedUserCards);
+        Assert.True(entry.MaterialEntries[0].Mask.activeSelf);
+        Assert.True(entry.MaterialEntries[1].Mask.activeSelf);
+        Assert.False(evolution.EvolveButton.interactable);
         Do(game, "MainUI_EvolutionController.OnTap_Evolution");
         Assert.False(DialogManager.GetInstance.YESNOController.IsOpen);
         Menus.Back();
         game.Wait();
 
         PickBase(game, 10);
-        Assert.False(evolution.LevelNotEnoughContainer.activeSelf);
+        Assert.Equal(11, entry.SelectedUserCards.Single().id);
+        Assert.False(entry.MaterialEntries[1].Mask.activeSelf);
+        Assert.Equal("1", entry.CardDetails.Level.text);
+        Assert.Equal("1300", entry.CardDetails.HP.text);
         Assert.True(evolution.EvolveButton.interactable);
         Do(game, "MainUI_EvolutionController.OnTap_Evolution");
         DialogManager.GetInstance.YESNOController.OnTap_YES();
@@ -214,7 +232,11 @@ public class EvolutionTests
         Models.UserCard evolved = WebModelData.GetInstance.UserInfos.GetUserCardForID(10);
         Assert.Equal(10010020, evolved.card_id);
         Assert.Equal(1, evolved.level);
-        Assert.Equal(10010020, game.Server.State.Users[0].data.card.Find(c => c.id == 10).card_id);
+        Assert.Null(WebModelData.GetInstance.UserInfos.GetUserCardForID(11));
+        Assert.Equal(0, WebModelData.GetInstance.UserInfos.GetStoneCount(1));
+        Assert.Equal(10010020, p.card.Find(c => c.id == 10).card_id);
+        Assert.DoesNotContain(p.card, c => c.id == 11);
+        Assert.Equal(0, p.stone.Single().num);
         Assert.True(DialogManager.GetInstance.CardDetailController.IsOpen);
         Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
         DialogManager.GetInstance.CardDetailController.Close();

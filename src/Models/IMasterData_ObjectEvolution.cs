@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Models
 {
 	/// <summary>
@@ -5,5 +7,7 @@ namespace Models
 	/// </summary>
 	public interface IMasterData_ObjectEvolution
 	{
+		/// <summary>What the evolution takes: cards or gadgets of a master id, and stones.</summary>
+		List<RewardInfo> materials { get; }
 	}
 }

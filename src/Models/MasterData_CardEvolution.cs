@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Models
 {
 	public class MasterData_CardEvolution : WebModelBase, IMasterData_ObjectEvolution
@@ -7,5 +9,7 @@ namespace Models
 		public int card_id { get; set; }
 
 		public int after_card_id { get; set; }
+
+		public List<RewardInfo> materials { get; set; }
 	}
 }

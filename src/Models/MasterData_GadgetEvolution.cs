@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Models
 {
 	public class MasterData_GadgetEvolution : WebModelBase, IMasterData_ObjectEvolution
@@ -7,5 +9,7 @@ namespace Models
 		public int gadget_id { get; set; }
 
 		public int after_gadget_id { get; set; }
+
+		public List<RewardInfo> materials { get; set; }
 	}
 }
