@@ -54,7 +54,7 @@ namespace GameServer
             }
         }
 
-        // challenge/reward {challenge_id}: the item and stone rewards (object types 3, 4) under "reward", as
+        // challenge/reward {challenge_id}: the rewards under "reward", as
         // UserInfos.MergeRewardData reads them; error 5 for a challenge not cleared or already rewarded.
         public static JsonObject Reward(User u, JsonObject req)
         {
@@ -64,26 +64,12 @@ namespace GameServer
                 return new JsonObject { ["error"] = 5 };
             }
             u.finished.Add(id);
-            List<Item> items = new List<Item>();
-            foreach (JsonElement r in State.Rows("ChallengeRewards").Where(r => r.GetProperty("challenge_id").GetInt32() == id && r.GetProperty("object_type").GetInt32() == 3))
+            JsonObject reward = new JsonObject();
+            foreach (JsonElement r in State.Rows("ChallengeRewards").Where(r => r.GetProperty("challenge_id").GetInt32() == id))
             {
-                Item item = u.data.item.Find(i => i.id == r.GetProperty("object_id").GetInt32());
-                item.num += r.GetProperty("num").GetInt32();
-                item.total += r.GetProperty("num").GetInt32();
-                items.Add(item);
+                Grants.Give(u, r.GetProperty("object_type").GetInt32(), r.GetProperty("object_id").GetInt32(), r.GetProperty("num").GetInt32(), reward);
             }
-            List<Stone> stones = new List<Stone>();
-            foreach (JsonElement r in State.Rows("ChallengeRewards").Where(r => r.GetProperty("challenge_id").GetInt32() == id && r.GetProperty("object_type").GetInt32() == 4))
-            {
-                Stone stone = u.data.stone.Find(x => x.id == r.GetProperty("object_id").GetInt32());
-                if (stone == null)
-                {
-                    u.data.stone.Add(stone = new Stone { id = r.GetProperty("object_id").GetInt32() });
-                }
-                stone.num += r.GetProperty("num").GetInt32();
-                stones.Add(stone);
-            }
-            return new JsonObject { ["reward"] = new JsonObject { ["item"] = JsonSerializer.SerializeToNode(items, State.Json), ["stone"] = JsonSerializer.SerializeToNode(stones, State.Json) } };
+            return new JsonObject { ["reward"] = reward };
         }
     }
 }

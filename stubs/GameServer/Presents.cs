@@ -28,7 +28,7 @@ namespace GameServer
             return new JsonObject { ["total"] = u.present.Count, ["list"] = JsonSerializer.SerializeToNode(u.present, State.Json) };
         }
 
-        // present/receive {id}: gives the present (object type 5 a ticket, else an item) under "result", as
+        // present/receive {id}: gives the present (a card, gadget, item, stone or ticket) under "result", as
         // UserInfos.MergePresentData reads it, with the box left; error 4 for a present not in the box.
         public static JsonObject Receive(User u, JsonObject req)
         {
@@ -39,19 +39,7 @@ namespace GameServer
             }
             u.present.Remove(present);
             JsonObject result = new JsonObject();
-            if (present.object_type == 5)
-            {
-                Ticket ticket = new Ticket { id = u.data.ticket.Count + 1, ticket_id = present.object_id };
-                u.data.ticket.Add(ticket);
-                result["ticket"] = JsonSerializer.SerializeToNode(new List<Ticket> { ticket }, State.Json);
-            }
-            else
-            {
-                Item item = u.data.item.Find(i => i.id == present.object_id);
-                item.num += present.num;
-                item.total += present.num;
-                result["item"] = JsonSerializer.SerializeToNode(new List<Item> { item }, State.Json);
-            }
+            Grants.Give(u, present.object_type, present.object_id, present.num, result);
             return new JsonObject { ["result"] = result, ["present"] = Box(u) };
         }
     }

@@ -30,8 +30,9 @@ namespace GameServer
         }
 
         // shop/buy {shop_id, num}: error 3 when the orbs do not cover the price. Shop type 0 (shop 1, DialogStaminaController)
-        // refills stamina to the level's maximum; other shops add their item shop objects. The answer holds the new counts of
-        // the items changed and the stamina, as Shop_BuyItemResponseModel reads them.
+        // refills stamina to the level's maximum; other shops give their shop objects (a card or gadget at its offer's least
+        // level and luck). The answer holds the new counts of the items changed and the stamina, as Shop_BuyItemResponseModel
+        // reads them, and what was given, as EventType01_ExchangeManager.UpdateUserInfo reads it.
         public static JsonObject Buy(User u, JsonObject req)
         {
             Profile p = u.data;
@@ -50,26 +51,26 @@ namespace GameServer
                 return new JsonObject { ["error"] = 3 };
             }
             u.bought[shopID] = bought + num;
-            List<Item> changed = new List<Item>(orbs);
             foreach (Item orb in orbs)
             {
                 int spent = Math.Min(orb.num, price);
                 orb.num -= spent;
                 price -= spent;
             }
-            foreach (JsonElement obj in State.Rows("ShopObjects").Where(r => r.GetProperty("shop_id").GetInt32() == shopID && r.GetProperty("object_type").GetInt32() == 3))
+            JsonObject answer = new JsonObject { ["item"] = JsonSerializer.SerializeToNode(orbs, State.Json) };
+            foreach (JsonElement obj in State.Rows("ShopObjects").Where(r => r.GetProperty("shop_id").GetInt32() == shopID))
             {
-                Item item = p.item.Find(i => i.id == obj.GetProperty("object_id").GetInt32());
-                item.num += obj.GetProperty("num").GetInt32() * num;
-                item.total += obj.GetProperty("num").GetInt32() * num;
-                changed.Add(item);
+                Grants.Give(u, obj.GetProperty("object_type").GetInt32(), obj.GetProperty("object_id").GetInt32(), obj.GetProperty("num").GetInt32() * num, answer,
+                    Math.Max(1, obj.GetProperty("min_level").GetInt32()), obj.GetProperty("min_luck").GetInt32());
             }
             if (shop.GetProperty("shop_type").GetInt32() == 0)
             {
                 p.stamina = State.Rows("UserLevels").First(r => r.GetProperty("level").GetInt32() == p.level).GetProperty("max_stamina").GetInt32();
                 p.stamina_ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             }
-            return new JsonObject { ["item"] = JsonSerializer.SerializeToNode(changed, State.Json), ["stamina"] = p.stamina, ["stamina_ts"] = p.stamina_ts };
+            answer["stamina"] = p.stamina;
+            answer["stamina_ts"] = p.stamina_ts;
+            return answer;
         }
     }
 }
