@@ -3,8 +3,8 @@ using System.Collections;
 using UnityEngine.UI;
 
 /// <summary>
-/// Asks to follow or unfollow another player; YES sends the request, and the friend list the server
-/// answers replaces the player's.
+/// Asks to follow or unfollow another player; YES sends the request, and the friend list and challenge
+/// list the server answers replace the player's.
 /// </summary>
 public class DialogFriendController : ADialog
 {
@@ -69,6 +69,7 @@ public class DialogFriendController : ADialog
 			friend.UnFollow();
 		}
 		MonoSingleton<WebModelData>.GetInstance.UserInfos.ReplaceFriendsFromHashtable(data);
+		MonoSingleton<WebModelData>.GetInstance.UserInfos.ReplaceChallengesFromHashtable(data);
 		if (onSuccess != null)
 		{
 			onSuccess();

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Finishes the running quest on the server (won or lost); its result and drops come back in the quest data.
+/// Finishes the running quest on the server (won or lost); its result and drops come back in the quest data, and
+/// the challenge list a win moved replaces the player's.
 /// </summary>
 public class QuestFinishAPIController : APIMonoBehaviour
 {
@@ -21,6 +22,7 @@ public class QuestFinishAPIController : APIMonoBehaviour
         var run = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data;
         run.QuestResultData = data["result"] as Hashtable;
         run.QuestDrops = (System.Collections.Generic.List<Models.MasterData_DropObject>)Models.WebModelBase.ConvertValue(data["drops"], typeof(System.Collections.Generic.List<Models.MasterData_DropObject>));
+        MonoSingleton<WebModelData>.GetInstance.UserInfos.ReplaceChallengesFromHashtable(data);
         MonoSingleton<WebModelData>.GetInstance.UserInfos.AddQuestCompletedCount(System.Convert.ToInt32(run.QuestResultData["quest_id"]), System.Convert.ToInt32(run.QuestResultData["win"]) == 1);
     }
 }

@@ -26,7 +26,7 @@ namespace GameServer
             return name == "search" ? Search(state, u, req) : Follow(state, u, req, name == "follow");
         }
 
-        // friend/follow, friend/unfollow {view_id}: the new friend list; error 6 for an unknown player.
+        // friend/follow, friend/unfollow {view_id}: the new friend list and challenge list; error 6 for an unknown player.
         public static JsonObject Follow(State state, User u, JsonObject req, bool follow)
         {
             string viewID = (string)req["view_id"];
@@ -40,7 +40,7 @@ namespace GameServer
                 u.follows.Add(viewID);
             }
             Challenges.Count(u, 9, u.follows.Count); // challenge type 9: players followed
-            return new JsonObject { ["friend"] = List(state, u) };
+            return new JsonObject { ["friend"] = List(state, u), ["challenge_list"] = Challenges.List(u) };
         }
 
         // friend/search {view_id}: the player with that id, if any, under "friend".

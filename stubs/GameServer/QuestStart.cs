@@ -1,13 +1,15 @@
 // Stand-in for the game's server (its quest start and support list): stamina spent, the enemies' drops, the players offered as support.
 using System;
 using System.Linq;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace GameServer
 {
     internal static class QuestStart
     {
-        // quest/start {quest_id}: the quest's stamina spent (error 3 when too little), every enemy carrying a coin (drop 1).
+        // quest/start {quest_id}: the quest's stamina spent (error 3 when too little), the enemies of the quest's QuestDrops rows
+        // carrying their drop (1 coin, 2 common, 3 rare).
         public static JsonObject Start(User u, JsonObject req)
         {
             int cost = State.Rows("Quests").Where(r => r.GetProperty("quest_id").GetInt32() == (int)req["quest_id"]).Select(r => r.GetProperty("stamina").GetInt32()).FirstOrDefault();
@@ -18,9 +20,9 @@ namespace GameServer
             u.data.stamina -= cost;
             u.data.stamina_ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             JsonObject drops = new JsonObject();
-            foreach (int enemy in State.Rows("Enemies").Select(r => r.GetProperty("enemy_id").GetInt32()))
+            foreach (JsonElement row in State.Rows("QuestDrops").Where(r => r.GetProperty("quest_id").GetInt32() == (int)req["quest_id"]))
             {
-                drops[enemy.ToString()] = 1;
+                drops[row.GetProperty("enemy_id").GetInt32().ToString()] = row.GetProperty("drop").GetInt32();
             }
             return new JsonObject { ["stamina"] = u.data.stamina, ["stamina_ts"] = u.data.stamina_ts, ["drops"] = drops };
         }
