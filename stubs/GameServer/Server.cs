@@ -24,8 +24,12 @@ namespace GameServer
             get { return new Uri("http://127.0.0.1:" + Port + "/"); }
         }
 
-        // The init JSON's entry says the server is in maintenance.
-        public bool Maintenance { get; set; }
+        // The init JSON's entry says the server is in maintenance (kept in the state).
+        public bool Maintenance
+        {
+            get { return State.Maintenance; }
+            set { State.Maintenance = value; }
+        }
 
         // Key of the init JSON's only entry ("X" stands for any number); one not matching the client's version leaves it no entry.
         public string InitVersionPattern { get; set; } = "1.0.X";
@@ -36,8 +40,11 @@ namespace GameServer
         // Bundle names (e.g. "fx/_common") listed in the manifest whose files are not found.
         public HashSet<string> MissingBundles { get; } = new HashSet<string>();
 
-        // News ids that open by themselves after login (user/login's news.force).
-        public List<int> ForceNews { get; } = new List<int>();
+        // News ids that open by themselves after login (user/login's news.force; kept in the state).
+        public List<int> ForceNews
+        {
+            get { return State.ForceNews; }
+        }
 
         // Bundle files sent so far (manifests not counted).
         public int BundlesServed { get; internal set; }

@@ -20,6 +20,11 @@ namespace GameServer
 
         public List<User> Users = new List<User>();
 
+        // Set in the state file by hand or by a test: the init JSON's entry says the server is in maintenance; news ids
+        // that open by themselves after login (user/login's news.force).
+        public bool Maintenance;
+        public List<int> ForceNews = new List<int>();
+
         public static State Load(string path)
         {
             return path != null && File.Exists(path) ? JsonSerializer.Deserialize<State>(File.ReadAllText(path), Json) : new State();
