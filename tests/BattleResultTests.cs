@@ -100,6 +100,7 @@ public class BattleResultTests
         DialogFriendController follow = DialogManager.GetInstance.FriendDialog;
         TapUntil(result, () => follow.IsOpen);
         EventPointController shown = result.eventPointHolder.GetComponentInChildren<EventPointController>();
+        Assert.Equal("120", result.dropController.CoinText.text); // quest 4's own coins
         Assert.Equal(new[] { "10", "30", "60" }, new[] { shown.EventPointText.text, shown.HavingEventPointText.text, shown.TotalEventPointText.text });
         Assert.Equal(string.Format(Localization.Get("Dialog_Follow_Description"), "Ally"), follow.Content.text);
         follow.OnTap_YES();

@@ -74,6 +74,15 @@ public class EventTests
         Assert.Equal(230, WebModelData.GetInstance.UserInfos.GetEventPointCount(1001));
         DialogManager.GetInstance.OKController.OnTap_OK();
 
+        // The gadget offer gives the gadget itself.
+        shown.Single(e => e.Model.shopID == 7).OnTap_Entry();
+        game.Wait();
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(130, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Contains(WebModelData.GetInstance.UserInfos.gadget, g => g.gadget_id == 3);
+        DialogManager.GetInstance.OKController.OnTap_OK();
+
         // The character offer was already taken on another device: the server refuses it and the list drops it.
         user.bought[5] = 1;
         shown.Single(e => e.Model.shopID == 5).OnTap_Entry();
@@ -81,7 +90,7 @@ public class EventTests
         DialogManager.GetInstance.YESNOController.OnTap_YES();
         game.Wait();
         Assert.Equal(Localization.Get("Shop_ExchangePoint_Dialog_AlreadyLimit"), DialogManager.GetInstance.OKController.Content.text);
-        Assert.Equal(230, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Equal(130, user.data.item.Find(i => i.id == 1001).num);
         Assert.DoesNotContain(GameBoot.Live<EventUIExchangePointEntry>(), e => e.gameObject.activeInHierarchy && e.Model.shopID == 5);
     }
 

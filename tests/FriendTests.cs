@@ -64,7 +64,8 @@ public class FriendTests
         DialogManager.GetInstance.FriendDialog.OnTap_YES();
         game.Wait();
         Assert.Equal(new[] { alice.data.view_id }, me.follows);
-        Assert.Equal(1, me.doing[1]); // "Make 5 friends" counts the follows
+        Assert.Equal(1, me.doing[1]); // "Make 5 friends" counts the follows, on the device at once
+        Assert.Equal(1, WebModelData.GetInstance.UserInfos.GetDoingChallengeForID(1).count);
         Assert.Equal(new[] { "Bob" }, Rows());
         Assert.Equal("1/30", Count());
         Assert.False(DialogManager.GetInstance.FriendDialog.IsOpen);

@@ -60,11 +60,16 @@ public class MainSceneDialogTests
         Assert.Single(Player.ticket);
 
         int orbs = Player.GetTotalPurchaseItemCount();
+        game.Server.State.Users[0].present.Add(Present(4, "Stones", 4, 1, 3, 0));
         Rows()[0].OnTap_Entry();
         game.Wait();
         Assert.Equal(orbs + 5, Player.GetTotalPurchaseItemCount());
-        Assert.Equal(new[] { "Coins" }, Rows().Select(r => r.title.text));
-        Assert.Equal(new[] { 3 }, game.Server.State.Users[0].present.Select(p => p.id));
+        Assert.Equal(new[] { "Coins", "Stones" }, Rows().Select(r => r.title.text));
+        Assert.Equal(new[] { 3, 4 }, game.Server.State.Users[0].present.Select(p => p.id));
+        // A stone present gives the stones themselves.
+        Rows()[1].OnTap_Entry();
+        game.Wait();
+        Assert.Equal(3, Player.GetStoneCount(1));
         Assert.Empty(Host.Errors);
     }
 
