@@ -1,5 +1,4 @@
 // Stand-in for the game's server (its grants): gives a card, gadget, item, stone or ticket and lists what changed in an answer.
-using System;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
