@@ -90,9 +90,9 @@ public class GameBoot
             case "text":
                 return Text(rest[0], string.Join(" ", rest.Skip(1)));
             case "show":
-                return Show();
+                return rest.Length > 0 ? Show(rest[0]) : Show();
             default:
-                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type.Method [args], text Type.Field words, show, quit)";
+                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type[#N].Method [args], text Type[#N].Field words, show [Type], quit)";
         }
     }
 
@@ -156,20 +156,43 @@ public class GameBoot
         return text.ToString().TrimEnd();
     }
 
-    /// <summary>Invokes a method of the live component of that type, as a button wired in the editor would.</summary>
+    /// <summary>The live components of that type, numbered in the order `call Type#N.Method` counts them, each with its
+    /// path and the active texts below it.</summary>
+    public string Show(string typeName)
+    {
+        StringBuilder text = new StringBuilder();
+        List<Component> live = LiveOf(FindType(typeName));
+        for (int i = 0; i < live.Count; i++)
+        {
+            IEnumerable<string> labels = live[i].GetComponentsInChildren<UnityEngine.UI.Text>(true)
+                .Where(l => l.gameObject.activeInHierarchy && l.enabled && !string.IsNullOrEmpty(l.text)).Select(l => l.text.Replace("\n", " "));
+            text.AppendLine("#" + (i + 1) + " " + Host.PathOf(live[i].transform) + (live[i].gameObject.activeInHierarchy ? "" : " (inactive)")
+                + ": " + string.Join(" | ", labels));
+        }
+        return live.Count == 0 ? "no live " + typeName : text.ToString().TrimEnd();
+    }
+
+    /// <summary>Invokes a method of the live component of that type (the Nth of them for Type#N), as a button wired in
+    /// the editor would. A last text argument takes the rest of the line.</summary>
     public string Call(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
-        Type type = FindType(target.Substring(0, dot));
+        Type type = FindType(TypeName(target.Substring(0, dot)));
         string name = target.Substring(dot + 1);
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
-            .Where(m => m.Name == name && m.GetParameters().Length == args.Length)
-            .OrderBy(m => m.IsPublic ? 0 : 1).FirstOrDefault();
+            .Where(m => m.Name == name && (m.GetParameters().Length == args.Length || m.GetParameters().Length > 0 && m.GetParameters().Length < args.Length
+                && m.GetParameters().Last().ParameterType == typeof(string)))
+            .OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1).ThenBy(m => m.IsPublic ? 0 : 1).FirstOrDefault();
         if (method == null)
         {
             return "no method " + target + " with " + args.Length + " arguments";
         }
-        Component owner = method.IsStatic ? null : Find(type);
+        int count = method.GetParameters().Length;
+        if (count < args.Length)
+        {
+            args = args.Take(count - 1).Append(string.Join(" ", args.Skip(count - 1))).ToArray();
+        }
+        Component owner = method.IsStatic ? null : Find(type, Index(target.Substring(0, dot)));
         if (!method.IsStatic && owner == null)
         {
             return "no live " + type.Name;
@@ -189,9 +212,9 @@ public class GameBoot
     public string Text(string target, string words)
     {
         int dot = target.LastIndexOf('.');
-        Type type = FindType(target.Substring(0, dot));
+        Type type = FindType(TypeName(target.Substring(0, dot)));
         string name = target.Substring(dot + 1);
-        Component owner = Find(type);
+        Component owner = Find(type, Index(target.Substring(0, dot)));
         if (owner == null)
         {
             return "no live " + type.Name;
@@ -226,12 +249,29 @@ public class GameBoot
         return Host.AllObjects().SelectMany(o => o.GetComponents<T>()).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
     }
 
-    /// <summary>The live component of that type: active ones first, then the one in the scene loaded last (the open menu's),
-    /// then an instantiated one (a listed row, a shown button) before its template.</summary>
-    public static Component Find(Type type)
+    /// <summary>The live components of that type: active ones first, then the ones in the scene loaded last (the open
+    /// menu's), then instantiated ones (listed rows, shown buttons) before their template.</summary>
+    public static List<Component> LiveOf(Type type)
     {
         return Host.AllObjects().SelectMany(o => o.GetComponents(type)).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
-            .ThenByDescending(c => SceneOrder(c.gameObject)).ThenBy(c => c.name.EndsWith("(Clone)") ? 0 : 1).FirstOrDefault();
+            .ThenByDescending(c => SceneOrder(c.gameObject)).ThenBy(c => c.name.EndsWith("(Clone)") ? 0 : 1).ToList();
+    }
+
+    /// <summary>The Nth (from 1) of the live components of that type, in LiveOf's order.</summary>
+    public static Component Find(Type type, int index = 1)
+    {
+        return LiveOf(type).Skip(index - 1).FirstOrDefault();
+    }
+
+    // "Type#N" names the Nth live component of Type; "Type" the first.
+    static string TypeName(string target)
+    {
+        return target.Split('#')[0];
+    }
+
+    static int Index(string target)
+    {
+        return target.Contains('#') ? int.Parse(target.Split('#')[1]) : 1;
     }
 
     static int SceneOrder(GameObject owner)

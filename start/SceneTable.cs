@@ -399,8 +399,6 @@ public static class SceneTable
         picker.StoneMenu.EntryPrefab = EntryTemplate<UIStoneEntry>();
     }
 
-    // The present rows' template: an inactive root of its own, as a prefab is no scene object, so that the scene wiring
-    // reaches the icons in a row.
     // A friend row as its prefab: the name, the last login and the leader card's icon.
     static void FriendEntryTemplate()
     {
@@ -423,10 +421,13 @@ public static class SceneTable
         typeof(UIGenericEntry).GetField("itemEntryPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reward, EntryTemplate<UIItemEntry>(template.transform));
     }
 
+    // The present rows' template as their prefab: an inactive root of its own, as a prefab is no scene object, whose icon
+    // holds each kind's template.
     static void PresentEntryTemplate()
     {
         GameObject template = Root("PresentEntry", typeof(UIPresentEntry));
         template.SetActive(false);
+        template.GetComponent<UIPresentEntry>().EntryPrefab = GenericEntry<UIGenericEntry>(template.transform);
         template.scene.GetRootGameObjects()[0].GetComponentInChildren<MainUI_PresentController>(true).EntryPrefab = template.GetComponent<UIPresentEntry>();
     }
 
@@ -479,14 +480,15 @@ public static class SceneTable
     static void EventExchangeContainer(EventType01_ExchangeManager manager)
     {
         EventUIExchangePointEntry row = EntryTemplate<EventUIExchangePointEntry>(manager.transform);
-        row.entry = EventGenericEntry(row.transform);
+        row.entry = GenericEntry<EventUIGenericEntry>(row.transform);
         typeof(EventType01_ExchangeManager).GetField("entryPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, row);
     }
 
-    static EventUIGenericEntry EventGenericEntry(Transform parent)
+    // A reward icon's template (UIGenericEntry, EventUIGenericEntry) holding each kind's template.
+    static T GenericEntry<T>(Transform parent) where T : Component
     {
-        EventUIGenericEntry entry = EntryTemplate<EventUIGenericEntry>(parent);
-        foreach (FieldInfo f in typeof(EventUIGenericEntry).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.Name.EndsWith("EntryPrefab")))
+        T entry = EntryTemplate<T>(parent);
+        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(f => f.Name.EndsWith("EntryPrefab")))
             f.SetValue(entry, typeof(SceneTable).GetMethod("EntryTemplate").MakeGenericMethod(f.FieldType).Invoke(null, new object[] { entry.transform }));
         return entry;
     }
@@ -514,7 +516,7 @@ public static class SceneTable
     {
         FieldInfo display = typeof(EventUIChallengeEntry).GetField("RewardDisplay", BindingFlags.NonPublic | BindingFlags.Instance);
         object rewards = Activator.CreateInstance(display.FieldType);
-        display.FieldType.GetField("GenericEntryPrefab").SetValue(rewards, EventGenericEntry(entry.transform));
+        display.FieldType.GetField("GenericEntryPrefab").SetValue(rewards, GenericEntry<EventUIGenericEntry>(entry.transform));
         display.SetValue(entry, rewards);
         return entry;
     }

@@ -68,6 +68,25 @@ public class MainSceneDialogTests
         Assert.Empty(Host.Errors);
     }
 
+    // A card's and a gadget's row hold their icon as an item's does, so every row is listed and back leaves the box; the
+    // start names the second row as the list orders it.
+    [Fact]
+    public void CardAndGadgetPresentsAreListedInTheBoxAndBackLeavesIt()
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        game.Server.State.Users[0].present.AddRange(new[] { Present(1, "Hero", 1, 10010020, 1, 0), Present(2, "Sword", 2, 1, 1, 0), Present(3, "Coins", 3, 1, 100, 0) });
+        game.Server.State.Save(Path.Combine(game.DataDir, "server.json"));
+        game = MainSceneTests.NextStart(game);
+        game.Run("call UIMenuManager.OpenMenu Present");
+        game.Wait();
+        Assert.Equal(new[] { "Hero", "Sword", "Coins" }, Rows().Select(r => r.title.text));
+        Assert.Contains("#2 MainUI_PresentScene/Present/EntryHolder/PresentEntry(Clone): 1 | Sword", game.Run("show UIPresentEntry"));
+        Host.PressKey(KeyCode.Escape);
+        game.Wait();
+        Assert.Equal(UIMenuDefinitions.Menu.Home, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.Empty(Host.Errors);
+    }
+
     [Fact]
     public void StaminaIsRefusedWhenFullAndBoughtForAnOrbOnceTheOrbsAllowAndTheBoxExpandsByFive()
     {
