@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Calls any API path for its listeners: every result, error codes included, goes to
-/// OnReceivedApiResult. Only a request with no answer shows the network error dialog, which
-/// resets the game.
+/// OnReceivedApiResult. A request with no answer shows the network error dialog, which resets the
+/// game; an error code shows its own message first, so a listener may tell it in its own words.
 /// </summary>
 public class APIGenericController : APIMonoBehaviour
 {
@@ -22,6 +22,10 @@ public class APIGenericController : APIMonoBehaviour
 
 	protected override void OnApiResult(ApiConstants.RequestErrors requestError, Hashtable data)
 	{
+		if (requestError != ApiConstants.RequestErrors.NO_ERROR && requestError != ApiManager.NETWORK_ERROR)
+		{
+			ReportError(requestError);
+		}
 		if (OnReceivedApiResult != null)
 		{
 			OnReceivedApiResult(requestError, data);
@@ -29,7 +33,7 @@ public class APIGenericController : APIMonoBehaviour
 
 		if (requestError == ApiManager.NETWORK_ERROR)
 		{
-			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_GENERIC_NETWORK"), ResetSceneController.ResetGame);
+			ReportError(requestError);
 		}
 	}
 }

@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base of the components that call a server API. A call that fails (no answer or an error code)
-/// shows the network error dialog, which resets the game; a success goes to OnApiSuccess.
+/// Base of the components that call a server API. A call with no answer shows the network error
+/// dialog, which resets the game; a server's error code shows that code's message and the player
+/// stays where they are; a success goes to OnApiSuccess.
 /// </summary>
 public class APIMonoBehaviour : MonoBehaviour
 {
@@ -56,7 +57,22 @@ public class APIMonoBehaviour : MonoBehaviour
 		else
 		{
 			Debug.LogError("API error : " + requestError);
+			ReportError(requestError);
+		}
+	}
+
+	/// <summary>
+	/// An error code's message is localized under the code's name (ApiConstants.RequestErrors).
+	/// </summary>
+	protected static void ReportError(ApiConstants.RequestErrors requestError)
+	{
+		if (requestError == ApiManager.NETWORK_ERROR)
+		{
 			DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_GENERIC_NETWORK"), ResetSceneController.ResetGame);
+		}
+		else
+		{
+			DialogManager.OpenDialog_OK(Localization.Get(requestError.ToString()));
 		}
 	}
 

@@ -11,6 +11,12 @@ public static class ApiConstants
 	public enum RequestErrors
 	{
 		NO_ERROR = 0,
+		ERROR_WRONG_ACCOUNT = 1,
+		ERROR_NO_SESSION = 2,
+		ERROR_NOT_ENOUGH_ITEMS = 3,
+		ERROR_NO_PRESENT = 4,
+		ERROR_NO_REWARD = 5,
+		ERROR_NO_USER = 6,
 		ERROR_OVER_MAX_LIMIT = 10
 	}
 

@@ -153,8 +153,10 @@ public class GachaTests
         Assert.Empty(Host.Errors);
     }
 
+    // The rule of the API layer: the server's error code is told in its own words and the player stays where they are;
+    // only a request with no answer is a network failure, whose OK resets the game.
     [Fact]
-    public void AFullBoxAndTooFewOrbsAreRefused()
+    public void AFullBoxAndTooFewOrbsAreRefusedAndOnlyADrawWithNoAnswerResets()
     {
         MainUI_GachaController gacha = OpenGacha(out GameBoot game);
         User.SetItemCount(MasterData_Item.Items.CardInventoryMax, User.card.Count);
@@ -171,8 +173,21 @@ public class GachaTests
         gacha.GachaEntries[0].Buttons[0].OnTap_Entry();
         Dialogs.YESNOController.OnTap_YES();
         game.Wait();
-        Assert.Equal(Localization.Get("ERROR_MSG_GENERIC_NETWORK"), Dialogs.OKController.Content.text);
+        Assert.Equal(Localization.Get("ERROR_NOT_ENOUGH_ITEMS"), Dialogs.OKController.Content.text);
+        Dialogs.OKController.OnTap_OK();
+        game.Wait();
+        Assert.Equal(Menu.Gasha, UIMenuManager.GetInstance.CurrentMenu.MenuType);
         Assert.Equal(cards, ServerUser(game).card.Count);
-        Assert.Equal(new[] { "API error : 3" }, Host.Errors);
+        Assert.Equal(49, ServerUser(game).item.Find(i => i.id == 2).num);
+
+        game.Server.FailPaths.Add("/api/gacha/draw");
+        gacha.GachaEntries[0].Buttons[0].OnTap_Entry();
+        Dialogs.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(Localization.Get("ERROR_MSG_GENERIC_NETWORK"), Dialogs.OKController.Content.text);
+        Dialogs.OKController.OnTap_OK();
+        game.Wait();
+        Assert.Equal("TopScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(new[] { "API error : ERROR_NOT_ENOUGH_ITEMS", "No answer from API : gacha/draw", "API error : -1" }, Host.Errors);
     }
 }
