@@ -344,7 +344,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 			SimpleSingleton<MainSceneBGController>.GetInstance.SetBG(MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.Area);
 			SimpleSingleton<MainSceneBGController>.GetInstance.SetQuestHeader(MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest);
 		}
-		else
+		else if (!this.IsQuestHeaderDisplayed)
 		{
 			Debug.LogError("Trying to display quest header with invalid quest");
 		}

@@ -17,6 +17,11 @@ public static class Program
             {
                 dataDir = args[i + 1];
             }
+            // --rooms HOST:PORT: the Photon room service to share (tests give their own); by default the address the game connects to.
+            if (args[i] == "--rooms")
+            {
+                PhotonNetwork.ServiceAddress = args[i + 1];
+            }
         }
 
         GameBoot game = GameBoot.Boot(dataDir);

@@ -27,7 +27,7 @@ public static class SceneTable
         Host.Scenes["BattleUIDebugScene"] = () => Root("BattleUIDebugScene"); // loaded beside BattleScene in debug builds (--debug)
         Host.Scenes["MainScene"] = () => MainScene();
         Host.Scenes["BaseScene"] += DetailDialogs;
-        Host.Scenes["BaseScene"] += () => UnityEngine.Object.DontDestroyOnLoad(Root("NetworkManager", typeof(PhotonView), typeof(RPCMessagingQueueController), typeof(NetworkManager))); // kept as BaseContainer is
+        Host.Scenes["BaseScene"] += () => UnityEngine.Object.DontDestroyOnLoad(Root("NetworkManager", typeof(PhotonView), typeof(RPCMessagingQueueController), typeof(NetworkManager)).ViewID(1)); // kept as BaseContainer is
         // The fade overlay plays on while a dialog freezes the game: its animator runs on unscaled time, as set in the editor scene.
         Host.Scenes["BaseScene"] += ScreenFade;
         MenuScenes();
@@ -68,7 +68,7 @@ public static class SceneTable
             typeof(BattleRessourceHolder), typeof(BattleVictoryAnimationController), typeof(SaveManager));
         root.With(typeof(NetworkPlayerLoader)); // the network loaders send and receive on their own views
         foreach (Type net in new[] { typeof(NetworkPlayerLoader), typeof(NetworkEnemyLoader) })
-            root.GetComponentInChildren(net, true).gameObject.AddComponent<PhotonView>();
+            root.GetComponentInChildren(net, true).gameObject.AddComponent<PhotonView>().gameObject.ViewID(net == typeof(NetworkPlayerLoader) ? 2 : 3);
         root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab = new GameObject("EnemyContainer", typeof(EntityContainer_Enemy)).GetComponent<EntityContainer_Enemy>();
         root.GetComponentInChildren<EnemyLoader>(true).EnemyEntityContainerPrefab.gameObject.SetActive(false);
         BattleCutInManager cutIns = new GameObject("BattleCutInManager").AddComponent<BattleCutInManager>();
@@ -562,6 +562,13 @@ public static class SceneTable
             new GameObject(child.Name, child).transform.SetParent(root.transform, false);
         }
         return root;
+    }
+
+    /// <summary>A scene's PhotonView has the fixed ID the editor gives it, the same in every client.</summary>
+    public static GameObject ViewID(this GameObject owner, int viewID)
+    {
+        owner.GetComponent<PhotonView>().viewID = viewID;
+        return owner;
     }
 }
 

@@ -7,6 +7,16 @@ using Menu = UIMenuDefinitions.Menu;
 
 public class OnlineTests
 {
+    // The tests' own room service, on a free port: other test runs on this machine have theirs.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void PointRoomServiceHere()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        PhotonNetwork.ServiceAddress = "127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+    }
+
     static MainUI_MatchmakingController Matchmaking { get { return GameBoot.Live<MainUI_MatchmakingController>().First(); } }
 
     // A new player who has won the first quest takes the online quest 2 from the quest menus: Online, the deck, launch.
@@ -169,6 +179,78 @@ public class OnlineTests
         game.Wait();
         Assert.Contains(second, PhotonNetwork.playerList);
         Assert.Equal(PhotonNetwork.room.name, Matchmaking.RoomNameText.text);
+    }
+
+    // A second start on this machine (its own process, server and data) that shares this one's room service; it runs the
+    // typed commands and answers what they printed.
+    sealed class SecondStart : System.IDisposable
+    {
+        readonly System.Diagnostics.Process process;
+
+        public SecondStart()
+        {
+            var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (string arg in new[] { System.IO.Path.Combine(System.AppContext.BaseDirectory, "Start.dll"), "--rooms", PhotonNetwork.ServiceAddress })
+                start.ArgumentList.Add(arg);
+            process = System.Diagnostics.Process.Start(start);
+            process.ErrorDataReceived += (sender, e) => { };
+            process.BeginErrorReadLine();
+        }
+
+        public string Run(params string[] commands)
+        {
+            foreach (string command in commands)
+                process.StandardInput.WriteLine(command);
+            process.StandardInput.WriteLine("end");
+            var printed = new System.Text.StringBuilder();
+            for (string line; (line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("unknown command: end");)
+                printed.AppendLine(line);
+            return printed.ToString();
+        }
+
+        public void Dispose()
+        {
+            process.StandardInput.WriteLine("quit");
+            if (!process.WaitForExit(20000))
+                process.Kill();
+        }
+    }
+
+    [Fact]
+    public void ASecondStartIsRefusedAWrongCodeJoinsByCodeAndAtRandomReadiesAndTheLaunchTakesBothIntoBattle()
+    {
+        using SecondStart guest = new SecondStart();
+        GameBoot game = OpenMatchmaking();
+        Matchmaking.OnTap_Matchmaking(true);
+        game.Wait();
+        // A new player past the tutorial.
+        Assert.Contains("scene: MainScene", guest.Run("wait", "call DialogAgreementController.OnTap_YES", "wait", "call PlayerPrefsHelper.SetTutorialStep 7", "tap", "wait", "show"));
+
+        string refused = guest.Run("call UIMenuManager.OpenMenu Multi_RoomCodeInput", "wait", "text MainUI_Multi_RoomCodeInputController.RoomCodeText 1" + PhotonNetwork.room.name,
+            "call MainUI_Multi_RoomCodeInputController.OnTap_JoinRoom", "wait", "show", "call DialogOKController.OnTap_OK", "wait");
+        Assert.Contains("OKController/Content: " + Localization.Get("ERROR_PHOTON_FAILED_JOIN_ROOM"), refused);
+        Assert.Contains("RoomNameText: " + PhotonNetwork.room.name, guest.Run("text MainUI_Multi_RoomCodeInputController.RoomCodeText " + PhotonNetwork.room.name,
+            "call MainUI_Multi_RoomCodeInputController.OnTap_JoinRoom", "wait", "show"));
+        Until(() => PhotonNetwork.playerList.Length == 2);
+        guest.Run("call UIMenuManager.Back true", "wait");
+        Until(() => PhotonNetwork.playerList.Length == 1);
+
+        // The random join of the story finds this room, open to matchmaking; the guest's ready lets the host launch.
+        guest.Run("call UIMenuManager.OpenMenu Multi_QuestCategory", "wait", "call MainUI_Multi_QuestCategoryController.OnTap_Category Story", "wait",
+            "call MainUI_MatchmakingController.OnTap_SetReady", "wait");
+        Until(() => PhotonNetwork.playerList.Length == 2 && PhotonNetwork.otherPlayers[0].IsMatchmakingReady());
+        Assert.True(Matchmaking.LaunchQuestButton.interactable);
+        Matchmaking.OnTap_LaunchQuest();
+        Until(() => Sent(NetworkManager.GenericActionIDs.FROMMASTER_QuestDataReady));
+        string guestBattle = string.Empty;
+        for (int i = 0; i < 20 && !guestBattle.Contains("scene: BattleScene"); i++)
+        {
+            guestBattle = guest.Run("wait", "show");
+            game.Wait();
+        }
+        Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle);
+        Assert.Contains("scene: BattleScene", guestBattle);
+        Assert.Equal(2, PhotonNetwork.room.GetParticipatingPlayers().Length);
     }
 
     [Fact]

@@ -1,14 +1,19 @@
-// Stand-in for Photon PUN (classic) and its server: PhotonNetwork, the connection state machine and the room "server", in-process, no network.
+// Stand-in for Photon PUN (classic) and its server: PhotonNetwork, the connection state machine and the client of the room service (RoomService) on loopback.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 // Every request is answered on the next frame by PhotonHandler; the callbacks go by name to every active MonoBehaviour.
-// This client is the master of every room it is in. Tests may add remote players and inspect the RPCs sent to others.
+// The rooms live in the room service that every client on this machine shares; what other clients do arrives on the frame after.
+// A room's master is its first player. Tests may add remote players and inspect the RPCs sent to others.
 public static class PhotonNetwork
 {
     public sealed class SentRPC
@@ -24,7 +29,7 @@ public static class PhotonNetwork
     public static bool autoJoinLobby;
     public static bool automaticallySyncScene;
     public static bool autoCleanUpPlayerObjects;
-    public static bool isMessageQueueRunning; // kept only: incoming messages are never held back
+    public static bool isMessageQueueRunning; // while false, what other clients did is held back
     public static int sendRate;
     public static int sendRateOnSerialize;
     public static AuthenticationValues AuthValues;
@@ -33,7 +38,14 @@ public static class PhotonNetwork
     // Test hook: every RPC whose targets include other clients.
     public static readonly List<SentRPC> SentRPCs = new List<SentRPC>();
 
-    static readonly List<Room> rooms = new List<Room>();
+    // The setting that points the room service elsewhere ("host:port"); null: the address and port the game connects to.
+    public static string ServiceAddress;
+
+    static TcpClient link;
+    static string lastAddress;
+    static int lastPort;
+    static readonly BlockingCollection<object[]> replies = new BlockingCollection<object[]>();
+    static readonly ConcurrentQueue<object[]> incoming = new ConcurrentQueue<object[]>();
     static readonly List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
     static readonly Dictionary<string, MethodInfo> callbacks = new Dictionary<string, MethodInfo>();
     static PhotonHandler handler;
@@ -58,7 +70,8 @@ public static class PhotonNetwork
         AuthValues = null;
         networkingPeer = new NetworkingPeer();
         SentRPCs.Clear();
-        rooms.Clear();
+        CloseLink();
+        RoomService.Reset();
         queue.Clear();
         handler = null;
         lastViewID = 0;
@@ -89,8 +102,8 @@ public static class PhotonNetwork
 
     public static bool inRoom { get { return connectionStateDetailed == ClientState.Joined; } }
 
-    // This client is the master when not connected and in any room it is in.
-    public static bool isMasterClient { get { return !connected || inRoom; } }
+    // This client is the master when not connected, and in a room when it is the room's first player.
+    public static bool isMasterClient { get { return !connected || inRoom && room.players[0] == player; } }
 
     public static string playerName
     {
@@ -120,10 +133,20 @@ public static class PhotonNetwork
         connectionStateDetailed = ClientState.ConnectingToMasterserver;
         Server = ServerConnection.MasterServer;
         networkingPeer.IsInitialConnect = true;
+        // As PUN does: a client that connects must dispatch what arrives.
+        isMessageQueueRunning = true;
+        lastAddress = masterServerAddress ?? lastAddress;
+        lastPort = masterServerAddress != null ? port : lastPort;
         Post(() =>
         {
             if (connectionStateDetailed != ClientState.ConnectingToMasterserver) return;
             networkingPeer.IsInitialConnect = false;
+            if (!OpenLink())
+            {
+                connectionStateDetailed = ClientState.PeerCreated;
+                SendToAll("OnFailedToConnectToPhoton", DisconnectCause.DisconnectByClientTimeout);
+                return;
+            }
             connectionStateDetailed = ClientState.ConnectedToMaster;
             SendToAll("OnConnectedToPhoton");
             ArriveOnMaster();
@@ -143,6 +166,7 @@ public static class PhotonNetwork
         Post(() =>
         {
             LeaveLocal();
+            CloseLink();
             connectionStateDetailed = ClientState.PeerCreated;
             Server = ServerConnection.MasterServer;
             SendToAll("OnDisconnectedFromPhoton");
@@ -161,14 +185,10 @@ public static class PhotonNetwork
         Post(() =>
         {
             if (connectionStateDetailed != ClientState.Joining) return;
-            if (rooms.Exists(r => r.name == roomName))
-            {
-                Fail("OnPhotonCreateRoomFailed", ErrorCode.GameIdAlreadyExists, "A game with the specified id already exist.");
-                return;
-            }
-            var created = new Room(roomName, roomOptions ?? new RoomOptions(), typedLobby);
-            rooms.Add(created);
-            Enter(created, true);
+            RoomOptions options = roomOptions ?? new RoomOptions();
+            TypedLobby lobby = typedLobby ?? TypedLobby.Default;
+            Enter("OnPhotonCreateRoomFailed", "create", roomName, lobby.Name ?? string.Empty, (int)lobby.Type, options.IsOpen, options.IsVisible, (int)options.MaxPlayers,
+                Merge(new Hashtable(), options.CustomRoomProperties));
         });
         return true;
     }
@@ -179,23 +199,7 @@ public static class PhotonNetwork
         Post(() =>
         {
             if (connectionStateDetailed != ClientState.Joining) return;
-            Room found = rooms.Find(r => r.name == roomName);
-            if (found == null)
-            {
-                Fail("OnPhotonJoinRoomFailed", ErrorCode.GameDoesNotExist, "Game does not exist");
-            }
-            else if (!found.open)
-            {
-                Fail("OnPhotonJoinRoomFailed", ErrorCode.GameClosed, "Game closed");
-            }
-            else if (IsFull(found))
-            {
-                Fail("OnPhotonJoinRoomFailed", ErrorCode.GameFull, "Game full");
-            }
-            else
-            {
-                Enter(found, false);
-            }
+            Enter("OnPhotonJoinRoomFailed", "join", roomName);
         });
         return true;
     }
@@ -207,17 +211,8 @@ public static class PhotonNetwork
         Post(() =>
         {
             if (connectionStateDetailed != ClientState.Joining) return;
-            Room found = rooms.Find(r => r.open && r.visible && !IsFull(r) && r.lobby.SameAs(typedLobby)
-                && (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers)
-                && Matches(r.customProperties, expectedCustomRoomProperties) && SqlMatches(r.customProperties, sqlLobbyFilter));
-            if (found == null)
-            {
-                Fail("OnPhotonRandomJoinFailed", ErrorCode.NoRandomMatchFound, "No match found");
-            }
-            else
-            {
-                Enter(found, false);
-            }
+            TypedLobby lobby = typedLobby ?? TypedLobby.Default;
+            Enter("OnPhotonRandomJoinFailed", "random", expectedCustomRoomProperties, (int)expectedMaxPlayers, lobby.Name ?? string.Empty, (int)lobby.Type, sqlLobbyFilter ?? string.Empty);
         });
         return true;
     }
@@ -232,6 +227,7 @@ public static class PhotonNetwork
         connectionStateDetailed = ClientState.Leaving;
         Post(() =>
         {
+            Request("leave");
             LeaveLocal();
             if (connectionStateDetailed == ClientState.Leaving)
             {
@@ -290,27 +286,19 @@ public static class PhotonNetwork
     public static PhotonPlayer AddRemotePlayer(string nickName, Hashtable props)
     {
         if (room == null) throw new InvalidOperationException("AddRemotePlayer: this client is not in a room.");
-        var remote = new PhotonPlayer(false, room.nextActorID++, nickName);
+        var remote = new PhotonPlayer(false, (int)Request("add", nickName, Merge(new Hashtable(), props))[1], nickName);
         Merge(remote.customProperties, props);
         room.players.Add(remote);
         Post(() => SendToAll("OnPhotonPlayerConnected", remote));
         return remote;
     }
 
-    // A remote player leaves its room (next frame: OnPhotonPlayerDisconnected when it is this client's room).
+    // A remote player leaves this client's room (next frame: OnPhotonPlayerDisconnected); a client of its own is told to leave.
     public static void RemoveRemotePlayer(PhotonPlayer remote)
     {
-        Room r = rooms.Find(x => x.players.Contains(remote));
-        if (r == null || remote.isLocal) return;
-        r.players.Remove(remote);
-        if (r.players.Count == 0)
-        {
-            rooms.Remove(r);
-        }
-        if (r == room)
-        {
-            Post(() => SendToAll("OnPhotonPlayerDisconnected", remote));
-        }
+        if (room == null || remote.isLocal || !room.players.Contains(remote)) return;
+        Request("remove", remote.ID);
+        Gone(remote);
     }
 
     // A remote player's RPC on that view arrives (next frame).
@@ -324,11 +312,6 @@ public static class PhotonNetwork
     internal static PhotonPlayer FindPlayer(int id)
     {
         return room == null ? (id == player.ID ? player : null) : room.players.Find(p => p.ID == id);
-    }
-
-    static bool IsFull(Room r)
-    {
-        return r.maxPlayers > 0 && r.players.Count >= r.maxPlayers;
     }
 
     static bool ReadyOnMaster(string operation)
@@ -355,33 +338,214 @@ public static class PhotonNetwork
         SendToAll(callback, code, message);
     }
 
-    static void Enter(Room r, bool created)
+    // Asks the service to create or join a room with this player; the answer is the room, this player's actor number and the buffered RPCs.
+    static void Enter(string failure, params object[] request)
     {
-        player.ID = r.nextActorID++;
+        object[] answer = Request(new List<object>(request) { player.name, Merge(new Hashtable(), player.customProperties) }.ToArray());
+        if ((int)answer[1] != 0)
+        {
+            Fail(failure, (short)(int)answer[1], (string)answer[2]);
+            return;
+        }
+        var r = new Room((object[])answer[2]);
+        player.ID = (int)answer[3];
         r.players.Add(player);
         room = r;
         Server = ServerConnection.GameServer;
         connectionStateDetailed = ClientState.Joined;
-        if (created)
+        if (request[0] as string == "create")
         {
             SendToAll("OnCreatedRoom");
         }
         SendToAll("OnJoinedRoom");
+        foreach (object rpc in (object[])answer[4])
+        {
+            incoming.Enqueue((object[])rpc);
+        }
     }
 
-    // An empty room is closed by the server.
+    // The service closes an empty room.
     static void LeaveLocal()
     {
         Room r = room;
         if (r == null) return;
         room = null;
-        r.players.Remove(player);
-        if (r.players.Count == 0)
-        {
-            rooms.Remove(r);
-        }
         player.ID = -1;
         SendToAll("OnLeftRoom");
+    }
+
+    // Another player has left this client's room: when it was the master, the next one is.
+    static void Gone(PhotonPlayer remote)
+    {
+        bool wasMaster = room.players[0] == remote;
+        room.players.Remove(remote);
+        Post(() =>
+        {
+            SendToAll("OnPhotonPlayerDisconnected", remote);
+            if (wasMaster && room != null)
+            {
+                SendToAll("OnMasterClientSwitched", room.players[0]);
+            }
+        });
+    }
+
+    // ---- the link to the room service ----
+
+    // Connects to the service; when nothing answers there, this client opens it and connects again.
+    static bool OpenLink()
+    {
+        string at = ServiceAddress ?? lastAddress + ":" + lastPort;
+        int colon = at.LastIndexOf(':');
+        string host = at.Substring(0, colon);
+        int port = int.Parse(at.Substring(colon + 1), CultureInfo.InvariantCulture);
+        for (int attempt = 0; attempt < 2; attempt++)
+        {
+            try
+            {
+                var client = new TcpClient { NoDelay = true };
+                client.Connect(host, port);
+                link = client;
+                Stream stream = client.GetStream();
+                new Thread(() => Listen(client, stream)) { IsBackground = true, Name = "Photon link" }.Start();
+                return true;
+            }
+            catch (SocketException)
+            {
+                RoomService.Open(host, port);
+            }
+        }
+        return false;
+    }
+
+    // Replies go to the waiting request, the rest to the next frames; a closed link is a lost connection.
+    static void Listen(TcpClient client, Stream stream)
+    {
+        object[] message;
+        try
+        {
+            while ((message = PhotonWire.Read(stream)) != null)
+            {
+                if ((string)message[0] == "reply")
+                    replies.Add(message);
+                else
+                    incoming.Enqueue(message);
+            }
+        }
+        catch (IOException)
+        {
+        }
+        catch (ObjectDisposedException)
+        {
+        }
+        if (link == client)
+        {
+            incoming.Enqueue(new object[] { "lost" });
+            replies.Add(new object[] { "reply", (int)ErrorCode.GameDoesNotExist, "Connection lost" });
+        }
+    }
+
+    static void CloseLink()
+    {
+        TcpClient old = link;
+        link = null;
+        old?.Close();
+        while (replies.TryTake(out _) || incoming.TryDequeue(out _))
+        {
+        }
+    }
+
+    internal static void SendToService(params object[] message)
+    {
+        if (link == null) return;
+        try
+        {
+            PhotonWire.Write(link.GetStream(), message);
+        }
+        catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
+        {
+        }
+    }
+
+    static object[] Request(params object[] message)
+    {
+        SendToService(message);
+        if (link != null && replies.TryTake(out object[] answer, 10000))
+        {
+            return answer;
+        }
+        return new object[] { "reply", (int)ErrorCode.GameDoesNotExist, "Connection lost" };
+    }
+
+    // What another client did, in the order the service told it.
+    static void Receive(object[] m)
+    {
+        switch ((string)m[0])
+        {
+            case "lost":
+                if (connectionStateDetailed == ClientState.PeerCreated) return;
+                CloseLink();
+                room = null;
+                player.ID = -1;
+                connectionStateDetailed = ClientState.PeerCreated;
+                Server = ServerConnection.MasterServer;
+                SendToAll("OnConnectionFail", DisconnectCause.DisconnectByClientTimeout);
+                SendToAll("OnDisconnectedFromPhoton");
+                return;
+            case "kick":
+                if (inRoom) LeaveRoom();
+                return;
+        }
+        if (room == null) return;
+        switch ((string)m[0])
+        {
+            case "joined":
+                object[] a = (object[])m[1];
+                var joined = new PhotonPlayer(false, (int)a[0], (string)a[1]);
+                Merge(joined.customProperties, (Hashtable)a[2]);
+                room.players.Add(joined);
+                SendToAll("OnPhotonPlayerConnected", joined);
+                break;
+            case "left":
+                PhotonPlayer left = FindPlayer((int)m[1]);
+                if (left != null && !left.isLocal) Gone(left);
+                break;
+            case "props":
+                Hashtable changed = (Hashtable)m[2];
+                if ((int)m[1] == 0)
+                {
+                    Merge(room.customProperties, changed);
+                    SendToAll("OnPhotonCustomRoomPropertiesChanged", changed);
+                }
+                else if (FindPlayer((int)m[1]) is PhotonPlayer target)
+                {
+                    Merge(target.customProperties, changed);
+                    SendToAll("OnPhotonPlayerPropertiesChanged", target, changed);
+                }
+                break;
+            case "flags":
+                room.SetFlags((bool)m[1], (bool)m[2]);
+                break;
+            case "rpc":
+                Run(m);
+                break;
+        }
+    }
+
+    // ["rpc", viewID, method, sender, parameters] runs on the view of that ID.
+    static void Run(object[] m)
+    {
+        object[] parameters = Array.ConvertAll((object[])m[4], p => p is PhotonWire.PlayerRef r ? FindPlayer(r.id) ?? new PhotonPlayer(false, r.id, string.Empty) : p);
+        PhotonView view = null;
+        foreach (GameObject go in Host.AllObjects())
+        {
+            view = view ?? Array.Find(go.GetComponents<PhotonView>(), v => v.viewID == (int)m[1]);
+        }
+        if (view == null)
+        {
+            Debug.LogWarning("Received RPC \"" + m[2] + "\" for viewID " + m[1] + " but this PhotonView does not exist.");
+            return;
+        }
+        view.Execute(FindPlayer((int)m[3]) ?? new PhotonPlayer(false, (int)m[3], string.Empty), (string)m[2], parameters);
     }
 
     // Copies the changes in (a null value removes the key) and returns them.
@@ -403,7 +567,7 @@ public static class PhotonNetwork
         return changed;
     }
 
-    static bool Matches(Hashtable props, Hashtable expected)
+    internal static bool Matches(Hashtable props, Hashtable expected)
     {
         if (expected == null) return true;
         foreach (KeyValuePair<object, object> kv in expected)
@@ -414,7 +578,7 @@ public static class PhotonNetwork
     }
 
     // The SQL lobby filter the callers build: "key op value" terms joined by AND, compared as numbers when both are.
-    static bool SqlMatches(Hashtable props, string filter)
+    internal static bool SqlMatches(Hashtable props, string filter)
     {
         if (string.IsNullOrEmpty(filter)) return true;
         foreach (string term in Regex.Split(filter, @"\s+AND\s+", RegexOptions.IgnoreCase))
@@ -461,6 +625,18 @@ public static class PhotonNetwork
             try
             {
                 action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+        // One at a time: a message may pause the queue (a scene load starts) and hold the rest back.
+        while (isMessageQueueRunning && incoming.TryDequeue(out object[] m))
+        {
+            try
+            {
+                Receive(m);
             }
             catch (Exception e)
             {

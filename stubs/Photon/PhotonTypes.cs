@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN (classic) and its server: the plain types (Hashtable, enums, error codes, auth values, peer, callbacks interface), in-process, no network.
+// Stand-in for Photon PUN (classic) and its server: the plain types (Hashtable, enums, error codes, auth values, peer, callbacks interface).
 using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
@@ -89,6 +89,8 @@ public interface IPunCallbacks
     void OnConnectedToMaster();
     void OnJoinedLobby();
     void OnDisconnectedFromPhoton();
+    void OnFailedToConnectToPhoton(DisconnectCause cause);
+    void OnConnectionFail(DisconnectCause cause);
     void OnCreatedRoom();
     void OnJoinedRoom();
     void OnLeftRoom();
@@ -97,6 +99,7 @@ public interface IPunCallbacks
     void OnPhotonRandomJoinFailed(object[] codeAndMsg);
     void OnPhotonPlayerConnected(PhotonPlayer newPlayer);
     void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer);
+    void OnMasterClientSwitched(PhotonPlayer newMasterClient);
     void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps);
     void OnPhotonCustomRoomPropertiesChanged(ExitGames.Client.Photon.Hashtable propertiesThatChanged);
     void OnPhotonInstantiate(PhotonMessageInfo info);

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN (classic) and its server: PhotonView, RPCs and the message pump (PhotonHandler), in-process, no network.
+// Stand-in for Photon PUN (classic) and its server: PhotonView, RPCs and the message pump (PhotonHandler); RPCs to others go through the room service.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -26,22 +26,26 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public int viewID;
     public int ownerId;
 
-    // A scene view (ownerId 0) belongs to the master client, that is this client.
+    // A scene view (ownerId 0) belongs to the master client.
     public PhotonPlayer owner { get { return PhotonNetwork.FindPlayer(ownerId); } }
     public bool isMine { get { return owner == null ? PhotonNetwork.isMasterClient : owner.isLocal; } }
 
-    // Targets that include this client run here next frame; calls reaching other clients are recorded in PhotonNetwork.SentRPCs.
+    // Targets that include this client run here next frame; the room service takes the call to the others (and keeps a
+    // buffered one for players who join later). Calls reaching other clients are recorded in PhotonNetwork.SentRPCs.
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
+        bool toMaster = target == PhotonTargets.MasterClient;
         if (!PhotonNetwork.inRoom)
         {
             Debug.LogWarning("RPCs can only be sent in rooms. Call of \"" + methodName + "\" gets executed locally only, if at all.");
         }
-        else if (target != PhotonTargets.MasterClient)
+        else if (!toMaster || !PhotonNetwork.isMasterClient)
         {
-            PhotonNetwork.SentRPCs.Add(new PhotonNetwork.SentRPC { viewID = viewID, methodName = methodName, target = target, parameters = parameters });
+            PhotonNetwork.SendToService("rpc", viewID, methodName, (int)target, PhotonNetwork.player.ID, parameters);
+            if (!toMaster)
+                PhotonNetwork.SentRPCs.Add(new PhotonNetwork.SentRPC { viewID = viewID, methodName = methodName, target = target, parameters = parameters });
         }
-        if (target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered)
+        if (target != PhotonTargets.Others && target != PhotonTargets.OthersBuffered && (!toMaster || PhotonNetwork.isMasterClient))
         {
             PhotonPlayer sender = PhotonNetwork.player;
             PhotonNetwork.Post(() => Execute(sender, methodName, parameters));

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN (classic) and its server: players, rooms and their options, in-process, no network.
+// Stand-in for Photon PUN (classic) and its server: players, rooms and their options, as this client sees them; changes go to the room service.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
@@ -21,8 +21,8 @@ public class PhotonPlayer
     // Players leave at once here (no player time to live), so none is ever inactive.
     public bool isInactive { get { return false; } }
 
-    // This client is the master of every room it is in.
-    public bool isMasterClient { get { return isLocal && PhotonNetwork.isMasterClient; } }
+    // The room's first player is its master.
+    public bool isMasterClient { get { return PhotonNetwork.room != null ? PhotonNetwork.room.players[0] == this : isLocal && PhotonNetwork.isMasterClient; } }
 
     // Merged in (a null value removes the key); the room hears of it next frame.
     public void SetCustomProperties(Hashtable propertiesToSet)
@@ -30,6 +30,7 @@ public class PhotonPlayer
         Hashtable changed = PhotonNetwork.Merge(customProperties, propertiesToSet);
         if (PhotonNetwork.room != null && PhotonNetwork.room.players.Contains(this))
         {
+            PhotonNetwork.SendToService("props", ID, changed);
             PhotonNetwork.Post(() => PhotonNetwork.SendToAll("OnPhotonPlayerPropertiesChanged", this, changed));
         }
     }
@@ -38,29 +39,41 @@ public class PhotonPlayer
 public class Room
 {
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
-    internal readonly TypedLobby lobby;
-    internal int nextActorID = 1;
+    bool isOpen, isVisible;
 
-    internal Room(string name, RoomOptions options, TypedLobby lobby)
+    // From the service's answer: name, lobby name and type, open, visible, max players, properties, the players already in it.
+    internal Room(object[] snapshot)
     {
-        this.name = name;
-        this.lobby = lobby ?? TypedLobby.Default;
-        open = options.IsOpen;
-        visible = options.IsVisible;
-        maxPlayers = options.MaxPlayers;
-        PhotonNetwork.Merge(customProperties, options.CustomRoomProperties);
+        name = (string)snapshot[0];
+        isOpen = (bool)snapshot[3];
+        isVisible = (bool)snapshot[4];
+        maxPlayers = (int)snapshot[5];
+        PhotonNetwork.Merge(customProperties, (Hashtable)snapshot[6]);
+        foreach (object[] actor in (object[])snapshot[7])
+        {
+            var other = new PhotonPlayer(false, (int)actor[0], (string)actor[1]);
+            PhotonNetwork.Merge(other.customProperties, (Hashtable)actor[2]);
+            players.Add(other);
+        }
     }
 
     public string name { get; private set; }
-    public bool open { get; set; }
-    public bool visible { get; set; }
+    public bool open { get { return isOpen; } set { SetFlags(value, isVisible); PhotonNetwork.SendToService("flags", isOpen, isVisible); } }
+    public bool visible { get { return isVisible; } set { SetFlags(isOpen, value); PhotonNetwork.SendToService("flags", isOpen, isVisible); } }
     public int maxPlayers { get; private set; }
     public int playerCount { get { return players.Count; } }
     public Hashtable customProperties { get; } = new Hashtable();
 
+    internal void SetFlags(bool open, bool visible)
+    {
+        isOpen = open;
+        isVisible = visible;
+    }
+
     public void SetCustomProperties(Hashtable propertiesToSet)
     {
         Hashtable changed = PhotonNetwork.Merge(customProperties, propertiesToSet);
+        PhotonNetwork.SendToService("props", 0, changed);
         PhotonNetwork.Post(() => PhotonNetwork.SendToAll("OnPhotonCustomRoomPropertiesChanged", changed));
     }
 }
@@ -86,11 +99,5 @@ public class TypedLobby
     {
         Name = name;
         Type = type;
-    }
-
-    internal bool SameAs(TypedLobby other)
-    {
-        other = other ?? Default;
-        return (Name ?? string.Empty) == (other.Name ?? string.Empty) && Type == other.Type;
     }
 }
