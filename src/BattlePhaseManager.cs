@@ -43,6 +43,11 @@ public class BattlePhaseManager : SimpleSingleton<BattlePhaseManager>
         PlayerDeckLoadOperation deckOp = PlayerLoader.GetInstance.SpawnDeck(quest.CurrentDeck, 0);
         yield return deckOp;
         PlayerManager.GetInstance.AddLocalPlayerDeck(deckOp.GetResult());
+        if (quest.IsOnlineQuest)
+        {
+            // The other players spawn this deck from the buffered message.
+            NetworkPlayerLoader.GetInstance.BroadcastDeck(deckOp.GetResult());
+        }
         yield return StartMap_IE();
         while (!MonoSingleton<WorldManager>.GetInstance.IsReady)
         {
@@ -67,11 +72,39 @@ public class BattlePhaseManager : SimpleSingleton<BattlePhaseManager>
         StartCoroutine(StartMap_IE());
     }
 
+    private void OnEnable()
+    {
+        MonoSingleton<NetworkManager>.GetInstance.OnReceiveRPCAction += OnReceiveRPCAction;
+    }
+
+    private void OnDisable()
+    {
+        if (NetworkManager.HasInstance())
+        {
+            MonoSingleton<NetworkManager>.GetInstance.OnReceiveRPCAction -= OnReceiveRPCAction;
+        }
+    }
+
+    // Online, the master decides the map switches and the result; the others follow its word.
+    private void OnReceiveRPCAction(PhotonPlayer from, NetworkManager.GenericActionIDs action)
+    {
+        if (action == NetworkManager.GenericActionIDs.BattleMapSwitchStart)
+        {
+            EnemyManager.GetInstance.Clear();
+            BattleMapLoader.GetInstance.GoToNextMap();
+        }
+        else if (action == NetworkManager.GenericActionIDs.EndQuest_Win || action == NetworkManager.GenericActionIDs.EndQuest_Lose)
+        {
+            SetResult(action == NetworkManager.GenericActionIDs.EndQuest_Win ? Results.Win : Results.Lose);
+        }
+    }
+
     private void Update()
     {
         var mapLoader = BattleMapLoader.GetInstance;
-        if (IsInBattle && !mapLoader.IsOnLastMap && !mapLoader.IsSwitchingMap && !EnemyManager.GetInstance.IsEssentialEnemyRemaining())
+        if (IsInBattle && NetworkManager.IsMasterClient && !mapLoader.IsOnLastMap && !mapLoader.IsSwitchingMap && !EnemyManager.GetInstance.IsEssentialEnemyRemaining())
         {
+            MonoSingleton<NetworkManager>.GetInstance.SendRPCAction(NetworkManager.GenericActionIDs.BattleMapSwitchStart, PhotonTargets.Others, new object[0]);
             EnemyManager.GetInstance.Clear();
             mapLoader.GoToNextMap();
         }
@@ -100,6 +133,10 @@ public class BattlePhaseManager : SimpleSingleton<BattlePhaseManager>
     {
         if (CurrentState != States.Result)
         {
+            if (NetworkManager.IsMasterClient)
+            {
+                MonoSingleton<NetworkManager>.GetInstance.SendRPCAction(result == Results.Win ? NetworkManager.GenericActionIDs.EndQuest_Win : NetworkManager.GenericActionIDs.EndQuest_Lose, PhotonTargets.Others, new object[0]);
+            }
             SetPhase(States.Result);
             StartCoroutine(Result_IE(result));
         }

@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Scenes.BattleMain
 {
     /// <summary>
-    /// Who owns an entity on the network. Offline every entity is local and never synced, so no action is sent;
-    /// the online sending is its own issue.
+    /// Who owns an entity on the network. Offline every entity is local and never synced, so no action is sent.
+    /// Online the master has the authority (DamageManager.HasAuthority) and sends the damage it decides to the others
+    /// on the entity's view; the other actions are not sent.
     /// </summary>
     public class EntityNetworkController
     {
@@ -20,8 +21,16 @@ namespace Scenes.BattleMain
         public bool IsSceneObject { get { return entity.Container.Faction == AEntityContainer.Factions.Villains; } }
         public bool IsLocallyControlled { get { return IsMine; } }
 
-        public void SendAction_DoDamage(int damage, bool isCriticalHit, bool isGuarded, bool isSmashAttack, EntityController target) { }
-        public void SendAction_ReceiveDamage(EntityController from, int damage, bool isCriticalHit, bool isGuarded, bool isSmashAttack) { }
+        public void SendAction_DoDamage(int damage, bool isCriticalHit, bool isGuarded, bool isSmashAttack, EntityController target)
+        {
+            entity.Container.GetComponent<PhotonView>().RPC("RPC_DoDamage", PhotonTargets.Others, target.Container.ViewID, damage, isCriticalHit, isGuarded, isSmashAttack);
+        }
+
+        public void SendAction_ReceiveDamage(EntityController from, int damage, bool isCriticalHit, bool isGuarded, bool isSmashAttack)
+        {
+            entity.Container.GetComponent<PhotonView>().RPC("RPC_ReceiveDamage", PhotonTargets.Others, from.Container.ViewID, damage, isCriticalHit, isGuarded, isSmashAttack);
+        }
+
         public void SendAction_DoHeal(int heal, EntityController target) { }
         public void SendAction_ReceiveHeal(EntityController from, int heal) { }
         public void SendAction_DoSPDamage(int spDamage, EntityController target) { }

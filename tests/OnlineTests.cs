@@ -236,8 +236,15 @@ public class OnlineTests
         Until(() => PhotonNetwork.playerList.Length == 1);
 
         // The random join of the story finds this room, open to matchmaking; the guest's ready lets the host launch.
-        guest.Run("call UIMenuManager.OpenMenu Multi_QuestCategory", "wait", "call MainUI_Multi_QuestCategoryController.OnTap_Category Story", "wait",
-            "call MainUI_MatchmakingController.OnTap_SetReady", "wait");
+        guest.Run("call UIMenuManager.OpenMenu Multi_QuestCategory", "wait", "call MainUI_Multi_QuestCategoryController.OnTap_Category Story", "wait");
+        Launch(game, guest);
+        Assert.Equal(2, PhotonNetwork.room.GetParticipatingPlayers().Length);
+    }
+
+    // The guest readies, the host launches: both reach the battle.
+    static void Launch(GameBoot game, SecondStart guest)
+    {
+        guest.Run("call MainUI_MatchmakingController.OnTap_SetReady", "wait");
         Until(() => PhotonNetwork.playerList.Length == 2 && PhotonNetwork.otherPlayers[0].IsMatchmakingReady());
         Assert.True(Matchmaking.LaunchQuestButton.interactable);
         Matchmaking.OnTap_LaunchQuest();
@@ -250,7 +257,35 @@ public class OnlineTests
         }
         Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle);
         Assert.Contains("scene: BattleScene", guestBattle);
-        Assert.Equal(2, PhotonNetwork.room.GetParticipatingPlayers().Length);
+    }
+
+    [Fact]
+    public void InTheOnlineBattleEachHasTheOthersDeckTheGuestMirrorsTheHostsEnemiesAndBothReachTheirResults()
+    {
+        using SecondStart guest = new SecondStart();
+        GameBoot game = OpenMatchmaking();
+        guest.Run("wait", "call DialogAgreementController.OnTap_YES", "wait", "call PlayerPrefsHelper.SetTutorialStep 7", "tap", "wait",
+            "call UIMenuManager.OpenMenu Multi_RoomCodeInput", "wait", "text MainUI_Multi_RoomCodeInputController.RoomCodeText " + PhotonNetwork.room.name,
+            "call MainUI_Multi_RoomCodeInputController.OnTap_JoinRoom", "wait");
+        Launch(game, guest);
+        Until(() => PlayerManager.GetInstance.NetworkDecks.Count == 1 && EnemyManager.GetInstance.Enemies.Count > 0);
+        Assert.NotEmpty(PlayerManager.GetInstance.NetworkDecks[0].Players);
+        // The guest spawns none of its own: the enemies it has are the host's.
+        Assert.Contains("IsEssentialEnemyRemaining -> True", guest.Run("wait", "call EnemyManager.IsEssentialEnemyRemaining"));
+
+        // The host's blows kill them on both; its win ends the guest's battle too, and each finishes the quest on its
+        // own server with the other in its player rows.
+        for (int map = 0; map < 5 && BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle; map++)
+        {
+            BattleTests.DefeatEnemies();
+            game.Wait();
+        }
+        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene");
+        Assert.Single(WebModelData.GetInstance.CurrentQuestModel.Data.memberData);
+        string result = string.Empty;
+        for (int i = 0; i < 20 && !result.Contains("Player1/UserName"); i++)
+            result = guest.Run("wait", "call RankUpController.OnTap_OK", "call BattleResultSceneController.OnTap_Next", "show");
+        Assert.Contains("SubMissions/Player1/UserName: " + WebModelData.GetInstance.UserInfos.nickname, result);
     }
 
     [Fact]

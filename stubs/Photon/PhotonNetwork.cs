@@ -535,11 +535,7 @@ public static class PhotonNetwork
     static void Run(object[] m)
     {
         object[] parameters = Array.ConvertAll((object[])m[4], p => p is PhotonWire.PlayerRef r ? FindPlayer(r.id) ?? new PhotonPlayer(false, r.id, string.Empty) : p);
-        PhotonView view = null;
-        foreach (GameObject go in Host.AllObjects())
-        {
-            view = view ?? Array.Find(go.GetComponents<PhotonView>(), v => v.viewID == (int)m[1]);
-        }
+        PhotonView view = PhotonView.Find((int)m[1]);
         if (view == null)
         {
             Debug.LogWarning("Received RPC \"" + m[2] + "\" for viewID " + m[1] + " but this PhotonView does not exist.");

@@ -52,6 +52,17 @@ public class PhotonView : UnityEngine.MonoBehaviour
         }
     }
 
+    // The live view of that ID, or null.
+    public static PhotonView Find(int viewID)
+    {
+        foreach (GameObject go in Host.AllObjects())
+        {
+            PhotonView view = Array.Find(go.GetComponents<PhotonView>(), v => v.viewID == viewID);
+            if (view != null) return view;
+        }
+        return null;
+    }
+
     // Runs every [PunRPC] method of that name on this object's components; a trailing PhotonMessageInfo parameter gets the sender.
     internal void Execute(PhotonPlayer sender, string methodName, object[] parameters)
     {
