@@ -38,12 +38,14 @@ public class EntityCommandController
         return true;
     }
 
-    public void DoSkill(SkillTimer skill)
+    public bool DoSkill(SkillTimer skill)
     {
         if (CurrentCommand == null && skill != null && skill.CanBeUsed)
         {
             entity.StartCoroutine(Run_IE(PlayerActions.Skill, Skill_IE(skill)));
+            return true;
         }
+        return false;
     }
 
     private IEnumerator Run_IE(PlayerActions action, IEnumerator body)

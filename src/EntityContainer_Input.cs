@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Who drives an entity: the player (acting alone in SemiAuto and Auto), the AI, or the network. Under AI the
-/// entity walks to the closest opponent and attacks it; in Auto it also uses its skills.
+/// entity walks to the closest opponent and attacks it; in Auto it also uses its skills. In Manual the local player's
+/// hero walks along a drag of the action panel, as seen through the battle camera, and a tap attacks the closest enemy.
 /// </summary>
 public class EntityContainer_Input : MonoBehaviour
 {
@@ -14,6 +15,8 @@ public class EntityContainer_Input : MonoBehaviour
     }
 
     private const float MoveSpeed = 3f;
+    // A drag shorter than this (cm) is a tap.
+    private const float DragDeadZone = 0.5f;
 
     private AEntityContainer container;
     private EntityCommandController commandController;
@@ -40,6 +43,19 @@ public class EntityContainer_Input : MonoBehaviour
         container = GetComponent<AEntityContainer>();
     }
 
+    private void OnEnable()
+    {
+        InputManager.GetInstance.ActionPanel.OnRelease += OnReleaseActionPanel;
+    }
+
+    private void OnDisable()
+    {
+        if (InputManager.HasInstance())
+        {
+            InputManager.GetInstance.ActionPanel.OnRelease -= OnReleaseActionPanel;
+        }
+    }
+
     public void SetAsAI() { InputType = InputTypes.AI; }
     public void SetAsNetwork() { InputType = InputTypes.Network; }
     public void SetAsPlayer() { InputType = InputTypes.Player; }
@@ -50,17 +66,60 @@ public class EntityContainer_Input : MonoBehaviour
 
     public void DoSkill(int skillIndex, int animationID, bool isChain)
     {
-        CommandController.DoSkill(container.Entity.SkillController.GetSkillForIndex(skillIndex));
+        // The local player's skill offers the partner's chain; the chained skill offers none.
+        if (CommandController.DoSkill(container.Entity.SkillController.GetSkillForIndex(skillIndex)) && !isChain && container == PlayerManager.GetInstance.MyPlayer)
+        {
+            FindObjectOfType<SkillUIManager>().DisplayChainChange();
+        }
+    }
+
+    private bool IsManual
+    {
+        get { return InputType == InputTypes.Player && BattleGameManager.GetInstance.CurrentInputType == BattleGameManager.PlayerInputTypes.Manual && container == PlayerManager.GetInstance.MyPlayer; }
+    }
+
+    private bool CanAct
+    {
+        get { return container.IsValid() && BattlePhaseManager.GetInstance.IsInBattle && !container.Entity.AbilityController.IsStunned && CommandController.CurrentCommand == null; }
+    }
+
+    private void OnReleaseActionPanel()
+    {
+        if (IsManual && CanAct && InputManager.GetInstance.ActionPanel.InputDirectionInCentimeters.magnitude <= DragDeadZone)
+        {
+            EntityController target = EnemyManager.GetInstance.GetClosestEnemyFromPos(container.Entity.LocalTransform.position);
+            if (target != null)
+            {
+                CommandController.TryAttack(target);
+            }
+        }
+    }
+
+    private void WalkAlongDrag(EntityController entity)
+    {
+        InputManager.InputPanel panel = InputManager.GetInstance.ActionPanel;
+        Vector3 drag = panel.InputDirectionInCentimeters;
+        if (panel.IsPressed && drag.magnitude > DragDeadZone)
+        {
+            Transform view = BattleCameraController.GetInstance.transform;
+            Vector3 direction = view.right * drag.x + view.forward * drag.y;
+            direction.y = 0f;
+            entity.LocalTransform.position += direction.normalized * MoveSpeed * Time.deltaTime;
+        }
     }
 
     private void Update()
     {
         EntityController entity = container.Entity;
-        if (!container.IsValid() || !BattlePhaseManager.GetInstance.IsInBattle || entity.AbilityController.IsStunned || CommandController.CurrentCommand != null)
+        if (!CanAct)
         {
             return;
         }
         var inputType = BattleGameManager.GetInstance.CurrentInputType;
+        if (IsManual)
+        {
+            WalkAlongDrag(entity);
+        }
         if (InputType == InputTypes.Network || (InputType == InputTypes.Player && inputType == BattleGameManager.PlayerInputTypes.Manual))
         {
             return;

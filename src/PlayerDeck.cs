@@ -58,6 +58,24 @@ public class PlayerDeck : MonoBehaviour
         ActivePlayer.Input.DoSkill(0, 0, true);
     }
 
+    /// <summary>
+    /// A waiting partner charges its SP, as the active one does (an inactive entity runs no update of its own).
+    /// </summary>
+    private void Update()
+    {
+        if (!SimpleSingleton<BattlePhaseManager>.GetInstance.IsInBattle)
+        {
+            return;
+        }
+        foreach (var player in Players)
+        {
+            if (player != ActivePlayer && !player.Entity.DeathController.IsDead)
+            {
+                player.Entity.CharacteristicsController.Update(Time.deltaTime);
+            }
+        }
+    }
+
     public void SetOwner(PhotonPlayer owner, int deckViewID, int[] playerViewIDs)
     {
         PhotonPlayer = owner;

@@ -85,6 +85,11 @@ public class GameBoot
                 Host.Tap();
                 Host.Frames(2);
                 return "tapped";
+            case "drag":
+                int dragFrames = rest.Length > 2 ? int.Parse(rest[2]) : 10;
+                Host.Drag(new Vector2((float)Convert(rest[0], typeof(float)), (float)Convert(rest[1], typeof(float))), dragFrames);
+                Host.Frames(dragFrames + 3);
+                return "dragged";
             case "call":
                 return Call(rest[0], rest.Skip(1).ToArray());
             case "text":
@@ -92,7 +97,7 @@ public class GameBoot
             case "show":
                 return Show();
             default:
-                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type.Method [args], text Type.Field words, show, quit)";
+                return "unknown command: " + words[0] + " (frames N, wait, tap, drag DX DY [FRAMES], call Type.Method [args], text Type.Field words, show, quit)";
         }
     }
 

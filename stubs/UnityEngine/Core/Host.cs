@@ -48,6 +48,8 @@ namespace UnityEngine
         }
 
         public static void Tap() { Input.QueueTap(); }
+        // A finger down at the screen centre, moved by the given pixels over the frames, then up.
+        public static void Drag(Vector2 by, int frames) { Input.QueueDrag(by, frames); }
         public static void PressKey(KeyCode key) { Input.QueueKey(key); }
         // IMGUI: the next pass's first GUILayout.Button whose text starts with these words is pressed;
         // the next TextField gets the typed text; GUILines holds what the last pass drew.

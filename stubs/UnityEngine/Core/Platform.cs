@@ -171,13 +171,15 @@ namespace UnityEngine
     }
 
     // Input as set by Host for one frame at a time: a tap is mouse button 0 (and one touch) down at the screen
-    // centre in one frame and up in the next.
+    // centre in one frame and up in the next; a drag holds it between them while it moves from the centre.
     public static class Input
     {
         sealed class FrameInput
         {
             internal bool down;
+            internal bool held;
             internal bool up;
+            internal Vector2 offset;
             internal readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         }
 
@@ -186,15 +188,15 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); } }
+        public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f + current.offset.x, Screen.height / 2f + current.offset.y, 0f); } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && current.down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && current.up; }
-        public static bool GetMouseButton(int button) { return button == 0 && current.down; }
+        public static bool GetMouseButton(int button) { return button == 0 && (current.down || current.held); }
         public static bool GetKeyDown(KeyCode key) { return current.keys.Contains(key); }
         public static bool GetKey(KeyCode key) { return current.keys.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool anyKeyDown { get { return current.down || current.keys.Count > 0; } }
-        public static int touchCount { get { return current.down || current.up ? 1 : 0; } }
+        public static int touchCount { get { return current.down || current.held || current.up ? 1 : 0; } }
 
         public static Touch[] touches
         {
@@ -207,13 +209,23 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Index out of bounds.");
             }
-            return new Touch { fingerId = 0, position = mousePosition, tapCount = 1, deltaTime = Time.unscaledDeltaTime, phase = current.down ? TouchPhase.Began : TouchPhase.Ended };
+            return new Touch { fingerId = 0, position = mousePosition, tapCount = 1, deltaTime = Time.unscaledDeltaTime, phase = current.down ? TouchPhase.Began : current.held ? TouchPhase.Moved : TouchPhase.Ended };
         }
 
         internal static void QueueTap()
         {
             queued.Enqueue(new FrameInput { down = true });
             queued.Enqueue(new FrameInput { up = true });
+        }
+
+        internal static void QueueDrag(Vector2 by, int frames)
+        {
+            queued.Enqueue(new FrameInput { down = true });
+            for (int i = 1; i <= frames; i++)
+            {
+                queued.Enqueue(new FrameInput { held = true, offset = by * ((float)i / frames) });
+            }
+            queued.Enqueue(new FrameInput { up = true, offset = by });
         }
 
         internal static void QueueKey(KeyCode key)
