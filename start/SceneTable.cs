@@ -34,8 +34,9 @@ public static class SceneTable
         TutorialButtons();
         // Battle: the managers and UI, the stage maps (enemy spawn points; 101000103 holds the boss), the victory stage.
         Host.Scenes["BattleScene"] = () => BattleScene();
-        foreach (string map in new[] { "101000101", "101000102", "101000103", "101000201", "101000202", "101000301" })
+        foreach (string map in new[] { "101000101", "101000102", "101000103", "101000201", "101000202", "101000301", "101000401" })
             Host.Scenes[map] = () => Stage(map == "101000103" ? 3 : map == "101000102" ? 2 : 1, map == "101000101" ? 2 : 1);
+        Host.Scenes["101000401"] += () => Root("ObjectiveItem", typeof(ItemEffect_ObjectiveItem)).transform.position = new Vector3(-4f, 0f, 3f); // a second relic off the road
         Host.Scenes["9001"] = () => Root("VictoryStage", typeof(SpawnPoint_Victory));
         foreach (string model in new[] { "1001002", "3001002", "6001003" })
             Host.Prefabs[model + "_VictoryModel"] = root => root.AddComponent<ModelInfos>();
@@ -76,6 +77,9 @@ public static class SceneTable
         cutIns.WinCutIn = new GameObject("Win", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
         cutIns.LoseCutIn = new GameObject("Lose", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
         cutIns.VictoryCutIn = new GameObject("Victory", typeof(CutInController_Animator)).GetComponent<CutInController_Animator>();
+        SkillUIManager skills = root.GetComponentInChildren<SkillUIManager>(true);
+        skills.ChainChangeContainer = Child<UITweener>(skills.transform, "ChainChange");
+        Child<Text>(skills.ChainChangeContainer.transform, "Label").text = "Chain"; // the chain change prompt's art
         BattleFXManager fx = root.GetComponentInChildren<BattleFXManager>(true);
         fx.FX_DropCoin = new GameObject("FX_DropCoin", typeof(FXController_Particle)).GetComponent<FXController_Particle>();
         fx.FX_DropCommon = new GameObject("FX_DropCommon", typeof(FXController_Particle)).GetComponent<FXController_Particle>();
