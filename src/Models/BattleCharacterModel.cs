@@ -14,12 +14,40 @@ namespace Models
 
         public static BattleCharacterModel FromCard(MasterData_Card card, int level)
         {
-            var player = new PlayerCharacterModel(card, level, 1);
+            return FromCharacter(new PlayerCharacterModel(card, level, 1));
+        }
+
+        /// <summary>
+        /// The figures the deck shows: the character's stats (gadgets, character level) with its passive skills' bonus,
+        /// the flat bonus added before the factor applies.
+        /// </summary>
+        public static BattleCharacterModel FromCharacter(PlayerCharacterModel player)
+        {
+            var card = player.Card;
+            var bonus = default(APassiveEffect.ParametersBonus);
+            foreach (var skill in player.PassiveSkills)
+            {
+                foreach (var effect in skill.SkillEffects)
+                {
+                    System.Type type;
+                    if (PassiveEffectData.GetEffectTypeForId.TryGetValue(effect.EffectType, out type))
+                    {
+                        bonus += ((APassiveEffect)System.Activator.CreateInstance(type)).GetParameterBonusForData(player, effect.effect_value);
+                    }
+                }
+            }
             return new BattleCharacterModel
             {
-                data_id = card.card_id, level = level, element_id = card.element_id, model_id = card.model_id, voice_id = card.voice_id,
-                hp = player.hp, sp = player.sp, atk = player.atk, def = player.def, name = card.card_name, MasterCard = card, skill_id = card.skill_id ?? new List<int>()
+                data_id = card.card_id, level = player.level, element_id = card.element_id, model_id = card.model_id, voice_id = card.voice_id,
+                hp = WithBonus(player.hp, bonus.bonus_HP, bonus.factor_HP), sp = WithBonus(player.sp, bonus.bonus_SP, bonus.factor_SP),
+                atk = WithBonus(player.atk, bonus.bonus_ATK, bonus.factor_ATK), def = WithBonus(player.def, bonus.bonus_DEF, bonus.factor_DEF),
+                name = card.card_name, MasterCard = card, skill_id = card.skill_id ?? new List<int>()
             };
+        }
+
+        private static int WithBonus(int stat, int flat, float factor)
+        {
+            return stat + flat + UnityEngine.Mathf.RoundToInt(factor * (stat + flat));
         }
     }
 }

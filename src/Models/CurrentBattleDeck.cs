@@ -15,7 +15,7 @@ namespace Models
 		public CurrentBattleDeck(PlayerInfoModel playerOwner)
 		{
 			PlayerOwner = playerOwner;
-			playerOwner.characters.ForEach(x => Characters.Add(BattleCharacterModel.FromCard(x.Card, x.level)));
+			playerOwner.characters.ForEach(x => Characters.Add(BattleCharacterModel.FromCharacter(x)));
 		}
 	}
 }

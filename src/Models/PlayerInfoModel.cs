@@ -31,7 +31,13 @@ namespace Models
 			model.view_id = userInfos.view_id;
 			if (userInfos.CurrentDeck != null)
 			{
-				model.characters = userInfos.CurrentDeck.DeckCharacters.FindAll(x => x.MainCard != null).ConvertAll<PlayerCharacterModel>(x => x.MainCard);
+				// Each card with its slot's gadgets and its character's level, as the deck shows it.
+				model.characters = userInfos.CurrentDeck.DeckCharacters.FindAll(x => x.MainCard != null).ConvertAll<PlayerCharacterModel>(x =>
+				{
+					PlayerCharacterModel character = new PlayerCharacterModel(x.MainCard);
+					character.SetGadgetsAndCharacterBonus(x.Gadgets, x.MainCard.UserCharacter.level);
+					return character;
+				});
 			}
 			return model;
 		}
