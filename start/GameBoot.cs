@@ -97,7 +97,7 @@ public class GameBoot
             case "show":
                 return Show();
             default:
-                return "unknown command: " + words[0] + " (frames N, wait, tap, drag DX DY [FRAMES], call Type.Method [args], text Type.Field words, show, quit)";
+                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type.Method [args], text Type.Field words, show, quit)";
         }
     }
 

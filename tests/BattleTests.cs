@@ -76,7 +76,7 @@ public class BattleTests
     }
 
     // Frames run faster than real time: each lets the server's thread answer.
-    static void Until(System.Func<bool> done, int frames)
+    internal static void Until(System.Func<bool> done, int frames)
     {
         for (int i = 0; i < frames && !done(); i++)
         {
@@ -158,5 +158,66 @@ public class BattleTests
         Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
         Assert.False(System.IO.File.Exists(FileTools.GetFullPath("battle_save")));
         Assert.Equal(-1, PlayerPrefsHelper.GetIntValue("key_save_battle_map_index", -1));
+    }
+
+    // Manual: a drag walks the hero along it as the battle camera sees it (turned a quarter here), a tap attacks.
+    [Fact]
+    public void AManualBattleIsWonWithDragAndTapAlone()
+    {
+        GameBoot game = StartQuest(1);
+        EntityController hero = PlayerManager.GetInstance.MyPlayer.Entity;
+        BattleCameraController.GetInstance.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        game.Run("drag 0 120 10");
+        Assert.True(hero.LocalTransform.position.x > 0.3f);
+        Assert.Equal(0f, hero.LocalTransform.position.z, 3);
+        Until(() => game.Run("tap") != null && SceneManager.GetActiveScene().name == "BattleResultScene", 3000);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, System.Convert.ToInt32(WebModelData.GetInstance.CurrentQuestModel.Data.QuestResultData["win"]));
+    }
+
+    [Fact]
+    public void ASkillOffersTheChainChangeOnceTheWaitingPartnerHasChargedItsSPAndTheChainPassesToIt()
+    {
+        StartQuest(1);
+        PlayerDeck deck = PlayerManager.GetInstance.MyDeck;
+        AEntityContainer partner = deck.GetInactivePlayer();
+        SkillUIManager skills = Object.FindObjectOfType<SkillUIManager>();
+        Until(() => partner.Entity.SkillController.ActiveSkillList[0].HasEnoughSP && deck.ActivePlayer.Entity.SkillController.ActiveSkillList[0].CanBeUsed, 900);
+        Assert.False(skills.ChainChangeContainer.gameObject.activeSelf);
+        skills.CurrentSkillSet.SkillUIControllers[0].OnTap_Skill();
+        Assert.True(skills.ChainChangeContainer.gameObject.activeSelf);
+        skills.OnTap_SkillChain();
+        Assert.Equal(partner, PlayerManager.GetInstance.MyPlayer);
+        Assert.Equal(EntityCommandController.PlayerActions.Skill, partner.Input.CommandController.CurrentCommand.playerAction);
+    }
+
+    [Fact]
+    public void SurviveIsWonWhenItsTimeRunsOut()
+    {
+        StartQuest(6);
+        RunUntilScene("BattleResultScene", 4500);
+        Assert.Equal("Hold the Ford", WebModelData.GetInstance.CurrentQuestModel.SelectedQuest.name);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheSafeAreaIsWonByWalkingIntoIt()
+    {
+        GameBoot game = StartQuest(7);
+        game.Run("drag 0 300 60");
+        RunUntilScene("BattleResultScene", 900);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheItemMissionWantsBothRelicsPickedUp()
+    {
+        GameBoot game = StartQuest(8);
+        game.Run("drag 0 300 40");
+        Assert.Single(Object.FindObjectsOfType<ItemEffect_ObjectiveItem>(), x => x.isActiveAndEnabled);
+        Assert.Equal(BattlePhaseManager.States.Battle, BattlePhaseManager.GetInstance.CurrentState);
+        game.Run("drag -300 0 60");
+        RunUntilScene("BattleResultScene", 900);
+        Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
     }
 }

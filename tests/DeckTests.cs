@@ -131,4 +131,28 @@ public class DeckTests
         Assert.Equal(1, ServerDeck(game, 2).characters[0].user_card_id);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void TheBattlesHeroHasTheFiguresTheDeckShowsWithItsGadget()
+    {
+        GameBoot game = AtDeckEdition();
+        MainUI_Deck_CharacterEntry first = Decks.DeckEntries[0].Characters[0];
+        first.OnTap_SubCard(0);
+        game.Wait();
+        Picker.GadgetInventory.gadgetEntries.Single().OnTap();
+        Picker.ObjectConfirmation.OnTap_Confirm();
+        game.Wait();
+        UIObjectDetails shown = first.CardDetails;
+        string[] figures = { shown.HP.text, shown.SP.text, shown.ATK.text, shown.DEF.text };
+        Assert.Equal("209", shown.ATK.text);
+
+        // The quest's deck as its start builds it.
+        Models.QuestModel quest = WebModelData.GetInstance.CurrentQuestModel;
+        quest.SelectedQuest = WebModelData.GetInstance.MasterData.Quests.Find((Models.MasterData_Quest x) => x.quest_id == 1);
+        quest.CurrentDeck = new Models.CurrentBattleDeck(Models.PlayerInfoModel.GenerateMyModel());
+        WorldManager.LoadLevel("BattleScene", true);
+        BattleTests.Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 900);
+        Scenes.BattleMain.EntityCharacteristicsController hero = PlayerManager.GetInstance.MyPlayer.Entity.CharacteristicsController;
+        Assert.Equal(figures, new[] { hero.MaxHP, hero.MaxSP, hero.ATK, hero.DEF }.Select(x => x.ToString()));
+    }
 }
