@@ -12,6 +12,7 @@ public class AssetBundleBatchDownloader : MonoBehaviour
     /// </summary>
     static public readonly List<string> BundlePack_Static = new List<string>()
     {
+        "sounds/se/common",
         "sounds/se/jingle"
     };
     static public readonly string[] BundlePack_Base = new string[]

@@ -91,8 +91,10 @@ public class GameBoot
                 return Text(rest[0], string.Join(" ", rest.Skip(1)));
             case "show":
                 return rest.Length > 0 ? Show(rest[0]) : Show();
+            case "press":
+                return Press(rest[0]);
             default:
-                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type[#N].Method [args], text Type[#N].Field words, show [Type], quit)";
+                return "unknown command: " + words[0] + " (frames N, wait, tap, call Type[#N].Method [args], text Type[#N].Field words, show [Type], press Type[#N].Field, quit)";
         }
     }
 
@@ -142,6 +144,13 @@ public class GameBoot
         text.AppendLine("menu: " + (menu != null ? menu.MenuType.ToString() : ""));
         List<string> dialogs = Live<ADialog>().Where(d => d.gameObject.activeInHierarchy).Select(d => d.GetType().Name).ToList();
         text.AppendLine("dialogs: " + string.Join(", ", dialogs));
+        // The music playing and the sound effect of SoundManager's pool played last.
+        if (SoundManager.HasInstance())
+        {
+            AudioSource bgm = SoundManager.GetInstance.BGMAudioSource;
+            AudioSource se = Host.LastPlayed(SoundManager.GetInstance.GetComponentsInChildren<AudioSource>(true).Where(a => a.name.StartsWith("SEAudioSource")));
+            text.AppendLine("sound: bgm " + (bgm.isPlaying ? bgm.clip.name : "none") + ", last se " + (se != null ? se.clip.name : "none"));
+        }
         foreach (UnityEngine.UI.Text label in Live<UnityEngine.UI.Text>())
         {
             if (label.gameObject.activeInHierarchy && label.enabled && !string.IsNullOrEmpty(label.text))
@@ -241,6 +250,28 @@ public class GameBoot
         }
         Host.Frame();
         return "typed " + target;
+    }
+
+    /// <summary>Presses the button in a field (a Button or its object) of the live component of that type (the Nth for
+    /// Type#N) as a tap on it would: each click handler of its object hears the click.</summary>
+    public string Press(string target)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(TypeName(target.Substring(0, dot)));
+        Component owner = Find(type, Index(target.Substring(0, dot)));
+        FieldInfo field = type.GetField(target.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+        object value = owner != null && field != null ? field.GetValue(owner) : null;
+        GameObject button = value is Component component ? component.gameObject : value as GameObject;
+        if (button == null || !button.activeInHierarchy)
+        {
+            return "no active button " + target;
+        }
+        foreach (UnityEngine.EventSystems.IPointerClickHandler handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+        {
+            handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerPress = button });
+        }
+        Host.Frame();
+        return "pressed " + target;
     }
 
     /// <summary>Every live component of type T, active ones first.</summary>

@@ -45,6 +45,18 @@ public static class SceneTable
         Host.Scenes["BattleResultScene"] = () => BattleResultScene();
         Host.Prefabs["Result/Event001001_QuestResult"] = root => root.AddComponent<EventPointController>();
         Host.Scenes["RefreshAPIScene"] = () => Root("RefreshAPIScene", typeof(RefreshAPISceneController));
+        SceneManager.sceneLoaded -= ButtonSounds;
+        SceneManager.sceneLoaded += ButtonSounds;
+    }
+
+    // Each button of a loaded scene carries its click sound, as the editor's button prefab does.
+    static void ButtonSounds(Scene scene, LoadSceneMode mode)
+    {
+        foreach (Button button in scene.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<Button>(true)))
+        {
+            if (button.GetComponent<UIButtonSound>() == null)
+                button.gameObject.AddComponent<UIButtonSound>();
+        }
     }
 
     // The result: its stages, four mission rows and four player rows with their leader card's template.

@@ -66,6 +66,7 @@ public class BattleResultTests
         Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
         BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
         Until(() => result.dropController.RankUpController.gameObject.activeSelf && result.dropController.RankUpController.Level_Now.text == "5", 900);
+        Assert.Contains("last se jin_2", game.Show()); // the rank up's jingle
         result.dropController.RankUpController.OnTap_OK();
         Until(() => result.dropController.EntryHolder.childCount == 1, 900);
         Assert.Equal(1, result.dropController.EntryHolder.childCount);

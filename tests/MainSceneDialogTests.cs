@@ -183,9 +183,6 @@ public class MainSceneDialogTests
         AudioSource bgm = SoundManager.GetInstance.BGMAudioSource;
         Assert.True(bgm.isPlaying && bgm.clip.name == "title" && bgm.volume == 0.25f);
 
-        // PlaySE reads loaded bundles only, and no pack holds the common sound effects: the game's loader is asked for them.
-        AssetLoader.LoadBundleAsync("sounds/se/common");
-        game.Wait();
         new GameObject("Button", typeof(Button), typeof(UIButtonSound)).GetComponent<Button>().onClick.Invoke();
         Assert.Equal(0.5f, Playing("se1").volume);
 

@@ -101,6 +101,18 @@ public class MainSceneTests
         Assert.Empty(Host.Errors);
     }
 
+    // A typed press of a portal button reaches its click sound as a tap would; show tells the sound effect played last.
+    [Fact]
+    public void APressedButtonPlaysItsClickSoundAndShowTellsIt()
+    {
+        GameBoot game = NextStart(FirstStart());
+        Assert.Contains("sound: bgm 2, last se none", game.Show());
+        game.Run("press MainUI_PortalController.GachaButton");
+        game.Wait();
+        Assert.Equal(Menu.Gasha, Menus.CurrentMenu.MenuType);
+        Assert.Contains("sound: bgm 2, last se se1", game.Show());
+    }
+
     [Fact]
     public void ThePortalOpensTheCardGachaAndQuestMenusBackReturnsAndEscapeAtHomeAsksToQuit()
     {

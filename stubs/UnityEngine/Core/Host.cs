@@ -55,6 +55,20 @@ namespace UnityEngine
         public static void TypeGUIText(string text) { GUILayout.typed = text; }
         public static IReadOnlyList<string> GUILines { get { return GUILayout.lines; } }
 
+        // Of these audio sources, the one whose clip was played last, or null when none played.
+        public static AudioSource LastPlayed(IEnumerable<AudioSource> sources)
+        {
+            AudioSource last = null;
+            foreach (AudioSource source in sources)
+            {
+                if (source.playOrder > (last == null ? 0 : last.playOrder))
+                {
+                    last = source;
+                }
+            }
+            return last;
+        }
+
         public static IEnumerable<GameObject> AllObjects()
         {
             var result = new List<GameObject>();

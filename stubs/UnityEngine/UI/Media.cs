@@ -127,6 +127,8 @@ namespace UnityEngine
     {
         bool playing, paused, timeSet;
         float position, startedAt;
+        static int plays;
+        internal int playOrder; // for Host.LastPlayed
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
@@ -153,6 +155,7 @@ namespace UnityEngine
             playing = clip != null;
             paused = timeSet = false;
             startedAt = Time.unscaledTime;
+            playOrder = playing ? ++plays : playOrder;
         }
 
         public void Stop()
