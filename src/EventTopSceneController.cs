@@ -27,6 +27,13 @@ public class EventTopSceneController : AUIMenuEventListener {
 		base.OnMenuDeactivate();
 	}
 
+	// Leaving the event (its menus closed, as on the way home) brings back the top screen's BGM,
+	// as leaving an event's area list does.
+	public override void OnRemoveFromHistory() {
+		base.OnRemoveFromHistory();
+		SoundManager.FadeOutFadeInBGM("2", 0.3f);
+	}
+
 	public void Refresh(){
 		if(eventUIController != null) {
 			eventUIController.SettingData();

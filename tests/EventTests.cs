@@ -52,6 +52,18 @@ public class EventTests
         Assert.Equal(Menu.Home, UIMenuManager.GetInstance.CurrentMenu.MenuType);
     }
 
+    // The event's music plays on its top; back from there to Home the home music plays again.
+    [Fact]
+    public void BackFromTheEventTopToHomePlaysTheHomeMusicAgain()
+    {
+        GameBoot game = AtEventTop(0);
+        Assert.True(SoundManager.PlayingBGMNameCheck("bgm_event_01"));
+        game.Run("call UIBackButtonController.OnTap_Back");
+        game.Wait();
+        Assert.Equal(Menu.Home, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.True(SoundManager.PlayingBGMNameCheck("2"));
+    }
+
     [Fact]
     public void AnExchangeSpendsThePointsForItsRewardAndAnOfferAtItsLimitIsRefused()
     {
