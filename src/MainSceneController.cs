@@ -84,7 +84,7 @@ public class MainSceneController : ASceneController {
 
 	/// <summary>
 	/// Order matters: login bonus first, then wait for the present menu to close or for the world
-	/// to be ready, then news or the save prompt.
+	/// to be ready, then the full box warning, then news or the save prompt.
 	/// </summary>
 	private IEnumerator DoProcess_IE() {
 		yield return this.DoLoginBonusCheck();
@@ -94,6 +94,10 @@ public class MainSceneController : ASceneController {
 			yield break;
 		}
 		
+		// The present menu the bonus opens is still loading when the bonus closes.
+		while (MonoSingleton<WorldManager>.GetInstance.HasLoadingLock(MonoSingleton<UIMenuManager>.GetInstance)) {
+			yield return null;
+		}
 		if (MonoSingleton<UIMenuManager>.GetInstance.CurrentMenu != null) {
 			while (MonoSingleton<UIMenuManager>.GetInstance.CurrentMenu != null && MonoSingleton<UIMenuManager>.GetInstance.CurrentMenu.MenuType == UIMenuDefinitions.Menu.Present) {
 				yield return null;
@@ -103,6 +107,8 @@ public class MainSceneController : ASceneController {
 				yield return null;
 			}
 		}
+
+		MonoSingleton<WebModelData>.GetInstance.UserInfos.CheckInventorySpace();
 
 		// Forced news shows only when there is no save to resume. A save takes priority with the
 		// resume prompt.

@@ -101,6 +101,27 @@ public class MainSceneTests
         Assert.Empty(Host.Errors);
     }
 
+    // A full card box (3 of 3) is told of at MainScene's start once the bonus screens and the presents are closed; its
+    // OK opens the card menu.
+    [Fact]
+    public void AFullCardBoxIsToldOfAfterTheBonusAndPresentsAndOKOpensTheCardMenu()
+    {
+        GameBoot game = LoginTests.LogInNewPlayer();
+        game.Server.State.Users[0].data.tutorial = (int)TutorialManager.TutorialSteps.Finished;
+        game.Server.State.Users[0].data.item.Find(i => i.id == 5).num = 3;
+        game.Server.State.Save(System.IO.Path.Combine(game.DataDir, "server.json"));
+        game = NextStart(game);
+        Dialogs.LoginBonusDialog.OnTap_Button();
+        Dialogs.LoginBonusDialog.OnTap_Button();
+        game.Wait();
+        Assert.Equal(Menu.Present, Menus.CurrentMenu.MenuType);
+        Assert.False(Dialogs.OKController.IsOpen);
+        Do(game, "UIBackButtonController.OnTap_Back");
+        Assert.Equal(Localization.Get("ERROR_CARD_MAX_COUNT"), Dialogs.OKController.Content.text);
+        Do(game, "DialogOKController.OnTap_OK");
+        Assert.Equal(Menu.CardMenu, Menus.CurrentMenu.MenuType);
+    }
+
     // A typed press of a portal button reaches its click sound as a tap would; show tells the sound effect played last.
     [Fact]
     public void APressedButtonPlaysItsClickSoundAndShowTellsIt()
