@@ -49,10 +49,11 @@ public static class SceneTable
         SceneManager.sceneLoaded += ButtonSounds;
     }
 
-    // Each button of a loaded scene carries its click sound, as the editor's button prefab does.
+    // Each button carries its click sound, as the editor's button prefab does: on each scene load, the buttons of the
+    // scene and of those it kept (BaseScene's dialogs).
     static void ButtonSounds(Scene scene, LoadSceneMode mode)
     {
-        foreach (Button button in scene.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<Button>(true)))
+        foreach (Button button in Host.AllObjects().SelectMany(o => o.GetComponents<Button>()))
         {
             if (button.GetComponent<UIButtonSound>() == null)
                 button.gameObject.AddComponent<UIButtonSound>();

@@ -122,16 +122,17 @@ public class MainSceneTests
         Assert.Equal(Menu.CardMenu, Menus.CurrentMenu.MenuType);
     }
 
-    // A typed press of a portal button reaches its click sound as a tap would; show tells the sound effect played last.
+    // A typed press of a dialog's button reaches its click sound as a tap would; show tells the sound effect played last.
     [Fact]
-    public void APressedButtonPlaysItsClickSoundAndShowTellsIt()
+    public void APressedDialogButtonPlaysItsClickSoundAndShowTellsIt()
     {
         GameBoot game = NextStart(FirstStart());
+        Do(game, "MainUI_PortalController.Tap_Gacha");
+        Do(game, "MainUI_GachaButtonEntry.OnTap_Entry");
         Assert.Contains("sound: bgm 2, last se none", game.Show());
-        game.Run("press MainUI_PortalController.GachaButton");
-        game.Wait();
-        Assert.Equal(Menu.Gasha, Menus.CurrentMenu.MenuType);
+        game.Run("press DialogYESNOController.YESButton");
         Assert.Contains("sound: bgm 2, last se se1", game.Show());
+        Assert.True(Object.FindObjectOfType<MainUI_GachaController>().IsExecutingGacha);
     }
 
     [Fact]
