@@ -262,11 +262,12 @@ public class GameBoot
         FieldInfo field = type.GetField(target.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         object value = owner != null && field != null ? field.GetValue(owner) : null;
         GameObject button = value is Component component ? component.gameObject : value as GameObject;
-        if (button == null || !button.activeInHierarchy)
+        UnityEngine.EventSystems.IPointerClickHandler[] handlers = button != null && button.activeInHierarchy ? button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>() : null;
+        if (handlers == null || handlers.Length == 0)
         {
             return "no active button " + target;
         }
-        foreach (UnityEngine.EventSystems.IPointerClickHandler handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+        foreach (UnityEngine.EventSystems.IPointerClickHandler handler in handlers)
         {
             handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerPress = button });
         }
