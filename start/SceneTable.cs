@@ -46,6 +46,19 @@ public static class SceneTable
         Host.Scenes["BattleResultScene"] = () => BattleResultScene();
         Host.Prefabs["Result/Event001001_QuestResult"] = root => root.AddComponent<EventPointController>();
         Host.Scenes["RefreshAPIScene"] = () => Root("RefreshAPIScene", typeof(RefreshAPISceneController));
+        SceneManager.sceneLoaded -= ButtonSounds;
+        SceneManager.sceneLoaded += ButtonSounds;
+    }
+
+    // Each button carries its click sound, as the editor's button prefab does: on each scene load, the buttons of the
+    // scene and of those it kept (BaseScene's dialogs).
+    static void ButtonSounds(Scene scene, LoadSceneMode mode)
+    {
+        foreach (Button button in Host.AllObjects().SelectMany(o => o.GetComponents<Button>()))
+        {
+            if (button.GetComponent<UIButtonSound>() == null)
+                button.gameObject.AddComponent<UIButtonSound>();
+        }
     }
 
     // The result: its stages, four mission rows and four player rows with their leader card's template.
