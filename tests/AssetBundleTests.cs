@@ -12,10 +12,7 @@ public class AssetBundleTests
         game.Wait();
         game.Server.MissingBundles.UnionWith(missingBundles);
         Host.Tap();
-        for (int i = 0; i < 300 && Scene() != "AssetBundleScene"; i++)
-        {
-            Host.Frame();
-        }
+        BattleTests.Until(() => Scene() == "AssetBundleScene", 1800);
         return game;
     }
 

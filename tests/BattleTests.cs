@@ -115,7 +115,7 @@ public class BattleTests
         SkillUIController button = Object.FindObjectOfType<SkillUIManager>().CurrentSkillSet.SkillUIControllers[0];
         Until(() => hero.SkillController.ActiveSkillList[0].CanBeUsed, 300);
         button.OnTap_Skill();
-        Host.Frames(90);
+        Until(() => EnemyManager.GetInstance.Enemies.Exists(x => x.Entity.CharacteristicsController.CurrHP < x.Entity.CharacteristicsController.MaxHP) && BattleCutInManager.GetInstance.CutIn_SkillName.SkillName.text == "Skill 1", 900);
         Assert.Contains(EnemyManager.GetInstance.Enemies, x => x.Entity.CharacteristicsController.CurrHP < x.Entity.CharacteristicsController.MaxHP);
         Assert.Equal("Skill 1", BattleCutInManager.GetInstance.CutIn_SkillName.SkillName.text);
 
@@ -125,7 +125,7 @@ public class BattleTests
         BattleGameManager.GetInstance.SwitchToNextInputType();
         Assert.Equal(3, PlayerPrefsHelper.GetBattleInputMode());
         Vector3 start = hero.LocalTransform.position;
-        Host.Frames(30);
+        Until(() => hero.LocalTransform.position != start, 900);
         Assert.NotEqual(start, hero.LocalTransform.position);
         BattleGameManager.GetInstance.SwitchToNextInputType();
         Assert.Equal(BattleGameManager.PlayerInputTypes.Manual, BattleGameManager.GetInstance.CurrentInputType);

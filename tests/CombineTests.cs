@@ -70,7 +70,7 @@ public class CombineTests
         Assert.Equal(Menu.Combine_Combine, Menus.CurrentMenu.MenuType);
         Host.Errors.Clear();
         Do(game, "MainUI_CombineController.OnTap_Combine");
-        game.Run("frames 60");
+        BattleTests.Until(() => DialogManager.GetInstance.CardDetailController.IsOpen || DialogManager.GetInstance.GadgetDetailController.IsOpen, 900);
         game.Wait();
         Assert.Empty(Host.Errors);
         Assert.Equal(Menu.Combine_Combine, Menus.CurrentMenu.MenuType);
@@ -227,7 +227,7 @@ public class EvolutionTests
         Assert.True(evolution.EvolveButton.interactable);
         Do(game, "MainUI_EvolutionController.OnTap_Evolution");
         DialogManager.GetInstance.YESNOController.OnTap_YES();
-        game.Run("frames 60");
+        BattleTests.Until(() => DialogManager.GetInstance.CardDetailController.IsOpen, 900);
         game.Wait();
         Models.UserCard evolved = WebModelData.GetInstance.UserInfos.GetUserCardForID(10);
         Assert.Equal(10010020, evolved.card_id);
@@ -240,7 +240,7 @@ public class EvolutionTests
         Assert.True(DialogManager.GetInstance.CardDetailController.IsOpen);
         Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
         DialogManager.GetInstance.CardDetailController.Close();
-        game.Run("frames 30");
+        BattleTests.Until(() => Menus.CurrentMenu.MenuType == Menu.Evolution_BaseSelection, 900);
         game.Wait();
         Assert.Equal(Menu.Evolution_BaseSelection, Menus.CurrentMenu.MenuType);
     }

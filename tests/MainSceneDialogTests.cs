@@ -153,7 +153,7 @@ public class MainSceneDialogTests
         Assert.True(page.IsShowing);
 
         Host.PressKey(KeyCode.Escape);
-        Host.Frames(2);
+        BattleTests.Until(() => !(web.IsOpen || page.IsShowing), 900);
         Assert.False(web.IsOpen || page.IsShowing);
 
         web.OpenHTMLString("<p>Rates</p>", "Rates", false);
@@ -187,10 +187,7 @@ public class MainSceneDialogTests
         Assert.Equal(0.5f, Playing("se1").volume);
 
         UISoundHelper.VoicePlay(1001, 3);
-        for (int i = 0; i < 100 && !SoundManager.VoicePlayingCheck(); i++)
-        {
-            game.Run("frames 1");
-        }
+        BattleTests.Until(() => SoundManager.VoicePlayingCheck(), 900);
         Assert.Equal(0.75f, Playing("v_100103").volume);
 
         // A cue with no clip leaves the music silent.

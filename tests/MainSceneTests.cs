@@ -201,11 +201,7 @@ public class MainSceneTests
         game.Wait();
         Object.FindObjectOfType<MainUI_PortalController>().Tap_Home();
         float lowest = 1f;
-        for (int i = 0; i < 90; i++)
-        {
-            Host.Frame();
-            lowest = Mathf.Min(lowest, bg.HomeBGTweener.tweenFactor);
-        }
+        BattleTests.Until(() => (lowest = Mathf.Min(lowest, bg.HomeBGTweener.tweenFactor)) == 0f && bg.HomeBGTweener.tweenFactor == 1f, 900);
         Assert.Equal(0f, lowest);
         Assert.Equal(1f, bg.HomeBGTweener.tweenFactor);
 

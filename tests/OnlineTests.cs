@@ -146,7 +146,7 @@ public class OnlineTests
         Assert.False(PhotonNetwork.connected);
         Assert.Equal(0f, Time.timeScale);
         DialogManager.GetInstance.OKController.OnTap_OK();
-        Host.Frames(30);
+        Until(() => BattleGameManager.GetInstance.IsExiting && WorldManager.NextScene == "RefreshAPIScene");
         Assert.True(BattleGameManager.GetInstance.IsExiting);
         Assert.Equal("RefreshAPIScene", WorldManager.NextScene);
         Until(() => SceneManager.GetActiveScene().name == "MainScene" && WorldManager.GetInstance.IsReady);

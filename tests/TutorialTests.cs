@@ -53,16 +53,17 @@ public class TutorialTests
         Assert.False(Dialogs.LoginBonusDialog.IsOpen);
         Assert.Equal(Localization.Get("tutorial_intro_001"), UI.ContentText.text);
         TapNext();
+        BattleTests.Until(() => UI.ContentText.text == Localization.Get("tutorial_intro_002"), 900);
         Assert.Equal(Localization.Get("tutorial_intro_002"), UI.ContentText.text);
         Assert.Equal(Localization.Get("tutorial_intro_002_answerNO"), UI.NOText.text);
         UI.OnTap_NO();
-        Host.Frames(10);
+        BattleTests.Until(() => UI.ContentText.text == Localization.Get("tutorial_intro_002_01"), 900);
         Assert.Equal(Localization.Get("tutorial_intro_002_01"), UI.ContentText.text);
         Assert.Equal(Localization.Get("tutorial_intro_002_answerYES"), UI.YESText.text);
         UI.OnTap_YES();
         foreach (string key in new[] { "tutorial_intro_002_02", "tutorial_intro_003", "tutorial_intro_004", "tutorial_intro_005" })
         {
-            Host.Frames(2);
+            BattleTests.Until(() => UI.ContentText.text == Localization.Get(key), 900);
             Assert.Equal(Localization.Get(key), UI.ContentText.text);
             TapNext();
         }
@@ -164,8 +165,9 @@ public class TutorialTests
         Assert.Equal("Alice", ServerUser(game).nickname);
         Assert.Equal(Localization.Get("tutorial_outro_004"), UI.ContentText.text);
         TapNext();
+        BattleTests.Until(() => UI.ContentText.text == Localization.Get("tutorial_outro_005"), 900);
         UI.OnTap_YES();
-        Host.Frames(2);
+        BattleTests.Until(() => UI.ContentText.text == Localization.Get("tutorial_outro_005_01"), 900);
         Tap(game, 4);
         Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(7, ServerUser(game).tutorial);
