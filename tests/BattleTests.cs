@@ -191,13 +191,24 @@ public class BattleTests
         Assert.Equal(EntityCommandController.PlayerActions.Skill, partner.Input.CommandController.CurrentCommand.playerAction);
     }
 
+    // The ford's foe fells a party that stands still before the time runs out; one kept away from it survives.
     [Fact]
     public void SurviveIsWonWhenItsTimeRunsOut()
     {
-        StartQuest(6);
+        GameBoot game = StartQuest(6);
+        game.Run("drag 0 -300 3600");
         RunUntilScene("BattleResultScene", 4500);
         Assert.Equal("Hold the Ford", WebModelData.GetInstance.CurrentQuestModel.SelectedQuest.name);
         Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void SurviveIsLostWhenThePartyFallsFirst()
+    {
+        StartQuest(6);
+        RunUntilScene("RefreshAPIScene", 4500);
+        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, System.Convert.ToInt32(WebModelData.GetInstance.CurrentQuestModel.Data.QuestResultData["win"]));
     }
 
     [Fact]
