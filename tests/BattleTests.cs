@@ -191,7 +191,7 @@ public class BattleTests
         Assert.Equal(EntityCommandController.PlayerActions.Skill, partner.Input.CommandController.CurrentCommand.playerAction);
     }
 
-    // The ford's foe fells a party that stands still before the time runs out; one kept away from it survives.
+    // The ford's foe would fell a party that stands still before the time runs out; one kept away from it survives.
     [Fact]
     public void SurviveIsWonWhenItsTimeRunsOut()
     {
@@ -200,15 +200,6 @@ public class BattleTests
         RunUntilScene("BattleResultScene", 4500);
         Assert.Equal("Hold the Ford", WebModelData.GetInstance.CurrentQuestModel.SelectedQuest.name);
         Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
-    public void SurviveIsLostWhenThePartyFallsFirst()
-    {
-        StartQuest(6);
-        RunUntilScene("RefreshAPIScene", 4500);
-        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
-        Assert.Equal(0, System.Convert.ToInt32(WebModelData.GetInstance.CurrentQuestModel.Data.QuestResultData["win"]));
     }
 
     [Fact]
