@@ -32,6 +32,31 @@ public abstract class APassiveEffect
 
     public abstract ParametersBonus GetParameterBonusForData(PlayerCharacterModel characterModel, float value);
 
+    /// <summary>
+    /// The bonus of all the character's passive skill effects, as its details and the battle apply it.
+    /// </summary>
+    public static ParametersBonus GetParametersBonus(PlayerCharacterModel characterModel)
+    {
+        ParametersBonus bonus = default(ParametersBonus);
+        for (int i = 0; i < characterModel.PassiveSkills.Count; i++)
+        {
+            for (int j = 0; j < characterModel.PassiveSkills[i].SkillEffects.Count; j++)
+            {
+                MasterData_PassiveSkillEffect masterData_PassiveSkillEffect = characterModel.PassiveSkills[i].SkillEffects[j];
+                System.Type value = null;
+                // Effect ids with no registered type add nothing.
+                bool num = PassiveEffectData.GetEffectTypeForId.TryGetValue(masterData_PassiveSkillEffect.EffectType, out value);
+                if (num)
+                {
+                    // A fresh instance per effect. Only its bonus result is kept.
+                    APassiveEffect aPassiveEffect = System.Activator.CreateInstance(value) as APassiveEffect;
+                    bonus += aPassiveEffect.GetParameterBonusForData(characterModel, masterData_PassiveSkillEffect.effect_value);
+                }
+            }
+        }
+        return bonus;
+    }
+
     protected static bool IsFactor(float value)
     {
         return value < 1f;

@@ -158,23 +158,7 @@ public class UIObjectDetails : MonoBehaviour
 		{
 			return;
 		}
-		APassiveEffect.ParametersBonus bonus = default(APassiveEffect.ParametersBonus);
-		for (int i = 0; i < characterModel.PassiveSkills.Count; i++)
-		{
-			for (int j = 0; j < characterModel.PassiveSkills[i].SkillEffects.Count; j++)
-			{
-				MasterData_PassiveSkillEffect masterData_PassiveSkillEffect = characterModel.PassiveSkills[i].SkillEffects[j];
-				Type value = null;
-				// Effect ids with no registered type add nothing.
-				bool num = PassiveEffectData.GetEffectTypeForId.TryGetValue(masterData_PassiveSkillEffect.EffectType, out value);
-				if (num)
-				{
-					// A fresh instance per effect. Only its bonus result is kept.
-					APassiveEffect aPassiveEffect = Activator.CreateInstance(value) as APassiveEffect;
-					bonus += aPassiveEffect.GetParameterBonusForData(characterModel, masterData_PassiveSkillEffect.effect_value);
-				}
-			}
-		}
+		APassiveEffect.ParametersBonus bonus = APassiveEffect.GetParametersBonus(characterModel);
 		// The flat bonus is added before the factor applies to base plus flat. With hp 1000,
 		// bonus_HP 100 and factor_HP 0.1: 100 + round(0.1 × 1100) = 210, shown as 1210. The stored
 		// bonus also feeds the comparison colours.

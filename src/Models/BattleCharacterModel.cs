@@ -24,18 +24,7 @@ namespace Models
         public static BattleCharacterModel FromCharacter(PlayerCharacterModel player)
         {
             var card = player.Card;
-            var bonus = default(APassiveEffect.ParametersBonus);
-            foreach (var skill in player.PassiveSkills)
-            {
-                foreach (var effect in skill.SkillEffects)
-                {
-                    System.Type type;
-                    if (PassiveEffectData.GetEffectTypeForId.TryGetValue(effect.EffectType, out type))
-                    {
-                        bonus += ((APassiveEffect)System.Activator.CreateInstance(type)).GetParameterBonusForData(player, effect.effect_value);
-                    }
-                }
-            }
+            var bonus = APassiveEffect.GetParametersBonus(player);
             return new BattleCharacterModel
             {
                 data_id = card.card_id, level = player.level, element_id = card.element_id, model_id = card.model_id, voice_id = card.voice_id,

@@ -45,7 +45,8 @@ namespace GameServer
             return Answer(u, "gadget", gadget);
         }
 
-        private static IEnumerable<int> Ids(JsonObject req)
+        // The ids of material_ids, also those of an evolution.
+        internal static IEnumerable<int> Ids(JsonObject req)
         {
             return req["material_ids"].AsArray().Select(n => (int)n);
         }

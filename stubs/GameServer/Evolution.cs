@@ -15,7 +15,7 @@ namespace GameServer
         {
             Card card = u.data.card.Find(c => c.id == (int)req["base_id"]);
             JsonElement row = Row("CardEvolutions", "card_id", card.card_id, (int)req["evolution_id"]);
-            List<Card> materials = Ids(req).Select(id => u.data.card.Find(c => c.id == id && c != card)).ToList();
+            List<Card> materials = Combine.Ids(req).Select(id => u.data.card.Find(c => c.id == id && c != card)).ToList();
             if (row.ValueKind == JsonValueKind.Undefined || card.level < Max("Cards", "card_id", card.card_id)
                 || !Take(u, row, 1, materials, m => m.card_id))
             {
@@ -32,7 +32,7 @@ namespace GameServer
         {
             Gadget gadget = u.data.gadget.Find(g => g.id == (int)req["base_id"]);
             JsonElement row = Row("GadgetEvolutions", "gadget_id", gadget.gadget_id, (int)req["evolution_id"]);
-            List<Gadget> materials = Ids(req).Select(id => u.data.gadget.Find(g => g.id == id && g != gadget)).ToList();
+            List<Gadget> materials = Combine.Ids(req).Select(id => u.data.gadget.Find(g => g.id == id && g != gadget)).ToList();
             if (row.ValueKind == JsonValueKind.Undefined || gadget.level < Max("Gadgets", "gadget_id", gadget.gadget_id)
                 || !Take(u, row, 2, materials, m => m.gadget_id))
             {
@@ -43,11 +43,6 @@ namespace GameServer
             gadget.level = 1;
             gadget.exp = 0;
             return Answer(u, "gadget", gadget);
-        }
-
-        private static IEnumerable<int> Ids(JsonObject req)
-        {
-            return req["material_ids"].AsArray().Select(n => (int)n);
         }
 
         private static JsonElement Row(string table, string key, int id, int evolutionID)
