@@ -23,7 +23,8 @@ public class GameBoot
 
     public GameServer.Server Server { get; private set; }
 
-    public static GameBoot Boot(string dataDir)
+    /// <summary>serverAddress (HOST:PORT): the stand-in game server to share, opened there unless one listens there already.</summary>
+    public static GameBoot Boot(string dataDir, string serverAddress = null)
     {
         GameBoot game = new GameBoot();
         game.DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
@@ -36,7 +37,7 @@ public class GameBoot
         AssetBundleManager.Reset();
         AssetLoader.ClearCache();
         game.Server = new GameServer.Server();
-        game.Server.Start(game.DataDir);
+        game.Server.Start(game.DataDir, serverAddress);
         BestHTTP.HTTPManager.Proxy = game.Server.BaseUri;
         PhotonNetwork.ResetStandIn();
         SceneTable.Fill();

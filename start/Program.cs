@@ -9,6 +9,7 @@ public static class Program
     public static int Main(string[] args)
     {
         string dataDir = null;
+        string serverAddress = null;
         // --debug: a debug build (Debug.isDebugBuild), which shows the debug menu.
         UnityEngine.Debug.isDebugBuild = Array.IndexOf(args, "--debug") >= 0;
         for (int i = 0; i < args.Length - 1; i++)
@@ -22,9 +23,14 @@ public static class Program
             {
                 PhotonNetwork.ServiceAddress = args[i + 1];
             }
+            // --server HOST:PORT: the stand-in game server to share with another start; by default its own on a free port.
+            if (args[i] == "--server")
+            {
+                serverAddress = args[i + 1];
+            }
         }
 
-        GameBoot game = GameBoot.Boot(dataDir);
+        GameBoot game = GameBoot.Boot(dataDir, serverAddress);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -181,17 +181,20 @@ public class OnlineTests
         Assert.Equal(PhotonNetwork.room.name, Matchmaking.RoomNameText.text);
     }
 
-    // A second start on this machine (its own process, server and data) that shares this one's room service; it runs the
-    // typed commands and answers what they printed.
+    // A second start on this machine (its own process and data; its own server unless given this one's address) that
+    // shares this one's room service; it runs the typed commands and answers what they printed.
     sealed class SecondStart : System.IDisposable
     {
         readonly System.Diagnostics.Process process;
 
-        public SecondStart()
+        public SecondStart(string server = null)
         {
             var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             foreach (string arg in new[] { System.IO.Path.Combine(System.AppContext.BaseDirectory, "Start.dll"), "--rooms", PhotonNetwork.ServiceAddress })
                 start.ArgumentList.Add(arg);
+            if (server != null)
+                foreach (string arg in new[] { "--server", server })
+                    start.ArgumentList.Add(arg);
             process = System.Diagnostics.Process.Start(start);
             process.ErrorDataReceived += (sender, e) => { };
             process.BeginErrorReadLine();
@@ -260,10 +263,12 @@ public class OnlineTests
     }
 
     [Fact]
-    public void InTheOnlineBattleEachHasTheOthersDeckTheGuestMirrorsTheHostsEnemiesAndBothReachTheirResults()
+    public void InTheOnlineBattleEachHasTheOthersDeckTheGuestMirrorsTheHostsEnemiesAndBothReachTheirResultsAndFollowEachOther()
     {
-        using SecondStart guest = new SecondStart();
         GameBoot game = OpenMatchmaking();
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished); // past the tutorial, as the guest, so the results offer the follow
+        // The guest's start shares this one's game server, where it makes its own account.
+        using SecondStart guest = new SecondStart(game.Server.BaseUri.Authority);
         guest.Run("wait", "call DialogAgreementController.OnTap_YES", "wait", "call PlayerPrefsHelper.SetTutorialStep 7", "tap", "wait",
             "call UIMenuManager.OpenMenu Multi_RoomCodeInput", "wait", "text MainUI_Multi_RoomCodeInputController.RoomCodeText " + PhotonNetwork.room.name,
             "call MainUI_Multi_RoomCodeInputController.OnTap_JoinRoom", "wait");
@@ -273,8 +278,8 @@ public class OnlineTests
         // The guest spawns none of its own: the enemies it has are the host's.
         Assert.Contains("IsEssentialEnemyRemaining -> True", guest.Run("wait", "call EnemyManager.IsEssentialEnemyRemaining"));
 
-        // The host's blows kill them on both; its win ends the guest's battle too, and each finishes the quest on its
-        // own server with the other in its player rows.
+        // The host's blows kill them on both; its win ends the guest's battle too, and each finishes the quest on the
+        // server with the other in its player rows.
         for (int map = 0; map < 5 && BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle; map++)
         {
             BattleTests.DefeatEnemies();
@@ -286,6 +291,23 @@ public class OnlineTests
         for (int i = 0; i < 20 && !result.Contains("Player1/UserName"); i++)
             result = guest.Run("wait", "call RankUpController.OnTap_OK", "call BattleResultSceneController.OnTap_Next", "show");
         Assert.Contains("SubMissions/Player1/UserName: " + WebModelData.GetInstance.UserInfos.nickname, result);
+
+        // Each follows the other from its result: both follows are on the server and in each friend menu's list.
+        BattleResultSceneController hostResult = Object.FindObjectOfType<BattleResultSceneController>();
+        RankUpController rankUp = hostResult.dropController.RankUpController;
+        Until(() => { if (rankUp.gameObject.activeSelf) rankUp.OnTap_OK(); hostResult.OnTap_Next(); return DialogManager.GetInstance.FriendDialog.IsOpen; });
+        DialogManager.GetInstance.FriendDialog.OnTap_YES();
+        string guestID = WebModelData.GetInstance.CurrentQuestModel.Data.memberData.Single().view_id, hostID = WebModelData.GetInstance.UserInfos.view_id;
+        Until(() => !DialogManager.GetInstance.FriendDialog.IsOpen);
+        Assert.Equal(new[] { guestID }, game.Server.State.Users[0].follows);
+        Assert.Equal(guestID, WebModelData.GetInstance.UserInfos.GetFriendUserList(UserFriendModel.UserState.Follow).Single().user.view_id);
+        for (int i = 0; i < 20 && !result.Contains("FriendDialog/Content"); i++)
+            result = guest.Run("call BattleResultSceneController.OnTap_Next", "wait", "show");
+        guest.Run("call DialogFriendController.OnTap_YES", "wait");
+        Assert.Equal(new[] { hostID }, game.Server.State.Users.Single(u => u.data.view_id == guestID).follows);
+        for (int i = 0; i < 20 && !result.Contains("scene: MainScene"); i++)
+            result = guest.Run("call BattleResultSceneController.OnTap_Next", "wait", "show");
+        Assert.Contains("FriendEntry(Clone)/NameText: " + WebModelData.GetInstance.UserInfos.nickname, guest.Run("call UIMenuManager.OpenMenu Friend", "wait", "call MainUI_FriendController.OnTap_FollowEachOtherList", "wait", "show"));
     }
 
     [Fact]

@@ -13,6 +13,7 @@ namespace GameServer
     {
         private TcpListener listener;
         private string stateFile;
+        private string host = "127.0.0.1";
 
         // Users and their data; a test may change it between requests.
         public State State { get; set; }
@@ -21,7 +22,7 @@ namespace GameServer
 
         public Uri BaseUri
         {
-            get { return new Uri("http://127.0.0.1:" + Port + "/"); }
+            get { return new Uri("http://" + host + ":" + Port + "/"); }
         }
 
         // The init JSON's entry says the server is in maintenance (kept in the state).
@@ -49,13 +50,27 @@ namespace GameServer
         // Bundle files sent so far (manifests not counted).
         public int BundlesServed { get; internal set; }
 
-        // dataDir keeps the state in server.json between starts; null keeps it in memory only.
-        public void Start(string dataDir)
+        // dataDir keeps the state in server.json between starts; null keeps it in memory only. address (HOST:PORT) opens it
+        // there instead of on a free port of 127.0.0.1, unless something already listens there: then this one stays closed
+        // (State null) and BaseUri is that server, another start's, which this start shares.
+        public void Start(string dataDir, string address = null)
         {
+            if (address != null)
+            {
+                host = address.Substring(0, address.LastIndexOf(':'));
+                Port = int.Parse(address.Substring(address.LastIndexOf(':') + 1));
+            }
+            listener = new TcpListener(Dns.GetHostAddresses(host)[0], Port);
+            try
+            {
+                listener.Start();
+            }
+            catch (SocketException)
+            {
+                return;
+            }
             stateFile = dataDir == null ? null : Path.Combine(dataDir, "server.json");
             State = State.Load(stateFile);
-            listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Task.Run(Accept);
         }
