@@ -33,6 +33,15 @@ public class MainUI_ChallengeController : AUIMenuEventListener
 		Refresh();
 	}
 
+	/// <summary>
+	/// Back from a menu opened over the list (a follow in the friend menu) redraws the counts.
+	/// </summary>
+	public override void OnGainFocus()
+	{
+		base.OnGainFocus();
+		Refresh();
+	}
+
 	private void Refresh()
 	{
 		entryPool.DeactivateAll();

@@ -272,12 +272,15 @@ public class GameBoot
         {
             return "no active button " + target;
         }
+        // Heard when a handler or a click listener other than the click sound is on the button (else only `call` reaches it).
+        bool heard = handlers.Any(h => !(h is UIButtonSound) && !(h is UnityEngine.UI.Button b && ((List<Delegate>)typeof(UnityEngine.Events.UnityEventBase)
+            .GetProperty("Listeners", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(b.onClick)).All(d => d.Target is UIButtonSound)));
         foreach (UnityEngine.EventSystems.IPointerClickHandler handler in handlers)
         {
             handler.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerPress = button });
         }
         Host.Frame();
-        return "pressed " + target;
+        return heard ? "pressed " + target : "pressed " + target + ": no handler but its click sound heard it (reach its method with call)";
     }
 
     /// <summary>Every live component of type T, active ones first.</summary>

@@ -67,23 +67,22 @@ public class EventTests
     [Fact]
     public void AnExchangeSpendsThePointsForItsRewardAndAnOfferAtItsLimitIsRefused()
     {
-        GameBoot game = AtEventTop(250);
+        GameBoot game = AtEventTop(400);
         GameServer.User user = game.Server.State.Users[0];
         int coins = user.data.item.Find(i => i.id == 1).num;
         GameBoot.Live<EventUIController>().Single().OnTap_EventExchangeButton();
         game.Wait();
         Assert.Equal(Menu.EventType01_Exchange, UIMenuManager.GetInstance.CurrentMenu.MenuType);
         EventUIExchangePointEntry[] shown = GameBoot.Live<EventUIExchangePointEntry>().Where(e => e.gameObject.activeInHierarchy).ToArray();
-        // The ticket offer (8) has no sale period now: it is left out.
-        Assert.Equal(new[] { 5, 6, 7 }, shown.Select(e => e.Model.shopID).OrderBy(id => id));
+        Assert.Equal(new[] { 5, 6, 7, 8 }, shown.Select(e => e.Model.shopID).OrderBy(id => id));
 
         shown.Single(e => e.Model.shopID == 6).OnTap_Entry();
         game.Wait();
         DialogManager.GetInstance.YESNOController.OnTap_YES();
         game.Wait();
-        Assert.Equal(230, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Equal(380, user.data.item.Find(i => i.id == 1001).num);
         Assert.Equal(coins + 500, user.data.item.Find(i => i.id == 1).num);
-        Assert.Equal(230, WebModelData.GetInstance.UserInfos.GetEventPointCount(1001));
+        Assert.Equal(380, WebModelData.GetInstance.UserInfos.GetEventPointCount(1001));
         DialogManager.GetInstance.OKController.OnTap_OK();
 
         // The gadget offer gives the gadget itself.
@@ -91,8 +90,19 @@ public class EventTests
         game.Wait();
         DialogManager.GetInstance.YESNOController.OnTap_YES();
         game.Wait();
-        Assert.Equal(130, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Equal(280, user.data.item.Find(i => i.id == 1001).num);
         Assert.Contains(WebModelData.GetInstance.UserInfos.gadget, g => g.gadget_id == 3);
+        DialogManager.GetInstance.OKController.OnTap_OK();
+
+        // The ticket offer warns first, then gives the ticket.
+        shown.Single(e => e.Model.shopID == 8).OnTap_Entry();
+        game.Wait();
+        DialogManager.GetInstance.OKController.OnTap_OK();
+        game.Wait();
+        DialogManager.GetInstance.YESNOController.OnTap_YES();
+        game.Wait();
+        Assert.Equal(130, user.data.item.Find(i => i.id == 1001).num);
+        Assert.Equal(1, user.data.ticket.Single().ticket_id);
         DialogManager.GetInstance.OKController.OnTap_OK();
 
         // The character offer was already taken on another device: the server refuses it and the list drops it.

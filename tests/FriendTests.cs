@@ -18,7 +18,7 @@ public class FriendTests
 
     static string Count()
     {
-        return GameBoot.Live<Text>().First(t => t.name == "countText" && t.gameObject.activeInHierarchy).text;
+        return GameBoot.Live<Text>().First(t => t.name == "countText" && t.gameObject.activeInHierarchy && t.GetComponentInParent<MainUI_FriendListController>() != null).text;
     }
 
     [Fact]
@@ -38,6 +38,8 @@ public class FriendTests
         alice.data.card[0].level = 5;
         game.Wait();
         Host.Tap();
+        game.Wait();
+        UIMenuManager.GetInstance.OpenMenu(Menu.Challenge);
         game.Wait();
         UIMenuManager.GetInstance.OpenMenu(Menu.Friend);
         game.Wait();
@@ -89,6 +91,15 @@ public class FriendTests
         game.Wait();
         Assert.Equal(new[] { "Bob" }, Rows());
         Assert.Equal("", Count());
+
+        // Back from the friend menu, the challenge list it was opened over shows the new follow's count.
+        Row("Bob").OnTap_Entry();
+        DialogManager.GetInstance.FriendDialog.OnTap_YES();
+        game.Wait();
+        UIMenuManager.GetInstance.Back();
+        game.Wait();
+        Assert.Equal(Menu.Challenge, UIMenuManager.GetInstance.CurrentMenu.MenuType);
+        Assert.Contains("1 / 5", game.Show());
         Assert.Empty(Host.Errors);
     }
 }

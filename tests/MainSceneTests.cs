@@ -130,9 +130,11 @@ public class MainSceneTests
         Do(game, "MainUI_PortalController.Tap_Gacha");
         Do(game, "MainUI_GachaButtonEntry.OnTap_Entry");
         Assert.Contains("sound: bgm 2, last se none", game.Show());
-        game.Run("press DialogYESNOController.YESButton");
+        Assert.Equal("pressed DialogYESNOController.YESButton", game.Run("press DialogYESNOController.YESButton"));
         Assert.Contains("sound: bgm 2, last se se1", game.Show());
         Assert.True(Object.FindObjectOfType<MainUI_GachaController>().IsExecutingGacha);
+        // No handler of the scene table is on an entry's button: the press says only its click sound heard it.
+        Assert.EndsWith(": no handler but its click sound heard it (reach its method with call)", game.Run("press MainUI_GachaButtonEntry#2.Button"));
     }
 
     [Fact]
