@@ -71,7 +71,11 @@ namespace Scenes.BattleMain
         {
             yield return new WaitForSeconds(UnspawnDelay);
             IsUnspawned = true;
-            SimpleSingleton<EnemyManager>.GetInstance.DestroyEnemy(container);
+            // A container put to sleep meanwhile may have been taken for another enemy, whose wake gave it a new death.
+            if (entity.DeathController == this)
+            {
+                SimpleSingleton<EnemyManager>.GetInstance.DestroyEnemy(container);
+            }
         }
     }
 }

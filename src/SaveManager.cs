@@ -9,12 +9,12 @@ public class SaveManager : SimpleSingleton<SaveManager>
     const string KEY_SAVED_BATTLE_MAP_INDEX = "key_save_battle_map_index";
     const string BattleSaveFile = "battle_save";
 
-    // The running quest and deck, kept by Serializer beside the map index.
+    // The running quest and the heroes it was launched with, kept by Serializer beside the map index.
     [System.Serializable]
     class BattleSave
     {
         public int QuestID, MapIndex;
-        public List<int> CardIDs = new List<int>(), Levels = new List<int>();
+        public List<BattleCharacterModel> Characters;
     }
 
     /// <summary>
@@ -44,11 +44,11 @@ public class SaveManager : SimpleSingleton<SaveManager>
             quest.Clear();
             quest.SelectedQuest = data.MasterData.Quests.Find((MasterData_Quest x) => x.quest_id == save.QuestID);
             quest.CurrentDeck = new CurrentBattleDeck(PlayerInfoModel.GenerateMyModel());
-            quest.CurrentDeck.Characters.Clear(); // the saved cards and levels
-            for (int i = 0; i < save.CardIDs.Count; i++)
+            quest.CurrentDeck.Characters.Clear(); // the saved heroes, with their cards from the master data
+            foreach (BattleCharacterModel character in save.Characters)
             {
-                MasterData_Card card = data.MasterData.Cards.Find((MasterData_Card x) => x.card_id == save.CardIDs[i]);
-                quest.CurrentDeck.Characters.Add(BattleCharacterModel.FromCard(card, save.Levels[i]));
+                character.MasterCard = data.MasterData.Cards.Find((MasterData_Card x) => x.card_id == character.data_id);
+                quest.CurrentDeck.Characters.Add(character);
             }
         }
         data.CurrentQuestModel.Data.ShouldExecuteInGameLoad = true;
@@ -64,12 +64,7 @@ public class SaveManager : SimpleSingleton<SaveManager>
     public void SaveBattle(int mapIndex)
     {
         QuestModel quest = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel;
-        BattleSave save = new BattleSave { QuestID = quest.SelectedQuest.quest_id, MapIndex = mapIndex };
-        foreach (BattleCharacterModel character in quest.CurrentDeck.Characters)
-        {
-            save.CardIDs.Add(character.data_id);
-            save.Levels.Add(character.level);
-        }
+        BattleSave save = new BattleSave { QuestID = quest.SelectedQuest.quest_id, MapIndex = mapIndex, Characters = quest.CurrentDeck.Characters };
         Serializer.Save(BattleSaveFile, save);
         PlayerPrefsHelper.SetIntValue(KEY_SAVED_BATTLE_MAP_INDEX, mapIndex);
     }

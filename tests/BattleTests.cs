@@ -142,6 +142,9 @@ public class BattleTests
     public void ARestartOffersToResumeTheQuestAtItsSavedMapAndTheEndClearsTheSave()
     {
         GameBoot game = StartQuest(1);
+        // The hero's figures as launched, raised as a gadget would: the resumed battle has them too.
+        BattleCharacterModel hero = WebModelData.GetInstance.CurrentQuestModel.CurrentDeck.Characters[0];
+        hero.atk += 33;
         DefeatEnemies();
         Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0, 900);
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
@@ -153,6 +156,7 @@ public class BattleTests
         DialogManager.GetInstance.YESNOController.OnTap_YES();
         Until(() => BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle, 1800);
         Assert.Equal("101000102", BattleMapLoader.GetInstance.CurrentMapName);
+        Assert.Equal(hero.atk, PlayerManager.GetInstance.MyPlayer.Entity.CharacteristicsController.ATK);
         DefeatEnemies();
         RunUntilScene("BattleResultScene", 900);
         Assert.Equal("BattleResultScene", SceneManager.GetActiveScene().name);

@@ -19,8 +19,8 @@ public class OnlineTests
 
     static MainUI_MatchmakingController Matchmaking { get { return GameBoot.Live<MainUI_MatchmakingController>().First(); } }
 
-    // A new player who has won the first quest takes the online quest 2 from the quest menus: Online, the deck, launch.
-    static GameBoot OpenMatchmaking()
+    // A new player who has won the first quest takes an online quest (2 unless told) from the quest menus: Online, the deck, launch.
+    static GameBoot OpenMatchmaking(string area = "Prologue", string questName = "The Old Bridge")
     {
         GameBoot game = LoginTests.LogInNewPlayer();
         game.Wait();
@@ -32,11 +32,11 @@ public class OnlineTests
         game.Wait();
         Object.FindObjectOfType<MainUI_QuestCategoryController>().OnTap_MainQuest();
         game.Wait();
-        GameBoot.Live<UIAreaEntry>().First().OnTap_Entry();
+        GameBoot.Live<UIAreaEntry>().First(x => x.AreaName.text == area).OnTap_Entry();
         game.Wait();
         GameBoot.Live<UIChapterEntry>().First().OnTap_Entry();
         game.Wait();
-        Object.FindObjectOfType<MainUI_QuestSelectionController>().CurrentQuests.Find(x => x.QuestName.text == "The Old Bridge").OnTap_Entry();
+        Object.FindObjectOfType<MainUI_QuestSelectionController>().CurrentQuests.Find(x => x.QuestName.text == questName).OnTap_Entry();
         game.Wait();
         Object.FindObjectOfType<MainUI_QuestConfirmationController>().OnTap_Online();
         game.Wait();
@@ -263,7 +263,7 @@ public class OnlineTests
     public void InTheOnlineBattleEachHasTheOthersDeckTheGuestMirrorsTheHostsEnemiesAndBothReachTheirResults()
     {
         using SecondStart guest = new SecondStart();
-        GameBoot game = OpenMatchmaking();
+        GameBoot game = OpenMatchmaking("The Green Road", "Wolves on the Road");
         guest.Run("wait", "call DialogAgreementController.OnTap_YES", "wait", "call PlayerPrefsHelper.SetTutorialStep 7", "tap", "wait",
             "call UIMenuManager.OpenMenu Multi_RoomCodeInput", "wait", "text MainUI_Multi_RoomCodeInputController.RoomCodeText " + PhotonNetwork.room.name,
             "call MainUI_Multi_RoomCodeInputController.OnTap_JoinRoom", "wait");
@@ -273,8 +273,15 @@ public class OnlineTests
         // The guest spawns none of its own: the enemies it has are the host's.
         Assert.Contains("IsEssentialEnemyRemaining -> True", guest.Run("wait", "call EnemyManager.IsEssentialEnemyRemaining"));
 
-        // The host's blows kill them on both; its win ends the guest's battle too, and each finishes the quest on its
-        // own server with the other in its player rows.
+        // The host's blows kill them on both; the guest, taking the kill and the switch together, shows map 2's enemy and
+        // sees it die. The host's win ends the guest's battle too, and each finishes the quest on its own server with the
+        // other in its player rows.
+        BattleTests.DefeatEnemies();
+        Until(() => BattleMapLoader.GetInstance.CurrentMapIndex == 1 && EnemyManager.GetInstance.Enemies.Count > 0);
+        Assert.Contains("EnemyHolder/EnemyContainer(Clone): ", guest.Run("wait", "show EntityContainer_Enemy"));
+        BattleTests.DefeatEnemies();
+        Host.Frame();
+        Assert.Contains("IsValid -> False", guest.Run("wait", "call EntityContainer_Enemy.IsValid"));
         for (int map = 0; map < 5 && BattlePhaseManager.HasInstance() && BattlePhaseManager.GetInstance.IsInBattle; map++)
         {
             BattleTests.DefeatEnemies();

@@ -5,10 +5,12 @@ namespace Models
     /// <summary>
     /// A fighter's figures for one battle: a hero from its card, an enemy from the enemy table.
     /// </summary>
+    [System.Serializable]
     public class BattleCharacterModel
     {
         public int data_id, level, element_id, model_id, voice_id, hp, sp, atk, def;
         public string name;
+        [System.NonSerialized]
         public MasterData_Card MasterCard;
         public List<int> skill_id = new List<int>();
 
