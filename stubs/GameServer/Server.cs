@@ -57,8 +57,9 @@ namespace GameServer
         {
             if (address != null)
             {
-                host = address.Substring(0, address.LastIndexOf(':'));
-                Port = int.Parse(address.Substring(address.LastIndexOf(':') + 1));
+                int colon = address.LastIndexOf(':');
+                host = address.Substring(0, colon);
+                Port = int.Parse(address.Substring(colon + 1));
             }
             listener = new TcpListener(Dns.GetHostAddresses(host)[0], Port);
             try
