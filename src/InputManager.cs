@@ -36,9 +36,11 @@ public class InputManager : SimpleSingleton<InputManager>
 
     private void setPanelReleased(InputPanel panel)
     {
+        bool wasPressed = panel.IsPressed;
         panel.IsPressed = false;
-        // OnRelease runs before the points are reset, so listeners can still read the final drag.
-        if (panel.OnRelease != null) { panel.OnRelease(); }
+        // OnRelease runs before the points are reset, so listeners can still read the final drag,
+        // and only for a panel that was pressed.
+        if (wasPressed && panel.OnRelease != null) { panel.OnRelease(); }
         panel.OriginPoint = Vector3.zero;
         panel.CurrentPoint = Vector3.zero;
         panel.InputDirection = Vector3.zero;
@@ -332,7 +334,7 @@ public class InputManager : SimpleSingleton<InputManager>
         {
             GetInstance.ForceRelease();
             // The release is forced a second time even when the panel is not pressed, so the
-            // finger ID and points are always reset.
+            // finger ID and points are always reset; OnRelease has already run if it was pressed.
             GetInstance.setPanelReleased(GetInstance.ActionPanel);
         }
     }

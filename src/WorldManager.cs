@@ -92,6 +92,9 @@ public class WorldManager : MonoSingleton<WorldManager>
         // load bypasses this.
         if (MonoSingleton<WorldManager>.GetInstance.IsReady || forceLoading)
         {
+            // Not ready from here on, so a second LoadLevel while this one waits on its locks is
+            // rejected.
+            this.ForceNotReady();
             StartCoroutine(this.loadLevel_IE(sceneName, useLoadingScene, forceLoading));
         }
         else
@@ -104,6 +107,8 @@ public class WorldManager : MonoSingleton<WorldManager>
     {
         while (LoadingLockCount > 0 && !forceLoading)
         {
+            // As in waitLoadingLocks, a destroyed owner's lock does not hold the load.
+            this.LockOwners.RemoveAll(x => x == null);
             yield return null;
         }
 

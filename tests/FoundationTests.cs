@@ -35,6 +35,12 @@ public class FoundationTests
         List<string> loads = new List<string>();
         UnityEngine.Events.UnityAction<Scene, LoadSceneMode> record = (scene, mode) => loads.Add(scene.name + " " + mode);
         SceneManager.sceneLoaded += record;
+        int releases = 0;
+        InputManager.GetInstance.ActionPanel.OnRelease += () => releases++;
+        // A lock whose owner was destroyed without releasing it holds neither the load nor IsReady.
+        MonoBehaviour owner = new GameObject("owner").AddComponent<BootSceneController>();
+        WorldManager.GetInstance.AddLoadingLock(owner);
+        Object.DestroyImmediate(owner.gameObject);
 
         WorldManager.LoadLevel("BattleScene", true);
         Assert.False(WorldManager.GetInstance.IsReady);
@@ -42,6 +48,8 @@ public class FoundationTests
         Assert.Contains(Host.Errors, e => e.Contains("WorldManager is not ready : TopScene"));
         game.Wait();
         SceneManager.sceneLoaded -= record;
+        // The loading scene's input reset releases nothing, as nothing was pressed.
+        Assert.Equal(0, releases);
 
         Assert.Equal(new[] { "LoadingScene Single", "BattleScene Single" }, loads);
         Assert.Equal("BattleScene", SceneManager.GetActiveScene().name);
