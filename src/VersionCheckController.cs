@@ -55,7 +55,8 @@ public class VersionCheckController : JSONMonoBehaviour
 				regexString  = regexString.Replace("x", "([0-9]+)");
 
 
-				bool validKey = System.Text.RegularExpressions.Regex.IsMatch("1.0.6", regexString);
+				// Anchored, so a key matches the whole version and not a part of it ("0.X" is not 1.0.6).
+				bool validKey = System.Text.RegularExpressions.Regex.IsMatch("1.0.6", "^" + regexString + "$");
 				if(validKey)
 				{
 					Hashtable versionHashData = (Hashtable)data[modelHashKey];

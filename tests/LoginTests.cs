@@ -76,6 +76,12 @@ public class LoginTests
         OK.OnTap_OK();
         System.Console.SetError(stderr);
         Assert.Contains(GameConfig.AppMarketURL, log.ToString());
+        // A key whose pattern matches only a part of 1.0.6 is another version's.
+        game.Server.InitVersionPattern = "0.X";
+        game.Wait();
+        Assert.True(OK.IsOpen);
+        Assert.Equal(Localization.Get("ERROR_MSG_VERSION_CHECK_FAILED_ANDROID"), OK.Content.text);
+        OK.OnTap_OK();
 
         game.Server.InitVersionPattern = "1.0.X";
         game.Server.Maintenance = true;
