@@ -62,8 +62,9 @@ public class NewUserCreatorController : APIMonoBehaviour
 		isUserCreated = false;
 		doNewUserRequest(userName);
 
-		// If the request fails, or the UUID check returns early, this flag never turns true, and
-		// the loop keeps waiting while the error dialog resets the game.
+		// If the request fails, the UUID check returns early or the answer leaves the account
+		// uncreated, this flag never turns true, and the loop keeps waiting while the error dialog
+		// resets the game.
 		while(!isUserCreated)
 		{
 			yield return null;
@@ -98,12 +99,13 @@ public class NewUserCreatorController : APIMonoBehaviour
 		{
 			MonoSingleton<WebModelData>.GetInstance.UserAccount.SetNewUserInfo(data);
 
-			// A response with no error can still leave the account uncreated, and in that case the
-			// wait above keeps going.
+			// A response with no error can still leave the account uncreated. Its dialog then resets
+			// the game, as a failed request's does.
 			isUserCreated = MonoSingleton<WebModelData>.GetInstance.UserAccount.IsCreated;
 			if(!isUserCreated)
 			{
 				Debug.LogError("Error creating user");
+				DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_INIT_FAILED"), ResetSceneController.ResetGame);
 			}
 		}
 	}
