@@ -121,7 +121,7 @@ public class FoundationTests
     [Fact]
     public void TimeScaleLerpsOnUnscaledTimeAndTimedActionsRunOnScaledTime()
     {
-        Boot();
+        GameBoot game = Boot();
         TimeManager time = TimeManager.GetInstance;
         time.SetTimeScale(0.5f);
         Assert.Equal(0.5f, Time.timeScale);
@@ -139,5 +139,11 @@ public class FoundationTests
         Host.Frames(4);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(time.enabled);
+
+        // A full scene load, with no lerp running, brings back normal speed.
+        time.SetTimeScale(0.5f);
+        WorldManager.LoadLevel("TopScene");
+        game.Wait();
+        Assert.Equal(1f, Time.timeScale);
     }
 }
