@@ -444,8 +444,8 @@ public class SoundManager : MonoSingleton<SoundManager>
         // stay 0, and a non-numeric token makes float.Parse throw.
         if (sharedata != null && sharedata.Count >= 2)
         {
-            bgmSetting.loopTime = float.Parse(sharedata[0]);
-            bgmSetting.endTime = float.Parse(sharedata[1]);
+            bgmSetting.loopTime = float.Parse(sharedata[0], System.Globalization.CultureInfo.InvariantCulture);
+            bgmSetting.endTime = float.Parse(sharedata[1], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -651,7 +651,7 @@ public class SoundManager : MonoSingleton<SoundManager>
             string[] values = csv.text.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < values.Length; i++)
             {
-                values[i].Trim();
+                values[i] = values[i].Trim();
                 strList.Add(values[i]);
             }
         }
