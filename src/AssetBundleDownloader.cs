@@ -83,6 +83,8 @@ using System;
         private void reset()
         {
             this.StopAllCoroutines();
+            // The decrypt coroutine was stopped with the others, so the next bundle starts a new one.
+            IsDecrypting = false;
             {
                 foreach (KeyValuePair<string, UnityEngine.Networking.UnityWebRequest> request in downloadingWWWs)
                 {
