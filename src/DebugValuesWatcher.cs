@@ -98,8 +98,8 @@ public class DebugValuesWatcher : ADebugWatcher
 
         // Drops actions whose target is gone. Comparing ToString() to "null" also catches
         // destroyed Unity objects, whose managed reference is still non-null. Actions on static
-        // methods have a null Target, so they are removed as well.
-        ActionDisplayers.RemoveAll(x => x.Action == null ||  x.Action.Target == null || x.Action.Target.ToString() == "null");
+        // methods have a null Target and no target to lose, so they are kept.
+        ActionDisplayers.RemoveAll(x => x.Action == null || (x.Action.Target != null && x.Action.Target.ToString() == "null"));
 
         for(int i = 0; i < ActionDisplayers.Count; ++i)
         {

@@ -148,8 +148,9 @@ public static class Serializer
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Debug.LogError("Serializer.LoadEncrypted exception at " + filename + " : " + ex.Message);
                 }
             }
         }
