@@ -79,10 +79,9 @@ public class MainUI_GachaController : AUIMenuEventListener
 		if (GachaEntries.Count > 0 && subDivision < GachaEntries.Count)
 		{
             string description = GachaEntries[subDivision].Gacha.description;
-            // Stops every coroutine on this component, not only an earlier fade, so this must not
-            // run while DoGacha_IE is in progress.
-            StopAllCoroutines();
-            StartCoroutine(DoDescriptionFade_IE(description));
+            // Stops only an earlier fade, so a draw in progress (DoGacha_IE) runs on.
+            StopCoroutine("DoDescriptionFade_IE");
+            StartCoroutine("DoDescriptionFade_IE", description);
 		}
     }
 
@@ -133,6 +132,7 @@ public class MainUI_GachaController : AUIMenuEventListener
 	{
 		MainUI_GachaEntry gachaEntry = gachaEntryPool.Get();
 		gachaEntry.Initialize(gacha);
+		gachaEntry.OnTap_GachaButton -= OnTap_PlayButton;
 		gachaEntry.OnTap_GachaButton += OnTap_PlayButton;
 		gachaEntry.gameObject.SetActive(true);
 

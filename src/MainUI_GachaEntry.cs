@@ -34,6 +34,7 @@ public class MainUI_GachaEntry : MonoBehaviour
 	{
 		MainUI_GachaButtonEntry gachaButton = entryPool.Get();
 		gachaButton.Initialize(gachaPrice);
+		gachaButton.OnTapEntry -= Entry_OnTapEntry;
 		gachaButton.OnTapEntry += Entry_OnTapEntry;
 		gachaButton.gameObject.SetActive(true);
 

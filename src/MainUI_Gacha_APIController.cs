@@ -45,6 +45,11 @@ public class MainUI_Gacha_APIController : APIMonoBehaviour
 			NewStones.Clear();
 		}
 
+		if (NewBonuses != null)
+		{
+			NewBonuses.Clear();
+		}
+
 		Hashtable postData = new Hashtable();
 		postData.Add("gacha_id", gachaPrice.gacha_id);
 		postData.Add("draw_count", gachaPrice.draw_count);

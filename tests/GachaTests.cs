@@ -29,11 +29,15 @@ public class GachaTests
 
     // Taps a price button and YES, then plays the reveal: a tap for the pattern, each details dialog closed in turn,
     // each bonus dialog closed, the result menu closed. Returns the names the card or gadget details dialogs showed;
-    // results gets each bonus dialog's text and the result menu's row count.
-    static List<string> Draw(GameBoot game, MainUI_GachaController gacha, MainUI_GachaButtonEntry button, List<string> results = null)
+    // results gets each bonus dialog's text and the result menu's row count. scroll pages to the next gacha mid-draw.
+    static List<string> Draw(GameBoot game, MainUI_GachaController gacha, MainUI_GachaButtonEntry button, List<string> results = null, bool scroll = false)
     {
         button.OnTap_Entry();
         Dialogs.YESNOController.OnTap_YES();
+        if (scroll)
+        {
+            gacha.ScrollRect.GoToSubDivision(1);
+        }
         List<string> shown = new List<string>();
         for (int i = 0; i < 100 && (gacha.IsExecutingGacha || UIMenuManager.GetInstance.CurrentMenu.MenuType == Menu.GashaResult); i++)
         {
@@ -110,7 +114,8 @@ public class GachaTests
         MainUI_GachaController gacha = OpenGacha(out GameBoot game);
         ServerUser(game).item.Find(i => i.id == 2).num = 550;
         int cards = User.card.Count;
-        List<string> shown = Draw(game, gacha, gacha.GachaEntries[0].Buttons[0]);
+        // Paging while the draw waits on the server fades the description and leaves the draw running.
+        List<string> shown = Draw(game, gacha, gacha.GachaEntries[0].Buttons[0], scroll: true);
         Assert.Single(shown);
         Assert.Equal(500, ServerUser(game).item.Find(i => i.id == 2).num);
         Assert.Equal(500, User.GetItemCount(MasterData_Item.Items.FreePurchaseItem));
