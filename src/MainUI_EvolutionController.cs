@@ -173,13 +173,9 @@ public class MainUI_EvolutionController : AUIMenuEventListener
         }
     }
     
-    /// <summary>
-    /// Unlike the card handler this one checks for no null and no empty list, so it relies on an
-    /// entry being selected.
-    /// </summary>
     void onChangeGadgetStatus(UIGadgetEntry gadgetEntry)
     {
-        if (gadgetEntry.Gadget.IsFavorite)
+        if (gadgetEntry != null && gadgetEntry.Gadget != null && gadgetEntry.Gadget.IsFavorite && CurrentEvolutions != null && CurrentEvolutions.Count > CurrentEvolutionIndex)
         {
             CurrentEvolutions[CurrentEvolutionIndex].RefreshAutoSelect();
         }

@@ -244,4 +244,32 @@ public class EvolutionTests
         game.Wait();
         Assert.Equal(Menu.Evolution_BaseSelection, Menus.CurrentMenu.MenuType);
     }
+
+    // The Oak Bow has no evolution: the menu lists none, and its tile's details mark it favourite.
+    [Fact]
+    public void AGadgetWithoutAnEvolutionListsNoneAndTurnsFavouriteFromItsDetails()
+    {
+        GameBoot first = LoginTests.LogInNewPlayer();
+        Host.Tap();
+        first.Wait();
+        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
+        first.Stop();
+        GameBoot game = GameBoot.Boot(first.DataDir);
+        game.Server.State.Users[0].data.gadget.Add(new GameServer.Gadget { id = 2, gadget_id = 3 });
+        game.Wait();
+        Host.Tap();
+        game.Wait();
+        Do(game, "MainUI_PortalController.Tap_Character");
+        Do(game, "MainUI_CardMenuController.OnTap_Evolution");
+        Do(game, "MainUI_CardMenuController.OnTap_TypeGadget");
+        GameBoot.Live<MainUI_Evolution_BaseSelectionController>().First().GadgetInventory.gadgetEntries.First(e => e.Gadget.id == 2).OnTap();
+        game.Wait();
+        MainUI_EvolutionController evolution = GameBoot.Live<MainUI_EvolutionController>().First();
+        Assert.DoesNotContain(GameBoot.Live<MainUI_EvolutionEntry>(), e => e.gameObject.activeSelf);
+        evolution.CardDetails.Entry.GadgetEntry.OnLongPress();
+        game.Wait();
+        DialogManager.GetInstance.GadgetDetailController.OnToggle(true);
+        Assert.True(WebModelData.GetInstance.UserInfos.GetUserGadgetForID(2).IsFavorite);
+        Assert.Empty(Host.Errors);
+    }
 }
