@@ -49,8 +49,7 @@ public class MainUI_Combine_ObjectMaterialMenu : MainUI_InventoryController
     {
         UIGadgetEntry.LockMask mask = UIGadgetEntry.LockMask.None;
 
-        // Unlike the card filter, there is no null check on CurrentCombineBase here.
-        if (userGadget.Gadget.id == WebModelData.GetInstance.CurrentCombineBase.id)
+        if (WebModelData.GetInstance.CurrentCombineBase != null && userGadget.Gadget.id == WebModelData.GetInstance.CurrentCombineBase.id)
         {
             mask |= UIGadgetEntry.LockMask.Lock_Base;
         }

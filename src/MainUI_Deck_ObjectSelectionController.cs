@@ -115,7 +115,7 @@ public class MainUI_Deck_ObjectSelectionController : MainUI_InventoryController
                 {
                     cardEntry.SetLockMask(UICardEntry.LockMask.Lock_InDeck);
                 }
-                else if (notChangableIndex == i && currentDeck.DeckCharacters[i].MainCard != null && currentDeck.DeckCharacters[i].MainCard.UserCharacter != null && 
+                else if (notChangableIndex == i && cardEntry.Card != null && currentDeck.DeckCharacters[i].MainCard != null && currentDeck.DeckCharacters[i].MainCard.UserCharacter != null && 
                     currentDeck.DeckCharacters[i].MainCard.UserCharacter.character_id == cardEntry.Card.UserCharacter.character_id) {
 
                     cardEntry.SetLockMask(UICardEntry.LockMask.Lock_Same);

@@ -179,6 +179,7 @@ public class UIObjectDetails : MonoBehaviour
 
 	public void Clear()
 	{
+		CurrentDataModel = null;
 		passiveBonusHP = 0;
 		passiveBonusSP = 0;
 		passiveBonusATK = 0;
