@@ -98,6 +98,7 @@ public class UIGenericEntry : MonoBehaviour
 		obj.transform.SetParent(holder, worldPositionStays: false);
 		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
 		ItemEntry = obj.GetComponent<UIItemEntry>();
+		ItemEntry.onTapEvent += OnTapEntry_Item;
 		entryTypePair.Add(EntryType.ItemEntry, ItemEntry);
 	}
 
@@ -162,6 +163,7 @@ public class UIGenericEntry : MonoBehaviour
 		obj.transform.SetParent(holder, worldPositionStays: false);
 		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
 		CardEntry = obj.GetComponent<UICardEntry>();
+		CardEntry.OnTapped += OnTapEntry_Card;
 		entryTypePair.Add(EntryType.CardEntry, CardEntry);
 	}
 
@@ -288,6 +290,7 @@ public class UIGenericEntry : MonoBehaviour
 		obj.transform.SetParent(holder, worldPositionStays: false);
 		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
 		StoneEntry = obj.GetComponent<UIStoneEntry>();
+		StoneEntry.OnTapped += OnTapEntry_Stone;
 		entryTypePair.Add(EntryType.StoneEntry, StoneEntry);
 	}
 
@@ -334,6 +337,7 @@ public class UIGenericEntry : MonoBehaviour
 			GenerateCharacterStatusEntry();
 		}
 		CharacterStatusEntry.Initialize(character);
+		CharacterStatusEntry.OnTapEntry -= OnTapEntry_Character;
 		CharacterStatusEntry.OnTapEntry += OnTapEntry_Character;
 		ActivateTargetEntryAndDeactivateOthers(EntryType.CharacterEntry);
 	}
