@@ -76,9 +76,8 @@ public class MainUI_DeckController : AUIMenuEventListener
 		
 	void onChangeCurrSubDivision(int newSubdivision)
 	{
-		// The upper bound is max_deck_num (at least 1) itself, so index 3 is allowed when max is
-		// 3.
-		MonoSingleton<WebModelData>.GetInstance.UserInfos.CurrentDeckIndex = Mathf.Clamp(newSubdivision, 0, getMaxDeckCount());
+		// The upper bound is the last deck of max_deck_num (at least 1), so index 2 when max is 3.
+		MonoSingleton<WebModelData>.GetInstance.UserInfos.CurrentDeckIndex = Mathf.Clamp(newSubdivision, 0, getMaxDeckCount() - 1);
 		refreshSupportToggle();
 	}
 	
@@ -101,7 +100,7 @@ public class MainUI_DeckController : AUIMenuEventListener
 
 	void refreshCurrSubDivision()
 	{
-		int currSubDivision = Mathf.Clamp(MonoSingleton<WebModelData>.GetInstance.UserInfos.CurrentDeckIndex, 0, getMaxDeckCount());
+		int currSubDivision = Mathf.Clamp(MonoSingleton<WebModelData>.GetInstance.UserInfos.CurrentDeckIndex, 0, getMaxDeckCount() - 1);
 		MonoSingleton<WebModelData>.GetInstance.UserInfos.CurrentDeckIndex = currSubDivision;
 
 		ScrollRectController.WarpToSubDivision(currSubDivision);

@@ -45,7 +45,7 @@ public class TweenSequencer : MonoBehaviour
     {
         // A finished tweener disables itself, so a disabled current one triggers the next,
         // wrapping after the last.
-        if (Tweeners != null && !Tweeners[currentTweenerIndex].enabled)
+        if (Tweeners != null && (Tweeners[currentTweenerIndex] == null || !Tweeners[currentTweenerIndex].enabled))
         {
             currentTweenerIndex++;
             if (currentTweenerIndex >= Tweeners.Length)
@@ -53,7 +53,10 @@ public class TweenSequencer : MonoBehaviour
                 currentTweenerIndex = 0;
             }
 
-            Tweeners[currentTweenerIndex].PlayForward();
+            if (Tweeners[currentTweenerIndex] != null)
+            {
+                Tweeners[currentTweenerIndex].PlayForward();
+            }
         }
     }
 }

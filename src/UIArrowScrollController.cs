@@ -21,10 +21,8 @@ public class UIArrowScrollController : MonoBehaviour
 			// or off an end.
 			ScrollRectSub.OnChangeCurrSubDivision += OnChangeSubDivision;
 			ScrollRectSub.OnChangeTotalSubDivision += OnChangeSubDivision;
+			refreshVisual(true);
 		}
-
-		// Runs even when ScrollRectSub is null, so a null reference here throws on enable.
-		refreshVisual(true);
 	}
 
 	void OnDisable()
