@@ -246,6 +246,7 @@ public class DialogGadgetDetailController : ADialog
             if (gadget.Gadget.spec_character_id > 0)
             {
                 MasterData_Character charaData = MonoSingleton<WebModelData>.GetInstance.MasterData.Characters.GetCharacterForCharacterID(gadget.Gadget.spec_character_id);
+                this.SpecSkillCharacterImage.enabled = true;
                 yield return AssetLoader.LoadToSprite(this.SpecSkillCharacterImage, charaData.PortraitPath);
             }
 
@@ -267,6 +268,7 @@ public class DialogGadgetDetailController : ADialog
             SpecSkillCharacterContainer.SetActiveSafe(false);
             this.SpecPassiveSkill_Name.text = Localization.Get("Dialog_ObjectDetails_NoSkillName");
             this.SpecPassiveSkill_Description.text = Localization.Get("Dialog_ObjectDetails_NoSkillDescription");
+            this.SpecSkillCharacterImage.enabled = false;
         }
 
         // Animation
