@@ -65,8 +65,7 @@ public class DialogYESNOController : ADialog
     }
     public override void Close()
     {
-        // The callbacks are cleared after base.Close runs. A callback can therefore open this
-        // dialog again, but any callbacks it sets are then cleared.
+        // The answer's callback runs after this, so it can open this dialog again.
         base.Close();
         OnTapYES = null;
         OnTapNO = null;
@@ -75,20 +74,22 @@ public class DialogYESNOController : ADialog
     {
         // The result is set before the callback runs, so the callback can read LastResult.
         LastResult = Results.YES;
-        if (OnTapYES != null)
-        {
-            OnTapYES();
-        }
+        System.Action onTap = OnTapYES;
         Close();
+        if (onTap != null)
+        {
+            onTap();
+        }
     }
     public void OnTap_NO()
     {
         LastResult = Results.NO;
-        if (OnTapNO != null)
-        {
-            OnTapNO();
-        }
+        System.Action onTap = OnTapNO;
         Close();
+        if (onTap != null)
+        {
+            onTap();
+        }
     }
     /// <summary>
     /// Escape counts as NO and runs the NO callback.

@@ -186,6 +186,11 @@ public class MainSceneTests
         game.Wait();
         Assert.True(Dialogs.YESNOController.IsOpen);
         Assert.Equal(Localization.Get("Dialog_Game_Exit"), Dialogs.YESNOController.Content.text);
+        // An answer may ask a follow-up question in the same dialog.
+        DialogManager.OpenDialog_YESNO("Sure?", null, () => DialogManager.OpenDialog_YESNO("Really?"));
+        Dialogs.YESNOController.OnTap_NO();
+        Assert.Equal("Really?", Dialogs.YESNOController.Content.text);
+        Assert.True(Dialogs.YESNOController.IsOpen);
         Assert.Empty(Host.Errors.Where(e => !e.StartsWith("Trying to display quest header"))); // the host's own join logs it again
     }
 
