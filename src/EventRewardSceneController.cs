@@ -60,13 +60,14 @@ public class EventRewardSceneController : AUIMenuEventListener {
           			m_EventRewardManager.Create();
 
 					// The popup loads only after the container exists, and the wait ends only when
-					// it arrives. A null popup prefab is not checked and would throw before the
-					// flag is set.
+					// it arrives. Without a popup prefab the event has no details popup.
 					MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(
 						string.Format( m_popup_prefab_name , m_PrevEventID ),
 						(popup) => {
-							var po = Instantiate(popup.gameObject, _canvas, false);
-							m_Popup = po.GetComponent<EventUI_ChallengeDetailsController>();
+							if (popup != null) {
+								var po = Instantiate(popup.gameObject, _canvas, false);
+								m_Popup = po.GetComponent<EventUI_ChallengeDetailsController>();
+							}
 							if( m_EventRewardManager != null && m_Popup != null ){
                 				// The container must carry EventType01_RewardManager, or
                 				// GetComponent returns null here.

@@ -14,6 +14,12 @@ public class EventTests
     // A player past the tutorial with points of the Spring Festival (event 1001), at its event top.
     static GameBoot AtEventTop(int points, params int[] cleared)
     {
+        return AtEventTop(() => { }, points, cleared);
+    }
+
+    // The same, with beforeTop run just before the event top opens (and loads the event's menus).
+    static GameBoot AtEventTop(System.Action beforeTop, int points, params int[] cleared)
+    {
         GameBoot game = LoginTests.LogInNewPlayer();
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
         game.Stop();
@@ -26,6 +32,7 @@ public class EventTests
         Host.Tap();
         game.Wait();
         EventManager.GetInstance.SetSelectEventID(1, 1001);
+        beforeTop();
         UIMenuManager.GetInstance.OpenEventTop(true);
         game.Wait();
         return game;
@@ -34,7 +41,8 @@ public class EventTests
     [Fact]
     public void TheEventTopShowsItsDatesAndPointsAndClosesAfterItsDate()
     {
-        GameBoot game = AtEventTop(250);
+        // Its reward bundle has no challenge popup.
+        GameBoot game = AtEventTop(() => AssetBundleManager.AddAssetBundle(AssetBundle.LoadFromMemory(System.Text.Encoding.UTF8.GetBytes("BUNDLE reward\nEvent001001_RewardSceneContainer\tGameObject\n"))), 250);
         Assert.Equal(Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);
         Assert.True(PlayerPrefsHelper.IsEventRuleRead(1001));
         Assert.Equal("250", TextOf("HavingEventPoint"));
@@ -42,6 +50,13 @@ public class EventTests
         // The event's own scene text words the closing date; the home background is the event's.
         Assert.Equal("The festival ends 2100/01/01 0:00", TextOf("ClosedDateText"));
         Assert.Equal("eg01", MainSceneBGController.GetInstance.HomeBG.texture.name);
+
+        // The rewards open all the same.
+        GameBoot.Live<EventUIController>().Single().OnTap_EventRewardButton();
+        game.Wait();
+        Assert.Equal(string.Format(Localization.Get("Event_Challenge_Count"), 0, 2), TextOf("_challenge_num_txt"));
+        UIMenuManager.GetInstance.Back();
+        game.Wait();
 
         // Past its closing date, only its rewards stay open: the quest button gives the closed dialog, then Home.
         WebModelData.GetInstance.MasterData.Events.Find(e => e.event_id == 1001).closed_at = 1;
