@@ -280,8 +280,7 @@ public class EventUIGenericEntry : MonoBehaviour {
             GenerateCharacterStatusEntry();
         }
         CharacterStatusEntry.Initialize(character);
-        // The handler is added on every call, so initializing the same slot again raises OnTapped
-        // more than once per tap.
+        CharacterStatusEntry.OnTapEntry -= OnTapEntry_Character;
         CharacterStatusEntry.OnTapEntry += OnTapEntry_Character;
 
         ActivateTargetEntryAndDeactivateOthers(EntryType.CharacterEntry);

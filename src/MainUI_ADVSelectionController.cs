@@ -55,7 +55,8 @@ public class MainUI_ADVSelectionController : MonoBehaviour
                 UIADVEntry t = ADVEntryPool.Get();
                 displayedADVCount++;
                 t.Initialize(advs[i]);
-                t.OnTapEntry -= OnTap_ADVEntry; t.OnTapEntry += OnTap_ADVEntry;
+                t.OnTapEntry -= OnTap_ADVEntry;
+                t.OnTapEntry += OnTap_ADVEntry;
                 t.gameObject.SetActive(true);
             }
 

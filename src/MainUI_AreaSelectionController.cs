@@ -96,7 +96,8 @@ public class MainUI_AreaSelectionController : AUIMenuEventListener {
                 areas[i].EpisodeNumber = episodeNumber;
 
                 t.Initialize(areas[i]);
-                t.OnTapEntry -= OnTap_AreaEntry; t.OnTapEntry -= OnTap_EventAreaEntry;
+                t.OnTapEntry -= OnTap_AreaEntry;
+                t.OnTapEntry -= OnTap_EventAreaEntry;
                 // @Eventのときはそれ用のやつ呼ぶ様に
                 if (areas[i].event_id != 0) {
                     Models.MasterData_Event _masterData = MonoSingleton<WebModelData>.GetInstance.MasterData.Events.Events.Find(x => (x.event_id == areas[i].event_id));

@@ -112,7 +112,8 @@ public class MainUI_ChapterSelectionController : AUIMenuEventListener
                     currentSelectIndex = i;
                 }
                 chapter.Initialize(validChapters[i]);
-                chapter.OnTapEntry -= OnTap_ChapterEntry; chapter.OnTapEntry += OnTap_ChapterEntry;
+                chapter.OnTapEntry -= OnTap_ChapterEntry;
+                chapter.OnTapEntry += OnTap_ChapterEntry;
                 chapter.gameObject.SetActive(true);
 
                 Chapters.Add(chapter);

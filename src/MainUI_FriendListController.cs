@@ -118,8 +118,7 @@ public class MainUI_FriendListController : AUIMenuEventListener {
 
 			entries.Add (cardEntry);
 			group.Add (cardEntry.CardEntry);
-			// Subscribed on each pass without a matching unsubscribe, so a reused entry can gain
-			// another handler every refresh.
+			cardEntry.OnTapEntry -= OnTap_Entry;
 			cardEntry.OnTapEntry += OnTap_Entry;
 			cardEntry.gameObject.SetActive (true);
 		}
