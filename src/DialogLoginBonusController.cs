@@ -56,7 +56,7 @@ public class DialogLoginBonusController : ADialog
 
     public void OpenDialog()
     {
-        if (MonoSingleton<WebModelData>.GetInstance.UserInfos.login.event_bonus != null)
+        if (MonoSingleton<WebModelData>.GetInstance.UserInfos.login.event_bonus != null && MonoSingleton<WebModelData>.GetInstance.UserInfos.login.event_bonus.Count > 0)
         {
             // Copied so consumed entries can be removed without changing the user data.
             this.tmpBonusInfo = new List<Models.UserEventBonusInfo>(MonoSingleton<WebModelData>.GetInstance.UserInfos.login.event_bonus);

@@ -39,6 +39,8 @@ public class DialogTipsController : ADialog
     public void OpenTips()
     {
         Open();
+        // A loop still waiting after a Close goes on instead of exiting.
+        interruptTips = false;
 
         // This guard keeps the dialog from starting a second rotation loop when it is reopened
         // while already showing.

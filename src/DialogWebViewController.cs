@@ -242,9 +242,7 @@ public class DialogWebViewController : ADialog
         Rect viewportRect = Camera.main.rect;
 
         float hPadding = (1f - viewportRect.width) / 2f;
-        // Vertical padding is not halved, so the full letterbox height is added to both top and
-        // bottom.
-        float vPadding = (1f - viewportRect.height);
+        float vPadding = (1f - viewportRect.height) / 2f;
 
         float zoomFactor = ApplicationManager.AppliedZoomFactor;
         int left = (int)(UniWebViewHelper.screenWidth * zoomFactor * (WidthInset + hPadding));

@@ -91,7 +91,8 @@ public class EventUIExchangePointEntry : UIEntry<Shop_Model>
 		long num = ApiManager.GetCurrentServerTimeStamp();
 		List<MasterData_Period> list = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.Periods(model.shopID);
 		// With no periods, or none open now, the method returns early, so the cost text and button
-		// state are left as they were.
+		// state are left as they were; closeTime is cleared first, so Update hides the row.
+		closeTime = 0;
 		if (list.Count == 0)
 		{
 			return;

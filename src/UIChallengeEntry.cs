@@ -49,6 +49,7 @@ public class UIChallengeEntry : UIEntry<MasterData_Challenge>
 				GenericEntry = entryGo.GetComponent<UIGenericEntry>();
 			}
 
+			GenericEntry.gameObject.SetActive(true);
 			GenericEntry.Initialize(challengeReward);
 
 			if (RewardText != null)
@@ -64,6 +65,18 @@ public class UIChallengeEntry : UIEntry<MasterData_Challenge>
 				{
 					RewardText.text = string.Format("{0} × {1}", name, challengeReward.num);
 				}
+			}
+		}
+
+		public void ClearReward()
+		{
+			if (GenericEntry != null)
+			{
+				GenericEntry.gameObject.SetActive(false);
+			}
+			if (RewardText != null)
+			{
+				RewardText.text = string.Empty;
 			}
 		}
 	}
@@ -163,11 +176,14 @@ public class UIChallengeEntry : UIEntry<MasterData_Challenge>
 
 		if (RewardDisplay.GenericEntryPrefab != null)
 		{
-			// Only the first reward is shown; a challenge with no rewards keeps whatever reward
-			// was shown before.
+			// Only the first reward is shown; a challenge with no rewards shows none.
 			if (model.ChallengeRewards.Count > 0)
 			{
 				RewardDisplay.SetReward(model.ChallengeRewards[0]);
+			}
+			else
+			{
+				RewardDisplay.ClearReward();
 			}
 		}
 	}
