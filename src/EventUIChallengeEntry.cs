@@ -58,6 +58,7 @@ public class EventUIChallengeEntry : UIEntry<Models.MasterData_Challenge> {
                 GenericEntry = go.GetComponent<EventUIGenericEntry>();
             }
 
+            GenericEntry.gameObject.SetActive(true);
             GenericEntry.Initialize((Models.IRewardInfo)challengeReward);
             
             if (RewardText != null) {
@@ -70,6 +71,15 @@ public class EventUIChallengeEntry : UIEntry<Models.MasterData_Challenge> {
                 else {
                     RewardText.text = string.Format("{0} × {1}", rewardName, challengeReward.num);
                 }
+            }
+        }
+
+        public void ClearReward() {
+            if (GenericEntry != null) {
+                GenericEntry.gameObject.SetActive(false);
+            }
+            if (RewardText != null) {
+                RewardText.text = string.Empty;
             }
         }
 
@@ -173,6 +183,9 @@ public class EventUIChallengeEntry : UIEntry<Models.MasterData_Challenge> {
         // Only the first reward is displayed; a challenge with no rewards shows none.
         if (RewardDisplay.GenericEntryPrefab != null && model.ChallengeRewards.Count > 0) {
             RewardDisplay.SetReward(model.ChallengeRewards[0]); 
+        }
+        else {
+            RewardDisplay.ClearReward();
         }
     }
 
