@@ -121,8 +121,8 @@ public class BattleResultSceneController : ASceneController
 			if (MonoSingleton<EventManager>.GetInstance.CheckEventQuest() == true &&
 				MonoSingleton<EventManager>.GetInstance.CheckSelectEventOpen(event_id) == true)
 			{
-				// GetAssets yields only one frame. eventPointController stays null until the
-				// bundle callback runs, and the later event stage uses it without a null check.
+				// GetAssets waits for the bundle callback. eventPointController stays null when the
+				// prefab did not load, and the event stage then shows no points.
 				yield return StartCoroutine(GetAssets());
 			}
 		}
@@ -260,12 +260,15 @@ public class BattleResultSceneController : ASceneController
 
 				isTapOK = false;
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.SetTotalEvenPointCount(event_id, eventPoint);
-				eventPointController.Initialize(eventPoint);
-				eventPointController.gameObject.SetActive(true);
+				if (eventPointController != null)
+				{
+					eventPointController.Initialize(eventPoint);
+					eventPointController.gameObject.SetActive(true);
 
-				yield return new WaitForSeconds(1f);
-				yield return eventPointController.PlayAnimation();
-				yield return new WaitForSeconds(2f);
+					yield return new WaitForSeconds(1f);
+					yield return eventPointController.PlayAnimation();
+					yield return new WaitForSeconds(2f);
+				}
 
 			}
 		}
@@ -397,17 +400,19 @@ public class BattleResultSceneController : ASceneController
 
 		var model_path = MonoSingleton<EventManager>.GetInstance.CheckEventID;
 
-		// m_prefab_name is filled with CheckEventID. The callback may run after this coroutine's
-		// single-frame wait.
+		// m_prefab_name is filled with CheckEventID. This coroutine waits until the callback has run.
+		bool loaded = false;
 		MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(string.Format(m_prefab_name, model_path), prefab =>
 		{
 			if (prefab != null)
 			{
 				eventPointController = Instantiate<GameObject>(prefab.gameObject, eventPointHolder, false).GetComponent<EventPointController>();
 			}
+			loaded = true;
 			return;
 		});
 
-		yield return null;
+		while (!loaded)
+			yield return null;
 	}
 }

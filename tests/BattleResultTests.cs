@@ -116,6 +116,24 @@ public class BattleResultTests
         Assert.Equal(UIMenuDefinitions.Menu.EventTopScene, UIMenuManager.GetInstance.CurrentMenu.MenuType);
     }
 
+    // The same event quest won by a new player whose result bundle lacks the event's prefab: no points are shown and
+    // the result still ends.
+    [Fact]
+    public void AnEventQuestWithoutItsResultPrefabStillEnds()
+    {
+        BattleTests.StartQuest(4);
+        Host.Prefabs.Remove("Result/Event001001_QuestResult");
+        WebModelData.GetInstance.CurrentQuestModel.SelectedArea = WebModelData.GetInstance.MasterData.Areas.Find(x => x.event_id == 1001);
+        EventManager.GetInstance.SetSelectEventID(1, 1001);
+        Object.FindObjectOfType<EndGameWatcher>().setWin();
+        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
+        BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
+        Until(() => result.dropController.RankUpController.gameObject.activeSelf, 900);
+        result.dropController.RankUpController.OnTap_OK();
+        TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
+        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+    }
+
     // Taps "next" each frame, as a player who skips each stage.
     static void TapUntil(BattleResultSceneController result, System.Func<bool> done)
     {
