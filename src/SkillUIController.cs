@@ -103,10 +103,11 @@ public class SkillUIController : MonoBehaviour
     private void Timer_OnBecameUnusable(SkillTimer obj)
     {
         // Rewinding to zero before resetting leaves the blink at its start pose instead of
-        // mid-flash.
+        // mid-flash; disabling it stops the blink there.
         BlinkTweener.tweenFactor = 0f;
         BlinkTweener.PlayForward();
         BlinkTweener.ResetToBeginning();
+        BlinkTweener.enabled = false;
     }
 
     private void Timer_OnBecameUsable(SkillTimer obj)

@@ -118,6 +118,7 @@ public class BattleTests
         Until(() => EnemyManager.GetInstance.Enemies.Exists(x => x.Entity.CharacteristicsController.CurrHP < x.Entity.CharacteristicsController.MaxHP) && BattleCutInManager.GetInstance.CutIn_SkillName.SkillName.text == "Skill 1", 900);
         Assert.Contains(EnemyManager.GetInstance.Enemies, x => x.Entity.CharacteristicsController.CurrHP < x.Entity.CharacteristicsController.MaxHP);
         Assert.Equal("Skill 1", BattleCutInManager.GetInstance.CutIn_SkillName.SkillName.text);
+        Assert.False(button.BlinkTweener.enabled); // the spent skill does not blink
 
         // Manual until the tutorial is finished; then Manual, SemiAuto, Auto and back, saved.
         BattleGameManager.GetInstance.SwitchToNextInputType();
