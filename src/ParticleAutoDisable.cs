@@ -14,6 +14,7 @@ public class ParticleAutoDisable : MonoBehaviour
     void Awake()
     {
         spfxInstance = GetComponent<SPFX.SPFXInstance>();
+        particleSys = GetComponentsInChildren<ParticleSystem>();
     }
 
     void Update()
