@@ -128,7 +128,7 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
 
             // Caps pools at PoolMaxCount unless the caller forces it, as Get does when the pool
             // runs dry.
-            if (!ignorePoolLimit && pool.GetCount() > CustomPoolSystem.PoolMaxCount)
+            if (!ignorePoolLimit && pool.GetCount() >= CustomPoolSystem.PoolMaxCount)
             {
                 // No need to proceed more enemies.
                 return null;

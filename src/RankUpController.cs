@@ -126,8 +126,8 @@ public class RankUpController : MonoBehaviour
             Friend_Now.text = newLevelData.max_friend_num.ToString();
 
 			// Each "now" value takes the highlight color only when it went up. An equal or lower
-			// value keeps the color that Level_Now had before.
-			var default_color = Level_Now.color;
+			// value takes the color of the "before" values.
+			var default_color = Level_Before.color;
 			
 			Level_Now.color = (oldLevelData.level >= newLevelData.level) ? default_color : _up_param_color;
 			Deck_Now.color = (oldLevelData.max_deck_num >= newLevelData.max_deck_num) ? default_color : _up_param_color;
