@@ -177,10 +177,8 @@ public class EvolutionTests
         Assert.Equal(Menu.Evolution, Menus.CurrentMenu.MenuType);
     }
 
-    // Aria's evolution takes another Aria card and two Fire stones; Bram's another Bram card (his only other one is in
-    // the deck) and two Water stones.
-    [Fact]
-    public void ACardAtMaxLevelEvolvesWithItsMaterialsAndOneBelowOrWithoutThemIsRefused()
+    // A player past the tutorial, given more on the server, at the character menu.
+    static GameBoot AtCharacterMenu(System.Action<Profile> give)
     {
         GameBoot first = LoginTests.LogInNewPlayer();
         Host.Tap();
@@ -188,15 +186,27 @@ public class EvolutionTests
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
         first.Stop();
         GameBoot game = GameBoot.Boot(first.DataDir);
-        Profile p = game.Server.State.Users[0].data;
-        p.card.Add(new GameServer.Card { id = 10, card_id = 10010010, level = 10 });
-        p.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 9 });
-        p.card.Add(new GameServer.Card { id = 12, card_id = 30010010, level = 10 });
-        p.stone.Add(new Stone { id = 1, num = 2 });
+        give(game.Server.State.Users[0].data);
         game.Wait();
         Host.Tap();
         game.Wait();
         Do(game, "MainUI_PortalController.Tap_Character");
+        return game;
+    }
+
+    // Aria's evolution takes another Aria card and two Fire stones; Bram's another Bram card (his only other one is in
+    // the deck) and two Water stones.
+    [Fact]
+    public void ACardAtMaxLevelEvolvesWithItsMaterialsAndOneBelowOrWithoutThemIsRefused()
+    {
+        GameBoot game = AtCharacterMenu(p =>
+        {
+            p.card.Add(new GameServer.Card { id = 10, card_id = 10010010, level = 10 });
+            p.card.Add(new GameServer.Card { id = 11, card_id = 10010010, level = 9 });
+            p.card.Add(new GameServer.Card { id = 12, card_id = 30010010, level = 10 });
+            p.stone.Add(new Stone { id = 1, num = 2 });
+        });
+        Profile p = game.Server.State.Users[0].data;
         Do(game, "MainUI_CardMenuController.OnTap_Evolution");
         Do(game, "MainUI_CardMenuController.OnTap_TypeCard");
 
@@ -249,17 +259,7 @@ public class EvolutionTests
     [Fact]
     public void AGadgetWithoutAnEvolutionListsNoneAndTurnsFavouriteFromItsDetails()
     {
-        GameBoot first = LoginTests.LogInNewPlayer();
-        Host.Tap();
-        first.Wait();
-        PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
-        first.Stop();
-        GameBoot game = GameBoot.Boot(first.DataDir);
-        game.Server.State.Users[0].data.gadget.Add(new GameServer.Gadget { id = 2, gadget_id = 3 });
-        game.Wait();
-        Host.Tap();
-        game.Wait();
-        Do(game, "MainUI_PortalController.Tap_Character");
+        GameBoot game = AtCharacterMenu(p => p.gadget.Add(new GameServer.Gadget { id = 2, gadget_id = 3 }));
         Do(game, "MainUI_CardMenuController.OnTap_Evolution");
         Do(game, "MainUI_CardMenuController.OnTap_TypeGadget");
         GameBoot.Live<MainUI_Evolution_BaseSelectionController>().First().GadgetInventory.gadgetEntries.First(e => e.Gadget.id == 2).OnTap();
