@@ -89,15 +89,8 @@ public class BattleResultTests
         PlayerPrefsHelper.SetTutorialStep((int)TutorialManager.TutorialSteps.Finished);
         game.Stop();
         game = BattleTests.StartQuest(4, game.DataDir);
-        QuestModel quest = WebModelData.GetInstance.CurrentQuestModel;
-        quest.SelectedArea = WebModelData.GetInstance.MasterData.Areas.Find(x => x.event_id == 1001);
-        quest.SelectedSupports.Add(new PlayerInfoModel { view_id = ally, nickname = "Ally" });
-        EventManager.GetInstance.SetSelectEventID(1, 1001);
-        Object.FindObjectOfType<EndGameWatcher>().setWin();
-        Until(() => SceneManager.GetActiveScene().name == "BattleResultScene", 900);
-        BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
-        Until(() => result.dropController.RankUpController.gameObject.activeSelf, 900);
-        result.dropController.RankUpController.OnTap_OK();
+        WebModelData.GetInstance.CurrentQuestModel.SelectedSupports.Add(new PlayerInfoModel { view_id = ally, nickname = "Ally" });
+        BattleResultSceneController result = WinEventQuest();
         DialogFriendController follow = DialogManager.GetInstance.FriendDialog;
         TapUntil(result, () => follow.IsOpen);
         EventPointController shown = result.eventPointHolder.GetComponentInChildren<EventPointController>();
@@ -123,6 +116,14 @@ public class BattleResultTests
     {
         BattleTests.StartQuest(4);
         Host.Prefabs.Remove("Result/Event001001_QuestResult");
+        BattleResultSceneController result = WinEventQuest();
+        TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
+        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+    }
+
+    // Wins the started quest as the Spring Festival's event quest and passes its rank-up.
+    static BattleResultSceneController WinEventQuest()
+    {
         WebModelData.GetInstance.CurrentQuestModel.SelectedArea = WebModelData.GetInstance.MasterData.Areas.Find(x => x.event_id == 1001);
         EventManager.GetInstance.SetSelectEventID(1, 1001);
         Object.FindObjectOfType<EndGameWatcher>().setWin();
@@ -130,8 +131,7 @@ public class BattleResultTests
         BattleResultSceneController result = Object.FindObjectOfType<BattleResultSceneController>();
         Until(() => result.dropController.RankUpController.gameObject.activeSelf, 900);
         result.dropController.RankUpController.OnTap_OK();
-        TapUntil(result, () => SceneManager.GetActiveScene().name == "RefreshAPIScene");
-        Assert.Equal("RefreshAPIScene", SceneManager.GetActiveScene().name);
+        return result;
     }
 
     // Taps "next" each frame, as a player who skips each stage.
