@@ -39,31 +39,31 @@ public class DialogLoadingIconController : ADialog
         this.LockCount = 0;
         if (this.LoadingIcons != null)
         {
-            int num = 0;
-            while (num < this.LoadingIcons.Length)
+            int iconIndex = 0;
+            while (iconIndex < this.LoadingIcons.Length)
             {
-                this.LoadingIcons[num].Icon.SetActive(false);
-                num++;
+                this.LoadingIcons[iconIndex].Icon.SetActive(false);
+                iconIndex++;
             }
         }
     }
 
-    private GameObject GetRandomLoadingDialog()
+    private GameObject GetRandomLoadingIcon()
     {
         if (this.LoadingIcons != null)
         {
             // Cumulative pick: with ratios 0.3 and 0.7, a roll of 0.5 passes the first, leaves
             // 0.2, and selects the second.
-            float num = UnityEngine.Random.Range(0f, 1f);
-            int num2 = 0;
-            while (num2 < this.LoadingIcons.Length)
+            float remainingRatio = UnityEngine.Random.Range(0f, 1f);
+            int iconIndex = 0;
+            while (iconIndex < this.LoadingIcons.Length)
             {
-                if (this.LoadingIcons[num2].Ratio >= num)
+                if (this.LoadingIcons[iconIndex].Ratio >= remainingRatio)
                 {
-                    return this.LoadingIcons[num2].Icon;
+                    return this.LoadingIcons[iconIndex].Icon;
                 }
-                num -= this.LoadingIcons[num2].Ratio;
-                num2++;
+                remainingRatio -= this.LoadingIcons[iconIndex].Ratio;
+                iconIndex++;
             }
             if (this.LoadingIcons.Length > 0)
             {
@@ -89,7 +89,7 @@ public class DialogLoadingIconController : ADialog
             {
                 this.CurrentIcon.SetActive(false);
             }
-            this.CurrentIcon = this.GetRandomLoadingDialog();
+            this.CurrentIcon = this.GetRandomLoadingIcon();
             if (this.CurrentIcon != null)
             {
                 this.CurrentIcon.SetActive(true);
