@@ -151,8 +151,7 @@ public class LoginSceneController : ASceneController
 
 	private bool checkUser()
 	{
-		bool hasUser = MonoSingleton<WebModelData>.GetInstance.UserAccount.IsCreated;
-		return hasUser;
+		return MonoSingleton<WebModelData>.GetInstance.UserAccount.IsCreated;
 	}
 
 	private void onTap_CanncelButton()

@@ -43,8 +43,7 @@ public class ScreenManager : MonoSingleton<ScreenManager>
             // the same animator.
             CancelActions();
 
-            Coroutine routine = StartCoroutine(PrepareFade_IE(fadeIn));
-            return routine;
+            return StartCoroutine(PrepareFade_IE(fadeIn));
         }
 
         return null;

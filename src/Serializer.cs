@@ -51,9 +51,7 @@ public static class Serializer
 
         IV = aes.IV;
 
-        var ret = aes.CreateEncryptor();
-
-        return ret;
+        return aes.CreateEncryptor();
     }
 
     static ICryptoTransform GetDecryptor(byte[] IV)
@@ -61,8 +59,7 @@ public static class Serializer
         var aes = GetAESObject();
         aes.IV = IV;
 
-        var ret = aes.CreateDecryptor();
-        return ret;
+        return aes.CreateDecryptor();
     }
 
     #endregion
