@@ -85,13 +85,13 @@ public class InputManager : SimpleSingleton<InputManager>
 
     private static bool GetTouchForFingerID(int fingerID, out Touch result)
     {
-        Touch emptyTouch = new Touch();
-        result = emptyTouch;
+        Touch touch = new Touch();
+        result = touch;
 
         for(int i = 0; i < Input.touchCount; ++i)
         {
-            emptyTouch = Input.GetTouch(i);
-            if(emptyTouch.fingerId == fingerID)
+            touch = Input.GetTouch(i);
+            if(touch.fingerId == fingerID)
             {
                 // Reads Input.touches, which builds a new array on each call; only reached once
                 // per match.
@@ -314,8 +314,7 @@ public class InputManager : SimpleSingleton<InputManager>
         {
             get
             {
-                Vector3 cm = InputManager.PixelToCentimeters(InputDirection);
-                return cm;
+                return InputManager.PixelToCentimeters(InputDirection);
             }
         }
 
