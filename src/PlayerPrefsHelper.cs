@@ -83,7 +83,7 @@ public static class PlayerPrefsHelper
     /// <summary>
     /// 整数型(long)の取得
     /// </summary>
-    public static long GetlongValue(string key, long defaultValue)
+    public static long GetLongValue(string key, long defaultValue)
     {
         long value = defaultValue;
 
@@ -240,8 +240,7 @@ public static class PlayerPrefsHelper
     public static int GetQualitySettingLevel()
     {
         // An unsaved quality level reads as 1, not 0.
-        var lvl = GetIntValue(KEY_QUALITY_LEVEL, 1);
-        return lvl;
+        return GetIntValue(KEY_QUALITY_LEVEL, 1);
     }
 
     /// <summary>
@@ -258,8 +257,7 @@ public static class PlayerPrefsHelper
     public static float GetBGMVolume()
     {
         // All three volumes default to full (1.0) until the player saves a value.
-        var value = GetFloatValue(KEY_SETTINGS_VOLUME_BGM, 1.0f);
-        return value;
+        return GetFloatValue(KEY_SETTINGS_VOLUME_BGM, 1.0f);
     }
 
     /// <summary>
@@ -275,8 +273,7 @@ public static class PlayerPrefsHelper
     /// </summary>
     public static float GetSEVolume()
     {
-        var value = GetFloatValue(KEY_SETTINGS_VOLUME_SE, 1.0f);
-        return value;
+        return GetFloatValue(KEY_SETTINGS_VOLUME_SE, 1.0f);
     }
 
     /// <summary>
@@ -292,8 +289,7 @@ public static class PlayerPrefsHelper
     /// </summary>
     public static float GetVoiceVolume()
     {
-        var value = GetFloatValue(KEY_SETTINGS_VOLUME_VOICE, 1.0f);
-        return value;
+        return GetFloatValue(KEY_SETTINGS_VOLUME_VOICE, 1.0f);
     }
 
     /// <summary>
@@ -317,8 +313,7 @@ public static class PlayerPrefsHelper
     /// </summary>
     public static bool GetCutInDisplay()
     {
-        var value = GetBoolValue(KEY_CUTIN_DISPLAY, true);
-        return value;
+        return GetBoolValue(KEY_CUTIN_DISPLAY, true);
     }
 
     /// <summary>
@@ -344,23 +339,23 @@ public static class PlayerPrefsHelper
     /// </summary>
     public static bool IsCardFavorite(Models.UserCard card)
     {
-        bool flag = false;
+        bool favorite = false;
         if (card != null)
         {
             // A null card counts as not favourite instead of throwing; the setter has no such null
             // check.
             string key = string.Format(KEY_CARD_FAVORITE, card.id);
-            flag = GetBoolValue(key, false);
+            favorite = GetBoolValue(key, false);
         }
-        return flag;
+        return favorite;
     }
 
     /// <summary>
     /// ガジェットのお気に入り情報のセット
     /// </summary>
-    public static void SetGadgetFavorite(Models.UserGadget card, bool favorite)
+    public static void SetGadgetFavorite(Models.UserGadget gadget, bool favorite)
     {
-        string key = string.Format(KEY_GADGET_FAVORITE, card.id);
+        string key = string.Format(KEY_GADGET_FAVORITE, gadget.id);
         if (favorite)
         {
             SetBoolValue(key, true);
@@ -374,15 +369,15 @@ public static class PlayerPrefsHelper
     /// <summary>
     /// ガジェットのお気に入りかの取得
     /// </summary>
-    public static bool IsGadgetFavorite(Models.UserGadget card)
+    public static bool IsGadgetFavorite(Models.UserGadget gadget)
     {
-        bool flag = false;
-        if (card != null)
+        bool favorite = false;
+        if (gadget != null)
         {
-            string key = string.Format(KEY_GADGET_FAVORITE, card.id);
-            flag = GetBoolValue(key, false);
+            string key = string.Format(KEY_GADGET_FAVORITE, gadget.id);
+            favorite = GetBoolValue(key, false);
         }
-        return flag;
+        return favorite;
     }
 
     #endregion
@@ -395,7 +390,7 @@ public static class PlayerPrefsHelper
     public static long GetWeeklyChallengeResetTS()
     {
         // Zero is returned when no reset timestamp has been stored yet.
-        return GetlongValue(KEY_WEEKLY_CHALLENGE_RESET_TS, 0L);
+        return GetLongValue(KEY_WEEKLY_CHALLENGE_RESET_TS, 0L);
     }
 
     /// <summary>
@@ -720,8 +715,7 @@ public static class PlayerPrefsHelper
             return 0;
         }
 
-        var mp = GetIntValue(KEY_BALANCE_CURR_VALUE, 0);
-        return mp;
+        return GetIntValue(KEY_BALANCE_CURR_VALUE, 0);
     }
 
     /// <summary>
@@ -766,12 +760,12 @@ public static class PlayerPrefsHelper
     /// </summary>
     public static bool CheckNoReadNews()
     {
-        var newsCheck = MonoSingleton<WebModelData>.GetInstance.UserInfos.news.list;
-        if (newsCheck != null)
+        var newsList = MonoSingleton<WebModelData>.GetInstance.UserInfos.news.list;
+        if (newsList != null)
         {
-            for (int i = 0; i < newsCheck.Count; i++)
+            for (int i = 0; i < newsList.Count; i++)
             {
-                bool isRead = GetBoolValue(string.Format(KEY_READ_NEWS, newsCheck[i]), false);
+                bool isRead = GetBoolValue(string.Format(KEY_READ_NEWS, newsList[i]), false);
                 if (!isRead)
                 {
                     return true;
