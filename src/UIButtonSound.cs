@@ -78,13 +78,12 @@ public class UIButtonSound : MonoBehaviour, IPointerClickHandler
 		}
 		else
 		{
-			Constants.UISEType cuei = Constants.UISEType.None;
+			Constants.UISEType seType = Constants.UISEType.None;
 			if (ClickSound != ClickSounds.None)
 			{
-				bool result = SEIdForClickSoundType.TryGetValue(ClickSound, out cuei);
-				if (result)
+				if (SEIdForClickSoundType.TryGetValue(ClickSound, out seType))
 				{
-					SoundManager.PlayCommonSE(cuei);
+					SoundManager.PlayCommonSE(seType);
 				}
 			}
 		}
@@ -92,13 +91,12 @@ public class UIButtonSound : MonoBehaviour, IPointerClickHandler
 
 	public void OnButtonTapped()
 	{
-		Constants.UISEType cuei = Constants.UISEType.None;
+		Constants.UISEType seType = Constants.UISEType.None;
 		if (ClickSound != ClickSounds.None)
 		{
-			bool result = SEIdForClickSoundType.TryGetValue(ClickSound, out cuei);
-			if (result)
+			if (SEIdForClickSoundType.TryGetValue(ClickSound, out seType))
 			{
-				SoundManager.PlayCommonSE(cuei);
+				SoundManager.PlayCommonSE(seType);
 			}
 		}
 	}
@@ -108,15 +106,14 @@ public class UIButtonSound : MonoBehaviour, IPointerClickHandler
 	/// </summary>
 	public void OnToggleTapped(bool value)
 	{
-		Constants.UISEType cuei = Constants.UISEType.None;
+		Constants.UISEType seType = Constants.UISEType.None;
 		if (ClickSound != ClickSounds.None)
 		{
 			if (value == true)
 			{
-				bool result = SEIdForClickSoundType.TryGetValue(ClickSound, out cuei);
-				if (result)
+				if (SEIdForClickSoundType.TryGetValue(ClickSound, out seType))
 				{
-					SoundManager.PlayCommonSE(cuei);
+					SoundManager.PlayCommonSE(seType);
 				}
 			}
 		}
