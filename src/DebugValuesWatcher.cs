@@ -182,11 +182,11 @@ public class DebugValuesWatcher : ADebugWatcher
         GUILayout.Label(((float)pointerDisplayer.Pointer.Value).ToString("N1"));
         bool pressed = GUILayout.Button("-", GUILayout.MinWidth(ButtonWidth), GUILayout.MaxWidth(ButtonWidth), GUILayout.MinHeight(ButtonHeight), GUILayout.MaxHeight(ButtonHeight));
         if (pressed)
-            pointerDisplayer.Pointer.Value = (float)pointerDisplayer.Pointer.Value - (float)pointerDisplayer.Step;
+            pointerDisplayer.Pointer.Value = (float)pointerDisplayer.Pointer.Value - pointerDisplayer.Step;
 
         pressed = GUILayout.Button("+", GUILayout.MinWidth(ButtonWidth), GUILayout.MaxWidth(ButtonWidth), GUILayout.MinHeight(ButtonHeight), GUILayout.MaxHeight(ButtonHeight));
         if (pressed)
-            pointerDisplayer.Pointer.Value = (float)pointerDisplayer.Pointer.Value + (float)pointerDisplayer.Step;
+            pointerDisplayer.Pointer.Value = (float)pointerDisplayer.Pointer.Value + pointerDisplayer.Step;
         GUILayout.EndHorizontal();
     }
     
