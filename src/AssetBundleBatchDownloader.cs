@@ -118,8 +118,7 @@ public class AssetBundleBatchDownloader : MonoBehaviour
 				// any-characters match.
 				sMatchString = sMatchString.Replace("\\*", ".*?");
 				
-				var match = Regex.IsMatch(bundleName, sMatchString);
-				if(match)
+				if(Regex.IsMatch(bundleName, sMatchString))
 				{
 					foundMatch = true;
 					break;
@@ -241,18 +240,17 @@ public class AssetBundleBatchDownloader : MonoBehaviour
                     sMatchString = sMatchString.Replace("\\*", ".*?");
                     
                     // Search for all matching possibilities in the full bundlename list
-                    string[] fullAssetBundleName = AssetBundleManager.Manifest.GetAllAssetBundles();
-                    foreach (string fullBundleName in fullAssetBundleName)
+                    string[] allAssetBundleNames = AssetBundleManager.Manifest.GetAllAssetBundles();
+                    foreach (string fullBundleName in allAssetBundleNames)
                     {
-                        var match = Regex.IsMatch(fullBundleName, sMatchString);
-                        if(match)
+                        if(Regex.IsMatch(fullBundleName, sMatchString))
                         {
                             // Converts back to the slash form so the list holds plain bundle
                             // names.
-                            string fName = AssetBundleDownloader.GetBundleNameFromURLName(fullBundleName);
-                            if (!bundles.Contains(fName))
+                            string bundleName = AssetBundleDownloader.GetBundleNameFromURLName(fullBundleName);
+                            if (!bundles.Contains(bundleName))
                             {
-                                bundles.Add(fName.ToLowerInvariant());
+                                bundles.Add(bundleName.ToLowerInvariant());
                             }
                         }
                     }
@@ -364,8 +362,7 @@ public class AssetBundleBatchDownloader : MonoBehaviour
 			yield break;
 		}
 
-        AssetBundle manifestBundle = null;
-        manifestBundle = manifestDL.assetBundle;
+        AssetBundle manifestBundle = manifestDL.assetBundle;
         if (manifestBundle == null)
         {
             yield break;
@@ -375,8 +372,7 @@ public class AssetBundleBatchDownloader : MonoBehaviour
         // usable.
         manifestBundle.Unload(false);
 
-        AssetBundle manifestUncryptedBundle = null;
-        manifestUncryptedBundle = manifestUncryptedDL.assetBundle;
+        AssetBundle manifestUncryptedBundle = manifestUncryptedDL.assetBundle;
         if (manifestUncryptedBundle == null)
         {
             yield break;
