@@ -137,8 +137,7 @@ using System;
         public static string GetBundleFullURLFromURLName(string assetBundleURLName)
         {
 			string url = AssetBundleSettings.GetAssetBundleURL() + assetBundleURLName;
-            string encodedURL = customURLEncode(url);
-            return encodedURL;
+            return customURLEncode(url);
         }
 
         // Get the URL "Name" from the Bundle Name
@@ -182,36 +181,36 @@ using System;
             if (downloadQueue.Count > 0
             && downloadingWWWs.Count < MaxSimultaneousDL)
             {
-                string assetBundleURLName = downloadQueue[0];
+                string assetBundleName = downloadQueue[0];
                 downloadQueue.RemoveAt(0);
-                string assetBundleName = GetURLBundleName(assetBundleURLName);
-                string assetBundleURL = GetBundleFullURLFromURLName(assetBundleName);
+                string assetBundleURLName = GetURLBundleName(assetBundleName);
+                string assetBundleURL = GetBundleFullURLFromURLName(assetBundleURLName);
                 // Queue entries are plain bundle names. Keys in downloadingWWWs and Dependencies
-                // use that same plain name, despite the variable names.
-                Hash128 hash = AssetBundleManager.Manifest.GetAssetBundleHash(assetBundleName);
+                // use that same plain name.
+                Hash128 hash = AssetBundleManager.Manifest.GetAssetBundleHash(assetBundleURLName);
 
                 if (hash.isValid == false)
                 {
                     // An unknown name goes straight to the fatal error path, with no retry.
-                    OnError(assetBundleURLName, string.Empty, "invalid bundle name", Localization.Get("ERROR_MSG_ASSET_BUNDLE_NOT_EXIST_ERROR"));
+                    OnError(assetBundleName, string.Empty, "invalid bundle name", Localization.Get("ERROR_MSG_ASSET_BUNDLE_NOT_EXIST_ERROR"));
                     return;
                 }
                 // Passing a hash makes Unity reuse its cache when that version is already stored.
                 // CRC 0 skips the CRC check.
                 UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.GetAssetBundle(assetBundleURL, hash, 0);
 				www.Send();
-                downloadingWWWs.Add(assetBundleURLName, www);
+                downloadingWWWs.Add(assetBundleName, www);
 				DialogManager.OpenDialog_DownloadGauge();
 
-				bool needLoadCom = false;
+				bool needLoad = false;
 				// The lookup key is the URL name here, matching how DownloadAndLoadAssetBundle
 				// stores it.
-				BundlesToLoad.TryGetValue(assetBundleName, out needLoadCom);
+				BundlesToLoad.TryGetValue(assetBundleURLName, out needLoad);
 
                 {
-					string uncryptedURLName = GetUncryptedURLName(assetBundleURLName);
+					string uncryptedURLName = GetUncryptedURLName(assetBundleName);
 					string[] dependencies = null;
-					bool hasDepedency = Dependencies.TryGetValue(assetBundleURLName, out dependencies);
+					bool hasDependency = Dependencies.TryGetValue(assetBundleName, out dependencies);
 					// Dependencies are read from the unencrypted manifest, with ".u3d" names. Each
 					// one is queued with the same load flag as its parent.
 					dependencies = AssetBundleManager.ManifestUncrypted.GetAllDependencies(uncryptedURLName);
@@ -220,14 +219,14 @@ using System;
                         for (int j = 0; j < dependencies.Length; ++j)
                         {
                             dependencies[j] = GetBundleNameFromURLName(dependencies[j]);
-                            DownloadAndLoadAssetBundle(dependencies[j], needLoadCom);
+                            DownloadAndLoadAssetBundle(dependencies[j], needLoad);
 						}
 					}
 					
-					if (!hasDepedency)
-						Dependencies.Add(assetBundleURLName, dependencies);
+					if (!hasDependency)
+						Dependencies.Add(assetBundleName, dependencies);
 					else
-						Dependencies[assetBundleURLName] = dependencies;
+						Dependencies[assetBundleName] = dependencies;
 				}
             }
         }
@@ -317,7 +316,7 @@ using System;
 			bool firstProgress = false;
             foreach(KeyValuePair<string, UnityEngine.Networking.UnityWebRequest> pair in downloadingWWWs)
             {
-				string assetBundleURLName = pair.Key;
+				string assetBundleName = pair.Key;
 				UnityEngine.Networking.UnityWebRequest www = pair.Value;
 
 				bool isError = false;
@@ -325,7 +324,7 @@ using System;
                 {
                     DialogManager.CloseDialog_DownloadGauge();
 
-                    keysToRemove.Add(assetBundleURLName);
+                    keysToRemove.Add(assetBundleName);
 
                     isError = true;
                 }
@@ -343,7 +342,7 @@ using System;
                     {
 						DialogManager.CloseDialog_DownloadGauge();
 
-						keysToRemove.Add(assetBundleURLName);
+						keysToRemove.Add(assetBundleName);
 
 						AssetBundle assetBundle = ((UnityEngine.Networking.DownloadHandlerAssetBundle)www.downloadHandler).assetBundle;
 						if (assetBundle == null)
@@ -354,12 +353,12 @@ using System;
 					{
 						downloadedBundles.Add(assetBundle.name);
 
-						bool isCrypted = false;
+						bool needLoad = false;
 						// A true flag marks a bundle that was asked to be loaded. Such bundles go
 						// to decryption, and all others are unloaded at once, leaving only the
 						// cache.
-						BundlesToLoad.TryGetValue(assetBundle.name, out isCrypted);
-                        if (isCrypted)
+						BundlesToLoad.TryGetValue(assetBundle.name, out needLoad);
+                        if (needLoad)
 						{
 							BundlesToLoad.Remove (assetBundle.name);
 							
@@ -384,16 +383,16 @@ using System;
                 if (isError == true)
                 {
                     int retryCount = 0;
-                    bool getRetryCount = retryCounts.TryGetValue(assetBundleURLName, out retryCount);
+                    bool hasRetryCount = retryCounts.TryGetValue(assetBundleName, out retryCount);
                     // Once the retry count reaches MaxDLRetry (5), the error is fatal. Up to that
                     // point the bundle is re-queued with the load flag false.
-                    if (getRetryCount && retryCount >= MaxDLRetry)
+                    if (hasRetryCount && retryCount >= MaxDLRetry)
                     {
-                        OnError(assetBundleURLName, www.url, www.error);
+                        OnError(assetBundleName, www.url, www.error);
                         continue;
                     }
 
-                    keysToRetry.Add(assetBundleURLName);
+                    keysToRetry.Add(assetBundleName);
                 }
 			}
 
