@@ -177,17 +177,17 @@ public class SoundManager : MonoSingleton<SoundManager>
 	void GenerateSourcePool()
 	{
 		//SE用
-		GameObject go = new GameObject("SEAudioSource");
-		go.transform.parent = this.transform;
-		AudioSource audioSource = go.AddComponent<AudioSource>();
-		go.AddComponent<AutoDisable>();
-		this.SEPool.GeneratePoolFromPrefab(audioSource, 5, this.transform);
+		GameObject seObject = new GameObject("SEAudioSource");
+		seObject.transform.parent = this.transform;
+		AudioSource seSource = seObject.AddComponent<AudioSource>();
+		seObject.AddComponent<AutoDisable>();
+		this.SEPool.GeneratePoolFromPrefab(seSource, 5, this.transform);
 		//Voice用
-		GameObject go2 = new GameObject("VoiceAudioSource");
-		go2.transform.parent = this.transform;
-		AudioSource audioSource2 = go2.AddComponent<AudioSource>();
-		go2.AddComponent<AutoDisable>();
-		this.VoicePool.GeneratePoolFromPrefab(audioSource2, 5, this.transform);
+		GameObject voiceObject = new GameObject("VoiceAudioSource");
+		voiceObject.transform.parent = this.transform;
+		AudioSource voiceSource = voiceObject.AddComponent<AudioSource>();
+		voiceObject.AddComponent<AutoDisable>();
+		this.VoicePool.GeneratePoolFromPrefab(voiceSource, 5, this.transform);
 	}
 
 	public static void PlayBattleSE(Constants.BattleSE se)
@@ -228,20 +228,20 @@ public class SoundManager : MonoSingleton<SoundManager>
     /// </summary>
     /// <param name = "playclip" ></ param >
     /// < returns ></ returns >
-    public static void PlaySE(string foldaName, string seID)
+    public static void PlaySE(string folderName, string seID)
     {
-        PlaySE(foldaName, seID, Vector3.zero);
+        PlaySE(folderName, seID, Vector3.zero);
     }
 
-    public static void PlaySE(string foldaName, string seID, Vector3 position)
+    public static void PlaySE(string folderName, string seID, Vector3 position)
     {
         // Example: folder "SE/COMMON" and id "se2" give "Sounds/SE/COMMON/se2".
         var path = string.Format("{0}{1}/{2}",
-            "Sounds/", foldaName, seID);
+            "Sounds/", folderName, seID);
 
         var clip = AssetLoader.LoadAsset<AudioClip>(path);
 
-        if (string.IsNullOrEmpty(foldaName))
+        if (string.IsNullOrEmpty(folderName))
         {
             return;
         }
@@ -426,10 +426,10 @@ public class SoundManager : MonoSingleton<SoundManager>
 
         // Loop data sits beside the clip as "<clip name>_data". Example: "title" uses
         // "Sounds/BGM/title_data".
-        var path2 = string.Format("{0}{1}{2}",
+        var path = string.Format("{0}{1}{2}",
             "Sounds/BGM/", clip.name, "_data");
 
-        var data = AssetLoader.LoadAsset<TextAsset>(path2);
+        var data = AssetLoader.LoadAsset<TextAsset>(path);
         // With no data file, the loop starts at 0 and ends at the clip length.
         if (data == null || string.IsNullOrEmpty(data.name))
         {
@@ -438,14 +438,14 @@ public class SoundManager : MonoSingleton<SoundManager>
             return;
         }
 
-        var sharedata = LoadCSV(data);
+        var loopValues = LoadCSV(data);
 
         // The first two tokens are loop start and end in seconds. With fewer than two tokens both
         // stay 0, and a non-numeric token makes float.Parse throw.
-        if (sharedata != null && sharedata.Count >= 2)
+        if (loopValues != null && loopValues.Count >= 2)
         {
-            bgmSetting.loopTime = float.Parse(sharedata[0], System.Globalization.CultureInfo.InvariantCulture);
-            bgmSetting.endTime = float.Parse(sharedata[1], System.Globalization.CultureInfo.InvariantCulture);
+            bgmSetting.loopTime = float.Parse(loopValues[0], System.Globalization.CultureInfo.InvariantCulture);
+            bgmSetting.endTime = float.Parse(loopValues[1], System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -466,11 +466,11 @@ public class SoundManager : MonoSingleton<SoundManager>
     public static void StopSE(string name)
     {
         // Matches by clip name against active sources only, so stopped pooled sources are skipped.
-        var tmp = instance.SEPool.Pool.FindAll(x => x.isActiveAndEnabled && x.clip.name == name);
-        for (int i = 0; i < tmp.Count; ++i)
+        var playingSources = instance.SEPool.Pool.FindAll(x => x.isActiveAndEnabled && x.clip.name == name);
+        for (int i = 0; i < playingSources.Count; ++i)
         {
-            tmp[i].Stop();
-            tmp[i].gameObject.SetActive(false);
+            playingSources[i].Stop();
+            playingSources[i].gameObject.SetActive(false);
         }
     }
 
@@ -489,11 +489,11 @@ public class SoundManager : MonoSingleton<SoundManager>
     /// <param name = "name" ></ param >
     public static void StopVoice(string name)
     {
-        var tmp = instance.VoicePool.Pool.FindAll(x => x.isActiveAndEnabled && x.clip.name == name);
-        for (int i = 0; i < tmp.Count; ++i)
+        var playingSources = instance.VoicePool.Pool.FindAll(x => x.isActiveAndEnabled && x.clip.name == name);
+        for (int i = 0; i < playingSources.Count; ++i)
         {
-            tmp[i].Stop();
-            tmp[i].gameObject.SetActive(false);
+            playingSources[i].Stop();
+            playingSources[i].gameObject.SetActive(false);
         }
     }
 
@@ -523,7 +523,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         }
     }
 
-    IEnumerator fadeoutBGM(float fadeDuration)
+    IEnumerator FadeOutBGM_IE(float fadeDuration)
     {
         // Cleared first so Update cannot restart the track while it fades.
         isTopBGM = false;
@@ -546,7 +546,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         yield return null;
     }
 
-    IEnumerator fadeinBGM(string cue, float fadeTime)
+    IEnumerator FadeInBGM_IE(string cue, float fadeTime)
     {
         var path = string.Format("{0}{1}/{1}",
             "Sounds/BGM/", cue);
@@ -590,23 +590,23 @@ public class SoundManager : MonoSingleton<SoundManager>
         // if new = current
         if (!PlayingBGMNameCheck(cue))
         {
-            StartCoroutine(fadeOutfadeInBGM(cue, fadeTime));
+            StartCoroutine(FadeOutFadeInBGM_IE(cue, fadeTime));
         }
     }
     void fadeOutBGM(float fadeTime)
     {
-        StartCoroutine(fadeoutBGM(fadeTime));
+        StartCoroutine(FadeOutBGM_IE(fadeTime));
     }
     void fadeInBGM(string cue, float fadeTime)
     {
-        StartCoroutine(fadeinBGM(cue, fadeTime));
+        StartCoroutine(FadeInBGM_IE(cue, fadeTime));
     }
 
-    IEnumerator fadeOutfadeInBGM(string cue, float fadeTime)
+    IEnumerator FadeOutFadeInBGM_IE(string cue, float fadeTime)
     {
         // fade out
-        yield return StartCoroutine(fadeoutBGM(fadeTime));
-        yield return StartCoroutine(fadeinBGM(cue, fadeTime));
+        yield return StartCoroutine(FadeOutBGM_IE(fadeTime));
+        yield return StartCoroutine(FadeInBGM_IE(cue, fadeTime));
     }
 
     public static void FadeOutBGM(float fadeTime = DefaultFadeDuration)
@@ -635,7 +635,7 @@ public class SoundManager : MonoSingleton<SoundManager>
 
         // Compares the loaded clip's name, so it assumes the clip asset is named like the cue or
         // filename passed in.
-        return MonoSingleton<SoundManager>.GetInstance.BGMAudioSource.clip.name == name ? true : false;
+        return MonoSingleton<SoundManager>.GetInstance.BGMAudioSource.clip.name == name;
     }
 
     List<string> LoadCSV(TextAsset csv)
