@@ -208,7 +208,7 @@ public class BattleResultSceneController : ASceneController
 		TappedNext = false;
 		yield return StartCoroutine(heroPointController.Play_Animation());
 
-		// Merging before the event stage lets SetTotalEvenPointCount and the totals shown include
+		// Merging before the event stage lets SetTotalEventPointCount and the totals shown include
 		// this quest's rewards.
 		MonoSingleton<WebModelData>.GetInstance.UserInfos.MergeRewardData(resultData);
 
@@ -259,7 +259,7 @@ public class BattleResultSceneController : ASceneController
 				yield return new WaitForSeconds(0.2f);
 
 				isTapOK = false;
-				MonoSingleton<WebModelData>.GetInstance.UserInfos.SetTotalEvenPointCount(event_id, eventPoint);
+				MonoSingleton<WebModelData>.GetInstance.UserInfos.SetTotalEventPointCount(event_id, eventPoint);
 				if (eventPointController != null)
 				{
 					eventPointController.Initialize(eventPoint);

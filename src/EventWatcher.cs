@@ -222,7 +222,7 @@ public class EventWatcher : ADebugWatcher
         data.Add("num", count);
         data.Add("total", count);
 
-        MonoSingleton<WebModelData>.GetInstance.UserInfos.SetEvenPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID, count);
+        MonoSingleton<WebModelData>.GetInstance.UserInfos.SetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID, count);
 
         DoAPICall("debug/item", data);
         // Re-reads the stored value rather than trusting count, keeping the label in step with

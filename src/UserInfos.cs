@@ -345,7 +345,7 @@ public class UserInfos : WebModelBase
 	/// A new entry starts with total equal to num. For an existing entry only num is replaced and
 	/// total keeps its value.
 	/// </summary>
-	public int SetEvenPointCount(int event_id, int newCount)
+	public int SetEventPointCount(int event_id, int newCount)
 	{
 		UserItemInfo userItemInfo = this.item.Find((UserItemInfo x) => x.id == event_id);
 		if (userItemInfo == null)
@@ -364,23 +364,23 @@ public class UserInfos : WebModelBase
 	}
 
 	/// <summary>
-	/// This is the reverse of SetEvenPointCount. An existing entry adds the increment to total and
+	/// This is the reverse of SetEventPointCount. An existing entry adds the increment to total and
 	/// leaves num alone. A new entry takes the increment, floored at 0, for both num and total.
 	/// </summary>
-	public UserItemInfo SetTotalEvenPointCount(int event_id, int incrimentcnt)
+	public UserItemInfo SetTotalEventPointCount(int event_id, int increment)
 	{
 		UserItemInfo userItemInfo = this.item.Find((UserItemInfo x) => x.id == event_id);
 		if (userItemInfo == null)
 		{
 			userItemInfo = new UserItemInfo();
 			userItemInfo.id = event_id;
-			userItemInfo.num = Mathf.Max(incrimentcnt, 0);
-			userItemInfo.total = Mathf.Max(incrimentcnt, 0);
+			userItemInfo.num = Mathf.Max(increment, 0);
+			userItemInfo.total = Mathf.Max(increment, 0);
 			this.item.Add(userItemInfo);
 		}
 		else
 		{
-			userItemInfo.total += incrimentcnt;
+			userItemInfo.total += increment;
 		}
 		return userItemInfo;
 	}
