@@ -234,8 +234,8 @@ public class UserInfos : WebModelBase
 		get
 		{
 			// If the config has no MaxUserLevel entry, 99 is used as the cap.
-			int @int = MonoSingleton<WebModelData>.GetInstance.MasterData.Configs.GetInt(MasterData_Configs.ConfigKeys.MaxUserLevel, 99);
-			return this.level >= @int;
+			int maxLevel = MonoSingleton<WebModelData>.GetInstance.MasterData.Configs.GetInt(MasterData_Configs.ConfigKeys.MaxUserLevel, 99);
+			return this.level >= maxLevel;
 		}
 	}
 
@@ -274,13 +274,11 @@ public class UserInfos : WebModelBase
 			{
 				// Numbers arrive in the hashtable boxed as long, so they must be unboxed as long
 				// before narrowing to int.
-				int lhs = (int)((long)data["exp"]);
-				this.exp = lhs;
+				this.exp = (int)((long)data["exp"]);
 			}
 			if (data.ContainsKey("level"))
 			{
-				long lhs2 = (long)data["level"];
-				this.level = (int)lhs2;
+				this.level = (int)((long)data["level"]);
 			}
 		}
 	}
@@ -290,9 +288,9 @@ public class UserInfos : WebModelBase
 		// Both keys must be present. A hashtable that has only one of them changes nothing.
 		if (data != null && data.ContainsKey("stamina") && data.ContainsKey("stamina_ts"))
 		{
-			long lhs = (long)data["stamina"];
+			long newStamina = (long)data["stamina"];
 			long stamina_ts = (long)data["stamina_ts"];
-			this.SetStamina((int)lhs);
+			this.SetStamina((int)newStamina);
 			this.stamina_ts = stamina_ts;
 			// -1 marks the local timestamp as unset. It is reset every time the server sends
 			// stamina, as it is in the constructor.
@@ -304,9 +302,9 @@ public class UserInfos : WebModelBase
 	{
 		if (data != null && data.ContainsKey("user"))
 		{
-			Hashtable data2 = data["user"] as Hashtable;
-			this.RefreshUserExpData(data2);
-			this.RefreshStaminaData(data2);
+			Hashtable userData = data["user"] as Hashtable;
+			this.RefreshUserExpData(userData);
+			this.RefreshStaminaData(userData);
 		}
 	}
 
@@ -406,8 +404,7 @@ public class UserInfos : WebModelBase
 
 	public UserStone GetUserStone(int stoneID)
 	{
-		UserStone userStone = this.stone.Find((UserStone x) => x.id == stoneID);
-		return userStone;
+		return this.stone.Find((UserStone x) => x.id == stoneID);
 	}
 
 	public void SetStoneCount(int stoneID, int count)
@@ -419,10 +416,10 @@ public class UserInfos : WebModelBase
 		}
 		else
 		{
-			UserStone userStone2 = new UserStone();
-			userStone2.id = stoneID;
-			userStone2.num = Mathf.Max(count, 0);
-			this.stone.Add(userStone2);
+			UserStone newStone = new UserStone();
+			newStone.id = stoneID;
+			newStone.num = Mathf.Max(count, 0);
+			this.stone.Add(newStone);
 		}
 	}
 
@@ -534,8 +531,7 @@ public class UserInfos : WebModelBase
 	{
 		// AddUserCard and RefreshUserCard call each other only in the branch where the id is
 		// missing or present, so the pair cannot recurse more than once.
-		bool flag = this.card.Exists((UserCard x) => x.id == newCard.id);
-		if (flag)
+		if (this.card.Exists((UserCard x) => x.id == newCard.id))
 		{
 			this.RefreshUserCard(newCard);
 		}
@@ -561,8 +557,8 @@ public class UserInfos : WebModelBase
 
 	public void RefreshUserCard(UserCard newCard)
 	{
-		int num = this.card.FindIndex((UserCard x) => x.id == newCard.id);
-		if (num < 0)
+		int index = this.card.FindIndex((UserCard x) => x.id == newCard.id);
+		if (index < 0)
 		{
 			this.AddUserCard(newCard);
 		}
@@ -570,8 +566,8 @@ public class UserInfos : WebModelBase
 		{
 			// The old entry is taken out of the UI container before it is replaced, so the
 			// container never holds both versions.
-			MainUI_CardEntryContainer.RemoveUserCard(this.card[num]);
-			this.card[num] = newCard;
+			MainUI_CardEntryContainer.RemoveUserCard(this.card[index]);
+			this.card[index] = newCard;
 			MainUI_CardEntryContainer.AddUserCard(newCard);
 			newCard.Card.IsObtained = true;
 		}
@@ -579,8 +575,7 @@ public class UserInfos : WebModelBase
 
 	public void AddUserGadget(UserGadget newGadget)
 	{
-		bool flag = this.gadget.Exists((UserGadget x) => x.id == newGadget.id);
-		if (flag)
+		if (this.gadget.Exists((UserGadget x) => x.id == newGadget.id))
 		{
 			this.RefreshUserGadget(newGadget);
 		}
@@ -604,15 +599,15 @@ public class UserInfos : WebModelBase
 
 	public void RefreshUserGadget(UserGadget newGadget)
 	{
-		int num = this.gadget.FindIndex((UserGadget x) => x.id == newGadget.id);
-		if (num < 0)
+		int index = this.gadget.FindIndex((UserGadget x) => x.id == newGadget.id);
+		if (index < 0)
 		{
 			this.AddUserGadget(newGadget);
 		}
 		else
 		{
-			MainUI_GadgetEntryContainer.RemoveUserGadget(this.gadget[num]);
-			this.gadget[num] = newGadget;
+			MainUI_GadgetEntryContainer.RemoveUserGadget(this.gadget[index]);
+			this.gadget[index] = newGadget;
 			MainUI_GadgetEntryContainer.AddUserGadget(newGadget);
 			newGadget.Gadget.IsObtained = true;
 		}
@@ -620,21 +615,20 @@ public class UserInfos : WebModelBase
 
 	public void RefreshUserCharacter(UserCharacter newCharacter)
 	{
-		int num = this.character.FindIndex((UserCharacter x) => x.id == newCharacter.id);
-		if (num < 0)
+		int index = this.character.FindIndex((UserCharacter x) => x.id == newCharacter.id);
+		if (index < 0)
 		{
 			this.AddUserCharacter(newCharacter);
 		}
 		else
 		{
-			this.character[num] = newCharacter;
+			this.character[index] = newCharacter;
 		}
 	}
 
 	public void AddUserCharacter(UserCharacter newCharacter)
 	{
-		bool flag = this.character.Exists((UserCharacter x) => x.id == newCharacter.id);
-		if (flag)
+		if (this.character.Exists((UserCharacter x) => x.id == newCharacter.id))
 		{
 			this.RefreshUserCharacter(newCharacter);
 		}
@@ -667,25 +661,23 @@ public class UserInfos : WebModelBase
 	{
 		if (this.card.Count > 0)
 		{
-			int num = 0;
+			int luckMaxCount = 0;
 			foreach (UserCard userCard in this.card)
 			{
 				// A card is counted only when it is flagged luck-max and its luck is at least 99.
 				if (userCard.IsLuckMax && userCard.luck >= 99)
 				{
-					num++;
+					luckMaxCount++;
 				}
 			}
-			return num;
+			return luckMaxCount;
 		}
 		return 0;
 	}
 
 	public UserQuestModel GetUserQuestFromQuestID(int questID)
 	{
-		UserQuestModel result = null;
-		result = this.quest.Find((UserQuestModel x) => x.quest_id == questID);
-		return result;
+		return this.quest.Find((UserQuestModel x) => x.quest_id == questID);
 	}
 
 	public void AddQuestCompletedCount(int questID, bool win)
@@ -710,12 +702,12 @@ public class UserInfos : WebModelBase
 	{
 		if (this.quest.Count > 0)
 		{
-			int num = 0;
+			int total = 0;
 			foreach (UserQuestModel userQuestModel in this.quest)
 			{
-				num += userQuestModel.total_cnt;
+				total += userQuestModel.total_cnt;
 			}
-			return num;
+			return total;
 		}
 		return 0;
 	}
@@ -724,12 +716,12 @@ public class UserInfos : WebModelBase
 	{
 		if (this.quest.Count > 0)
 		{
-			int num = 0;
+			int total = 0;
 			foreach (UserQuestModel userQuestModel in this.quest)
 			{
-				num += userQuestModel.win_cnt;
+				total += userQuestModel.win_cnt;
 			}
-			return num;
+			return total;
 		}
 		return 0;
 	}
@@ -777,15 +769,15 @@ public class UserInfos : WebModelBase
 
 	public int GetFinishLessonNum()
 	{
-		int num = 0;
+		int finishedCount = 0;
 		foreach (UserLesson userLesson in this.lesson)
 		{
 			if (userLesson.IsFinishLesson())
 			{
-				num++;
+				finishedCount++;
 			}
 		}
-		return num;
+		return finishedCount;
 	}
 
 	public UserTicket[] GetUnUsedTickets()
@@ -813,9 +805,9 @@ public class UserInfos : WebModelBase
 			result = new List<int>();
 			for (int i = 0; i < arrayList.Count; i++)
 			{
-				int num = (int)((long)arrayList[i]);
-				MonoSingleton<WebModelData>.GetInstance.UserInfos.AddAchievement(num);
-				result.Add(num);
+				int achievementID = (int)((long)arrayList[i]);
+				MonoSingleton<WebModelData>.GetInstance.UserInfos.AddAchievement(achievementID);
+				result.Add(achievementID);
 			}
 		}
 		return result;
@@ -826,9 +818,9 @@ public class UserInfos : WebModelBase
 		UserPresentContainer userPresentContainer = null;
 		if (data != null && data.ContainsKey("present"))
 		{
-			Hashtable data2 = data["present"] as Hashtable;
+			Hashtable presentData = data["present"] as Hashtable;
 			userPresentContainer = new UserPresentContainer();
-			userPresentContainer.LoadData(data2);
+			userPresentContainer.LoadData(presentData);
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.present = userPresentContainer;
 		}
 		return userPresentContainer;
@@ -846,8 +838,8 @@ public class UserInfos : WebModelBase
 				for (int i = 0; i < arrayList.Count; i++)
 				{
 					UserTicket userTicket = new UserTicket();
-					Hashtable data2 = arrayList[i] as Hashtable;
-					userTicket.LoadData(data2);
+					Hashtable ticketData = arrayList[i] as Hashtable;
+					userTicket.LoadData(ticketData);
 					// AddUserTicket may drop a ticket when the slots are full, but the ticket is
 					// still added to the returned list.
 					MonoSingleton<WebModelData>.GetInstance.UserInfos.AddUserTicket(userTicket);
@@ -870,8 +862,8 @@ public class UserInfos : WebModelBase
 				for (int i = 0; i < arrayList.Count; i++)
 				{
 					UserStone userStone = new UserStone();
-					Hashtable data2 = arrayList[i] as Hashtable;
-					userStone.LoadData(data2);
+					Hashtable stoneData = arrayList[i] as Hashtable;
+					userStone.LoadData(stoneData);
 					// The stone count is set to the value received, not added to it, so the
 					// server's numbers are treated as totals.
 					MonoSingleton<WebModelData>.GetInstance.UserInfos.SetStoneCount(userStone.id, userStone.num);
@@ -895,8 +887,8 @@ public class UserInfos : WebModelBase
 				for (int i = 0; i < arrayList.Count; i++)
 				{
 					UserLesson userLesson = new UserLesson();
-					Hashtable data2 = arrayList[i] as Hashtable;
-					userLesson.LoadData(data2);
+					Hashtable lessonData = arrayList[i] as Hashtable;
+					userLesson.LoadData(lessonData);
 					this.lesson.Add(userLesson);
 				}
 			}
@@ -917,20 +909,20 @@ public class UserInfos : WebModelBase
 				ArrayList arrayList = hashtable["cleared"] as ArrayList;
 				for (int i = 0; i < arrayList.Count; i++)
 				{
-					Hashtable data2 = arrayList[i] as Hashtable;
+					Hashtable clearedData = arrayList[i] as Hashtable;
 					UserChallengeCleared userChallengeCleared = new UserChallengeCleared();
-					userChallengeCleared.LoadData(data2);
+					userChallengeCleared.LoadData(clearedData);
 					this.challenge_list.cleared.Add(userChallengeCleared);
 				}
 			}
 			if (hashtable.ContainsKey("doing"))
 			{
-				ArrayList arrayList2 = hashtable["doing"] as ArrayList;
-				for (int j = 0; j < arrayList2.Count; j++)
+				ArrayList doingList = hashtable["doing"] as ArrayList;
+				for (int j = 0; j < doingList.Count; j++)
 				{
-					Hashtable hashtable2 = arrayList2[j] as Hashtable;
-					int challengeID = (int)((long)hashtable2["challenge_id"]);
-					int newCount = (int)((long)hashtable2["count"]);
+					Hashtable doingData = doingList[j] as Hashtable;
+					int challengeID = (int)((long)doingData["challenge_id"]);
+					int newCount = (int)((long)doingData["count"]);
 					// In-progress entries are rebuilt through UpdateChallenge. Each id updates an
 					// existing entry or adds a new one.
 					MonoSingleton<WebModelData>.GetInstance.UserInfos.UpdateChallenge(challengeID, newCount);
@@ -949,8 +941,8 @@ public class UserInfos : WebModelBase
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				UserFriendModel userFriendModel = new UserFriendModel();
-				Hashtable data2 = arrayList[i] as Hashtable;
-				userFriendModel.LoadData(data2);
+				Hashtable friendData = arrayList[i] as Hashtable;
+				userFriendModel.LoadData(friendData);
 				this.friend.Add(userFriendModel);
 			}
 		}
@@ -965,8 +957,8 @@ public class UserInfos : WebModelBase
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				UserItemInfo userItemInfo = new UserItemInfo();
-				Hashtable data2 = arrayList[i] as Hashtable;
-				userItemInfo.LoadData(data2);
+				Hashtable itemData = arrayList[i] as Hashtable;
+				userItemInfo.LoadData(itemData);
 				// The item count is overwritten with the received num, not increased by it.
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.SetItemCount(userItemInfo.ItemID, userItemInfo.num);
 				list.Add(userItemInfo);
@@ -984,8 +976,8 @@ public class UserInfos : WebModelBase
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				UserGadget userGadget = new UserGadget();
-				Hashtable data2 = arrayList[i] as Hashtable;
-				userGadget.LoadData(data2);
+				Hashtable gadgetData = arrayList[i] as Hashtable;
+				userGadget.LoadData(gadgetData);
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.AddUserGadget(userGadget);
 				list.Add(userGadget);
 			}
@@ -1002,20 +994,20 @@ public class UserInfos : WebModelBase
 			for (int i = 0; i < arrayList.Count; i++)
 			{
 				UserCard userCard = new UserCard();
-				Hashtable data2 = arrayList[i] as Hashtable;
-				userCard.LoadData(data2);
+				Hashtable cardData = arrayList[i] as Hashtable;
+				userCard.LoadData(cardData);
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.AddUserCard(userCard);
 				list.Add(userCard);
 			}
 		}
 		if (data != null && data.ContainsKey("character"))
 		{
-			ArrayList arrayList2 = data["character"] as ArrayList;
-			for (int j = 0; j < arrayList2.Count; j++)
+			ArrayList characterList = data["character"] as ArrayList;
+			for (int j = 0; j < characterList.Count; j++)
 			{
 				UserCharacter userCharacter = new UserCharacter();
-				Hashtable data3 = arrayList2[j] as Hashtable;
-				userCharacter.LoadData(data3);
+				Hashtable characterData = characterList[j] as Hashtable;
+				userCharacter.LoadData(characterData);
 				MonoSingleton<WebModelData>.GetInstance.UserInfos.AddUserCharacter(userCharacter);
 			}
 		}
@@ -1078,8 +1070,7 @@ public class UserInfos : WebModelBase
 
 	public UserChallengeInfo GetDoingChallengeForID(int challengeID)
 	{
-		UserChallengeInfo result = this.challenge_list.doing.Find((UserChallengeInfo x) => x.challenge_id == challengeID);
-		return result;
+		return this.challenge_list.doing.Find((UserChallengeInfo x) => x.challenge_id == challengeID);
 	}
 
 	public void SetChallengeCleared(UserChallengeCleared challengeInfo)
@@ -1093,8 +1084,7 @@ public class UserInfos : WebModelBase
 			}
 			// A cleared challenge is always removed from the in-progress list, but it is added to
 			// the cleared list only once per challenge id.
-			bool flag = this.challenge_list.cleared.Exists((UserChallengeCleared x) => x.challenge_id == challengeInfo.challenge_id);
-			if (!flag)
+			if (!this.challenge_list.cleared.Exists((UserChallengeCleared x) => x.challenge_id == challengeInfo.challenge_id))
 			{
 				this.challenge_list.cleared.Add(challengeInfo);
 			}
@@ -1231,14 +1221,14 @@ public class UserInfos : WebModelBase
 				return false;
 			}
 			UserItemInfo userItemInfo = this.item.Find((UserItemInfo x) => x.id == info.object_id);
-			int num = 0;
+			int heldCount = 0;
 			if (userItemInfo != null)
 			{
-				num = userItemInfo.num;
+				heldCount = userItemInfo.num;
 			}
 			// max_count 0 means there is no limit. Otherwise, holding 95 of an item with max 99
 			// and receiving 5 returns false.
-			return itemForItemID.max_count == 0L || info.num + num <= itemForItemID.max_count;
+			return itemForItemID.max_count == 0L || info.num + heldCount <= itemForItemID.max_count;
 		}
 		case ApiConstants.ObjectTypes.Card:
 		case ApiConstants.ObjectTypes.Gadget:
@@ -1251,14 +1241,14 @@ public class UserInfos : WebModelBase
 				return false;
 			}
 			UserStone userStone = this.stone.Find((UserStone x) => x.id == info.object_id);
-			int num2 = 0;
+			int heldCount = 0;
 			if (userStone != null)
 			{
-				num2 = userStone.num;
+				heldCount = userStone.num;
 			}
 			// limit_num 0 means there is no limit. Otherwise the held count plus the reward must
 			// not exceed limit_num.
-			return stoneForStoneID.limit_num == 0L || info.num + num2 <= stoneForStoneID.limit_num;
+			return stoneForStoneID.limit_num == 0L || info.num + heldCount <= stoneForStoneID.limit_num;
 		}
 		case ApiConstants.ObjectTypes.Ticket:
 			// Tickets are checked against the same slot item count that AddUserTicket enforces.
@@ -1274,10 +1264,10 @@ public class UserInfos : WebModelBase
 		this.news.Clear();
 		if (data != null && data.ContainsKey("news"))
 		{
-			Hashtable data2 = data["news"] as Hashtable;
-			if (data2 != null)
+			Hashtable newsData = data["news"] as Hashtable;
+			if (newsData != null)
 			{
-				this.news.LoadData(data2);
+				this.news.LoadData(newsData);
 			}
 		}
 	}
