@@ -19,7 +19,7 @@ public class EventWatcher : ADebugWatcher
     }
 
 
-    int m_currentry;
+    int m_currentPoint;
     string m_send_point_txt = string.Empty;
 
     string m_set_event_id = string.Empty;
@@ -43,7 +43,7 @@ public class EventWatcher : ADebugWatcher
         m_send_point_txt = string.Empty;
         m_GetEventRecode = false;
         m_State = eState.Normal;
-        m_currentry = 0;
+        m_currentPoint = 0;
 
         MonoSingleton<ApiManager>.GetInstance.OnApiResultEvent += OnApiResultEvent;
 
@@ -138,7 +138,7 @@ public class EventWatcher : ADebugWatcher
                     MonoSingleton<EventManager>.GetInstance.SetSelectEventID(type, event_id);
                     // Reads the point count from EventManager's selection, which must be set on
                     // the line before.
-                    m_currentry = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
+                    m_currentPoint = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
                 }
 
                 m_State = eState.Normal;
@@ -169,7 +169,7 @@ public class EventWatcher : ADebugWatcher
     {
         GUILayout.Label("Send Event Point");
 
-        GUILayout.Label("Now Event Point : " +  m_currentry.ToString());
+        GUILayout.Label("Now Event Point : " +  m_currentPoint.ToString());
         m_send_point_txt = GUILayout.TextField(m_send_point_txt);
         int current_txt_value = 0;
         // Text that does not parse leaves 0, so it falls to the later branches.
@@ -177,15 +177,15 @@ public class EventWatcher : ADebugWatcher
 
         if (GUILayout.Button(" + ", GUILayout.MinWidth(80), GUILayout.MaxWidth(80), GUILayout.MinHeight(40), GUILayout.MaxHeight(40)))
         { 
-                m_currentry += 100;
+                m_currentPoint += 100;
         }
 
         if (GUILayout.Button(" - ", GUILayout.MinWidth(80), GUILayout.MaxWidth(80), GUILayout.MinHeight(40), GUILayout.MaxHeight(40)))
         {
-            m_currentry -= 100;
-            if (m_currentry < 0)
+            m_currentPoint -= 100;
+            if (m_currentPoint < 0)
             {
-                m_currentry = 0;
+                m_currentPoint = 0;
             }
         }
 
@@ -196,9 +196,9 @@ public class EventWatcher : ADebugWatcher
             if (current_txt_value > 0)
             {
                 m_send_point_txt = string.Empty;
-                m_currentry = current_txt_value;
+                m_currentPoint = current_txt_value;
                 // 現在の値を代入するだけ
-                SetItem(m_currentry);
+                SetItem(m_currentPoint);
             }
             else if( int.TryParse(m_send_point_txt, out current_txt_value) && current_txt_value >= 0)
             {
@@ -206,7 +206,7 @@ public class EventWatcher : ADebugWatcher
             }
             else
             {
-                SetItem(m_currentry);
+                SetItem(m_currentPoint);
             }
         }
     }
@@ -227,7 +227,7 @@ public class EventWatcher : ADebugWatcher
         DoAPICall("debug/item", data);
         // Re-reads the stored value rather than trusting count, keeping the label in step with
         // UserInfos.
-        m_currentry = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
+        m_currentPoint = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
     }
 
 
@@ -282,7 +282,7 @@ public class EventWatcher : ADebugWatcher
         }
     }
 
-    bool CheckEventOpem(Models.MasterData_Event data)
+    bool CheckEventOpen(Models.MasterData_Event data)
     {
         return true;
     }
