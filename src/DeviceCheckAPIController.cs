@@ -10,7 +10,7 @@ public class DeviceCheckAPIController : APIMonoBehaviour
 		private set;
 	}
 
-	public bool IsCannceled
+	public bool IsCanceled
 	{
 		get;
 		set;
@@ -29,7 +29,7 @@ public class DeviceCheckAPIController : APIMonoBehaviour
 	public Coroutine LaunchAPI()
 	{
 		IsSuccess = false;
-		IsCannceled = false;
+		IsCanceled = false;
 		IsExistDevice = 0;
 
 		Hashtable post = new Hashtable();

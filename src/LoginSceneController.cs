@@ -65,13 +65,13 @@ public class LoginSceneController : ASceneController
 			if(deviceAPIController.IsExistDevice == 1)
 			{
 				string dialogMessage = Localization.Get("Dialog_Device_Exist_Message");
-				DialogManager.OpenDialog_YESNO(dialogMessage, DialogManager.CloseDialog_YESNO, onTap_CanncelButton);
+				DialogManager.OpenDialog_YESNO(dialogMessage, DialogManager.CloseDialog_YESNO, onTap_CancelButton);
 				while(DialogManager.HasAnyDialogOpen())
 				{
 					yield return null;
 				}
 
-				if(deviceAPIController.IsCannceled)
+				if(deviceAPIController.IsCanceled)
 				{
 					yield break;
 				}
@@ -154,9 +154,9 @@ public class LoginSceneController : ASceneController
 		return MonoSingleton<WebModelData>.GetInstance.UserAccount.IsCreated;
 	}
 
-	private void onTap_CanncelButton()
+	private void onTap_CancelButton()
 	{
 		ResetSceneController.ResetGame();
-		deviceAPIController.IsCannceled = true;
+		deviceAPIController.IsCanceled = true;
 	}
 }
