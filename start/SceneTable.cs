@@ -154,8 +154,7 @@ public static class SceneTable
         }
     }
 
-    // The menu scenes UIMenuManager loads, one line each: the menu's controllers join its line as they compile
-    // (MenuScene). A menu whose first-commit controller does not compile yet is named in the comment.
+    // The menu scenes UIMenuManager loads, one line each with the menu's controllers (MenuScene).
     static void MenuScenes()
     {
         MenuScene(Menu.Home, typeof(MainUI_HomeController));
@@ -312,8 +311,6 @@ public static class SceneTable
         inventory.GadgetInventory.EntryPrefab = EntryTemplate<UIGadgetEntry>();
     }
 
-    // A deck menu's page as its prefab (a template as EntryTemplate's): three character rows, each with its card and
-    // gadget icons' templates, its stats (with a card icon) and three gadget slots; the edition's title art and API.
     // The matchmaking menu's player slots: the four, three and two player layouts.
     static void MatchmakingSlots()
     {
@@ -329,6 +326,8 @@ public static class SceneTable
         }
     }
 
+    // A deck menu's page as its prefab (a template as EntryTemplate's): three character rows, each with its card and
+    // gadget icons' templates, its stats (with a card icon) and three gadget slots; the edition's title art and API.
     public static void DeckTemplates()
     {
         GameObject holder = new GameObject("DeckEntryTemplate");
