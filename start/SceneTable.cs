@@ -551,14 +551,14 @@ public static class SceneTable
     // The buttons the tutorial highlights (a tap on the highlight presses them), wired as in the editor.
     static void TutorialButtons()
     {
-        foreach ((Menu menu, string type, string field, string method) b in new[] { (Menu.QuestCategory, "MainUI_QuestCategoryController", "MainQuestButton", "OnTap_MainQuest"),
+        foreach ((Menu menu, string type, string field, string method) button in new[] { (Menu.QuestCategory, "MainUI_QuestCategoryController", "MainQuestButton", "OnTap_MainQuest"),
             (Menu.QuestConfirmation, "MainUI_QuestConfirmationController", "SoloButton", "OnTap_Solo"), (Menu.DeckSelection, "MainUI_DeckSelectionController", "StartButton", "OnTap_LaunchQuest"),
             (Menu.CardMenu, "MainUI_CardMenuController", "DeckEditButton", "OnTap_DeckEdit") })
         {
-            string scene = UIMenuDefinitions.SceneForMenus[b.menu];
-            Host.Scenes[scene] += () => Wire(SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponentInChildren(typeof(UIMenu).Assembly.GetType(b.type), true), b.field, b.method);
+            string scene = UIMenuDefinitions.SceneForMenus[button.menu];
+            Host.Scenes[scene] += () => Wire(SceneManager.GetSceneByName(scene).GetRootGameObjects()[0].GetComponentInChildren(typeof(UIMenu).Assembly.GetType(button.type), true), button.field, button.method);
         }
-        Host.Scenes["BaseScene"] += () => { DialogManager d = Listener<DialogManager>("BaseScene"); d.YESNOController = Child<DialogYESNOController>(d.transform, "YESNOController"); Wire(d.YESNOController, "YESButton", "OnTap_YES"); };
+        Host.Scenes["BaseScene"] += () => { DialogManager dialogs = Listener<DialogManager>("BaseScene"); dialogs.YESNOController = Child<DialogYESNOController>(dialogs.transform, "YESNOController"); Wire(dialogs.YESNOController, "YESButton", "OnTap_YES"); };
     }
 
     // The owner's button field (a Button or its object) gets a new child Button calling the owner's method.
