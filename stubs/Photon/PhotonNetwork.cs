@@ -367,8 +367,7 @@ public static class PhotonNetwork
     // The service closes an empty room.
     static void LeaveLocal()
     {
-        Room r = room;
-        if (r == null) return;
+        if (room == null) return;
         room = null;
         player.ID = -1;
         SendToAll("OnLeftRoom");
@@ -499,9 +498,9 @@ public static class PhotonNetwork
         switch ((string)m[0])
         {
             case "joined":
-                object[] a = (object[])m[1];
-                var joined = new PhotonPlayer(false, (int)a[0], (string)a[1]);
-                Merge(joined.customProperties, (Hashtable)a[2]);
+                object[] actor = (object[])m[1];
+                var joined = new PhotonPlayer(false, (int)actor[0], (string)actor[1]);
+                Merge(joined.customProperties, (Hashtable)actor[2]);
                 room.players.Add(joined);
                 SendToAll("OnPhotonPlayerConnected", joined);
                 break;

@@ -198,11 +198,11 @@ internal sealed class RoomService
             case "rpc":
                 if (peer.room == null) return;
                 // ["rpc", viewID, method, target, sender, parameters] goes on as ["rpc", viewID, method, sender, parameters].
-                var target2 = (PhotonTargets)(int)m[3];
+                var receivers = (PhotonTargets)(int)m[3];
                 var rpc = new object[] { "rpc", m[1], m[2], m[4], m[5] };
-                if (target2 == PhotonTargets.AllBuffered || target2 == PhotonTargets.OthersBuffered || target2 == PhotonTargets.AllBufferedViaServer)
+                if (receivers == PhotonTargets.AllBuffered || receivers == PhotonTargets.OthersBuffered || receivers == PhotonTargets.AllBufferedViaServer)
                     peer.room.buffered.Add(rpc);
-                if (target2 == PhotonTargets.MasterClient)
+                if (receivers == PhotonTargets.MasterClient)
                 {
                     Actor master = peer.room.actors[0];
                     if (master.peer != null && master.peer != peer) Send(master.peer, rpc);
