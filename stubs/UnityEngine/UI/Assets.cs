@@ -279,8 +279,7 @@ namespace UnityEngine
             Object o;
             if (made == typeof(GameObject))
             {
-                o = Host.PrefabTemplate(requested) ?? Host.PrefabTemplate(e.name) ?? new GameObject(Path.GetFileNameWithoutExtension(e.name), false);
-                return o;
+                return Host.PrefabTemplate(requested) ?? Host.PrefabTemplate(e.name) ?? new GameObject(Path.GetFileNameWithoutExtension(e.name), false);
             }
             if (made == typeof(TextAsset))
             {
