@@ -119,8 +119,6 @@ namespace UnityEngine
             remove { m_Completed -= value; }
         }
 
-        protected internal void SetProgress(float value) { m_Progress = value; }
-
         protected internal void SetDone()
         {
             if (m_IsDone) return;
