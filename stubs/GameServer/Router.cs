@@ -125,9 +125,9 @@ namespace GameServer
             {
                 // The friend paths and the support list read the other users too (Friends, QuestStart).
                 user = state.Users.Find(u => session != null && u.session == session);
-                JsonObject friends = user == null ? Error(2) : Ok(name == "quest/support_list" ? QuestStart.Supports(state, user) : Friends.Answer(state, user, name.Substring(7), req));
+                JsonObject reply = user == null ? Error(2) : Ok(name == "quest/support_list" ? QuestStart.Supports(state, user) : Friends.Answer(state, user, name.Substring(7), req));
                 server.Save();
-                return friends;
+                return reply;
             }
             Func<User, JsonObject, JsonObject> route;
             if (!UserRoutes.TryGetValue(name, out route))
