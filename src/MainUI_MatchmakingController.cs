@@ -249,7 +249,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		this.MatchmakingReadyButton.interactable = false;
 		// A longer background timeout while in the lobby, so briefly leaving the app does not drop
 		// the connection.
-		PhotonNetwork.BackgroundTimeout = 30f;
+		PhotonNetwork.BackgroundTimeout = NetworkManager.TimeOut_Matchmaking;
 		this.MatchmakingReadyValidatedContainer.SetActiveSafe(false);
 		if (MainUI_MatchmakingController.InitializeMode == MainUI_MatchmakingController.InitializeModes.CreateRoomForSelectedQuest)
 		{
@@ -357,10 +357,10 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 	/// </summary>
 	private void SyncMatchmakingEntries()
 	{
-		int num = 0;
+		int maxPlayerCount = 0;
 		if (MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel != null && MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest != null)
 		{
-			num = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.MaxPlayerCount;
+			maxPlayerCount = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.MaxPlayerCount;
 		}
 		List<PhotonPlayer> list = new List<PhotonPlayer>();
 		list.AddRange(PhotonNetwork.playerList);
@@ -368,26 +368,25 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		// does not take up a slot.
 		list.RemoveAll((PhotonPlayer x) => x == null || x.isInactive);
 		list.Sort((PhotonPlayer x, PhotonPlayer y) => x.ID.CompareTo(y.ID));
-		PhotonPlayer photonPlayer = list.Find((PhotonPlayer x) => x.isMasterClient);
-		if (photonPlayer != null)
+		PhotonPlayer masterClient = list.Find((PhotonPlayer x) => x.isMasterClient);
+		if (masterClient != null)
 		{
-			list.Remove(photonPlayer);
-			list.Insert(0, photonPlayer);
+			list.Remove(masterClient);
+			list.Insert(0, masterClient);
 		}
 		if (PhotonNetwork.inRoom)
 		{
 			int i;
-			if (num == 2)
+			if (maxPlayerCount == 2)
 			{
 				for (i = 0; i < list.Count; i++)
 				{
 					if (i < this.MatchmakingEntries_Two.Count)
 					{
 						PlayerInfoModel playerInfoModel = null;
-						bool flag = this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel);
 						// Players without a cached info model get a cleared slot, not a filled
 						// one.
-						if (flag && playerInfoModel != null)
+						if (this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel) && playerInfoModel != null)
 						{
 							this.MatchmakingEntries_Two[i].Initialize(list[i], playerInfoModel);
 							this.MatchmakingEntries_Two[i].gameObject.SetActive(true);
@@ -399,15 +398,14 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 					}
 				}
 			}
-			else if (num == 3)
+			else if (maxPlayerCount == 3)
 			{
 				for (i = 0; i < list.Count; i++)
 				{
 					if (i < this.MatchmakingEntries_Three.Count)
 					{
 						PlayerInfoModel playerInfoModel2 = null;
-						bool flag2 = this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel2);
-						if (flag2 && playerInfoModel2 != null)
+						if (this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel2) && playerInfoModel2 != null)
 						{
 							this.MatchmakingEntries_Three[i].Initialize(list[i], playerInfoModel2);
 							this.MatchmakingEntries_Three[i].gameObject.SetActive(true);
@@ -426,8 +424,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 					if (i < this.MatchmakingEntries.Count)
 					{
 						PlayerInfoModel playerInfoModel3 = null;
-						bool flag3 = this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel3);
-						if (flag3 && playerInfoModel3 != null)
+						if (this.PlayerInfoModelForPhotonPlayers.TryGetValue(list[i], out playerInfoModel3) && playerInfoModel3 != null)
 						{
 							this.MatchmakingEntries[i].Initialize(list[i], playerInfoModel3);
 							this.MatchmakingEntries[i].gameObject.SetActive(true);
@@ -439,7 +436,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 					}
 				}
 			}
-			switch (num)
+			switch (maxPlayerCount)
 			{
 			case 2:
 				this.two_Match.gameObject.SetActive(true);
@@ -451,7 +448,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 				// remaining slot is locked.
 				for (; i < this.MatchmakingEntries_Two.Count; i++)
 				{
-					if (i >= num)
+					if (i >= maxPlayerCount)
 					{
 						this.MatchmakingEntries_Two[i].SetLocked();
 					}
@@ -468,7 +465,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 				this.four_Match.gameObject.SetActive(false);
 				for (; i < this.MatchmakingEntries_Three.Count; i++)
 				{
-					if (i >= num)
+					if (i >= maxPlayerCount)
 					{
 						this.MatchmakingEntries_Three[i].SetLocked();
 					}
@@ -485,7 +482,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 				this.two_Match.gameObject.SetActive(false);
 				for (; i < this.MatchmakingEntries.Count; i++)
 				{
-					if (i >= num)
+					if (i >= maxPlayerCount)
 					{
 						this.MatchmakingEntries[i].SetLocked();
 					}
@@ -502,7 +499,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 				this.two_Match.gameObject.SetActive(false);
 				for (; i < this.MatchmakingEntries.Count; i++)
 				{
-					if (i >= num)
+					if (i >= maxPlayerCount)
 					{
 						this.MatchmakingEntries[i].SetLocked();
 					}
@@ -525,7 +522,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		}
 	}
 
-	private void OnPhotonPlayerPropertyUpdate(PhotonPlayer obj)
+	private void OnPhotonPlayerPropertyUpdate(PhotonPlayer photonPlayer)
 	{
 		if (!this.IsLaunchingQuest)
 		{
@@ -574,7 +571,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		while (!NetworkManager.IsConnected)
 		{
 			connectTimer += Time.deltaTime;
-			if (connectTimer >= 30f)
+			if (connectTimer >= ConnectTimeOut)
 			{
 				this.OnNetworkError(Localization.Get("ERROR_PHOTON_FAILED_TO_CONNECT"));
 				PhotonNetwork.networkingPeer.StopThread();
@@ -851,7 +848,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 	{
 		// The short background timeout applies once the battle is starting. This state just idles
 		// until the menu is torn down.
-		PhotonNetwork.BackgroundTimeout = 5f;
+		PhotonNetwork.BackgroundTimeout = NetworkManager.TimeOut_Battle;
 		for (;;)
 		{
 			yield return null;
@@ -968,8 +965,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 			}
 			// The start RPC goes to everyone. Only players in the participant list load the battle
 			// scene, and the rest leave with the host-left error.
-			bool flag = this.IsValidPlayerForQuest();
-			if (flag)
+			if (this.IsValidPlayerForQuest())
 			{
 				SimpleSingleton<BattleQuestStarter>.GetInstance.GoToBattleScene();
 				this.SetNextState(MainUI_MatchmakingController.states.WaitWorldLoading);
@@ -1002,10 +998,10 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 			{
 				this.MatchmakingToggle.IsOn = this.IsInMatchmaking;
 			}
-			string text = (!PhotonNetwork.inRoom || PhotonNetwork.room == null) ? string.Empty : PhotonNetwork.room.name;
-			if (text != this.RoomNameText.text)
+			string roomName = (!PhotonNetwork.inRoom || PhotonNetwork.room == null) ? string.Empty : PhotonNetwork.room.name;
+			if (roomName != this.RoomNameText.text)
 			{
-				this.RoomNameText.text = text;
+				this.RoomNameText.text = roomName;
 			}
 		}
 	}
