@@ -233,8 +233,7 @@ public class BattleFXManager : SimpleSingleton<BattleFXManager>
         loadingCount++;
         string name = string.Empty;
 
-        bool success = PathForFXType.TryGetValue(fxType, out name);
-        if (success && !string.IsNullOrEmpty(name))
+        if (PathForFXType.TryGetValue(fxType, out name) && !string.IsNullOrEmpty(name))
         {
             string path = "FX/_common/Prefabs/" + name;
             AssetBundleLoadAssetOperation<GameObject> operation = AssetLoader.LoadAssetAsync<GameObject>(path);
@@ -283,8 +282,7 @@ public class BattleFXManager : SimpleSingleton<BattleFXManager>
     private AFXController GetPrefabForType(CommonFXTypes fxType)
     {
         AFXController ret = null;
-        bool success = PrefabForTypes.TryGetValue(fxType, out ret);
-        if (success)
+        if (PrefabForTypes.TryGetValue(fxType, out ret))
         {
             return ret;
         }
@@ -319,18 +317,18 @@ public class BattleFXManager : SimpleSingleton<BattleFXManager>
         return pool.Get();
     }
 
-    private void launcDropFX(AFXController dropFX, Vector3 from, Transform target)
+    private void launchDropFX(AFXController dropFX, Vector3 from, Transform target)
     {
         if (dropFX != null && target != null)
         {
-            StartCoroutine(launcDropFX_IE(dropFX, from, target));
+            StartCoroutine(launchDropFX_IE(dropFX, from, target));
         }
     }
 
     /// <summary>
     /// The drop flies along FlyCurve from where the enemy fell to the UI icon, then goes back to its pool.
     /// </summary>
-    private IEnumerator launcDropFX_IE(AFXController dropFX, Vector3 from, Transform target)
+    private IEnumerator launchDropFX_IE(AFXController dropFX, Vector3 from, Transform target)
     {
         dropFX.transform.position = from;
         dropFX.gameObject.SetActive(true);
@@ -350,20 +348,20 @@ public class BattleFXManager : SimpleSingleton<BattleFXManager>
     {
         var fx = GetFXForType(CommonFXTypes.Drop_Coin);
         var target = SimpleSingleton<BattleUIController>.GetInstance.Drop_CoinIconTransform;
-        launcDropFX(fx, from, target);
+        launchDropFX(fx, from, target);
     }
 
     public void LaunchCommonDropFX(Vector3 from)
     {
         var fx = GetFXForType(CommonFXTypes.Drop_Common);
         var target = SimpleSingleton<BattleUIController>.GetInstance.Drop_CommonIconTransform;
-        launcDropFX(fx, from, target);
+        launchDropFX(fx, from, target);
     }
 
     public void LaunchRareDropFX(Vector3 from)
     {
         var fx = GetFXForType(CommonFXTypes.Drop_Rare);
         var target = SimpleSingleton<BattleUIController>.GetInstance.Drop_RareIconTransform;
-        launcDropFX(fx, from, target);
+        launchDropFX(fx, from, target);
     }
 }
