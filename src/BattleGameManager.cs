@@ -31,7 +31,7 @@ public class BattleGameManager : SimpleSingleton<BattleGameManager>
         // Until the tutorial is finished the mode is forced to Manual (1).
         if (!SimpleSingleton<TutorialManager>.GetInstance.IsFinished)
         {
-            inputMode = 1;
+            inputMode = (int)PlayerInputTypes.Manual;
         }
 
         SetInputType(inputMode);
@@ -50,7 +50,7 @@ public class BattleGameManager : SimpleSingleton<BattleGameManager>
     /// </summary>
     private void SetInputType(int newType)
     {
-        if (newType > 0 && newType < (int)PlayerInputTypes.END)
+        if (newType > (int)PlayerInputTypes.BEGIN && newType < (int)PlayerInputTypes.END)
         {
             CurrentInputType = (PlayerInputTypes)newType;
         }

@@ -27,7 +27,7 @@ public class BattleNetworkManager : SimpleSingleton<BattleNetworkManager>
     {
         base.Awake();
         // Limits how long Photon keeps the connection alive while the app is in the background.
-        PhotonNetwork.BackgroundTimeout = 5.0f;
+        PhotonNetwork.BackgroundTimeout = NetworkManager.TimeOut_Battle;
     }
 
     private void OnNetworkError(string error)
