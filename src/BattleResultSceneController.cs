@@ -88,8 +88,7 @@ public class BattleResultSceneController : ASceneController
 		int res = 0;
 		if (root != null && root.ContainsKey(key) == true)
 		{
-			long tmp = (long)root[key];
-			res = (int)tmp;
+			res = (int)(long)root[key];
 		}
 		return res;
 	}
@@ -178,15 +177,15 @@ public class BattleResultSceneController : ASceneController
 		{
 			// Only the first achievement is announced. The dialog's OK sets isTapOK, which
 			// releases the wait loop.
-			var achievemntData = System.Convert.ToInt32(achievements[0]);
-			var achievementName = MonoSingleton<WebModelData>.GetInstance.MasterData.Achievements.GetAchievementFromID(achievemntData).achievement;
+			var achievementID = System.Convert.ToInt32(achievements[0]);
+			var achievementName = MonoSingleton<WebModelData>.GetInstance.MasterData.Achievements.GetAchievementFromID(achievementID).achievement;
 			DialogManager.OpenDialog_OK(string.Format(Localization.Get("BattleResult_Degree"), achievementName), TapCheck, true);
 			while (!isTapOK)
 			{
 				yield return null;
 			}
 		}
-		yield return StartCoroutine(WaitForNExtTap_IE());
+		yield return StartCoroutine(WaitForNextTap_IE());
 		dropController.gameObject.SetActive(false);
 		yield return new WaitForSeconds(0.2f);
 		subMissionController.Initialize(missionRewards, luckRewards);
@@ -195,7 +194,7 @@ public class BattleResultSceneController : ASceneController
 		yield return subMissionController.DoAnim(missionRewards, luckRewards);
 		yield return new WaitForSeconds(0.2f);
 
-		yield return StartCoroutine(WaitForNExtTap_IE());
+		yield return StartCoroutine(WaitForNextTap_IE());
 
 
 		subMissionController.gameObject.SetActive(false);
@@ -253,7 +252,7 @@ public class BattleResultSceneController : ASceneController
 						eventPoint += missionevent.num;
 					}
 				}
-				yield return StartCoroutine(WaitForNExtTap_IE());
+				yield return StartCoroutine(WaitForNextTap_IE());
 
 				heroPointController.gameObject.SetActive(false);
 				yield return new WaitForSeconds(0.2f);
@@ -273,16 +272,16 @@ public class BattleResultSceneController : ASceneController
 			}
 		}
 
-		var lists = new List<PlayerInfoModel>(MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data.memberData);
+		var members = new List<PlayerInfoModel>(MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data.memberData);
 		var ViewID = string.Empty;
 		// During the tutorial no follow prompts are shown.
 		if (SimpleSingleton<TutorialManager>.GetInstance.IsFinished == true)
 		{
-			if (lists.Count != 0)
+			if (members.Count != 0)
 			{
 				// Prompts once for each co-player who is not already followed, waiting until the
 				// dialog calls TapCheck.
-				foreach (var player in lists)
+				foreach (var player in members)
 				{
 					ViewID = player.view_id;
 					if (!MonoSingleton<WebModelData>.GetInstance.UserInfos.IsFollowing(ViewID))
@@ -313,7 +312,7 @@ public class BattleResultSceneController : ASceneController
 				}
 			}
 		}
-		yield return StartCoroutine(WaitForNExtTap_IE());
+		yield return StartCoroutine(WaitForNextTap_IE());
 
 
 		MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Clear();
@@ -337,7 +336,7 @@ public class BattleResultSceneController : ASceneController
 	/// <summary>
 	/// Clears the flag first so only a tap made after this point continues.
 	/// </summary>
-	IEnumerator WaitForNExtTap_IE()
+	IEnumerator WaitForNextTap_IE()
 	{
 		TappedNext = false;
 		while (!TappedNext)
@@ -398,11 +397,11 @@ public class BattleResultSceneController : ASceneController
 	public IEnumerator GetAssets()
 	{
 
-		var model_path = MonoSingleton<EventManager>.GetInstance.CheckEventID;
+		var eventID = MonoSingleton<EventManager>.GetInstance.CheckEventID;
 
 		// m_prefab_name is filled with CheckEventID. This coroutine waits until the callback has run.
 		bool loaded = false;
-		MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(string.Format(m_prefab_name, model_path), prefab =>
+		MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(string.Format(m_prefab_name, eventID), prefab =>
 		{
 			if (prefab != null)
 			{
