@@ -114,9 +114,9 @@ public class DamageManager : SimpleSingleton<DamageManager>
         {
             // I know it can be done in 1 line but i wish to know, if i need, by which parameters the ratio is being filtered (kind of debug)
             float generalKillerRatio = from.CharacteristicsController.KillerRatio;
-            float TargetElementKillerRatio = from.CharacteristicsController.GetKillerRatioForElement(target.Element);
-            float TargetTypeKillerRatio = from.CharacteristicsController.GetKillerRatioForType(target.Type);
-            attackRatio = generalKillerRatio * TargetElementKillerRatio * TargetTypeKillerRatio;
+            float targetElementKillerRatio = from.CharacteristicsController.GetKillerRatioForElement(target.Element);
+            float targetTypeKillerRatio = from.CharacteristicsController.GetKillerRatioForType(target.Type);
+            attackRatio = generalKillerRatio * targetElementKillerRatio * targetTypeKillerRatio;
         }
 
         return attackRatio;
@@ -129,11 +129,11 @@ public class DamageManager : SimpleSingleton<DamageManager>
         if (from != null && target.CharacteristicsController != null)
         {
             // Same for readability purpose
-            float generalRessitanceRatio = target.CharacteristicsController.ResistanceRatio;
-            float targetElementRessitanceRatio = target.CharacteristicsController.GetResistanceRatioForElement(from.Element);
-            float targetTypeRessitanceRatio = target.CharacteristicsController.GetResistanceRatioForType(from.Type);
+            float generalResistanceRatio = target.CharacteristicsController.ResistanceRatio;
+            float targetElementResistanceRatio = target.CharacteristicsController.GetResistanceRatioForElement(from.Element);
+            float targetTypeResistanceRatio = target.CharacteristicsController.GetResistanceRatioForType(from.Type);
 
-            return generalRessitanceRatio * targetElementRessitanceRatio * targetTypeRessitanceRatio;
+            return generalResistanceRatio * targetElementResistanceRatio * targetTypeResistanceRatio;
         }
 
         return defenseRatio;
