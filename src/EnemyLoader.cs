@@ -29,7 +29,7 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
 
         AEntityContainer enemyContainer = inst.GetComponent<EntityContainer>();
 
-        EntityContainer inuContainer = enemyContainer.gameObject.AddMissingComponent<EntityContainer_Enemy>();
+        enemyContainer.gameObject.AddMissingComponent<EntityContainer_Enemy>();
 
         enemyContainer.SetFaction(AEntityContainer.Factions.Villains);
         // Preloaded enemies stay asleep until activated from a spawn point.
@@ -37,26 +37,19 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
 
         enemyContainer.Loader.LoadEntity(enemyCharacter);
 
-        EntityLoadOperation op = new EntityLoadOperation(enemyContainer);
-
-        return op;
+        return new EntityLoadOperation(enemyContainer);
     }
 
     public EntityLoadOperationEx GetFreeEnemyContainer(int modelID)
     {
-        EntityLoadOperationEx result = null;
-
         CustomPoolSystem pool = null;
-        bool found = PoolForEnemyID.TryGetValue(modelID, out pool);
-        if (!found)
+        if (!PoolForEnemyID.TryGetValue(modelID, out pool))
         {
             Debug.LogError("No pool found for enemy id " + modelID);
             return null;
         }
 
-        result = pool.Get();
-
-        return result;
+        return pool.Get();
     }
 
     public EntityLoadOperationEx PreloadEnemy(SpawnPoint_Enemy spawnPoint)
@@ -73,12 +66,12 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
             level = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.level;
         }
 
-        return PreloadEnemy_IE(spawnPoint.ModelId, level, false);
+        return PreloadEnemy(spawnPoint.ModelId, level, false);
     }
 
     public EntityLoadOperationEx PreloadEnemy(int modelID, int level)
     {
-        return PreloadEnemy_IE(modelID, level, false);
+        return PreloadEnemy(modelID, level, false);
     }
 
     private IEnumerator PreloadEnemyInternal_IE(AEntityContainer entityContainer, EntityLoadOperation loadOp , EntityLoadOperationEx loadOpEx )
@@ -93,7 +86,7 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
         loadOpEx.SetInitialized();
     }
 
-    public EntityLoadOperationEx PreloadEnemy_IE(int modelID, int level, bool ignorePoolLimit)
+    public EntityLoadOperationEx PreloadEnemy(int modelID, int level, bool ignorePoolLimit)
     {
         EntityLoadOperationEx op = null;
 
@@ -112,8 +105,7 @@ public class EnemyLoader : SimpleSingleton<EnemyLoader>
         }
 
         CustomPoolSystem pool = null;
-        bool found = PoolForEnemyID.TryGetValue(modelID, out pool);
-        if( !found )
+        if( !PoolForEnemyID.TryGetValue(modelID, out pool) )
         {
             pool = new CustomPoolSystem(modelID, level);
             PoolForEnemyID.Add(modelID, pool);

@@ -163,8 +163,7 @@ public class EnemyManager : SimpleSingleton<EnemyManager>
                 EssentialEnemies.Remove(enemy);
             }
 
-            var container = enemy as AEntityContainer;
-            container.Loader.SetAsleep(true);
+            enemy.Loader.SetAsleep(true);
 
             return true;
         }

@@ -39,13 +39,11 @@ public class CustomPoolSystem
                 mapID = SimpleSingleton<BattleMapLoader>.GetInstance.CurrentMapName;
             }
 
-            string s = string.Format( "No more enemies available in pool ! generating at runtime... (mapID : {0})", mapID ) ;
-
-            Debug.LogError(s);
+            Debug.LogError(string.Format( "No more enemies available in pool ! generating at runtime... (mapID : {0})", mapID ));
 
             // Falls back to a runtime preload past the pool limit; the caller must wait for it
             // before using the enemy.
-            inst = SimpleSingleton<EnemyLoader>.GetInstance.PreloadEnemy_IE(ModelID, Level, true);
+            inst = SimpleSingleton<EnemyLoader>.GetInstance.PreloadEnemy(ModelID, Level, true);
             freeContainer = inst.GetResult();
         }
         else
