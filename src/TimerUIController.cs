@@ -9,7 +9,7 @@ public class TimerUIController : MonoBehaviour
     /// <summary>
     /// Starts at -1 so the first call always writes the minutes text.
     /// </summary>
-    int lastReminingSeconds = -1;
+    int lastRemainingSeconds = -1;
 
     void Awake()
     {
@@ -29,12 +29,12 @@ public class TimerUIController : MonoBehaviour
                 var remainingSeconds = targetTime - currTime;
                 // Text is rebuilt only when the whole second changes; 125.4 seconds shows "02 :
                 // 05".
-                int reminingSecondInt = Mathf.FloorToInt(remainingSeconds);
-                if (lastReminingSeconds != reminingSecondInt)
+                int remainingSecondsInt = Mathf.FloorToInt(remainingSeconds);
+                if (lastRemainingSeconds != remainingSecondsInt)
                 {
-                    lastReminingSeconds = reminingSecondInt;
-                    var minutes = reminingSecondInt / 60;
-                    var seconds = reminingSecondInt % 60;
+                    lastRemainingSeconds = remainingSecondsInt;
+                    var minutes = remainingSecondsInt / 60;
+                    var seconds = remainingSecondsInt % 60;
 
                     TimeText.text = string.Format("{0:00} : {1:00}", minutes, seconds);
                 }
