@@ -34,28 +34,27 @@ public class HeroPointController : MonoBehaviour
 		int baseHeroPoint = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.base_hero_point;
 		int basepointTotal = baseHeroPoint + addBasePoint;
 		int getFrameCount = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetFreeGachaPoints();
-		int drawLotID = 4;
-		int mediaFrameMax= (int)MonoSingleton<WebModelData>.GetInstance.MasterData.Items.GetItemForItemID(drawLotID).max_count;
+		int mediaFrameMax= (int)MonoSingleton<WebModelData>.GetInstance.MasterData.Items.GetItemForItemID(MasterData_Item.Items.HeroPoint).max_count;
 		int rarity = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data.totalRarity;
 		int multi = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.Data.memberList.Count;
-		float rarityRation = 0f;
+		float rarityRatio = 0f;
 		float multiRatio = 0f;
-		List<int> multiKey = new List<int>(Constants.RarityRate.Keys);
+		List<int> rarityKeys = new List<int>(Constants.RarityRate.Keys);
 		limitText.text = string.Empty;
 		//レアリティのレートを取得
-		foreach (int key in multiKey)
+		foreach (int key in rarityKeys)
 		{
 			if (key < rarity)
 			{
 				continue;
 			}
-			rarityRation = Constants.RarityRate[key];
+			rarityRatio = Constants.RarityRate[key];
 			break;
 		}
 
 		medalValue.text = string.Format(Localization.Get("BattleResult_GetCount"), basepointTotal);
 		rarityTitle.text = string.Format(Localization.Get("BattleResult_RarityTitle"), rarity);
-		rarityRate.text = string.Format(Localization.Get("BattleResult_Rate"), rarityRation);
+		rarityRate.text = string.Format(Localization.Get("BattleResult_Rate"), rarityRatio);
 
 		//いっしょに戦った人数分のレートを取得
 		if (multi <= 1)
@@ -71,8 +70,8 @@ public class HeroPointController : MonoBehaviour
 		}
 		else
 		{
-			List<int> isMulti = new List<int>(Constants.MultiRate.Keys);
-			foreach (int key in isMulti)
+			List<int> multiKeys = new List<int>(Constants.MultiRate.Keys);
+			foreach (int key in multiKeys)
 			{
 				if (key == multi)
 				{
@@ -88,14 +87,14 @@ public class HeroPointController : MonoBehaviour
 		//自分のイベント時間の場合レートを取得
 		float campaignTotal = 0f;
 		long nowTime = ApiManager.GetCurrentServerTimeStamp();
-		List<MasterData_Quest_Campaign> campages = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.Campaigns.FindAll(x => x.type == QuestCampaignType.QuestRareDrop);
-		if (campages.Count != 0)
+		List<MasterData_Quest_Campaign> campaigns = MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedQuest.Campaigns.FindAll(x => x.type == QuestCampaignType.QuestRareDrop);
+		if (campaigns.Count != 0)
 		{
-			foreach (MasterData_Quest_Campaign cp in campages)
+			foreach (MasterData_Quest_Campaign campaign in campaigns)
 			{
-				if (cp.opened_at <= nowTime && nowTime <= cp.closed_at)
+				if (campaign.opened_at <= nowTime && nowTime <= campaign.closed_at)
 				{
-					campaignTotal += cp.val;
+					campaignTotal += campaign.val;
 				}
 			}
 		}
@@ -115,7 +114,7 @@ public class HeroPointController : MonoBehaviour
 		}
 		// This is only a local check. Whenever it differs from the server's heroMedalCount, the
 		// server value is the one shown.
-		basepointTotal = (int)(basepointTotal * (rarityRation * multiRatio * campaignTotal));
+		basepointTotal = (int)(basepointTotal * (rarityRatio * multiRatio * campaignTotal));
 		if (heroMedalCount != basepointTotal)
 		{
 			basepointTotal = heroMedalCount;
