@@ -131,18 +131,18 @@ public class DropController : MonoBehaviour
 	{
 		for (int i = 0; i < listToMerge.Count; ++i)
 		{
-			var obj = resultList.Find(x => x.object_type == listToMerge[i].object_type && x.object_id == listToMerge[i].object_id);
-			if (obj == null)
+			var entry = resultList.Find(x => x.object_type == listToMerge[i].object_type && x.object_id == listToMerge[i].object_id);
+			if (entry == null)
 			{
-				obj = new MasterData_DropObject();
-				obj.object_type = listToMerge[i].object_type;
-				obj.object_id = listToMerge[i].object_id;
-				obj.num = listToMerge[i].num;
-				resultList.Add(obj);
+				entry = new MasterData_DropObject();
+				entry.object_type = listToMerge[i].object_type;
+				entry.object_id = listToMerge[i].object_id;
+				entry.num = listToMerge[i].num;
+				resultList.Add(entry);
 			}
 			else
 			{
-				obj.num += listToMerge[i].num;
+				entry.num += listToMerge[i].num;
 			}
 		}
 	}

@@ -25,16 +25,16 @@ public class EventPointController : MonoBehaviour
 		private set;
 	}
 
-	public void Initialize(int eventPointText)
+	public void Initialize(int eventPoint)
 	{
 		MonoSingleton<EventManager>.GetInstance.SetTextFont(gameObject);
 
-		TextSettings(eventPointText);
+		TextSettings(eventPoint);
 	}
 
-	void TextSettings(int eventPointText)
+	void TextSettings(int eventPoint)
 	{
-		EventPointText.text = eventPointText.ToString();
+		EventPointText.text = eventPoint.ToString();
 		HavingEventPointText.text = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID).ToString();
 		TotalEventPointText.text = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetTotalEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID).ToString();
 	}

@@ -33,10 +33,10 @@ public class PlayerLuckRewardEntry : MonoBehaviour {
 
     private void generateCardEntry() {
         if (CardEntry == null) {
-            var o = UnityEngine.Object.Instantiate(CardEntryPrefab.gameObject);
-            o.transform.SetParent(CardEntryHolder, false);
-            o.GetComponent<RectTransform>().Stretch();
-            CardEntry = o.GetComponent<UICardEntry>();
+            var cardEntryObject = UnityEngine.Object.Instantiate(CardEntryPrefab.gameObject);
+            cardEntryObject.transform.SetParent(CardEntryHolder, false);
+            cardEntryObject.GetComponent<RectTransform>().Stretch();
+            CardEntry = cardEntryObject.GetComponent<UICardEntry>();
         }
     }
 
@@ -51,9 +51,9 @@ public class PlayerLuckRewardEntry : MonoBehaviour {
         // shows the background.
         if (luckRewardInfo != null && luckRewardInfo.reward != null) {
             for (var i = 0; i < luckRewardInfo.reward.Count; i++) {
-                var o = UnityEngine.Object.Instantiate(LuckRewardEntry.gameObject);
-                o.transform.SetParent(Holder, false);
-                var entry = o.GetComponent<LuckRewardEntry>();
+                var entryObject = UnityEngine.Object.Instantiate(LuckRewardEntry.gameObject);
+                entryObject.transform.SetParent(Holder, false);
+                var entry = entryObject.GetComponent<LuckRewardEntry>();
                 entry.Initialize(luckRewardInfo.reward[i]);
                 luckRewardEntries.Add(entry);
             }

@@ -64,8 +64,7 @@ public class RankUpController : MonoBehaviour
 	{
 		// Player Rank Voice Play
         int charaID = WebModelData.GetInstance.UserInfos.CurrentDeck.DeckCharacters[0].MainCard.voice_id;
-		int wakeranklv = (int)Constants.BattleVoiceType.WakeRank;
-		BattleVoicePlay(charaID, wakeranklv);
+		BattleVoicePlay(charaID, (int)Constants.BattleVoiceType.WakeRank);
 
 		SoundManager.StopAllSE();
         SoundManager.PlayJingle(Constants.JingleType.RankUp);
