@@ -70,8 +70,8 @@ public class NetworkEnemyLoader : SimpleSingleton<NetworkEnemyLoader> {
         }
     }
 
-    private Coroutine ActivateNetworkEnemy(int viewID, ActivatingEnemyData sleepingEnemyData, int modelID, bool isEssential) {
-        return StartCoroutine (ActivateNetworkEnemy_IE (viewID, sleepingEnemyData, modelID, isEssential));
+    private Coroutine ActivateNetworkEnemy(int viewID, ActivatingEnemyData activatingEnemyData, int modelID, bool isEssential) {
+        return StartCoroutine (ActivateNetworkEnemy_IE (viewID, activatingEnemyData, modelID, isEssential));
     }
 
     #endregion Private Methods

@@ -82,9 +82,7 @@ public class NetworkManager : MonoSingleton<NetworkManager>, IPunCallbacks
 	public static string GetLocKeyForDisconnectCause(DisconnectCause cause)
 	{
 		string locKey = string.Empty;
-		bool success = LocKeyForDisconnectCause.TryGetValue(cause, out locKey);
-
-		if (!success || string.IsNullOrEmpty(locKey))
+		if (!LocKeyForDisconnectCause.TryGetValue(cause, out locKey) || string.IsNullOrEmpty(locKey))
 			locKey = "ERROR_PHOTON_DEFAULT";
 
 		return locKey;
@@ -224,17 +222,17 @@ public class NetworkManager : MonoSingleton<NetworkManager>, IPunCallbacks
 		}
 	}
 
-	public static GameObject NetInstantiate(GameObject obj, Vector3 position, Quaternion rotation)
+	public static GameObject NetInstantiate(GameObject prefab, Vector3 position, Quaternion rotation)
 	{
 		GameObject newObj = null;
 		
 		if (PhotonNetwork.inRoom)
 		{
-			newObj = PhotonNetwork.Instantiate(obj.name, position, rotation, 0);
+			newObj = PhotonNetwork.Instantiate(prefab.name, position, rotation, 0);
 		}
 		else
 		{
-			newObj = GameObject.Instantiate(obj, position, rotation) as GameObject;
+			newObj = GameObject.Instantiate(prefab, position, rotation) as GameObject;
 		}
 		
 		return newObj;

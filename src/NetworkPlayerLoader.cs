@@ -36,10 +36,7 @@ public class NetworkPlayerLoader : SimpleSingleton<NetworkPlayerLoader> {
 
     public static PlayerDeck GetNetworkPlayerDeck(PhotonPlayer player) {
         if (PlayerManager.HasInstance()) {
-            PlayerDeck playerDeck =
-                PlayerManager.GetInstance.NetworkDecks.Find(x => x.PhotonPlayer == player);
-
-            return playerDeck;
+            return PlayerManager.GetInstance.NetworkDecks.Find(x => x.PhotonPlayer == player);
         }
 
         return null;
@@ -73,11 +70,11 @@ public class NetworkPlayerLoader : SimpleSingleton<NetworkPlayerLoader> {
         while (PlayerManager.GetInstance.NetworkDecks.Count > 0)
         {
             //Repeedly destroy from the first index since destroying it, will also initiate it's removal from PlayerManager's list
-            PlayerDeck list = PlayerManager.GetInstance.NetworkDecks[0];
+            PlayerDeck deck = PlayerManager.GetInstance.NetworkDecks[0];
 
-            if (list != null)
+            if (deck != null)
             {
-                UnspawnNetworkPlayer(list);
+                UnspawnNetworkPlayer(deck);
             }
             else
             {

@@ -44,8 +44,7 @@ public static class PhotonPlayerExtension
 
     public static bool IsMatchmakingReady(this PhotonPlayer player)
     {
-        bool property = GetProperty(player, KEY_MatchMakingReady, false);
-        return property;
+        return GetProperty(player, KEY_MatchMakingReady, false);
     }
 
     public static void SetMatchmakingReady(this PhotonPlayer player, bool value)
@@ -67,14 +66,12 @@ public static class PhotonPlayerExtension
     public static string GetNickName(this PhotonPlayer player)
     {
         // A missing nickname falls back to a localized text.
-        string nickName = GetProperty(player, KEY_NickName, Localization.Get("PHOTON_NICKNAME_UNDEFINED"));
-        return nickName;
+        return GetProperty(player, KEY_NickName, Localization.Get("PHOTON_NICKNAME_UNDEFINED"));
     }
 
     public static string GetAPIViewID(this PhotonPlayer player)
     {
-        string nickName = GetProperty(player, KEY_API_ViewID, "0");
-        return nickName;
+        return GetProperty(player, KEY_API_ViewID, "0");
     }
 
     public static PlayerInfoModel GetPlayerInfoModel(this PhotonPlayer player)
