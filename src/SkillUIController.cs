@@ -100,7 +100,7 @@ public class SkillUIController : MonoBehaviour
         }
     }
 
-    private void Timer_OnBecameUnusable(SkillTimer obj)
+    private void Timer_OnBecameUnusable(SkillTimer timer)
     {
         // Rewinding to zero before resetting leaves the blink at its start pose instead of
         // mid-flash; disabling it stops the blink there.
@@ -110,7 +110,7 @@ public class SkillUIController : MonoBehaviour
         BlinkTweener.enabled = false;
     }
 
-    private void Timer_OnBecameUsable(SkillTimer obj)
+    private void Timer_OnBecameUsable(SkillTimer timer)
     {
         TimerCache.enabled = false;
         SPNotEnoughContainer.SetActiveSafe(false);
@@ -123,12 +123,12 @@ public class SkillUIController : MonoBehaviour
         }
     }
 
-    private void Timer_OnDecreaseChargeTimer(SkillTimer obj)
+    private void Timer_OnDecreaseChargeTimer(SkillTimer timer)
     {
-        TimerCache.fillAmount = 1f - obj.ChargeTimeRatio;
+        TimerCache.fillAmount = 1f - timer.ChargeTimeRatio;
     }
 
-    private void Timer_OnStartWaitForSP(SkillTimer obj)
+    private void Timer_OnStartWaitForSP(SkillTimer timer)
     {
         TimerCache.enabled = false;
         if (!skillTimer.HasEnoughSP)
@@ -137,7 +137,7 @@ public class SkillUIController : MonoBehaviour
         }
     }
 
-    private void Timer_OnStartCharge(SkillTimer obj)
+    private void Timer_OnStartCharge(SkillTimer timer)
     {
         SPNotEnoughContainer.SetActiveSafe(false);
         TimerCache.enabled = true;

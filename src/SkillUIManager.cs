@@ -64,10 +64,8 @@ public class SkillUIManager : MonoBehaviour
     public void SetMainEntity(EntityController entity)
     {
         SkillUISet skillSet = null;
-        bool success = SkillSetForEntities.TryGetValue(entity, out skillSet);
-
         // Selecting the current set again does nothing, so its show tween is not restarted.
-        if (success && skillSet != null && skillSet != CurrentSkillSet)
+        if (SkillSetForEntities.TryGetValue(entity, out skillSet) && skillSet != null && skillSet != CurrentSkillSet)
         {
             if (CurrentSkillSet != null)
             {

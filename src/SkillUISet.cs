@@ -44,13 +44,11 @@ public class SkillUISet : MonoBehaviour
             DummyEntries[skillIndex].SetActive(false);
         }
 
-        var parent = Holder;
-
-        var newSkillUIController = Instantiate(SkillUIControllerPrefab.gameObject);
-        newSkillUIController.transform.SetParent(parent, false);
+        var newSkillButton = Instantiate(SkillUIControllerPrefab.gameObject);
+        newSkillButton.transform.SetParent(Holder, false);
         // Sibling index keeps buttons in skill order inside the holder.
-        newSkillUIController.transform.SetSiblingIndex(skillIndex);
-        var skillUIController = newSkillUIController.GetComponent<SkillUIController>();
+        newSkillButton.transform.SetSiblingIndex(skillIndex);
+        var skillUIController = newSkillButton.GetComponent<SkillUIController>();
         skillUIController.Initialize(entityController, skillIndex);
         SkillUIControllers.Add(skillUIController);
     }
