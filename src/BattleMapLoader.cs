@@ -89,9 +89,9 @@ public class BattleMapLoader : SimpleSingleton<BattleMapLoader>
                 MapGroups.Clear();
                 for (int i = 0; i < mapOverride.BattleMapNames.Count; i++)
                 {
-                    MasterData_MapGroup tmpMapgroup = new MasterData_MapGroup();
-                    tmpMapgroup.map_id = mapOverride.BattleMapNames[i];
-                    MapGroups.Add(tmpMapgroup);
+                    MasterData_MapGroup mapGroup = new MasterData_MapGroup();
+                    mapGroup.map_id = mapOverride.BattleMapNames[i];
+                    MapGroups.Add(mapGroup);
                 }
             }
         }

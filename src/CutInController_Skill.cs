@@ -59,8 +59,7 @@ public class CutInController_Skill : CutInController_Animator
 	string GetBGPathForElement(ApiConstants.CardElements element){
 		// The element's integer value follows a literal 0. For example, element 3 gives
 		// "battle_skill_bg_03".
-		var path = string.Format ("Textures/SkillBGs/battle_skill_bg_0{0}", (int)element);
-		return path;
+		return string.Format ("Textures/SkillBGs/battle_skill_bg_0{0}", (int)element);
 	}
 
 	Texture GetBGImage(EntityController entity){
