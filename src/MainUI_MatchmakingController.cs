@@ -137,7 +137,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		this.StateCoroutines.Add((int)MainUI_MatchmakingController.states.WaitWorldLoading, new Coroutine(this.WaitWorldLoading_IE));
 		this.CurrentState = initState;
 		this.SetNextState(initState);
-		base.StartCoroutine(this.BattlePhases());
+		base.StartCoroutine(this.MatchmakingPhases());
 	}
 
 	/// <summary>
@@ -278,7 +278,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		{
 			this.UserInfoController.SetUserInfoButtonInteractable(true);
 		}
-		// Stops BattlePhases and any state coroutine, so no state keeps running after
+		// Stops MatchmakingPhases and any state coroutine, so no state keeps running after
 		// deactivation.
 		base.StopAllCoroutines();
 		// When a quest is launching, the room connection is kept for the battle scene. Otherwise,
@@ -855,7 +855,7 @@ public class MainUI_MatchmakingController : AUIMenuEventListener
 		}
 	}
 
-	private IEnumerator BattlePhases()
+	private IEnumerator MatchmakingPhases()
 	{
 		while (this.CurrentState != MainUI_MatchmakingController.states.End)
 		{
