@@ -7,7 +7,7 @@ public class DialogInventoryExpandController : ADialog
     private APIGenericController APIController;
 
     /// <summary>
-    /// Each purchase adds five slots; the literal 5 below must match this.
+    /// Each purchase adds five slots.
     /// </summary>
     private const int InventoryExpandStep = 5;
 
@@ -45,22 +45,22 @@ public class DialogInventoryExpandController : ADialog
 
     private void RefreshValues()
     {
-        string text = Localization.Get("InventoryShop_Title");
+        string title = Localization.Get("InventoryShop_Title");
         // The cost shown is fixed at 1 unit.
-        string text2 = string.Format(Localization.Get("InventoryShop_Text"), 1);
-        this.TitleText.text = text;
-        this.ConsumeText.text = text2;
+        string consumeText = string.Format(Localization.Get("InventoryShop_Text"), 1);
+        this.TitleText.text = title;
+        this.ConsumeText.text = consumeText;
 
         this.CurrentInventoryCount.text = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize().ToString();
 
-        int num = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize();
+        int resultSize = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize();
         // At the limit the result equals the current size, so no gain is shown.
         if (MonoSingleton<WebModelData>.GetInstance.UserInfos.CanExpandInventory())
         {
-            num += 5;
+            resultSize += InventoryExpandStep;
         }
 
-        this.ResultInventoryCount.text = num.ToString();
+        this.ResultInventoryCount.text = resultSize.ToString();
     }
 
     public void OnClick_YES()
@@ -106,7 +106,7 @@ public class DialogInventoryExpandController : ADialog
         {
             // Closing through DialogManager disables this dialog, which unsubscribes the handler
             // in OnDisable.
-            MonoSingleton<WebModelData>.GetInstance.UserInfos.SetInventorySize(MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize() + 5);
+            MonoSingleton<WebModelData>.GetInstance.UserInfos.SetInventorySize(MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize() + InventoryExpandStep);
             DialogManager.CloseDialog_InventoryExpand();
             DialogManager.OpenDialog_OK(Localization.Get("InventoryShop_Success"), null);
         }
