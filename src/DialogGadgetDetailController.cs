@@ -13,7 +13,7 @@ public class DialogGadgetDetailController : ADialog
 
     private GadgetDataModel Gadget;
 
-    private UIGadgetEntry CardEntry;
+    private UIGadgetEntry GadgetEntry;
 
     public CanvasGroup FGCanvas;
 
@@ -78,7 +78,7 @@ public class DialogGadgetDetailController : ADialog
     /// <summary>
     /// Null when the shown gadget is master data only rather than one the user owns.
     /// </summary>
-    private UserGadget UserCard
+    private UserGadget OwnedGadget
     {
         get
         {
@@ -117,7 +117,7 @@ public class DialogGadgetDetailController : ADialog
     /// </summary>
     public void Open(UIGadgetEntry gadgetEntry, bool playAnim)
     {
-        this.CardEntry = gadgetEntry;
+        this.GadgetEntry = gadgetEntry;
         if (gadgetEntry.Gadget != null)
         {
             this.Open(gadgetEntry.Gadget, playAnim, false);
@@ -191,9 +191,9 @@ public class DialogGadgetDetailController : ADialog
                 int expForNextLevel = 0;
                 if (gadget is UserGadget)
                 {
-                    UserGadget c = gadget as UserGadget;
-                    expNextValue = c.ExpRatio;
-                    expForNextLevel = c.ExpUntilNextLevel;
+                    UserGadget userGadget = gadget as UserGadget;
+                    expNextValue = userGadget.ExpRatio;
+                    expForNextLevel = userGadget.ExpUntilNextLevel;
                 }
                 else
                 {
@@ -224,9 +224,9 @@ public class DialogGadgetDetailController : ADialog
 
             // The favourite toggle is shown only for owned gadgets, since only they carry the
             // flag.
-            if (this.UserCard != null)
+            if (this.OwnedGadget != null)
             {
-                this.FavoriteToggle.isOn = this.UserCard.IsFavorite;
+                this.FavoriteToggle.isOn = this.OwnedGadget.IsFavorite;
                 this.FavoriteToggle.gameObject.SetActive(true);
             }
             else
@@ -252,9 +252,9 @@ public class DialogGadgetDetailController : ADialog
 
             // The cache overlay greys out the specific skill; it stays clear only when the entry
             // is equipped on a holder that can use it.
-            if (CardEntry != null && CardEntry.IsEquipped)
+            if (GadgetEntry != null && GadgetEntry.IsEquipped)
             {
-                bool canUseSpecificSkill = gadget.CanUseSpecificSkill(CardEntry.CharacterHolderID);
+                bool canUseSpecificSkill = gadget.CanUseSpecificSkill(GadgetEntry.CharacterHolderID);
                 SpecPassiveSkillCache.SetActiveSafe(!canUseSpecificSkill);
             }
             else
@@ -321,7 +321,7 @@ public class DialogGadgetDetailController : ADialog
     {
         this.Illustration.texture = null;
         this.Gadget = null;
-        this.CardEntry = null;
+        this.GadgetEntry = null;
 
         this.Illustration.texture = null;
         this.RarityImage.texture = null;
@@ -335,20 +335,20 @@ public class DialogGadgetDetailController : ADialog
         SoundManager.PlayCommonSE(Constants.UISEType.Validate);
         // Acts only on a real change, so setting isOn during Open does not rewrite the flag or
         // raise events; the sound still plays.
-        if (this.Gadget != null && this.UserCard != null && toggleValue != this.UserCard.IsFavorite)
+        if (this.Gadget != null && this.OwnedGadget != null && toggleValue != this.OwnedGadget.IsFavorite)
         {
-            this.UserCard.IsFavorite = toggleValue;
+            this.OwnedGadget.IsFavorite = toggleValue;
 
-            MainUI_GadgetEntryContainer.RefreshGadgetEntryForUserGadget(this.UserCard);
-            if (this.CardEntry != null)
+            MainUI_GadgetEntryContainer.RefreshGadgetEntryForUserGadget(this.OwnedGadget);
+            if (this.GadgetEntry != null)
             {
-                this.CardEntry.Refresh();
+                this.GadgetEntry.Refresh();
             }
 
             if (this.OnChangeStatus != null)
             {
                 // May pass null when opened from a bare model rather than an entry.
-                this.OnChangeStatus(this.CardEntry);
+                this.OnChangeStatus(this.GadgetEntry);
             }
         }
     }
