@@ -95,15 +95,13 @@ public class GachaAnimation_Card : AGachaAnimation
 				patternIndex = DrawLots (findData);
 			}
 		}
-		var patternAnimName = GachaPatternCutIns [patternIndex];
-		return patternAnimName;
+		return GachaPatternCutIns [patternIndex];
 	}
 
 	protected override string GetRarityAnimationName (int objectIndex)
 	{
 		var rarityGroupIndex = ConvertToCutInID (newCards [objectIndex].Card.rarity_id);
-		var rarityAnimName = GachaRarityCutIns [rarityGroupIndex];
-		return rarityAnimName;
+		return GachaRarityCutIns [rarityGroupIndex];
 	}
 
 	protected override void OpenDetailsOfObjectIndex (int objectIndex)

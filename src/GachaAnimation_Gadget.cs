@@ -96,15 +96,13 @@ public class GachaAnimation_Gadget : AGachaAnimation
 				patternIndex = DrawLots (findData);
 			}
 		}
-		var patternAnimName = GachaPatternCutIns [patternIndex];
-		return patternAnimName;
+		return GachaPatternCutIns [patternIndex];
 	}
 
 	protected override string GetRarityAnimationName (int objectIndex)
 	{
 		var rarityGroupIndex = ConvertToCutInID (newGadgets [objectIndex].Gadget.rarity_id);
-		var rarityAnimName = GachaRarityCutIns [rarityGroupIndex];
-		return rarityAnimName;
+		return GachaRarityCutIns [rarityGroupIndex];
 	}
 
 	protected override void OpenDetailsOfObjectIndex (int objectIndex)
