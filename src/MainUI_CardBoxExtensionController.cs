@@ -82,11 +82,9 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 
 	void OnTap_Entry(UIEntry<Models.Shop_Model> entry)
 	{
-		var it = MonoSingleton<WebModelData>.GetInstance;
-		var mit = it.MasterData.Items;
 		// The limit check runs before the balance check, so a full box reports the limit even when
 		// orbs are short as well.
-		if ( !AbleToCallAPI_ConditionCardBoxSize((int)mit.GetItemForItemID( Models.MasterData_Item.Items.CardInventoryMax ).max_count, entry.Model) )
+		if ( !AbleToCallAPI_ConditionCardBoxSize((int)MonoSingleton<WebModelData>.GetInstance.MasterData.Items.GetItemForItemID( Models.MasterData_Item.Items.CardInventoryMax ).max_count, entry.Model) )
 		{
 			string dialog_word = string.Format(Localization.Get("Shop_CardBoxExtension_Dialog_AlreadyLimit"));
 			DialogManager.OpenDialog_OK(dialog_word, null);
@@ -126,9 +124,9 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 			// size.
 			UpdateUserInfo(data);
 			int size = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize();
-			string s = string.Format(Localization.Get("Shop_CardBoxExtension_Dialog_Result"), size);
+			string message = string.Format(Localization.Get("Shop_CardBoxExtension_Dialog_Result"), size);
 			MainUI_UserInfoController.Refresh();
-			DialogManager.OpenDialog_OK(s, Refresh);
+			DialogManager.OpenDialog_OK(message, Refresh);
 		}
 	}
 
@@ -157,10 +155,10 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 	bool AbleToCallAPI_ConditionCardBoxSize(int cardBoxSizeLimit, Models.Shop_Model model)
 	{
 		int nowCardBoxSize = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize();
-		var list = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.GetShopObjectsForShopID( model.shopID );
-		if ( list.Count <= 0 )
+		var shopObjects = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.GetShopObjectsForShopID( model.shopID );
+		if ( shopObjects.Count <= 0 )
 			return false;
-		int nextCardBoxSize = nowCardBoxSize + list[0].num;
+		int nextCardBoxSize = nowCardBoxSize + shopObjects[0].num;
 
 		// APIに保持数を送っているので、残りの保持上限数が0であってもAPIの実行を可能にしていましので、分岐を変更
 		if ( nextCardBoxSize < cardBoxSizeLimit + 1 )

@@ -128,8 +128,8 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
         if (errorCode == ApiConstants.RequestErrors.NO_ERROR)
         {
             UpdateUserInfo(data);
-            int maxGadgetBox = WebModelData.GetInstance.UserInfos.GetGadgetInventorySize();
-            string message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_Result"), maxGadgetBox);
+            int gadgetBoxSize = WebModelData.GetInstance.UserInfos.GetGadgetInventorySize();
+            string message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_Result"), gadgetBoxSize);
 
             MainUI_UserInfoController.Refresh();
             // Refresh runs after the dialog closes, so the list shows the new size.
