@@ -65,8 +65,8 @@ public class MainUI_CardCollectionEntry : MonoBehaviour
 		// later presses.
 		if (CharacterModel == null)
 		{
-			int kakuseiLevel = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetUserCharacterLevelForCard(Card);
-			CharacterModel = new Models.PlayerCharacterModel(Card, Card.max_level, kakuseiLevel, Card.max_luck);
+			int characterLevel = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetUserCharacterLevelForCard(Card);
+			CharacterModel = new Models.PlayerCharacterModel(Card, Card.max_level, characterLevel, Card.max_luck);
 		}
 
 		if (CharacterModel != null)

@@ -338,41 +338,41 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
             refreshTextValues();
     }
 
-    private void OnTapped_GadgetEntry(UIGadgetEntry cardEntry)
+    private void OnTapped_GadgetEntry(UIGadgetEntry gadgetEntry)
     {
         bool bValidChange = false;
-        if (SelectedGadgets.Contains(cardEntry))
+        if (SelectedGadgets.Contains(gadgetEntry))
         {
-            bValidChange = unselectEntry(cardEntry);
+            bValidChange = unselectEntry(gadgetEntry);
         }
         else
         {
-            bValidChange = selectEntry(cardEntry);
+            bValidChange = selectEntry(gadgetEntry);
         }
 
         if (bValidChange)
             refreshTextValues();
     }
 
-    private void OnTapped_Stone(UIStoneEntry stoneEntry, int num)
+    private void OnTapped_Stone(UIStoneEntry stoneEntry, int count)
     {
         // The count is applied first. The list is only changed when crossing zero, so a changed
         // non-zero count on a stone already in the list just updates the count. A new stone is
         // refused at MaxSelection.
-        if (num > 0 && !SelectedStones.Contains(stoneEntry) && currentSelectionCount() >= MaxSelection)
+        if (count > 0 && !SelectedStones.Contains(stoneEntry) && currentSelectionCount() >= MaxSelection)
             return;
         stoneEntry.LockUseTextType(UIStoneEntry.eTextType.CONSUMPTION);
-        stoneEntry.SetSelectedCount(num);
+        stoneEntry.SetSelectedCount(count);
         if (SelectedStones.Contains(stoneEntry))
         {
-            if (num == 0)
+            if (count == 0)
             {
                 SelectedStones.Remove(stoneEntry);
             }
         }
         else
         {
-            if (num > 0)
+            if (count > 0)
             {
                 SelectedStones.Add(stoneEntry);
             }
