@@ -70,8 +70,7 @@ public class MainUI_DeckController : AUIMenuEventListener
 
 	int getMaxDeckCount()
 	{
-		int result = Mathf.Max(MonoSingleton<WebModelData>.GetInstance.UserInfos.UserLevel.max_deck_num, 1);
-		return result;
+		return Mathf.Max(MonoSingleton<WebModelData>.GetInstance.UserInfos.UserLevel.max_deck_num, 1);
 	}
 		
 	void onChangeCurrSubDivision(int newSubdivision)
@@ -222,8 +221,7 @@ public class MainUI_DeckController : AUIMenuEventListener
 		{
 			if (card != null)
 			{
-				int kokoroVoiceCharacterId = card.Card.character_id;
-				UISoundHelper.VoicePlay(kokoroVoiceCharacterId, VoiceIndex.chara_deck_rnd);
+				UISoundHelper.VoicePlay(card.Card.character_id, VoiceIndex.chara_deck_rnd);
 
 				targetCharacter.UserDeckCharacter.user_card_id = card.id;
 			}

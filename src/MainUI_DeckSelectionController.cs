@@ -52,11 +52,11 @@ public class MainUI_DeckSelectionController : MainUI_DeckController
     /// </summary>
     public bool CheckBattleQuest()
     {
-        bool request = BattleQuestStarter.IsSelectedQuestValid();
-        if(!request) {
+        bool isQuestValid = BattleQuestStarter.IsSelectedQuestValid();
+        if(!isQuestValid) {
             DialogManager.OpenDialog_OK(Localization.Get("ERROR_MSG_QUEST_CHECK_FAILED"));
         }
-        return request;
+        return isQuestValid;
     }
 
     /// <summary>

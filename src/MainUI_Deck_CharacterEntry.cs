@@ -90,12 +90,12 @@ public class MainUI_Deck_CharacterEntry : MonoBehaviour
             GadgetEntries.Add(createGadgetEntry(SubCardEntryHolders[i]));
         }
     }
-    private void OnTap_GadgetEntry(UIGadgetEntry cardEntry)
+    private void OnTap_GadgetEntry(UIGadgetEntry gadgetEntry)
     {
-        if(cardEntry != null){
+        if(gadgetEntry != null){
             // Gives the slot index as the entry's position in GadgetEntries, which follows the
             // order of SubCardEntryHolders.
-            int index = GadgetEntries.IndexOf(cardEntry);
+            int index = GadgetEntries.IndexOf(gadgetEntry);
 
             OnTap_SubCard(index);
         }
@@ -117,11 +117,11 @@ public class MainUI_Deck_CharacterEntry : MonoBehaviour
         entryObject.GetComponent<RectTransform>().Stretch();
 
         // Return CardEntry component
-        UICardEntry _cardEntry = entryObject.GetComponent<UICardEntry>();
+        UICardEntry cardEntry = entryObject.GetComponent<UICardEntry>();
         // Drops any handlers the prefab came with, so a tap reaches only this handler.
-        _cardEntry.ClearEvents();
-        _cardEntry.OnTapped += OnTap_CardEntry;
-        return _cardEntry;
+        cardEntry.ClearEvents();
+        cardEntry.OnTapped += OnTap_CardEntry;
+        return cardEntry;
     }
     private UIGadgetEntry createGadgetEntry(Transform target)
     {
@@ -130,11 +130,11 @@ public class MainUI_Deck_CharacterEntry : MonoBehaviour
         entryObject.transform.SetParent(target, false);
         entryObject.GetComponent<RectTransform>().Stretch();
 
-        // Return CardEntry component
-        UIGadgetEntry _cardEntry = entryObject.GetComponent<UIGadgetEntry>();
-        _cardEntry.ClearEvents();
-        _cardEntry.OnTapped += OnTap_GadgetEntry;
-        return _cardEntry;
+        // Return GadgetEntry component
+        UIGadgetEntry gadgetEntry = entryObject.GetComponent<UIGadgetEntry>();
+        gadgetEntry.ClearEvents();
+        gadgetEntry.OnTapped += OnTap_GadgetEntry;
+        return gadgetEntry;
     }
 
     /// <summary>
@@ -165,12 +165,12 @@ public class MainUI_Deck_CharacterEntry : MonoBehaviour
             }
             modelInstanceID = SimpleSingleton<MainSceneAccessoryController>.GetInstance.ModelLoader.LoadModel(ModelHolder, UserDeckCharacter.MainCard.model_id);
 
-            int player_flag = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetUserCharacterLevelForCard(UserDeckCharacter.MainCard.Card);
+            int characterLevel = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetUserCharacterLevelForCard(UserDeckCharacter.MainCard.Card);
 
 			CurrentCharacterModel = new PlayerCharacterModel(
 				UserDeckCharacter.MainCard.Card, 
                 UserDeckCharacter.MainCard.level,
-                player_flag,
+                characterLevel,
                 UserDeckCharacter.MainCard.luck
 			);
 			
@@ -264,7 +264,7 @@ public class MainUI_Deck_CharacterEntry : MonoBehaviour
     public void OnTap_MainCard()
     {
         if (OnTap_CardSlot != null)
-        OnTap_CardSlot(this, -1);
+        OnTap_CardSlot(this, MainUI_DeckController.MainSlotIndex);
     }
     public void OnTap_SubCard(int subCardIndex)
     {

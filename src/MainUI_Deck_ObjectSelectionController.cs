@@ -131,10 +131,10 @@ public class MainUI_Deck_ObjectSelectionController : MainUI_InventoryController
 
         // This is null when no target character is set, and then every gadget in a deck counts as
         // held by another character.
-        Models.UserDeck_Character taretDeckCharacter = null;
+        Models.UserDeck_Character targetDeckCharacter = null;
         if (TargetCharacter != null)
         {
-            taretDeckCharacter = TargetCharacter.UserDeckCharacter;
+            targetDeckCharacter = TargetCharacter.UserDeckCharacter;
         }
 
         /// ターゲットキャラの置かれている場所
@@ -151,7 +151,7 @@ public class MainUI_Deck_ObjectSelectionController : MainUI_InventoryController
                         bInDeck = true;
                         // References are compared, so this only matches if TargetCharacter wraps
                         // the same deck character instance held in CurrentDeck.
-                        if (taretDeckCharacter != null && taretDeckCharacter == currentDeck.DeckCharacters[i])
+                        if (targetDeckCharacter != null && targetDeckCharacter == currentDeck.DeckCharacters[i])
                         {
                             //　同一キャラ
                             gadgetEntry.SetCharacterHolderID(TargetCharacterID, true);
