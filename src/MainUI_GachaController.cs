@@ -308,7 +308,6 @@ public class MainUI_GachaController : AUIMenuEventListener
 				}
 			}
 			
-{
 			// ガチャ結果画面を開く
 			bool openGachaResult = APIController.NewCards.Count > 1 || APIController.NewGadgets.Count > 1;
 			if (openGachaResult)
@@ -328,7 +327,6 @@ public class MainUI_GachaController : AUIMenuEventListener
 			{
 				yield return GachaResultController.DoGachaResult(APIController.NewCards, APIController.NewGadgets, APIController.NewStones, APIController.NewBonuses);
 			}
-}
 			SoundManager.PlayBGM("5", false);
 		}
 

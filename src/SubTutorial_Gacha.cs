@@ -117,7 +117,7 @@ public class SubTutorial_Gacha : ATutorialController
     {
         if (SimpleSingleton<TutorialManager>.GetInstance.CurrentStep == TutorialManager.TutorialSteps.GACHA)
         {
-            int tutorialStep = 5;
+            int tutorialStep = (int)TutorialManager.TutorialSteps.Outro;
             PlayerPrefsHelper.SetTutorialStep(tutorialStep);
             MonoSingleton<WebModelData>.GetInstance.UserInfos.tutorial = tutorialStep;
         }
