@@ -141,7 +141,7 @@ public class UICardCombineMaterialEntry : MonoBehaviour
 		SetGOActive(EmptySlotObj, false);
 	}
 
-	public void Initialize(Models.MasterData_Stone stone, int num)
+	public void Initialize(Models.MasterData_Stone stone, int count)
 	{
 		if (StoneEntry == null)
 		{
@@ -150,8 +150,8 @@ public class UICardCombineMaterialEntry : MonoBehaviour
 
 		// The cross text type is locked before Initialize so that Initialize uses it.
 		StoneEntry.LockUseTextType(UIStoneEntry.eTextType.CROSS);
-		// The second argument is passed as 0 and num as the third.
-		StoneEntry.Initialize(stone, 0, num);
+		// The second argument is passed as 0 and count as the third.
+		StoneEntry.Initialize(stone, 0, count);
 		SetGOActive(CardEntry, false);
 		SetGOActive(GadgetEntry, false);
 		SetGOActive(StoneEntry, true);

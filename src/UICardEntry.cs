@@ -331,31 +331,31 @@ public class UICardEntry : IconBase
 				else if (MonoSingleton<UIMenuManager>.GetInstance.CurrentMenu.MenuType == UIMenuDefinitions.Menu.ExchangePoint ||
 				         MonoSingleton<UIMenuManager>.GetInstance.CurrentMenu.MenuType == UIMenuDefinitions.Menu.EventType01_Exchange)
 				{
-					var v = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.ShopObjects.Find(x => x.object_id == CharacterModel.Card.card_id);
-					if (v != null)
+					var shopObject = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.ShopObjects.Find(x => x.object_id == CharacterModel.Card.card_id);
+					if (shopObject != null)
 					{
 						// A fixed range that is 0 or less becomes 1; otherwise the upper bound is
 						// used, capped by the card maximum. For example, min 5 and max 5 give
 						// level 5, and min 0 and max 0 give level 1.
-						if (v.max_level == v.min_level)
+						if (shopObject.max_level == shopObject.min_level)
 						{
 							// This writes onto the shared model, so the changed level and luck
 							// stay on it after the dialog.
-							CharacterModel.level = (v.max_level <= 0) ? 1 : v.max_level;
+							CharacterModel.level = (shopObject.max_level <= 0) ? 1 : shopObject.max_level;
 						}
 						else
 						{
-							CharacterModel.level = v.max_level;
+							CharacterModel.level = shopObject.max_level;
 						}
 						if (CharacterModel.level > CharacterModel.MaxLevel) CharacterModel.level = CharacterModel.MaxLevel;
 
-						if (v.max_luck == v.min_luck)
+						if (shopObject.max_luck == shopObject.min_luck)
 						{
-							CharacterModel.luck = (v.max_luck <= 0) ? 1 : v.max_luck;
+							CharacterModel.luck = (shopObject.max_luck <= 0) ? 1 : shopObject.max_luck;
 						}
 						else
 						{
-							CharacterModel.luck = v.max_luck;
+							CharacterModel.luck = shopObject.max_luck;
 						}
 						if (CharacterModel.luck > CharacterModel.Card.max_luck) CharacterModel.luck = CharacterModel.Card.max_luck;
 					}

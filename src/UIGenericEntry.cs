@@ -94,10 +94,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateItemEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(itemEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		ItemEntry = obj.GetComponent<UIItemEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(itemEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		ItemEntry = entryObject.GetComponent<UIItemEntry>();
 		ItemEntry.onTapEvent += OnTapEntry_Item;
 		entryTypePair.Add(EntryType.ItemEntry, ItemEntry);
 	}
@@ -135,10 +135,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateTicketEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(ticketEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		TicketEntry = obj.GetComponent<UITicketEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(ticketEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		TicketEntry = entryObject.GetComponent<UITicketEntry>();
 		entryTypePair.Add(EntryType.TicketEntry, TicketEntry);
 	}
 
@@ -159,10 +159,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateCardEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(cardEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		CardEntry = obj.GetComponent<UICardEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(cardEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		CardEntry = entryObject.GetComponent<UICardEntry>();
 		CardEntry.OnTapped += OnTapEntry_Card;
 		entryTypePair.Add(EntryType.CardEntry, CardEntry);
 	}
@@ -200,8 +200,7 @@ public class UIGenericEntry : MonoBehaviour
 
 	public void Initialize(Models.IRewardInfo info)
 	{
-		ApiConstants.ObjectTypes objectType = info.ObjectType;
-		switch (objectType)
+		switch (info.ObjectType)
 		{
 		case ApiConstants.ObjectTypes.Card:
 		{
@@ -257,10 +256,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateGadgetEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(gadgetEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		GadgetEntry = obj.GetComponent<UIGadgetEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(gadgetEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		GadgetEntry = entryObject.GetComponent<UIGadgetEntry>();
 		entryTypePair.Add(EntryType.GadgetEntry, GadgetEntry);
 	}
 
@@ -286,10 +285,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateStoneEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(stoneEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		StoneEntry = obj.GetComponent<UIStoneEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(stoneEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		StoneEntry = entryObject.GetComponent<UIStoneEntry>();
 		StoneEntry.OnTapped += OnTapEntry_Stone;
 		entryTypePair.Add(EntryType.StoneEntry, StoneEntry);
 	}
@@ -323,10 +322,10 @@ public class UIGenericEntry : MonoBehaviour
 
 	private void GenerateCharacterStatusEntry()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(characterEntryPrefab.gameObject);
-		obj.transform.SetParent(holder, worldPositionStays: false);
-		((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-		CharacterStatusEntry = obj.GetComponent<UICharacterStatusEntry>();
+		GameObject entryObject = UnityEngine.Object.Instantiate(characterEntryPrefab.gameObject);
+		entryObject.transform.SetParent(holder, worldPositionStays: false);
+		entryObject.GetComponent<RectTransform>().Stretch();
+		CharacterStatusEntry = entryObject.GetComponent<UICharacterStatusEntry>();
 		entryTypePair.Add(EntryType.CharacterEntry, CharacterStatusEntry);
 	}
 
@@ -359,8 +358,7 @@ public class UIGenericEntry : MonoBehaviour
 			// dictionary.
 			if (!(item.Value == null) && !(item.Value.gameObject == null))
 			{
-				bool flag = item.Key == type;
-				item.Value.gameObject.SetActiveSafe(flag);
+				item.Value.gameObject.SetActiveSafe(item.Key == type);
 			}
 		}
 		// activeEntryType is only recorded here.
