@@ -134,7 +134,7 @@ public class UIObjectDetails : MonoBehaviour
 		}
 	}
 
-	public virtual void Initialize(AEntityData_Leveled characterModel, int luck)
+	public virtual void Initialize(AEntityData_Leveled dataModel, int luck)
 	{
 		// Bonuses are zeroed before the check, so they are reset even when the same model is
 		// passed again.
@@ -144,9 +144,9 @@ public class UIObjectDetails : MonoBehaviour
 		passiveBonusDEF = 0;
 		// Passing the same instance again skips Refresh, so the stat texts keep whatever was last
 		// written to them.
-		if (characterModel != CurrentDataModel)
+		if (dataModel != CurrentDataModel)
 		{
-			CurrentDataModel = characterModel;
+			CurrentDataModel = dataModel;
 			Refresh(luck);
 		}
 	}
@@ -162,13 +162,13 @@ public class UIObjectDetails : MonoBehaviour
 		// The flat bonus is added before the factor applies to base plus flat. With hp 1000,
 		// bonus_HP 100 and factor_HP 0.1: 100 + round(0.1 × 1100) = 210, shown as 1210. The stored
 		// bonus also feeds the comparison colours.
-		passiveBonusHP = bonus.bonus_HP + Mathf.RoundToInt((float)bonus.factor_HP * (float)(CurrentDataModel.hp + bonus.bonus_HP));
+		passiveBonusHP = bonus.bonus_HP + Mathf.RoundToInt(bonus.factor_HP * (CurrentDataModel.hp + bonus.bonus_HP));
 		setString(HP, (CurrentDataModel.hp + passiveBonusHP).ToString());
-		passiveBonusSP = bonus.bonus_SP + Mathf.RoundToInt((float)bonus.factor_SP * (float)(CurrentDataModel.sp + bonus.bonus_SP));
+		passiveBonusSP = bonus.bonus_SP + Mathf.RoundToInt(bonus.factor_SP * (CurrentDataModel.sp + bonus.bonus_SP));
 		setString(SP, (CurrentDataModel.sp + passiveBonusSP).ToString());
-		passiveBonusATK = bonus.bonus_ATK + Mathf.RoundToInt((float)bonus.factor_ATK * (float)(CurrentDataModel.atk + bonus.bonus_ATK));
+		passiveBonusATK = bonus.bonus_ATK + Mathf.RoundToInt(bonus.factor_ATK * (CurrentDataModel.atk + bonus.bonus_ATK));
 		setString(ATK, (CurrentDataModel.atk + passiveBonusATK).ToString());
-		passiveBonusDEF = bonus.bonus_DEF + Mathf.RoundToInt((float)bonus.factor_DEF * (float)(CurrentDataModel.def + bonus.bonus_DEF));
+		passiveBonusDEF = bonus.bonus_DEF + Mathf.RoundToInt(bonus.factor_DEF * (CurrentDataModel.def + bonus.bonus_DEF));
 		setString(DEF, (CurrentDataModel.def + passiveBonusDEF).ToString());
 	}
 
