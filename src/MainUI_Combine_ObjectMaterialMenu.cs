@@ -21,49 +21,49 @@ public class MainUI_Combine_ObjectMaterialMenu : MainUI_InventoryController
     #endregion
     #region Display Filters
 
-    private bool cardDisplayFilter(UICardEntry userCard)
+    private bool cardDisplayFilter(UICardEntry cardEntry)
     {
         UICardEntry.LockMask mask = UICardEntry.LockMask.None;
         // Each lock reason is OR-ed into the mask, so an item can carry several. SetLockMask is
         // called only when at least one reason applies.
-        if(WebModelData.GetInstance.CurrentCombineBase != null && userCard.Card.id == WebModelData.GetInstance.CurrentCombineBase.id)
+        if(WebModelData.GetInstance.CurrentCombineBase != null && cardEntry.Card.id == WebModelData.GetInstance.CurrentCombineBase.id)
         {
             mask |= UICardEntry.LockMask.Lock_Base;
         }
-        if (WebModelData.GetInstance.UserInfos.AnyDeckContainsUserCard(userCard.Card.id))
+        if (WebModelData.GetInstance.UserInfos.AnyDeckContainsUserCard(cardEntry.Card.id))
         {
             mask |= UICardEntry.LockMask.Lock_InDeck;
         }
-        if (userCard.Card.IsFavorite)
+        if (cardEntry.Card.IsFavorite)
         {
             mask |= UICardEntry.LockMask.Lock_InFavorite;
         }
         if (mask != UICardEntry.LockMask.None)
         {
-            userCard.SetLockMask(mask);
+            cardEntry.SetLockMask(mask);
         }
         return true;
     }
 
-    private bool gadgetDisplayFilter(UIGadgetEntry userGadget)
+    private bool gadgetDisplayFilter(UIGadgetEntry gadgetEntry)
     {
         UIGadgetEntry.LockMask mask = UIGadgetEntry.LockMask.None;
 
-        if (WebModelData.GetInstance.CurrentCombineBase != null && userGadget.Gadget.id == WebModelData.GetInstance.CurrentCombineBase.id)
+        if (WebModelData.GetInstance.CurrentCombineBase != null && gadgetEntry.Gadget.id == WebModelData.GetInstance.CurrentCombineBase.id)
         {
             mask |= UIGadgetEntry.LockMask.Lock_Base;
         }
-        if (WebModelData.GetInstance.UserInfos.AnyDeckContainsGadget(userGadget.Gadget.id))
+        if (WebModelData.GetInstance.UserInfos.AnyDeckContainsGadget(gadgetEntry.Gadget.id))
         {
             mask |= UIGadgetEntry.LockMask.Lock_InDeck;
         }
-        if (userGadget.Gadget.IsFavorite)
+        if (gadgetEntry.Gadget.IsFavorite)
         {
             mask |= UIGadgetEntry.LockMask.Lock_InFavorite;
         }
         if (mask != UIGadgetEntry.LockMask.None)
         {
-            userGadget.SetLockMask(mask);
+            gadgetEntry.SetLockMask(mask);
         }
         return true;
     }
