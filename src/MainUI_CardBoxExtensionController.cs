@@ -138,13 +138,13 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 	/// <summary>
 	/// Free and paid orbs count together, so a price of 5 is met by 2 free plus 3 paid.
 	/// </summary>
-	bool AbleToCallAPI_ConditionOrb(int nessesaryOrbCount)
+	bool AbleToCallAPI_ConditionOrb(int necessaryOrbCount)
 	{
 		int orbCount =
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.FreePurchaseItem)+
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.PaidPurchaseItem);
 
-		if (orbCount >= nessesaryOrbCount)
+		if (orbCount >= necessaryOrbCount)
 			return true;
 		return false;
 	}

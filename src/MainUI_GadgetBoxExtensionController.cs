@@ -93,10 +93,10 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
         }
 
         // Paid and free orbs are added together for this check.
-        int nessesaryOrbCount = entry.Model.MasterShop.consume_num;
-        if (!AbleToCallAPI_ConditionOrb(nessesaryOrbCount))
+        int necessaryOrbCount = entry.Model.MasterShop.consume_num;
+        if (!AbleToCallAPI_ConditionOrb(necessaryOrbCount))
         {
-            message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_NotEnoughOrb"), nessesaryOrbCount);
+            message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_NotEnoughOrb"), necessaryOrbCount);
             DialogManager.OpenDialog_YESNO(message, OpenDialog_PurchaseOrb);
             return;
         }
@@ -145,12 +145,12 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
 
     // オーブの条件が合っているか
     // true:合っている
-    private bool AbleToCallAPI_ConditionOrb(int nessesaryOrbCount)
+    private bool AbleToCallAPI_ConditionOrb(int necessaryOrbCount)
     {
         int hasOrbCount
             = WebModelData.GetInstance.UserInfos.GetItemCount((MasterData_Item.Items.FreePurchaseItem))
             + WebModelData.GetInstance.UserInfos.GetItemCount((MasterData_Item.Items.PaidPurchaseItem));
-        if (hasOrbCount >= nessesaryOrbCount)
+        if (hasOrbCount >= necessaryOrbCount)
             return true;
         return false;
     }

@@ -48,7 +48,7 @@ public class UIArrowScrollController : MonoBehaviour
 	/// <summary>
 	/// The flag is not read; first and later refreshes do the same work.
 	/// </summary>
-	private void refreshVisual(bool isFirstReflesh = false)
+	private void refreshVisual(bool isFirstRefresh = false)
 	{
 		if (ScrollRectSub.CurrSubDivision <= 0)
 		{
