@@ -278,7 +278,7 @@ public abstract class AGachaAnimation : MonoBehaviour
 		//レアリティのIDと在庫数を配列化
 		var items = new int[rates.Keys.Count];
 		rates.Keys.CopyTo (items, 0);
-		var rarities = new List<int>(rates.Values);
+		var stockCounts = new List<int>(rates.Values);
 
 		//戻り値の初期化
 		int result = 0;
@@ -286,7 +286,7 @@ public abstract class AGachaAnimation : MonoBehaviour
 		//レアリティをシャッフルして抽選を開始
 		var orderRandomArray = items.OrderBy (i => System.Guid.NewGuid ()).ToArray ();
 		// 1 ～ 在庫数合計 の範囲から乱数を取得
-		var randomValue = UnityEngine.Random.Range (0, rarities.Sum ()) + 1;
+		var randomValue = UnityEngine.Random.Range (0, stockCounts.Sum ()) + 1;
 		for (int i = 0; i < orderRandomArray.Length; i++) {
 			//残りの抽選数値が該当レアリティの在庫数以下だった場合、抽選終了
 			if (rates [orderRandomArray [i]] >= randomValue) {
