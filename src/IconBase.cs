@@ -8,7 +8,7 @@ public class IconBase : MonoBehaviour
 {
 	public Text SelectNumberText;
 
-	public void SetSelectNumbger(int number)
+	public void SetSelectNumber(int number)
 	{
 		SelectNumberText.text = number.ToString();
 	}

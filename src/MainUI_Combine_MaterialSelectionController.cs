@@ -303,7 +303,7 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
             SelectedCards.Add(cardEntry);
             m_SelectIconList.Add(cardEntry);
             // The badge number is this item's position in m_SelectIconList, stones left out.
-            cardEntry.SetSelectNumbger(m_SelectIconList.Count);
+            cardEntry.SetSelectNumber(m_SelectIconList.Count);
             return true;
         }
         return false;
@@ -316,7 +316,7 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
             gadgetEntry.SetSelectedIcon(true);
             SelectedGadgets.Add(gadgetEntry);
             m_SelectIconList.Add(gadgetEntry);
-            gadgetEntry.SetSelectNumbger(m_SelectIconList.Count);
+            gadgetEntry.SetSelectNumber(m_SelectIconList.Count);
             return true;
         }
         return false;
@@ -399,7 +399,7 @@ public class MainUI_Combine_MaterialSelectionController : AUIMenuEventListener
     /// </summary>
     private void UpdateSelectNumber() {
         for (int i = 0; i < m_SelectIconList.Count; i++) {
-            m_SelectIconList[i].SetSelectNumbger(i + 1);
+            m_SelectIconList[i].SetSelectNumber(i + 1);
         }
     }
     #endregion
