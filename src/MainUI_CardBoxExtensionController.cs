@@ -82,9 +82,11 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 
 	void OnTap_Entry(UIEntry<Models.Shop_Model> entry)
 	{
+		var it = MonoSingleton<WebModelData>.GetInstance;
+		var mit = it.MasterData.Items;
 		// The limit check runs before the balance check, so a full box reports the limit even when
 		// orbs are short as well.
-		if ( !AbleToCallAPI_ConditionCardBoxSize((int)MonoSingleton<WebModelData>.GetInstance.MasterData.Items.GetItemForItemID( Models.MasterData_Item.Items.CardInventoryMax ).max_count, entry.Model) )
+		if ( !AbleToCallAPI_ConditionCardBoxSize((int)mit.GetItemForItemID( Models.MasterData_Item.Items.CardInventoryMax ).max_count, entry.Model) )
 		{
 			string dialog_word = string.Format(Localization.Get("Shop_CardBoxExtension_Dialog_AlreadyLimit"));
 			DialogManager.OpenDialog_OK(dialog_word, null);
@@ -138,13 +140,13 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 	/// <summary>
 	/// Free and paid orbs count together, so a price of 5 is met by 2 free plus 3 paid.
 	/// </summary>
-	bool AbleToCallAPI_ConditionOrb(int necessaryOrbCount)
+	bool AbleToCallAPI_ConditionOrb(int nessesaryOrbCount)
 	{
 		int orbCount =
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.FreePurchaseItem)+
 			MonoSingleton<WebModelData>.GetInstance.UserInfos.GetItemCount(Models.MasterData_Item.Items.PaidPurchaseItem);
 
-		if (orbCount >= necessaryOrbCount)
+		if (orbCount >= nessesaryOrbCount)
 			return true;
 		return false;
 	}
@@ -155,10 +157,10 @@ public class MainUI_CardBoxExtensionController : AUIMenuEventListener
 	bool AbleToCallAPI_ConditionCardBoxSize(int cardBoxSizeLimit, Models.Shop_Model model)
 	{
 		int nowCardBoxSize = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetCardInventorySize();
-		var shopObjects = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.GetShopObjectsForShopID( model.shopID );
-		if ( shopObjects.Count <= 0 )
+		var list = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.GetShopObjectsForShopID( model.shopID );
+		if ( list.Count <= 0 )
 			return false;
-		int nextCardBoxSize = nowCardBoxSize + shopObjects[0].num;
+		int nextCardBoxSize = nowCardBoxSize + list[0].num;
 
 		// APIに保持数を送っているので、残りの保持上限数が0であってもAPIの実行を可能にしていましので、分岐を変更
 		if ( nextCardBoxSize < cardBoxSizeLimit + 1 )

@@ -93,10 +93,10 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
         }
 
         // Paid and free orbs are added together for this check.
-        int necessaryOrbCount = entry.Model.MasterShop.consume_num;
-        if (!AbleToCallAPI_ConditionOrb(necessaryOrbCount))
+        int nessesaryOrbCount = entry.Model.MasterShop.consume_num;
+        if (!AbleToCallAPI_ConditionOrb(nessesaryOrbCount))
         {
-            message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_NotEnoughOrb"), necessaryOrbCount);
+            message = string.Format(Localization.Get("Shop_GadgetBoxExtension_Dialog_NotEnoughOrb"), nessesaryOrbCount);
             DialogManager.OpenDialog_YESNO(message, OpenDialog_PurchaseOrb);
             return;
         }
@@ -145,12 +145,12 @@ public class MainUI_GadgetBoxExtensionController : AUIMenuEventListener {
 
     // オーブの条件が合っているか
     // true:合っている
-    private bool AbleToCallAPI_ConditionOrb(int necessaryOrbCount)
+    private bool AbleToCallAPI_ConditionOrb(int nessesaryOrbCount)
     {
         int hasOrbCount
             = WebModelData.GetInstance.UserInfos.GetItemCount((MasterData_Item.Items.FreePurchaseItem))
             + WebModelData.GetInstance.UserInfos.GetItemCount((MasterData_Item.Items.PaidPurchaseItem));
-        if (hasOrbCount >= necessaryOrbCount)
+        if (hasOrbCount >= nessesaryOrbCount)
             return true;
         return false;
     }
