@@ -94,8 +94,8 @@ public class DialogLoginBonusController : ADialog
         this.continueLogin.ActivateContainer(null);
         // Plays a voice line for the main card of the first support deck slot; an empty deck would
         // throw here.
-        int num = MonoSingleton<WebModelData>.GetInstance.UserInfos.SupportDeck.DeckCharacters[0].MainCard.Card.character_id;
-        UISoundHelper.VoicePlay(num, 3);
+        int characterID = MonoSingleton<WebModelData>.GetInstance.UserInfos.SupportDeck.DeckCharacters[0].MainCard.Card.character_id;
+        UISoundHelper.VoicePlay(characterID, 3);
     }
 
     private void OpenDialog_ComeBack()
@@ -116,8 +116,8 @@ public class DialogLoginBonusController : ADialog
         {
             return;
         }
-        string str = string.Format("Textures/CampaignLogin/CampaignLogin_{0}", MonoSingleton<WebModelData>.GetInstance.MasterData.LoginBonuses.GetEventIDFromBonusID(this.tmpBonusInfo[0].id));
-        AssetLoader.LoadToRawImage(this.campainLoginTexture, str);
+        string texturePath = string.Format("Textures/CampaignLogin/CampaignLogin_{0}", MonoSingleton<WebModelData>.GetInstance.MasterData.LoginBonuses.GetEventIDFromBonusID(this.tmpBonusInfo[0].id));
+        AssetLoader.LoadToRawImage(this.campainLoginTexture, texturePath);
         this.currentDialogType = DialogLoginBonusController.DialogType.Campaign;
         this.campaignLoginParent.SetActive(true);
         this.comebackLoginParent.SetActive(false);

@@ -53,8 +53,8 @@ public class SubTutorial_RefreshLoginBonus : ATutorialController
 
                 // A non-Hashtable value becomes null here and is passed to LoadData unchecked; the
                 // present branch below checks for null.
-                Hashtable hashtable = data["login"] as Hashtable;
-                userLoginInfo.LoadData(hashtable);
+                Hashtable loginData = data["login"] as Hashtable;
+                userLoginInfo.LoadData(loginData);
 
                 MonoSingleton<WebModelData>.GetInstance.UserInfos.login = userLoginInfo;
 
@@ -69,11 +69,11 @@ public class SubTutorial_RefreshLoginBonus : ATutorialController
 
             if (data.ContainsKey("present"))
             {
-                Hashtable hashtable2 = data["present"] as Hashtable;
-                if (hashtable2 != null)
+                Hashtable presentData = data["present"] as Hashtable;
+                if (presentData != null)
                 {
                     UserPresentContainer userPresentContainer = new UserPresentContainer();
-                    userPresentContainer.LoadData(hashtable2);
+                    userPresentContainer.LoadData(presentData);
                     MonoSingleton<WebModelData>.GetInstance.UserInfos.present = userPresentContainer;
                 }
             }
