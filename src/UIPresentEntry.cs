@@ -23,10 +23,10 @@ public class UIPresentEntry : UIEntry<UserPresentModel>
 	{
 		if (entry == null)
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(EntryPrefab.gameObject);
-			obj.transform.SetParent(EntryHolder, worldPositionStays: false);
-			((RectTransform)obj.GetComponent<RectTransform>()).Stretch();
-			entry = obj.GetComponent<UIGenericEntry>();
+			GameObject entryObject = UnityEngine.Object.Instantiate(EntryPrefab.gameObject);
+			entryObject.transform.SetParent(EntryHolder, worldPositionStays: false);
+			entryObject.GetComponent<RectTransform>().Stretch();
+			entry = entryObject.GetComponent<UIGenericEntry>();
 		}
 	}
 
