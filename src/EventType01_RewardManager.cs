@@ -83,7 +83,7 @@ public class EventType01_RewardManager : EventRewardBase
 	private IEnumerator CreateChallenge(int event_id, eRewardInfoType type)
 	{
 		List<MasterData_Challenge> chlList = MonoSingleton<WebModelData>.GetInstance.MasterData.Challenges.GetEventChallengeList(event_id);
-		int num = 0;
+		int entryCount = 0;
 		// Counts are reset first so that a null challenge list leaves the gauge text empty.
 		m_MaxChallengeNum = (m_CompleteChallengeNum = 0);
 		if (chlList != null)
@@ -116,27 +116,27 @@ public class EventType01_RewardManager : EventRewardBase
 			m_CompleteChallengeNum = Completechallenges.Count;
 			for (int j = 0; j < NonCompletechallenges.Count; j++)
 			{
-				EventUIChallengeEntry orGenerate = missionEntryPool.Get();
-				orGenerate.Initialize(NonCompletechallenges[j]);
+				EventUIChallengeEntry entry = missionEntryPool.Get();
+				entry.Initialize(NonCompletechallenges[j]);
 				// Only uncompleted entries get the tap handler; completed ones never react to
 				// taps.
-				orGenerate.OnTapEntry -= OnTap_Entry;
-				orGenerate.OnTapEntry += OnTap_Entry;
-				num++;
-				orGenerate.gameObject.SetActive(value: true);
+				entry.OnTapEntry -= OnTap_Entry;
+				entry.OnTapEntry += OnTap_Entry;
+				entryCount++;
+				entry.gameObject.SetActive(value: true);
 			}
 			for (int k = 0; k < Completechallenges.Count; k++)
 			{
-				EventUIChallengeEntry orGenerate2 = missionCompletedEntryPool.Get();
-				orGenerate2.Initialize(Completechallenges[k]);
-				num++;
-				orGenerate2.gameObject.SetActive(value: true);
+				EventUIChallengeEntry completedEntry = missionCompletedEntryPool.Get();
+				completedEntry.Initialize(Completechallenges[k]);
+				entryCount++;
+				completedEntry.gameObject.SetActive(value: true);
 			}
 		}
 		viewr[0].SetActive(type == eRewardInfoType.Mission);
 		viewr[1].SetActive(type == eRewardInfoType.Ranking);
-		no_itme_text[0].gameObject.SetActive(num <= 0);
-		no_itme_text[1].gameObject.SetActive(num <= 0);
+		no_itme_text[0].gameObject.SetActive(entryCount <= 0);
+		no_itme_text[1].gameObject.SetActive(entryCount <= 0);
 		RefreshChallengeNum();
 	}
 
