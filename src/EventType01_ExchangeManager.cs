@@ -74,7 +74,7 @@ public class EventType01_ExchangeManager : EventExchangeBase
 		{
 			// An entry is taken from the pool before the filter runs, so a skipped offer still
 			// uses a pool slot but stays inactive.
-			EventUIExchangePointEntry orGenerate = entryPool.Get();
+			EventUIExchangePointEntry entry = entryPool.Get();
 			bool flag = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.CurrentPeriodCheck(item.shop_id);
 			// An offer is hidden when max_cnt is non-zero and the locally stored count has reached
 			// it, for example 3 of 3, or when it has no current period. A max_cnt of 0 means
@@ -85,11 +85,11 @@ public class EventType01_ExchangeManager : EventExchangeBase
 			}
 			Shop_Model shop_Model = new Shop_Model();
 			shop_Model.shopID = item.shop_id;
-			orGenerate.Initialize(shop_Model);
-			orGenerate.OnTapEntry -= OnTap_Entry;
-			orGenerate.OnTapEntry += OnTap_Entry;
-			entries.Add(orGenerate);
-			orGenerate.gameObject.SetActive(value: true);
+			entry.Initialize(shop_Model);
+			entry.OnTapEntry -= OnTap_Entry;
+			entry.OnTapEntry += OnTap_Entry;
+			entries.Add(entry);
+			entry.gameObject.SetActive(value: true);
 		}
 		return entryPool;
 	}
@@ -101,18 +101,18 @@ public class EventType01_ExchangeManager : EventExchangeBase
 	{
 		if (!entryPoolForEventCharaReward.IsInitialized)
 		{
-			int count = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForChara, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
-			entryPoolForEventCharaReward.GeneratePoolFromPrefab(entryPrefab, count, entryItemHolder);
+			int charaOfferCount = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForChara, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
+			entryPoolForEventCharaReward.GeneratePoolFromPrefab(entryPrefab, charaOfferCount, entryItemHolder);
 		}
 		if (!entryPoolForEventItemReward.IsInitialized)
 		{
-			int count2 = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForItem, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
-			entryPoolForEventItemReward.GeneratePoolFromPrefab(entryPrefab, count2, entryItemHolder);
+			int itemOfferCount = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForItem, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
+			entryPoolForEventItemReward.GeneratePoolFromPrefab(entryPrefab, itemOfferCount, entryItemHolder);
 		}
 		if (!entryPoolForEventGadgetReward.IsInitialized)
 		{
-			int count3 = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForGadget, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
-			entryPoolForEventGadgetReward.GeneratePoolFromPrefab(entryPrefab, count3, entryItemHolder);
+			int gadgetOfferCount = MonoSingleton<WebModelData>.GetInstance.MasterData.Shops.GetEventExchangePoint(MasterData_Shop.ShopType.Shop_EventExchangePointForGadget, MonoSingleton<EventManager>.GetInstance.NowSelectEventID).Count;
+			entryPoolForEventGadgetReward.GeneratePoolFromPrefab(entryPrefab, gadgetOfferCount, entryItemHolder);
 		}
 	}
 
@@ -129,7 +129,7 @@ public class EventType01_ExchangeManager : EventExchangeBase
 		}
 		// Points left after the trade, shown in the confirm text; for example 500 held minus 120
 		// cost gives 380. This can be negative.
-		int num = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID) - entry.Model.MasterShop.consume_num;
+		int pointsAfterExchange = MonoSingleton<WebModelData>.GetInstance.UserInfos.GetEventPointCount(MonoSingleton<EventManager>.GetInstance.NowSelectEventID) - entry.Model.MasterShop.consume_num;
 		MasterData_ShopObject masterData_ShopObject = MonoSingleton<WebModelData>.GetInstance.MasterData.ShopObjects.ShopObjects.Find((MasterData_ShopObject x) => x.shop_id == entry.Model.MasterShop.shop_id);
 		if (masterData_ShopObject != null)
 		{
@@ -149,15 +149,15 @@ public class EventType01_ExchangeManager : EventExchangeBase
 					return;
 				}
 			}
-			MasterData_Item eventID = MonoSingleton<WebModelData>.GetInstance.MasterData.Items.Items.Find((MasterData_Item x) => x.item_id == MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
-			string text = string.Format(MonoSingleton<EventManager>.GetInstance.GetSceneText("EventPoint_Name"));
-			if (eventID != null)
+			MasterData_Item eventPointItem = MonoSingleton<WebModelData>.GetInstance.MasterData.Items.Items.Find((MasterData_Item x) => x.item_id == MonoSingleton<EventManager>.GetInstance.NowSelectEventID);
+			string pointName = string.Format(MonoSingleton<EventManager>.GetInstance.GetSceneText("EventPoint_Name"));
+			if (eventPointItem != null)
 			{
-				text = eventID.name;
+				pointName = eventPointItem.name;
 			}
 			// The text is built here, before the dialogs, so the confirm callback uses these
 			// values.
-			string info = string.Format(MonoSingleton<EventManager>.GetInstance.GetSceneText("Event_ExchangePoint_Dialog_Ready"), text, entry.Model.MasterShop.consume_num, num);
+			string info = string.Format(MonoSingleton<EventManager>.GetInstance.GetSceneText("Event_ExchangePoint_Dialog_Ready"), pointName, entry.Model.MasterShop.consume_num, pointsAfterExchange);
 			Action action = delegate
 			{
 				DialogManager.OpenDialog_ConfirmReward(masterData_ShopObject, info, delegate
