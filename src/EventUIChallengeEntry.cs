@@ -59,7 +59,7 @@ public class EventUIChallengeEntry : UIEntry<Models.MasterData_Challenge> {
             }
 
             GenericEntry.gameObject.SetActive(true);
-            GenericEntry.Initialize((Models.IRewardInfo)challengeReward);
+            GenericEntry.Initialize(challengeReward);
             
             if (RewardText != null) {
                 var rewardName = Models.RewardInfo.GetRewardName(challengeReward);

@@ -157,7 +157,7 @@ public class EventUIGenericEntry : MonoBehaviour {
         info.object_type = rewardObj.object_type;
         info.num         = rewardObj.num;
 
-        Initialize((IRewardInfo)info);
+        Initialize(info);
     }
 
     /// <summary>

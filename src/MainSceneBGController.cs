@@ -118,7 +118,7 @@ public class MainSceneBGController : SimpleSingleton<MainSceneBGController> {
 		}
 
 		// For example, bg_id 7 gives "Textures/AreaBG/ag7".
-		string BGPath = string.Format("Textures/AreaBG/ag{0}", (object)bg_id);
+		string BGPath = string.Format("Textures/AreaBG/ag{0}", bg_id);
 		AssetBundleLoadAssetOperation<Texture> operation = AssetLoader.LoadAssetAsync<Texture>(BGPath);
 		yield return operation;
 
@@ -191,7 +191,7 @@ public class MainSceneBGController : SimpleSingleton<MainSceneBGController> {
 
 		// Type is zero-padded to two digits, so type 3 gives "Textures/EventBG/eg03". A missing
 		// texture falls back to the default home background.
-		string BGPath = string.Format("Textures/EventBG/eg{0:00}", (object)type);
+		string BGPath = string.Format("Textures/EventBG/eg{0:00}", type);
 		AssetBundleLoadAssetOperation<Texture> operation = AssetLoader.LoadAssetAsync<Texture>(BGPath);
 		yield return operation;
 

@@ -63,7 +63,7 @@ public class MainSceneModelLoader : MonoBehaviour
 	private IEnumerator Load3DModel_IE(Transform modelHolder, int instanceID, int modelID)
 	{
 		// For example, modelID 12 gives "Models_Characters/12/12_home/12_HomeModel".
-		string modelPath = string.Format("Models_Characters/{0}/{0}_home/{0}_HomeModel", (object)modelID);
+		string modelPath = string.Format("Models_Characters/{0}/{0}_home/{0}_HomeModel", modelID);
 		AssetBundleLoadAssetOperation<GameObject> op = AssetLoader.LoadAssetAsync<GameObject>(modelPath);
 		yield return op;
 
