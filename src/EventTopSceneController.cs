@@ -31,7 +31,7 @@ public class EventTopSceneController : AUIMenuEventListener {
 	// as leaving an event's area list does.
 	public override void OnRemoveFromHistory() {
 		base.OnRemoveFromHistory();
-		SoundManager.FadeOutFadeInBGM("2", 0.3f);
+		SoundManager.FadeOutFadeInBGM("2", SoundManager.DefaultFadeDuration);
 	}
 
 	public void Refresh(){

@@ -58,7 +58,7 @@ public class MainSceneController : ASceneController {
 		}
 
 		//TOP画面表示時はBGMを変更する
-		SoundManager.FadeOutFadeInBGM("2", 0.3f);
+		SoundManager.FadeOutFadeInBGM("2", SoundManager.DefaultFadeDuration);
 	}
 
 	private IEnumerator LoginBonus_IE() {

@@ -142,7 +142,7 @@ public class MainUI_AreaSelectionController : AUIMenuEventListener {
         if (CurrentType == Models.MasterData_Area.AreaTypes.Event)
         {
             //TOP画面表示時はBGMを変更する
-            SoundManager.FadeOutFadeInBGM("2", 0.3f);
+            SoundManager.FadeOutFadeInBGM("2", SoundManager.DefaultFadeDuration);
         }
     }
 

@@ -274,7 +274,7 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 			// FadeOutFadeInBGM.
 			if (bgmId != string.Empty)
 			{
-				SoundManager.FadeOutFadeInBGM(bgmId, 0.3f);
+				SoundManager.FadeOutFadeInBGM(bgmId, SoundManager.DefaultFadeDuration);
 			}
 			if (fade)
 			{
