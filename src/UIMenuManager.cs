@@ -87,17 +87,17 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 		}
 		loadedUIScenes.RemoveAll((UIScene x) => x == null);
 		loadingMenus.Clear();
-		List<UIMenuDefinitions.Menu> list = new List<UIMenuDefinitions.Menu>();
+		List<UIMenuDefinitions.Menu> destroyedMenus = new List<UIMenuDefinitions.Menu>();
 		foreach (KeyValuePair<UIMenuDefinitions.Menu, UIMenu> loadedMenu in loadedMenus)
 		{
 			if (loadedMenu.Value == null)
 			{
-				list.Add(loadedMenu.Key);
+				destroyedMenus.Add(loadedMenu.Key);
 			}
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < destroyedMenus.Count; i++)
 		{
-			loadedMenus.Remove(list[i]);
+			loadedMenus.Remove(destroyedMenus[i]);
 		}
 		for (int j = 0; j < openMenus.Count; j++)
 		{
@@ -114,7 +114,7 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 	{
 		for (int i = 0; i < scene.MenuList.Count; i++)
 		{
-			if (!(scene.MenuList[i] == null))
+			if (scene.MenuList[i] != null)
 			{
 				UIMenuDefinitions.Menu menuType = scene.MenuList[i].MenuType;
 				if (menuType != UIMenuDefinitions.Menu.Undefined)
@@ -463,7 +463,7 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 
 	public void RemoveMenuFromHistory(UIMenu menu)
 	{
-		if (!(menu == null))
+		if (menu != null)
 		{
 			menu.OnRemoveFromHistory();
 			if (CurrentMenuHistory != null && CurrentMenuHistory.Contains(menu))
@@ -701,8 +701,7 @@ public class UIMenuManager : MonoSingleton<UIMenuManager>
 		{
 			if (SceneHelper.IsCurrentSceneName("TopScene") || SceneHelper.IsCurrentSceneName("MainScene"))
 			{
-				string text = Localization.Get("Dialog_Game_Exit");
-				DialogManager.OpenDialog_YESNO(text, Application.Quit);
+				DialogManager.OpenDialog_YESNO(Localization.Get("Dialog_Game_Exit"), Application.Quit);
 			}
 			if (SceneHelper.IsCurrentSceneName("BattleScene"))
 			{
