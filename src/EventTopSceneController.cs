@@ -10,7 +10,7 @@ public class EventTopSceneController : AUIMenuEventListener {
 	private GameObject LoadedModel;
 	private EventUIController eventUIController;
 
-	private string nowModelPath = string.Empty;
+	private string loadedEventID = string.Empty;
 
 	private readonly string m_prefab_name = "Top/Event{0}_Top";
 
@@ -42,19 +42,19 @@ public class EventTopSceneController : AUIMenuEventListener {
 
 	public IEnumerator GetAssets()
 	{
-		var model_path = MonoSingleton<EventManager>.GetInstance.CheckEventID;
+		var eventID = MonoSingleton<EventManager>.GetInstance.CheckEventID;
 
 		// Reloads only when the event changed or nothing has loaded yet; otherwise it just
 		// refreshes the data.
-		if( nowModelPath == model_path && LoadedModel != null ){
+		if( loadedEventID == eventID && LoadedModel != null ){
 			Refresh();
 			yield break ;
 		}
-		nowModelPath = model_path;
+		loadedEventID = eventID;
         bool load = false;
         eventUIController = null;
 		MonoSingleton<EventManager>.GetInstance.LoadEventAssetBundle(
-			string.Format( m_prefab_name , model_path ),
+			string.Format( m_prefab_name , eventID ),
 			(prefab) => {
 				if (prefab != null) {
 					if (LoadedModel != null) Destroy(LoadedModel);
