@@ -125,8 +125,7 @@ public class DialogWebViewController : ADialog
     UniWebView GetWebViewForURL(string URL)
     {
         UniWebView view = null;
-        bool gotWebView = WebViews.TryGetValue(URL, out view);
-        if (!gotWebView)
+        if (!WebViews.TryGetValue(URL, out view))
         {
             view = AddNewWebView(URL);
         }
