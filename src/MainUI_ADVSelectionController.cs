@@ -52,12 +52,12 @@ public class MainUI_ADVSelectionController : MonoBehaviour
                     continue;
                 }
 
-                UIADVEntry t = ADVEntryPool.Get();
+                UIADVEntry entry = ADVEntryPool.Get();
                 displayedADVCount++;
-                t.Initialize(advs[i]);
-                t.OnTapEntry -= OnTap_ADVEntry;
-                t.OnTapEntry += OnTap_ADVEntry;
-                t.gameObject.SetActive(true);
+                entry.Initialize(advs[i]);
+                entry.OnTapEntry -= OnTap_ADVEntry;
+                entry.OnTapEntry += OnTap_ADVEntry;
+                entry.gameObject.SetActive(true);
             }
 
 			// The empty-list text uses the count of unlocked episodes, not the count of all

@@ -85,7 +85,7 @@ public class MainUI_AreaSelectionController : AUIMenuEventListener {
                     continue;
                 }
 
-                UIAreaEntry t = AreaEntryPool.Get();
+                UIAreaEntry entry = AreaEntryPool.Get();
                 int episodeNumber;
                 if (areas[i].area_id == 1) {
                     episodeNumber = 0;    // area_id = 1 のものは<エピソード0> となるので、ここの表示はオフ
@@ -95,18 +95,18 @@ public class MainUI_AreaSelectionController : AUIMenuEventListener {
                 }
                 areas[i].EpisodeNumber = episodeNumber;
 
-                t.Initialize(areas[i]);
-                t.OnTapEntry -= OnTap_AreaEntry;
-                t.OnTapEntry -= OnTap_EventAreaEntry;
+                entry.Initialize(areas[i]);
+                entry.OnTapEntry -= OnTap_AreaEntry;
+                entry.OnTapEntry -= OnTap_EventAreaEntry;
                 // @Eventのときはそれ用のやつ呼ぶ様に
                 if (areas[i].event_id != 0) {
                     Models.MasterData_Event _masterData = MonoSingleton<WebModelData>.GetInstance.MasterData.Events.Events.Find(x => (x.event_id == areas[i].event_id));
-                    t.OnTapEntry += OnTap_EventAreaEntry;
+                    entry.OnTapEntry += OnTap_EventAreaEntry;
                 } else {   // Normal case
-                    t.OnTapEntry += OnTap_AreaEntry;
+                    entry.OnTapEntry += OnTap_AreaEntry;
                 }
-                t.gameObject.SetActive(true);
-                this.Areas.Add(t);
+                entry.gameObject.SetActive(true);
+                this.Areas.Add(entry);
             }
 
             // Reset because the old index no longer matches the rebuilt list.
