@@ -89,8 +89,7 @@ public class MainSceneModelLoader : MonoBehaviour
 	{
 		ModelInstance instance = null;
 
-		bool success = this.ModelsForInstanceIDs.TryGetValue(modelInstanceID, out instance);
-		if (success && instance != null)
+		if (this.ModelsForInstanceIDs.TryGetValue(modelInstanceID, out instance) && instance != null)
 		{
 			instance.IsVisible = visible;
 			if (instance.Model != null)
