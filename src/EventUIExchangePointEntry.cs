@@ -149,9 +149,9 @@ public class EventUIExchangePointEntry : UIEntry<Shop_Model>
 		}
 	}
 
-	private void SetEntryIcon(MasterData_ShopObject obj)
+	private void SetEntryIcon(MasterData_ShopObject shopObject)
 	{
-		entry.Initialize(obj);
+		entry.Initialize(shopObject);
 	}
 
 	/// <summary>
