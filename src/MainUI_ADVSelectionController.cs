@@ -31,7 +31,7 @@ public class MainUI_ADVSelectionController : MonoBehaviour
     private void RefreshMenu() {
         // The list is rebuilt only on first activation or after the selected chapter changes.
         // Otherwise only the empty text is updated.
-        if (!(CurrChapter == MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedChapter) || !initialized) {
+        if (CurrChapter != MonoSingleton<WebModelData>.GetInstance.CurrentQuestModel.SelectedChapter || !initialized) {
             int displayedADVCount = 0;
             initialized = true;
             ADVEntryPool.DeactivateAll();
